@@ -1,0 +1,26 @@
+#region Using Directives
+
+using Android.App;
+using Android.Content.PM;
+using Android.OS;
+using Employment.Mobile.MIVELIA.Portable.Services.Interface;
+using Employment.Mobile.MIVELIA.XForms.VMs.CareerProfile;
+using Employment.Mobile.MIVELIA.XForms.Views.CareerProfile;
+using Employment.Mobile.Base.Portable.IoC;
+
+#endregion
+
+namespace Employment.Mobile.MIVELIA.AndroidUI
+{
+    [Activity(Label = "Work History", ScreenOrientation = ScreenOrientation.Portrait)]
+    public class WorkHistoryActivity : XFAuthenticatedBaseActivity
+    {
+        protected override void OnCreate(Bundle savedInstanceState)
+        {
+            // The view model is fetched by this key and passed into the page before base.OnCreate.
+            var vm = ServiceFactory.Resolve<INavigateToScreen>().GetViewModel<WorkHistoryVM>("NavigateToCareerProfile.WorkHistory");
+            Page = new WorkHistoryPage(vm);
+            base.OnCreate(savedInstanceState);
+        }
+    }
+}

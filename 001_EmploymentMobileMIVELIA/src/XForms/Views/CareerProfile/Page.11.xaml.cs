@@ -1,0 +1,95 @@
+using System;
+using System.Collections.Generic;
+
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace Employment.Mobile.MIVELIA.XForms.Views.CareerProfile
+{
+    public partial class Page : Employment.Mobile.MIVELIA.XForms.Views.Common.BaseContentPage
+
+    {
+        /// <summary>
+        /// Expression-bodied property: each read builds a new DataTemplate, so callers that compare
+        /// or cache templates get a different instance every time.
+        /// </summary>
+        DataTemplate EducationTemplate => new DataTemplate(() =>
+        {
+            // The factory runs once per realized cell, so each cell gets its own labels; bindings
+            // resolve against that cell's BindingContext.
+            var viewCell = new ViewCell
+            {
+                View =
+                new StackLayout
+                {
+
+                    Orientation = StackOrientation.Vertical,
+                    HorizontalOptions = LayoutOptions.FillAndExpand,
+                    Children =
+                    {
+                                new Label
+                                {
+
+                                      // Resources indexer throws KeyNotFoundException if the key
+                                      // is absent, while the "as Style" cast yields null for a
+                                      // non-Style entry and the label stays unstyled.
+                                      Style = Resources["listViewCellTitle"] as Style
+                                }.Bind(Label.TextProperty, nameof(SummaryViewModel.Type)),
+                                new Label
+                                {
+
+                                    Style = Resources["listViewCellSubTitle"] as Style
+                                }.Bind(Label.TextProperty, nameof(SummaryViewModel.Title)),
+
+                                new Label
+                                {
+
+                                      StyleClass = new List<string> { "listViewCellDescription" }
+                                }.Bind(Label.TextProperty, nameof(SummaryViewModel.Year))
+                    }
+                }
+            };
+
+            return viewCell;
+        });
+
+
+        /// <summary>
+        /// Same three-line layout as education, but title, employer and period fill the title,
+        /// subtitle and description slots.
+        /// </summary>
+        DataTemplate ExperienceTemplate => new DataTemplate(() =>
+        {
+
+            var viewCell = new ViewCell
+            {
+                View =
+                new StackLayout
+                {
+                    Orientation = StackOrientation.Vertical,
+                    HorizontalOptions = LayoutOptions.FillAndExpand,
+                    Children =
+                    {
+                        new Label
+                        {
+
+                                      Style = Resources["listViewCellTitle"] as Style
+                        }.Bind(Label.TextProperty, nameof(SummaryViewModel.Title)),
+                        new Label
+                        {
+
+                                    Style = Resources["listViewCellSubTitle"] as Style
+                        }.Bind(Label.TextProperty, nameof(SummaryViewModel.EmployerName)),
+                        new Label
+                        {
+
+                                      StyleClass = new List<string> { "listViewCellDescription" }
+                        }.Bind(Label.TextProperty, nameof(SummaryViewModel.Period))
+                    }
+                }
+            };
+
+            return viewCell;
+        });
+    }
+}

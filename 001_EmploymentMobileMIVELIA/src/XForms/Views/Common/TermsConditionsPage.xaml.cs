@@ -1,0 +1,17 @@
+using Employment.Mobile.MIVELIA.XForms.VMs.Common;
+using Employment.Mobile.Base.XForms.Views;
+using Xamarin.Forms.Xaml;
+
+namespace Employment.Mobile.MIVELIA.XForms.Views.Common
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class TermsConditionsPage : BaseContentPage
+    {
+        public TermsConditionsPage()
+        {
+            // Also creates the TermsConditionsVM binding context that supplies the HTML, switch
+            // state and Accept command.
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,18 @@
+using Employment.Mobile.MIVELIA.Shared.Model.Jobs;
+using Employment.Mobile.MIVELIA.Shared.Services.JobSearch;
+using Employment.Mobile.MIVELIA.XForms.Views.Common;
+using Xamarin.Forms;
+
+namespace Employment.Mobile.MIVELIA.XForms.Views.Jobs
+{
+    // ManageAJobPage
+    public partial class ManageAJobPage : ContentPage
+    {
+        // ManageAJobPage
+        public ManageAJobPage()
+        {
+            // Loads the XAML markup; named controls are unset until this call returns.
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,28 @@
+using Newtonsoft.Json;
+
+namespace Employment.Mobile.MIVELIA.Portable
+{
+    /// <summary>
+    /// The JSON "Name" field maps to Title. The dates and timestamp are kept as raw strings.
+    /// </summary>
+    public class CoverLetter
+    {
+        [JsonProperty("Id")]
+        public int Id { get; set; }
+
+        [JsonProperty("Name")]
+        public string Title { get; set; }
+
+        [JsonProperty("IsDefault")]
+        public bool IsDefault { get; set; }
+
+        [JsonProperty("LastUpdatedBy")]
+        public string LastUpdatedBy { get; set; }
+
+        [JsonProperty("LastUpdatedOn")]
+        public string LastUpdatedOn { get; set; }
+
+        [JsonProperty("TimeStamp")]
+        public string TimeStamp { get; set; }
+    }
+}

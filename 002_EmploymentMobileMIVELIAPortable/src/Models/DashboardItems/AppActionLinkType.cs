@@ -1,0 +1,13 @@
+namespace Employment.Mobile.MIVELIA.Portable.Models.DashboardItems
+{
+    /// <summary>
+    /// How a dashboard link opens; None means it opens nothing.
+    /// </summary>
+    public enum AppActionLinkType
+    {
+        None,
+        ExternalLink,
+        InternalPage,
+        Content
+    }
+}

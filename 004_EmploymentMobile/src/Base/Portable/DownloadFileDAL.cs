@@ -1,0 +1,6 @@
+namespace Employment.Mobile.Base.Portable
+{
+    public class DownloadFileDAL : BaseLocalCache
+    {
+    }
+}
