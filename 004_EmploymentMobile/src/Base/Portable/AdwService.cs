@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using Employment.Mobile.Base.Portable.Models;
 using Employment.Mobile.Base.Portable.Services.Interface;
 using Employment.Mobile.Infrastructure.Adw;
+using Employment.Mobile.Infrastructure.Adw.CacheProvider;
 using Serilog;
 
 namespace Employment.Mobile.Base.Portable

@@ -2,7 +2,6 @@ using Employment.Mobile.Base.Portable.IoC;
 using Employment.Mobile.SystemPortable.Services.Interface;
 using Serilog;
 using Newtonsoft.Json;
-using Employment.Mobile.Base.Portable.Dal;
 using Employment.Mobile.Base.Portable.Models;
 using Employment.Mobile.Base.Portable.Services.Interface;
 using Employment.Mobile.Base.Portable.Models.Cache;

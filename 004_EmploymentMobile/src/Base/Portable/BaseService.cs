@@ -1,6 +1,5 @@
 using System;
 using System.Threading.Tasks;
-using Employment.Mobile.Base.Portable.Helpers.Http;
 using Employment.Mobile.Base.Portable.IoC;
 using Employment.Mobile.Base.Portable.Models;
 using Employment.Mobile.Base.Portable.Models.Cache;

@@ -13,8 +13,8 @@ namespace Employment.Mobile.Base.Portable
         {
             // Both lists are fetched on every check, with inactive codes included, unless the ADW
             // service caches them.
-            var unacceptableWords = await _adwService.GetRelatedCodes("OFTW", "UNA", bringRelatedCodeDescription: true, bringRelatedCodeRelationshipDescriptions: true, bringRelatedCodeInactive: true);
-            var identifyingWords = await _adwService.GetRelatedCodes("OFTW", "IDE", bringRelatedCodeDescription: true, bringRelatedCodeRelationshipDescriptions: true, bringRelatedCodeInactive: true);
+            var unacceptableWords = await _adwService.GetRelatedCodes("OFTW", "UNA", dominant: true, current: false, longDescription: true);
+            var identifyingWords = await _adwService.GetRelatedCodes("OFTW", "IDE", dominant: true, current: false, longDescription: true);
             var result = new BlueWordValidator(unacceptableWords.ToListString(), identifyingWords.ToListString()).Validate(text);
             // The offending words are joined with ", "; an empty string means the validator
             // returned nothing.

@@ -90,7 +90,7 @@ namespace Employment.Mobile.Base.Portable
                             message = "Something is not quite right. Please try again later or use mobile-friendly jobactive.gov.au.";
                         }
 
-                        await _messageService.DisplayAlertMessageDialogForResult(title, message);
+                        await _messageService.DisplayAlertMessageDialogForResult(title, message, "OK", null);
                     }
                 }
 

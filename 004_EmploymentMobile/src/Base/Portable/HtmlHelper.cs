@@ -11,7 +11,6 @@ using Employment.Mobile.Base.Portable.Services;
 using Employment.Mobile.Base.Portable.Services.Interface;
 using Employment.Mobile.SystemPortable;
 using Employment.Mobile.SystemPortable.Models;
-using Employment.Mobile.SystemPortable.Models.Configuration;
 using Xamarin.Essentials;
 
 namespace Employment.Mobile.Base.Portable

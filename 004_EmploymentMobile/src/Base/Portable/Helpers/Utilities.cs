@@ -62,9 +62,7 @@ namespace Employment.Mobile.Base.Portable.Helpers
 					{ "reason_for_call", reasonForCall }
 				}, additionalTrackingProperties));
 
-				// The returned task is discarded, so this method returns before navigation
-				// completes and does not observe its failures.
-				_ = _navigationService.StartView(new LinkItem("Phone", $"tel:{phoneNumber}"));
+				_navigationService.StartView(new LinkItem("Phone", $"tel:{phoneNumber}"));
 			}
 		}
 
@@ -93,7 +91,7 @@ namespace Employment.Mobile.Base.Portable.Helpers
 					{ "reason_for_lnk", reasonForLink }
 				}, additionalTrackingProperties));
 
-				_ = _navigationService.StartView(new LinkItem("Website", websiteUrl));
+				_navigationService.StartView(new LinkItem("Website", websiteUrl));
 			}
 		}
 

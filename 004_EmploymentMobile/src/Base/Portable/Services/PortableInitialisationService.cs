@@ -11,6 +11,7 @@ namespace Employment.Mobile.Base.Portable.Services
 
         public void Initialise()
         {
+            SetupLinkRedirects();
         }
 
         /// <summary>

@@ -18,7 +18,7 @@ namespace Employment.Mobile.MIVELIA.iOSUI.Shared
 
         }
 
-        public WebsiteRedirectArgs(string title, string message, string ctaMessage, LinkItem ctaLink, DateTime? date)
+        public WebsiteRedirectArgs(string title, string message, string ctaMessage, LinkItem ctaLink, DateTime? date = null)
         {
             this.Title = title;
             this.Message = message;
