@@ -24,8 +24,8 @@ namespace Employment.Mobile.MIVELIA.Portable
                 itemView.Status = item.UploadStatus;
                 itemView.StatusMessage = item.UploadStatus == DocumentUploadStatus.Failed ? "Failed to send" : item.UploadStatus.ToString();
                 itemView.TryAgainVisible = item.UploadStatus == DocumentUploadStatus.Failed;
-                // Delete is offered for Queued, Sending and Failed; other statuses hide it.
-                itemView.DeleteButtonVisible = item.UploadStatus == DocumentUploadStatus.Queued ||
+                // Delete is offered for Pending, Sending and Failed; other statuses hide it.
+                itemView.DeleteButtonVisible = item.UploadStatus == DocumentUploadStatus.Pending ||
                        item.UploadStatus == DocumentUploadStatus.Failed ||
                        item.UploadStatus == DocumentUploadStatus.Sending;
             }

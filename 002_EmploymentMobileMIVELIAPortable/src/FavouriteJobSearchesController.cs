@@ -92,7 +92,7 @@ namespace Employment.Mobile.MIVELIA.Portable
         /// </summary>
         public async void FavouriteClicked(int position)
         {
-            await _favouriteService.RemoveFavourite("FJS", this.jobSearches[position].GetHashCode().ToString());
+            await _favouriteService.RemoveFavourite("FJS", this.jobSearches[position].GetHashCode().ToString(), string.Empty);
 
             await LoadFavouriteSearches();
         }

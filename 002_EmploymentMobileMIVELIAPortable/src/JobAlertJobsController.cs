@@ -81,11 +81,11 @@ namespace Employment.Mobile.MIVELIA.Portable
 
             if (isFavourite)
             {
-                _favouriteService.AddFavourite("FJ", job.JobID.ToString(), data: job);
+                _favouriteService.AddFavourite("FJ", job.JobID.ToString(), string.Empty, job);
             }
             else
             {
-                _favouriteService.RemoveFavourite("FJ", jobs[position].JobID.ToString());
+                _favouriteService.RemoveFavourite("FJ", jobs[position].JobID.ToString(), string.Empty);
             }
         }
 

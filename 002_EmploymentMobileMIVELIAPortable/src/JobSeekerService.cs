@@ -414,7 +414,7 @@ namespace Employment.Mobile.MIVELIA.Portable
         public async Task<bool> SendTestNotification()
         {
             Log.Verbose("JobSeekerService.SendTestNotification");
-            return await _webServiceClient.PostAsync<bool>($"{_webServiceClient.BaseServiceUriString}Notification/SendNotification");
+            return await _webServiceClient.PostAsync<bool>($"{_webServiceClient.BaseServiceUriString}Notification/SendNotification", null);
         }
 
         public async Task<JobList> ListJobAlertJobs(long alertId)
@@ -512,12 +512,13 @@ namespace Employment.Mobile.MIVELIA.Portable
             _cacheProvider.Set("Dashboard",
                                 model,
                                 _cacheProvider.TenMinutes,
-                                cacheEvictionCallback: async (e, args) =>
+                                CacheClassification.CacheThirtyDays,
+                                expiredEvent: async (e, args) =>
                                 {
                                     Serilog.Log.Verbose($"JobSeekerService.GetDashboardDataModelAsync: Dashboard Cache is removed, reason:{args.CacheEvictionReason}");
 
                                     //refresh cache only if the cache expired
-                                    if (args.CacheEvictionReason == Employment.Mobile.Base.Portable.Models.Cache.CacheEvictionReason.Expired)
+                                    if (args.CacheEvictionReason == Employment.Mobile.Base.Portable.Models.Cache.CacheEvictionReason.DurationExpired)
                                     {
                                         Serilog.Log.Verbose("JobSeekerService.GetDashboardDataModelAsync: Refetching Dashboard model for cache");
                                         // Passing useCache false forces the network call even
@@ -611,7 +612,7 @@ namespace Employment.Mobile.MIVELIA.Portable
 
                 _cacheProvider.Set(key: "JobSeekerIdHashed",
                                     value: finalResut,
-                                    timeToLiveInMilliseconds: _cacheProvider.OneDay,
+                                    absoluteExpiry: _cacheProvider.OneDay,
                                     cacheClassification: CacheClassification.CacheThirtyDays);
             }
 

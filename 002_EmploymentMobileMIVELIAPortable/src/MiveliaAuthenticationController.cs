@@ -67,7 +67,7 @@ namespace Employment.Mobile.MIVELIA.Portable
             {
                 throw new AuthenticationException("Please go to Australian JobSearch website to link your MyGov username to your Jobseeker Profile.");
             }
-            else if (result == AuthenticationResult.Success)
+            else if (result == AuthenticationResult.OK)
             {
                 IAppSettingsService settingsService = ServiceFactory.Resolve<IAppSettingsService>();
                 // An empty stored id means there was no earlier user. On a first login nothing is

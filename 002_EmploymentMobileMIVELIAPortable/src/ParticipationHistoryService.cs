@@ -142,9 +142,9 @@ namespace Employment.Mobile.MIVELIA.Portable
         public string GetComplianceBannerImage(ComplianceStatus complianceStatus)
         {
             var image = string.Empty;
-            // A pre-compliance zone other than NotRequired takes priority over the compliance
+            // A pre-compliance zone other than NA takes priority over the compliance
             // zone. In that case the compliance zone is never looked at.
-            if (complianceStatus.JobSeekerPreComplianceZone != JobSeekerPreComplianceZone.NotRequired)
+            if (complianceStatus.JobSeekerPreComplianceZone != JobSeekerPreComplianceZone.NA)
             {
                 // Pre-compliance zones other than Voluntary and ThinkTime leave the image as an
                 // empty string.
@@ -269,7 +269,7 @@ namespace Employment.Mobile.MIVELIA.Portable
                 }
 
                 //setup precompliance statuses
-                if (complianceStatus.JobSeekerPreComplianceZone != JobSeekerPreComplianceZone.NotRequired)
+                if (complianceStatus.JobSeekerPreComplianceZone != JobSeekerPreComplianceZone.NA)
                 {
                     // In a pre-compliance zone, NonComplianceEvents and JobSeekerComplianceZone
                     // are left unset on the view model.

@@ -85,7 +85,7 @@ namespace Employment.Mobile.MIVELIA.Portable
                     requestUri = requestUri.Replace("lat=", string.Format("lat={0}", criteria.Latitude));
                     requestUri = requestUri.Replace("lng=", string.Format("lng={0}", criteria.Longitude));
                 }
-                if (criteria.SortBy != ProviderSearchOrder.Unknown)
+                if (criteria.SortBy != ProviderSearchOrder.None)
                     requestUri = requestUri.Replace("sortBy=1", $"sortBy={(int)criteria.SortBy}");
                 // The page and page size are normalised on the caller's criteria object itself,
                 // not on a copy. The HasMore calculation below depends on these corrected values,

@@ -13,6 +13,8 @@ namespace Employment.Mobile.MIVELIA.Portable
         private const string SettingsKey = "settings_key";
         //key for last selected index of Internship tabs
         public const string InternshipTabSelectedIndexKey = "internship_tabselectedindex";
+        //key for the app version the local databases were last seeded for
+        private const string InstalledAppVersionKey = "installed_app_version";
         /// <summary>
         /// A missing GeneralSettings value reads as an empty string, not null.
         /// </summary>
@@ -43,6 +45,21 @@ namespace Employment.Mobile.MIVELIA.Portable
             set
             {
                 AppSettings.AddOrUpdateValue(InternshipTabSelectedIndexKey, value);
+            }
+        }
+
+        /// <summary>
+        /// Empty until SeedDB records a version, so a first start always seeds.
+        /// </summary>
+        public static string InstalledAppVersion
+        {
+            get
+            {
+                return AppSettings.GetValueOrDefault(InstalledAppVersionKey, string.Empty);
+            }
+            set
+            {
+                AppSettings.AddOrUpdateValue(InstalledAppVersionKey, value);
             }
         }
     }

@@ -137,7 +137,7 @@ namespace Employment.Mobile.MIVELIA.Portable.Helpers
         /// </summary>
         public async Task<StartupDataDownloadState> DownloadStartupDataOnceIfOnline()
         {
-            var downloadState = StartupDataDownloadState.MightNotDownloadDataIfNotOnline;
+            var downloadState = StartupDataDownloadState.NA;
             Log.Verbose("DeviceInitialiser.DownloadStartupDataOnceIfOnline");
             // Already-downloaded data counts as offline here, which skips both the back-end check
             // and the download.
@@ -157,11 +157,11 @@ namespace Employment.Mobile.MIVELIA.Portable.Helpers
                         await LoadRegionsForJobSearch();
                         // A missing version response sets _connectionError, and the result is then
                         // reported as possibly stale even though verification passed.
-                        downloadState = _connectionError ? StartupDataDownloadState.MightNotHaveLatestData : StartupDataDownloadState.DownloadedLatestData;
+                        downloadState = _connectionError ? StartupDataDownloadState.ListeningForNetworkStateChange : StartupDataDownloadState.DownloadedAndVerified;
                     }
                     else
                     {
-                        downloadState = StartupDataDownloadState.CouldNotVerifyApplication;
+                        downloadState = StartupDataDownloadState.FailedAppVerification;
                     }
                 });
                 Log.Verbose($"BaseAppInitialiserHelper.DownloadStartupDataOnceIfOnline: isDataDownloaded: {_hasDataDownloaded}");
@@ -177,18 +177,18 @@ namespace Employment.Mobile.MIVELIA.Portable.Helpers
                 _addedConnectionStateListener = true;
                 // The state from the download, if any, is kept; the listener outcome only fills in
                 // when nothing was decided yet.
-                downloadState = SetDownloadState(downloadState, StartupDataDownloadState.MightNotHaveLatestData);
+                downloadState = SetDownloadState(downloadState, StartupDataDownloadState.ListeningForNetworkStateChange);
             }
             else if (_hasDataDownloaded && _addedConnectionStateListener)
             {
                 Log.Verbose("BaseAppInitialiserHelper.DownloadStartupDataOnceIfOnline: Completed waiting for a connection event and downloaded data, removing ConnectionState listener");
                 _connectivityService.ConnectionState.ConnectionStateChange -= ConnectionState_ConnectionStateChange;
                 _addedConnectionStateListener = false;
-                downloadState = SetDownloadState(downloadState, StartupDataDownloadState.HasLatestData);
+                downloadState = SetDownloadState(downloadState, StartupDataDownloadState.Downloaded);
             }
             else if (!_hasDataDownloaded && _addedConnectionStateListener)
             {
-                downloadState = SetDownloadState(downloadState, StartupDataDownloadState.MightNotHaveLatestData);
+                downloadState = SetDownloadState(downloadState, StartupDataDownloadState.ListeningForNetworkStateChange);
             }
             return downloadState;
         }
@@ -198,8 +198,8 @@ namespace Employment.Mobile.MIVELIA.Portable.Helpers
         /// </summary>
         private StartupDataDownloadState SetDownloadState(StartupDataDownloadState downloadState, StartupDataDownloadState newDownloadState)
         {
-            //only overwrite downloadState if the current state is MightNotDownloadDataIfNotOnline
-            return downloadState == StartupDataDownloadState.MightNotDownloadDataIfNotOnline ? newDownloadState : downloadState;
+            //only overwrite downloadState if the current state is NA
+            return downloadState == StartupDataDownloadState.NA ? newDownloadState : downloadState;
         }
 
         /// <summary>

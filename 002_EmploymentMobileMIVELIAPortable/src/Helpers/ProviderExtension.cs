@@ -15,7 +15,7 @@ namespace Employment.Mobile.MIVELIA.Portable.Helpers
         /// </summary>
         private static readonly List<string> _desContractCodes = new List<string> { "DESA", "DESB" };
 
-        public static bool IsDesContract(string contractType)
+        public static bool IsDesContract(this string contractType)
         {
             return _desContractCodes.Contains(contractType);
         }

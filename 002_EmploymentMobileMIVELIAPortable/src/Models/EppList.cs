@@ -11,7 +11,7 @@ namespace Employment.Mobile.MIVELIA.Portable.Models
   public class EppList
   {
     [JsonProperty("EppList")]
-    public List<Epp> List { get; set; }
+    public List<Portable.Epp> List { get; set; }
 
     public string PlanSiteCode { get; set; }
   }

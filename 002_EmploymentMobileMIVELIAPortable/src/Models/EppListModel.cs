@@ -8,7 +8,7 @@ namespace Employment.Mobile.MIVELIA.Portable.Models
   /// </summary>
   public class EppListModel
   {
-    public List<Epp> EppList { get; set; }
+    public List<Portable.Epp> EppList { get; set; }
 
     public string PlanSiteCode { get; set; }
 

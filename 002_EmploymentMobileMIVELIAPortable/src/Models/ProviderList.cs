@@ -11,7 +11,7 @@ namespace Employment.Mobile.MIVELIA.Portable.Models
         /// <summary>
         /// The Provider type is the one in the Providers namespace.
         /// </summary>
-        public List<Provider> Providers { get; set; }
+        public List<Providers.Provider> Providers { get; set; }
 
         public int Count { get; set; }
     }

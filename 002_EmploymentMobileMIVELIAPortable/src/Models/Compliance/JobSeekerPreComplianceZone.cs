@@ -7,6 +7,8 @@ namespace Employment.Mobile.MIVELIA.Portable.Models.Compliance
     {
         NA,
         Voluntary,
-        ThinkTime
+        ThinkTime,
+        PreStart,
+        FirstAppointmentCompleted
     }
 }

@@ -1,6 +1,5 @@
 #region
 
-using Employment.Mobile.MIVELIA.Portable.MIVELIA.Models.JobOutlook;
 using Newtonsoft.Json;
 
 #endregion

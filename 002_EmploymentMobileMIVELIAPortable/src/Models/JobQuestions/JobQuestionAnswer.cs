@@ -19,5 +19,11 @@ namespace Employment.Mobile.MIVELIA.Portable.Models.JobQuestions
         /// </summary>
         [JsonProperty("answer", NullValueHandling = NullValueHandling.Ignore)]
         public string Answer { get; set; }
+
+        /// <summary>
+        /// AnswerText holds free text and AnswerOptionCode holds a chosen option.
+        /// </summary>
+        public string AnswerText { get; set; }
+        public string AnswerOptionCode { get; set; }
     }
 }

@@ -37,7 +37,16 @@ namespace Employment.Mobile.MIVELIA.Portable.Models.Providers
 
 		public double Latitude { get; set; }
 
+		/// <summary>
+		/// Null when the site has no coordinates, so check before placing it on a map.
+		/// </summary>
+		public decimal? Lat { get; set; }
+
+		public decimal? Lng { get; set; }
+
 		public string SiteCode { get; set; }
+
+		public string ContractCode { get; set; }
 
 		public string ContractType { get; set; }
 

@@ -4,7 +4,6 @@ namespace Employment.Mobile.MIVELIA.Portable.Models.Vacancy
     using System.Collections.Generic;
     using System.Xml.Serialization;
     using Base.Portable.Helpers;
-    using Interfaces;
 
     /// <summary>
     /// Search filters sent to the vacancy search. The parameterless constructor excludes commission

@@ -9,7 +9,7 @@ namespace Employment.Mobile.MIVELIA.Portable.Services.Implementation
 {
     /// <summary>
     /// Keeps the career profile's preferred locations and occupations, with reads served through
-    /// the Profile cache classification.
+    /// the CareerProfile cache classification.
     /// </summary>
     public class CareerProfileService : BaseService, ICareerProfileService
     {
@@ -17,7 +17,7 @@ namespace Employment.Mobile.MIVELIA.Portable.Services.Implementation
         {
             // The lambda only runs on a cache miss, so the log line and the request happen once
             // until the "Locations" entry is removed.
-            return await GetFromCacheOrWebService(key: "Locations", CacheClassification.Profile, relativeUrl: async () => 
+            return await GetFromCacheOrWebService(key: "Locations", CacheClassification.CareerProfile, null, async () => 
                    {
                        Log.Verbose("CareerProfileService.GetLocations");
                 
@@ -35,7 +35,7 @@ namespace Employment.Mobile.MIVELIA.Portable.Services.Implementation
 
         public async System.Threading.Tasks.Task<List<Occupation>> GetOccupations()
         {
-            return await GetFromCacheOrWebService(key: "Occupations", CacheClassification.Profile, relativeUrl: async () =>
+            return await GetFromCacheOrWebService(key: "Occupations", CacheClassification.CareerProfile, null, async () =>
                     {
                         Log.Verbose("CareerProfileService.GetOccupations");
                 
@@ -55,8 +55,8 @@ namespace Employment.Mobile.MIVELIA.Portable.Services.Implementation
         /// </summary>
         public async System.Threading.Tasks.Task<List<string>> ReplaceLocations(List<string> codes)
         {
-            _cacheProvider.Remove(key: "Locations", CacheClassification.Profile);
-            return await GetFromCacheOrWebService(key: "Locations", CacheClassification.Profile, relativeUrl: async () =>
+            _cacheProvider.Remove(key: "Locations", CacheClassification.CareerProfile);
+            return await GetFromCacheOrWebService(key: "Locations", CacheClassification.CareerProfile, null, async () =>
             {
                 Log.Verbose($"CareerProfileService.ReplaceLocations: codes:{string.Join(",",codes)}");
 
@@ -66,7 +66,7 @@ namespace Employment.Mobile.MIVELIA.Portable.Services.Implementation
                 _webServiceClient.ShowErrorMsg = initialShowErrorMsgSetting;
                 // The PUT changes the profile, so the cached user "Profile" is dropped to force
                 // the next read to fetch it again.
-                _cacheProvider.Remove(key: "Profile", CacheClassification.User);       
+                _cacheProvider.Remove(key: "Profile", CacheClassification.CacheThirtyDays);       
                 return result;
             }
             );
@@ -79,7 +79,7 @@ namespace Employment.Mobile.MIVELIA.Portable.Services.Implementation
         /// </summary>
         public async System.Threading.Tasks.Task<List<string>> ReplaceOccupations(List<Occupation> occupations)
         {
-            _cacheProvider.Remove(key: "Occupations", CacheClassification.Profile);
+            _cacheProvider.Remove(key: "Occupations", CacheClassification.CareerProfile);
             Log.Verbose("CareerProfileService.ReplaceOccupations");
                 
             bool initialShowErrorMsgSetting = _webServiceClient.ShowErrorMsg;
@@ -88,7 +88,7 @@ namespace Employment.Mobile.MIVELIA.Portable.Services.Implementation
             // every occupation.
             List<string> result = await Put<List<string>, List<string>>("careerprofile/occupations", occupations?.Select(c => c.Code).ToList());
             _webServiceClient.ShowErrorMsg = initialShowErrorMsgSetting;
-            _cacheProvider.Remove(key: "Profile", CacheClassification.User);
+            _cacheProvider.Remove(key: "Profile", CacheClassification.CacheThirtyDays);
             return result;
         }
 

@@ -1,5 +1,4 @@
 using Employment.Mobile.MIVELIA.Portable.Models;
-using Employment.Mobile.MIVELIA.Portable.Models.Appointments;
 using Employment.Mobile.MIVELIA.Portable.Models.Diversification;
 using Employment.Mobile.MIVELIA.Portable.Models.JobSearchEffort;
 using Employment.Mobile.MIVELIA.Portable.Services.Interface;

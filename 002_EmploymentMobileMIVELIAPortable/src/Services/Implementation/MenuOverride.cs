@@ -9,7 +9,6 @@ using System.Linq;
 using Employment.Mobile.MIVELIA.Portable.Models;
 using Employment.Mobile.Base.Portable.Helpers;
 using Employment.Mobile.Base.Portable.Models;
-using Employment.Mobile.Base.Portable.Models.Entities;
 using Employment.Mobile.MIVELIA.Portable.Helpers;
 
 namespace Employment.Mobile.MIVELIA.Portable.Services.Implementation
@@ -26,16 +25,16 @@ namespace Employment.Mobile.MIVELIA.Portable.Services.Implementation
             {
                 if (MiveliaAuthenticationController.JobSeekerProfile != JobSeekerProfileType.Private)
                 {
-                    return MenuType.Government;
+                    return MenuType.MobileAuthenticatedUser;
                 }
                 else
                 {
-                    return MenuType.Private;
+                    return MenuType.MobileNonAuthenticatedUser;
                 }
             }
             else
             {
-                return MenuType.LandingPage;
+                return MenuType.None;
             }
         }
 
@@ -100,7 +99,7 @@ namespace Employment.Mobile.MIVELIA.Portable.Services.Implementation
         {
             linkItems.Insert(0, new LinkItem("Home", Constants.LandingPageLinkItemName));
 
-            linkItems.Add(new LinkItem { Title = "MY ACCOUNT", ItemType = ListItemType.Separator });
+            linkItems.Add(new LinkItem { Title = "MY ACCOUNT", ItemType = ListItemType.Header });
             if (!AuthenticationController.IsAuthenticated)
             {
                 linkItems.Add(new LinkItem("Sign In", Constants.LeftNav_SignIn_PageName));
@@ -124,9 +123,9 @@ namespace Employment.Mobile.MIVELIA.Portable.Services.Implementation
 
         private void MenuOverride_RefineLinkItems(List<LinkItem> linkItems)
         {
-            // The rules depend on the Dashboard in the transactional cache. If it is not cached,
+            // The rules depend on the Dashboard in the thirty-day cache. If it is not cached,
             // no item is hidden, so the menu shows everything.
-            var cachedDashboard = _cacheProvider.Get<Dashboard>("Dashboard", CacheClassification.TransactionalCache);
+            var cachedDashboard = _cacheProvider.Get<Dashboard>("Dashboard", CacheClassification.CacheThirtyDays);
             if (cachedDashboard != null)
             {
                 // The access rules below apply only to the Private profile. Other profiles keep

@@ -4,7 +4,6 @@ using Employment.Mobile.MIVELIA.Portable.Models.JobSeeker;
 using Employment.Mobile.MIVELIA.Portable.Models.Vacancy;
 using Employment.Mobile.Base.Portable;
 using Employment.Mobile.Base.Portable.IoC;
-using Employment.Mobile.Base.Portable.Models.Analytics;
 using Employment.Mobile.Base.Portable.Models.Forms;
 using Newtonsoft.Json;
 using Serilog;

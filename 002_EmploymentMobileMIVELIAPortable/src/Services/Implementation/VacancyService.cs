@@ -1,4 +1,3 @@
-using Employment.Mobile.MIVELIA.Portable.Models.DTO;
 using Employment.Mobile.MIVELIA.Portable.Models.Job;
 using Employment.Mobile.MIVELIA.Portable.Models.JobOutlook;
 using Employment.Mobile.MIVELIA.Portable.Models.Vacancy;

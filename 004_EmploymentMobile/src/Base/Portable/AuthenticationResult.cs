@@ -11,6 +11,8 @@ namespace Employment.Mobile.Base.Portable
         Cancel,
         Fail,
         Error,
-        PoroRequired // This is specific to Agent Portal so the AuthenticationService knows to upgrade the Required Resource to the AgentPortal.
+        PoroRequired, // This is specific to Agent Portal so the AuthenticationService knows to upgrade the Required Resource to the AgentPortal.
+        IntegrationPartnerCallbackContext,
+        InvalidAccessLinked
     }
 }

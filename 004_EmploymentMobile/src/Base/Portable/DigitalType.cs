@@ -21,6 +21,10 @@ namespace Employment.Mobile.Base.Portable
         [Description("Online Employment Services Trial Voluntary")]
         Oestv,
         [Description("Not Online Servicing")]
-        None
+        None,
+        Type1,
+        Type2,
+        Employment,
+        Transition
     }
 }

@@ -56,6 +56,13 @@ namespace Employment.Mobile.Base.Portable
         /// Adding local menu ids must not reuse any number above, because ids are shared across
         /// apps.
         /// </summary>
-        LeftNavPublic = 312 //UnAuthenticated User
+        LeftNavPublic = 312, //UnAuthenticated User
+
+        //Menus seeded by the app: left nav items and frequent-use buttons
+        MobileAuthenticatedUser = 320,
+        MobileNonAuthenticatedUser = 321,
+        ListAuthenticatedUser = 322,
+        ListNonAuthenticatedUser = 323,
+        Icon = 324
     }
 }

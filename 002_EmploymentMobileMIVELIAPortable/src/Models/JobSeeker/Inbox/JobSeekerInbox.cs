@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Employment.Mobile.Base.Portable.Models.JobSeeker.Inbox;
 
 namespace Employment.Mobile.MIVELIA.Portable.Models.JobSeeker.Inbox
 {

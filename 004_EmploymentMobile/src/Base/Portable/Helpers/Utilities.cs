@@ -284,7 +284,7 @@ namespace Employment.Mobile.Base.Portable.Helpers
 		/// </summary>
 		/// <returns>The upper first char.</returns>
 		/// <param name="toUpper">Where to upper.</param>
-		public static string ToUpperFirstChar(string toUpper)
+		public static string ToUpperFirstChar(this string toUpper)
 		{
 			// Null input becomes an empty string rather than null.
 			if (string.IsNullOrEmpty(toUpper))
@@ -321,7 +321,7 @@ namespace Employment.Mobile.Base.Portable.Helpers
 			return long.TryParse(possibleNumber, out _);
 		}
 
-		public static bool IsInt(string possibleNumber)
+		public static bool IsInt(this string possibleNumber)
 		{
 			return int.TryParse(possibleNumber, out _);
 		}
@@ -590,7 +590,7 @@ namespace Employment.Mobile.Base.Portable.Helpers
 		/// <returns><c>true</c>, if strings is equal  <c>false</c> otherwise.</returns>
 		/// <param name="a">The first string.</param>
 		/// <param name="b">The second string.</param>
-		public static bool IsEqual(string a, string b, bool ignoreCase = false)
+		public static bool IsEqual(this string a, string b, bool ignoreCase = false)
 		{
 			// Null and empty strings are treated as equal to each other.
 			bool aEmpty = string.IsNullOrEmpty(a);

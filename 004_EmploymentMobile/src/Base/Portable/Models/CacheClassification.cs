@@ -22,6 +22,27 @@ namespace Employment.Mobile.Base.Portable.Models
         NavigateToScreen,
         CareerProfile,
         ToDoListService,
-        JobSearchEffort
+        JobSearchEffort,
+        CacheThirtyDays,
+        ClientVariable,
+        ClientAnonymousFunction,
+        Http,
+        Manifest,
+        AfterDay,
+        AfterHour,
+        Dashboard,
+        LocationSearch,
+        Model,
+        OneTime,
+        Process,
+        Providers,
+        RouteSpecific,
+        Search,
+        Session,
+        SessionAndPersistent,
+        Unclassified,
+        UseCheckDataClearance,
+        UserData,
+        ViewModel
     }
 }

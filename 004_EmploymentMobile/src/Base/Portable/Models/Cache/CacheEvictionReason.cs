@@ -9,5 +9,10 @@ namespace Employment.Mobile.Base.Portable.Models.Cache
         Capacity,
         Replaced,
         Removed,
+        PlatformClear,
+        Cleared,
+        LoggingOut,
+        UserTriggered,
+        Other,
     }
 }

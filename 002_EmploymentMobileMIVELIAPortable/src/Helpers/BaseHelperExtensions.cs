@@ -1,0 +1,41 @@
+using System;
+
+namespace Employment.Mobile.Base.Portable.Helpers
+{
+    /// <summary>
+    /// Extensions used by the portable logic and both UI layers; they live in the namespace those
+    /// callers already import.
+    /// </summary>
+    public static class BaseHelperExtensions
+    {
+        /// <summary>
+        /// True when the two values differ by no more than precision.
+        /// </summary>
+        public static bool AlmostEquals(this double value, double other, double precision = 1e-07)
+        {
+            return Math.Abs(value - other) <= precision;
+        }
+
+        public static bool AlmostEquals(this float value, float other, float precision = 1e-07f)
+        {
+            return Math.Abs(value - other) <= precision;
+        }
+
+        /// <summary>
+        /// True for no value or the unset DateTime.
+        /// </summary>
+        public static bool IsNullOrEmpty(this DateTime? dateTime)
+        {
+            return !dateTime.HasValue || dateTime.Value == default(DateTime);
+        }
+
+        /// <summary>
+        /// True when the job seeker takes part in a digital service: any type but Undefined and
+        /// None (not online servicing).
+        /// </summary>
+        public static bool IsDigitalType(this DigitalType digitalType)
+        {
+            return digitalType != DigitalType.Undefined && digitalType != DigitalType.None;
+        }
+    }
+}
