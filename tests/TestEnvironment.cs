@@ -2,6 +2,10 @@ using System;
 using System.IO;
 using Employment.Mobile.Base.Portable;
 using Employment.Mobile.SystemPortable.Models;
+using Xunit;
+
+// The app is one process with shared state (container, databases, settings): tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace Employment.Mobile.Tests
 {
@@ -27,6 +31,7 @@ namespace Employment.Mobile.Tests
                 Environment.SetEnvironmentVariable("MIVELIA_DATA_DIR", DataFolder);
                 AppMetaData.Current = new AppMetaData { AppName = "mivelia", AppDatabaseName = "mivelia", ApplicationVersion = "1.0", BaseServiceUri = "http://localhost:5080/api/" };
                 IOCManagerBase.RegisterClasses();
+                MIVELIA.Portable.IOCManagerPortable.RegisterClasses();
                 _started = true;
             }
         }

@@ -27,24 +27,6 @@ namespace Employment.Mobile.MIVELIA.Portable.LocalDB
             return key;
         }
 
-        public static string SimpleEncrypt(string secretMessage, byte[] key)
-        {
-            CheckKey(key);
-            if (secretMessage == null)
-                throw new ArgumentNullException(nameof(secretMessage));
-
-            var nonce = new byte[NonceByteSize];
-            using (var rng = RandomNumberGenerator.Create())
-                rng.GetBytes(nonce);
-            var cipher = CreateCipher(true, key, nonce);
-            var plain = Encoding.UTF8.GetBytes(secretMessage);
-            var payload = new byte[NonceByteSize + cipher.GetOutputSize(plain.Length)];
-            Buffer.BlockCopy(nonce, 0, payload, 0, NonceByteSize);
-            var length = cipher.ProcessBytes(plain, 0, plain.Length, payload, NonceByteSize);
-            cipher.DoFinal(payload, NonceByteSize + length);
-            return Convert.ToBase64String(payload);
-        }
-
         public static string SimpleDecrypt(string encryptedMessage, byte[] key)
         {
             CheckKey(key);
