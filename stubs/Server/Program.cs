@@ -1,0 +1,18 @@
+// Stand-in for the app's back end and its myGov/ADFS sign-in services: a small working replacement
+// on Kestrel, state in memory (State.cs) seeded from Data/seed.json. API routes sit under /api, as
+// the manifest's BaseServiceUri (http://localhost:5080/api/) expects; static files under /Content.
+// Start: dotnet run --project stubs/Server [--urls http://localhost:NNNN] [--data <folder>]
+using Employment.Mobile.Server;
+
+var builder = WebApplication.CreateBuilder(args);
+if (string.IsNullOrEmpty(builder.Configuration["urls"]) && string.IsNullOrEmpty(builder.Configuration["http_ports"]))
+    builder.WebHost.UseUrls("http://localhost:5080");
+builder.Services.ConfigureHttpJsonOptions(o => o.SerializerOptions.PropertyNamingPolicy = null);
+builder.Services.AddSingleton(State.Load(builder.Configuration["data"] ?? Path.Combine(AppContext.BaseDirectory, "Data")));
+
+var app = builder.Build();
+var api = app.MapGroup("/api");
+SystemApi.Map(app, api);
+ReferenceApi.Map(api);
+AccountApi.Map(app, api);
+app.Run();
