@@ -3,6 +3,7 @@ using Employment.Mobile.MIVELIA.XForms.Services.Interface;
 using Employment.Mobile.SystemPortable.IoC;
 using Employment.Mobile.Base.Portable.Interface.OIDC;
 using Employment.Mobile.MIVELIA.XForms.Helpers;
+using Employment.Mobile.MIVELIA.Portable;
 using Employment.Mobile.MIVELIA.Portable.Services.Interface;
 
 namespace Employment.Mobile.MIVELIA.XForms

@@ -7,6 +7,11 @@ namespace Employment.Mobile.MIVELIA.Portable.Models
     {
         None,
         Private,
-        Public
+        Public,
+        // Names the Forms code uses: a registered (JSR) job seeker is Private, a public (JSP) one Public
+        Jobseeker = Private,
+        Job_Seeker = Private,
+        HD = Private,
+        PublicJobseeker = Public
     }
 }

@@ -8,6 +8,11 @@ namespace Employment.Mobile.MIVELIA.Portable.Models
         Initial,
         Loading,
         DataLoaded,
-        FailedLoading
+        FailedLoading,
+        // Names the Forms dashboard uses
+        Initialising = Initial,
+        CheckingLogin = Loading,
+        Loaded = DataLoaded,
+        LoadFailed = FailedLoading
     }
 }

@@ -12,6 +12,16 @@ namespace Employment.Mobile.MIVELIA.Portable.Models
         Both,
         RecentLocations,
         ValidationError,
-        Address
+        Address,
+        Location,
+        LocationName,
+        MyLocation,
+        Region,
+        // Other names the Forms code uses
+        Regions = Region,
+        Postcode = PostCode,
+        RecentLocation = RecentLocations,
+        FullAddress = Address,
+        NoResults = None
     }
 }

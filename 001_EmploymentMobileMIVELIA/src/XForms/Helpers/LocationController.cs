@@ -110,7 +110,7 @@ namespace Employment.Mobile.MIVELIA.XForms.Helpers
 
 				// The whole list is rewritten on each successful search with a one-day expiry, so
 				// the entries expire together.
-				_cacheProvider.Set("PreviousSearchResultsv2", cachedResults, expiration: _cacheProvider.OneDay, classification: Employment.Mobile.Base.Portable.Models.CacheClassification.UserData);
+				_cacheProvider.Set("PreviousSearchResultsv2", cachedResults, absoluteExpiry: _cacheProvider.OneDay, cacheClassification: Employment.Mobile.Base.Portable.Models.CacheClassification.UserData);
 			}
 			return searchResults?.Select(a => a.DisplayLabel).ToList();
 		}

@@ -63,7 +63,7 @@ namespace Employment.Mobile.MIVELIA.XForms.Helpers
             Serilog.Log.Verbose($"ToDoListController.OpenToDoDetails: Opening todo item:{toDoCellVM?.Title}");
             _trackService.TrackEvent("Open todo details", new Dictionary<string, string> { { "screen", "ToDoCell" } });
 
-            _cacheProvider.Set("NavigateToToDoDetails.ToDoEvent", toDoCellVM.Model, expirationSpan: _cacheProvider.TenMinutes, expirationType: CacheClassification.SessionAndPersistent);
+            _cacheProvider.Set("NavigateToToDoDetails.ToDoEvent", toDoCellVM.Model, absoluteExpiry: _cacheProvider.TenMinutes, cacheClassification: CacheClassification.SessionAndPersistent);
 
             //open the todo details via navigation service
             _navigateToScreen.StartView(new LinkItem(Constants.TrackingOnly + "OpenToDoDetails From Cell", "ToDoDetails"));
@@ -115,7 +115,7 @@ namespace Employment.Mobile.MIVELIA.XForms.Helpers
 
                         if (c == 0)
                         {
-                            await _messageService.DisplayAlertMessageDialogForResult("Attendance Confirmed", string.Empty);
+                            await _messageService.DisplayAlertMessageDialogForResult("Attendance Confirmed", string.Empty, "OK", null);
                             SetAttendanceConfirmed(toDo);
                             MessagingCenter.Send<string, ToDo>("GenericStringSource", $"ToDo.RecordAttendance_Succeeded.{toDo.Id}", toDo);
                             return true;
@@ -172,7 +172,7 @@ namespace Employment.Mobile.MIVELIA.XForms.Helpers
                 if (webServiceResult.Result.Equals(WebServiceResult.Operation.Success) || webServiceResult.Result.Equals(WebServiceResult.Operation.Warn))
                 {
                     _trackService.TrackEvent("attendance_confirmed", new Dictionary<string, string> { { "screen", "ToDoCell" }, { "attendance_type", "normal" } });
-                    await _messageService.DisplayAlertMessageDialogForResult("Attendance Confirmed", "Result Recorded");
+                    await _messageService.DisplayAlertMessageDialogForResult("Attendance Confirmed", "Result Recorded", "OK", null);
                     SetAttendanceConfirmed(toDo);
                     MessagingCenter.Send<string, ToDo>("GenericStringSource", $"ToDo.RecordAttendance_Succeeded.{toDo.Id}", toDo);
                     return true;
@@ -329,7 +329,7 @@ namespace Employment.Mobile.MIVELIA.XForms.Helpers
                     case ActionType.InAppNavigation:
                     case ActionType.CompleteAPTTask:
                         {
-                            _cacheProvider.Set("NavigateToScreen_ToDoInAppAction.ToDo", toDo, expirationSpan: _cacheProvider.ThirtySeconds, expirationType: CacheClassification.SessionAndPersistent);
+                            _cacheProvider.Set("NavigateToScreen_ToDoInAppAction.ToDo", toDo, absoluteExpiry: _cacheProvider.ThirtySeconds, cacheClassification: CacheClassification.SessionAndPersistent);
 
                             //open the todo details via navigation service
                             _navigateToScreen.StartView(new LinkItem(Constants.TrackingOnly + "In App Navigation Todo", toDo.AppAction.ActionLink));
@@ -340,7 +340,7 @@ namespace Employment.Mobile.MIVELIA.XForms.Helpers
                             // Known placeholders in the link are replaced before it is opened on
                             // the device.
                             var url = HtmlHelper.PerformKnownUrlReplacements(toDo.AppAction.ActionLink);
-                            var success = PortableUtilities.OpenUrlOnDevice(url, "ToDoController", toDo.AppAction.ActionText);
+                            PortableUtilities.OpenUrlOnDevice(url, "ToDoController", toDo.AppAction.ActionText);
                         }
                         break;
                 }
@@ -674,7 +674,7 @@ namespace Employment.Mobile.MIVELIA.XForms.Helpers
                 // refresh is sent.
                 if (!_cacheProvider.Get<bool>($"WatchedAVideo.Partial.{resourceId}"))
                 {
-                    _cacheProvider.Set($"WatchedAVideo.Partial.{resourceId}", true, expirationSpan: _cacheProvider.OneDay);
+                    _cacheProvider.Set($"WatchedAVideo.Partial.{resourceId}", true, absoluteExpiry: _cacheProvider.OneDay);
 
                     _trackService.TrackEvent($"Opening {resourceId} video info", new Dictionary<string, string> { { "screen", "ToDoCell" } });
                     _navigateToScreen.StartView(

@@ -8,6 +8,8 @@ namespace Employment.Mobile.MIVELIA.Portable.Models.Activity
         None,
         Name,
         Location,
-        Distance    
+        Distance,
+        // No explicit order: the server's relevance order
+        Relevance = None
     }
 }

@@ -11,6 +11,9 @@ namespace Employment.Mobile.MIVELIA.Portable.Models.Compliance
         PenaltyZone,
         PaymentSuspended,
         ServingPenalty,
-        ReapplyContactDHS
+        ReapplyContactDHS,
+        Stop,
+        // Other name for Compliant
+        InCompliance = Compliant
     }
 }

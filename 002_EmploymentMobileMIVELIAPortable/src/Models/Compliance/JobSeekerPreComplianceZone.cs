@@ -9,6 +9,9 @@ namespace Employment.Mobile.MIVELIA.Portable.Models.Compliance
         Voluntary,
         ThinkTime,
         PreStart,
-        FirstAppointmentCompleted
+        FirstAppointmentCompleted,
+        // Other names for no pre-compliance zone
+        None = NA,
+        NoPreCompliance = NA
     }
 }

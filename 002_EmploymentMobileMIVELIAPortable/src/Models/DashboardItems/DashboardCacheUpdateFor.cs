@@ -21,6 +21,21 @@ namespace Employment.Mobile.MIVELIA.Portable.Models.DashboardItems
         /// <summary>
         /// Takes 13, one after JobseekerMessage.
         /// </summary>
-        LightTouchReEngagement
+        LightTouchReEngagement,
+        Appointment,
+        AppointmentsAll,
+        ArrangedPointsGenerationDataCache,
+        Card,
+        Compliance,
+        Dashboard,
+        JobActivity,
+        JobApplications,
+        JobPlanNavigation,
+        Manual,
+        NavigateBack,
+        PBAS,
+        Tasks,
+        Vacancies,
+        VideoContentInfo
     }
 }

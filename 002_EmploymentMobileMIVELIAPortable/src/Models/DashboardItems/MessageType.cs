@@ -8,6 +8,10 @@ namespace Employment.Mobile.MIVELIA.Portable.Models.DashboardItems
         Success,
         Information,
         Emergency,
-        Warning
+        Warning,
+        // Points information banner types
+        Alert,
+        Critical,
+        FYI
     }
 }

@@ -8,6 +8,11 @@ namespace Employment.Mobile.MIVELIA.Portable.Models.Forms
         ResumesOrCoverLetters,
         Documents,
         Images,
-        DocumentsAndImages
+        DocumentsAndImages,
+        Picture,
+        PdfOrImage,
+        FileFolder,
+        CameraOrGalleryOrFile,
+        SingleFileSelection
     }
 }

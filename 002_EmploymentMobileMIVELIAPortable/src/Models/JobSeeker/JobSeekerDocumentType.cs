@@ -6,6 +6,7 @@ namespace Employment.Mobile.MIVELIA.Portable.Models.JobSeeker
     public enum JobSeekerDocumentType
     {
         Resume = 1,
-        CoverLetter = 2
+        CoverLetter = 2,
+        Coverletter = CoverLetter
     }
 }

@@ -13,6 +13,7 @@ namespace Employment.Mobile.MIVELIA.Portable.Models.Provider
         StarRatingAscending,
         StarRatingDescending,
         DistanceAscending,
-        DistanceDescending
+        DistanceDescending,
+        Distance = DistanceAscending
     }
 }

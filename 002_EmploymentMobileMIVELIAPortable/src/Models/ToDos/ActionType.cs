@@ -9,6 +9,8 @@ namespace Employment.Mobile.MIVELIA.Portable.Models.ToDos
         InAppNavigation,
         VisitWebsite,
         PaymentSuspension,
-        WatchAVideo
+        WatchAVideo,
+        CompleteAPTTask,
+        ExternalNavigation
     }
 }

@@ -9,6 +9,7 @@ namespace Employment.Mobile.MIVELIA.Portable.Models.ToDos
         Outstanding = 2,
         Upcoming = 3,
         Today = 4,
-        Historical = 5
+        Historical = 5,
+        Talent = 6
     }
 }

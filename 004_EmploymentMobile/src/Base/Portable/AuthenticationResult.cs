@@ -13,6 +13,8 @@ namespace Employment.Mobile.Base.Portable
         Error,
         PoroRequired, // This is specific to Agent Portal so the AuthenticationService knows to upgrade the Required Resource to the AgentPortal.
         IntegrationPartnerCallbackContext,
-        InvalidAccessLinked
+        InvalidAccessLinked,
+        // Name the Forms code uses for OK
+        Success = OK
     }
 }

@@ -25,6 +25,7 @@ namespace Employment.Mobile.Base.Portable
         Type1,
         Type2,
         Employment,
-        Transition
+        Transition,
+        DigitalVolunteers
     }
 }

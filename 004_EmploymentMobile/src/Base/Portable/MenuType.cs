@@ -63,6 +63,8 @@ namespace Employment.Mobile.Base.Portable
         MobileNonAuthenticatedUser = 321,
         ListAuthenticatedUser = 322,
         ListNonAuthenticatedUser = 323,
-        Icon = 324
+        Icon = 324,
+        //Frequent buttons of employment services job seekers
+        Jobseeker_Employment_Services = 325
     }
 }

@@ -85,8 +85,7 @@ namespace Employment.Mobile.MIVELIA.XForms.Services.Implementation
             var fileGrabbedPath = string.Empty;
             var fileSourceSelected = await _messageService.DisplayActionSheetForResult(
                     reason,
-                    new List<string>() { _useCamera, _useGallery, _useFileBrowser },
-                    forcedCaseNormal: true);
+                    new List<string>() { _useCamera, _useGallery, _useFileBrowser });
             
             switch (fileSourceSelected)
             {

@@ -337,7 +337,7 @@ namespace Employment.Mobile.MIVELIA.XForms.Services.Implementation
                         var existingCachedFileKeepList = jobPlansFromAPI.Select(a => $"{_fileNameEppPrefix}{a.PlanSequenceNumber}").ToList();
 
                         // Delete the files but keep the prefixed 'keep list'
-                        var eppsToDelete = _fileService.DeleteWithExclusions(fileName: $"{_fileNameEppPrefix}*", excludedFileList: existingCachedFileKeepList, true);
+                        var eppsToDelete = _fileService.DeleteWithExclusions(fileNamePattern: $"{_fileNameEppPrefix}*", exclusions: existingCachedFileKeepList, true);
                         // Each deleted file's cache entry is dropped as well; otherwise the file
                         // service still treats it as cached and fetches it from the server again.
                         // The entry is keyed by the file name without its extension, so

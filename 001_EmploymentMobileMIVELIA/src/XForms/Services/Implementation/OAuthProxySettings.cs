@@ -1,3 +1,4 @@
+using Employment.Mobile.MIVELIA.Portable;
 using Employment.Mobile.MIVELIA.Portable.Services.Interface;
 using Employment.Mobile.SystemPortable.Models;
 using Xamarin.Essentials;

@@ -2,7 +2,6 @@ using Employment.Mobile.MIVELIA.Portable;
 using Employment.Mobile.MIVELIA.Portable.Models.Activity;
 using Employment.Mobile.Base.Portable;
 using Employment.Mobile.Base.Portable.IoC;
-using Employment.Mobile.SystemPortable.Logging;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -92,7 +91,7 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.ActivitySearch
         public override async Task Init()
         {
             SelectedActivityType = ActivityTypes[0];
-            var codes = await _adwService.GetAdwCodes("PDK", onUnknownThrow: true, swallowException: true);
+            var codes = await _adwService.GetAdwCodes("PDK");
             // A null code list becomes an empty one, so Radii is never null, though SelectedRadius
             // can be.
             var myCodes = codes?.OrderBy(r => Convert.ToInt32(r.Code)).ToList() ?? new List<AdwCode>();

@@ -2,7 +2,6 @@ using Employment.Mobile.MIVELIA.Portable;
 using Employment.Mobile.Base.Portable;
 using Employment.Mobile.Base.Portable.Helpers;
 using Employment.Mobile.SystemPortable.Helpers;
-using Employment.Mobile.SystemPortable.Logging;
 using System;
 using System.Threading.Tasks;
 using System.Windows.Input;
@@ -194,19 +193,19 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.Appointments
             if (Model != null)
             {
                 if (!string.IsNullOrEmpty(Model.Category))
-                    CategoryDescription = await _adwService.GetAdwDescription("AGT", Model.Category, onUnknownThrow: true);
+                    CategoryDescription = await _adwService.GetAdwDescription("AGT", Model.Category);
                 if (!string.IsNullOrEmpty(Model.NotificationMethod))
-                    NotificationMethodUri = await _adwService.GetAdwDescription("JTT", Model.NotificationMethod, onUnknownThrow: true);
+                    NotificationMethodUri = await _adwService.GetAdwDescription("JTT", Model.NotificationMethod);
                 if (!string.IsNullOrEmpty(Model.Format))
-                    FormatDescription = await _adwService.GetAdwDescription("FTS", Model.Format, onUnknownThrow: true);
+                    FormatDescription = await _adwService.GetAdwDescription("FTS", Model.Format);
                 if (!string.IsNullOrEmpty(Model.Reason))
-                    ReasonDescription = await _adwService.GetAdwDescription("RPA", Model.Reason, onUnknownThrow: true);
+                    ReasonDescription = await _adwService.GetAdwDescription("RPA", Model.Reason);
                 if (!string.IsNullOrEmpty(Model.Type))
                 {
                     // The help URI uses the same "JTT" table as the notification method, keyed by
                     // the type code.
-                    TypeHelpUri = await _adwService.GetAdwDescription("JTT", Model.Type, onUnknownThrow: true);
-                    TypeDescription = await _adwService.GetAdwDescription("TYS", Model.Type, onUnknownThrow: true);
+                    TypeHelpUri = await _adwService.GetAdwDescription("JTT", Model.Type);
+                    TypeDescription = await _adwService.GetAdwDescription("TYS", Model.Type);
                 }
                 else
                     TypeDescription = CategoryDescription;

@@ -1,6 +1,5 @@
 using Employment.Mobile.Base.Portable;
 using Employment.Mobile.MIVELIA.Portable.Models.JobSeeker;
-using Employment.Mobile.MIVELIA.Portable.Models.Security;
 using Employment.Mobile.SystemPortable.Helpers;
 using Serilog;
 using System;

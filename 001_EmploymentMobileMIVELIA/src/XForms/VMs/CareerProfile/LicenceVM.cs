@@ -146,12 +146,12 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.CareerProfile
 		{
 			if (_states == null)
 			{
-				List<AdwCode> obj = await _adwService.GetAdwCodes("STT", includeBlankAtStart: true, orderCodesByDescription: true);
+				List<AdwCode> obj = new[] { new AdwCode() }.Concat((await _adwService.GetAdwCodes("STT")).OrderBy(a => a.Description)).ToList();
 				States = new List<AdwCode>(obj);
 			}
 			if (_licenceTypes == null)
 			{
-				List<AdwCode> obj2 = await _adwService.GetAdwCodes("LIT", includeBlankAtStart: true, orderCodesByDescription: true);
+				List<AdwCode> obj2 = new[] { new AdwCode() }.Concat((await _adwService.GetAdwCodes("LIT")).OrderBy(a => a.Description)).ToList();
 				LicenceTypes = new List<AdwCode>(obj2);
 			}
 			// A licence with no state code is treated as new and opens in edit mode.
@@ -250,7 +250,7 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.CareerProfile
 
 		internal override async Task<bool> Delete()
 		{
-			if (await _messageService.DisplayAlertMessageDialogForResult("Confirm", "Are you sure you want to delete this licence record?", "Yes", "No", isMaterialDialog: false))
+			if (await _messageService.DisplayAlertMessageDialogForResult("Confirm", "Are you sure you want to delete this licence record?", "Yes", "No"))
 			{
 				await _careerProfileController.DeleteLicense(Licence);
 				MessagingCenter.Send(this, "CareerProfile.OnDelete." + typeof(LicenceVM).Name);

@@ -1,4 +1,3 @@
-using Employment.Mobile.MIVELIA.Portable.Controllers.Interfaces.Common;
 using Employment.Mobile.MIVELIA.Portable.Helpers;
 using Employment.Mobile.MIVELIA.XForms.Models;
 using Employment.Mobile.Base.Portable;

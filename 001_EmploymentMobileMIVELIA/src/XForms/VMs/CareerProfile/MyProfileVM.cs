@@ -24,7 +24,7 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.CareerProfile
 
 		private const string TruncatedStringEnd = "...";
 
-		private MyProfile MyProfile;
+		private Portable.Models.CareerProfile.MyProfile MyProfile;
 
 		private bool _isAboutMeExpanded;
 
@@ -269,7 +269,7 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.CareerProfile
 			catch
 			{
 				// Any exception from opening the URL is turned into this dialog.
-				_messageService.DisplayAlertMessageDialog("Error", "Unable to display Linked In profile. Are you sure your profile name is correct?", isMaterialDialog: false);
+				_messageService.DisplayAlertMessageDialog("Error", "Unable to display Linked In profile. Are you sure your profile name is correct?");
 			}
 		}
 
@@ -294,7 +294,7 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.CareerProfile
 		/// <summary>
 		/// The myProfile argument must not be null, because LoadChanges reads it right away.
 		/// </summary>
-		public MyProfileVM(MyProfile myProfile)
+		public MyProfileVM(Portable.Models.CareerProfile.MyProfile myProfile)
 		{
 			MyProfile = myProfile;
 			LoadChanges();

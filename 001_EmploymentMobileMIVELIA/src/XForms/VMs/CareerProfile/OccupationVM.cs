@@ -1,11 +1,6 @@
-using Employment.Mobile.MIVELIA.Portable.Controllers.Interfaces.Common;
 using Employment.Mobile.MIVELIA.Portable.Models.JobSeeker;
 using Employment.Mobile.MIVELIA.Portable.Models.Occupations;
-using Employment.Mobile.MIVELIA.Portable.Models.Occupations.OccupationFind;
-using Employment.Mobile.MIVELIA.Portable.Models.Occupations.OccupationFind.MiniOEADescriptor;
-using Employment.Mobile.MIVELIA.XForms.Helpers.Common;
 using Employment.Mobile.MIVELIA.XForms.VMs.Common;
-using Employment.Mobile.Base.Portable.Description.Output;
 using Serilog;
 using System;
 using System.Threading.Tasks;

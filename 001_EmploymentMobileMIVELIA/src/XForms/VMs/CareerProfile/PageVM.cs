@@ -355,7 +355,7 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.CareerProfile
             // Drops any licence add/view subscription still left from an earlier visit. If it
             // stays, one licence save can set off a second refresh, and the handlers pile up with
             // each visit.
-            MessagingCenter.Unsubscribe<LicenceVM>(this, $"{nameof(CareerProfile)}.{nameof(CareerProfile.OnAdd)}.{nameof(LicenceVM)}");
+            MessagingCenter.Unsubscribe<LicenceVM>(this, $"{nameof(CareerProfile)}.OnAdd.{nameof(LicenceVM)}");
         }
 
         /// <summary>
@@ -438,7 +438,7 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.CareerProfile
                 {
                     // The event name is built from the runtime type name. It must match the name
                     // the licence editor sends on save, or the refresh never runs.
-                    eventName = $"{nameof(CareerProfile)}.{nameof(CareerProfile.OnAdd)}.{this.SelectedItem.GetType().Name}";
+                    eventName = $"{nameof(CareerProfile)}.OnAdd.{this.SelectedItem.GetType().Name}";
                     // Unsubscribe before subscribing so that opening the same licence twice leaves
                     // one handler, not two. The handler also removes itself after the first
                     // message, so it runs only once.
@@ -479,7 +479,7 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.CareerProfile
                 // The event name uses OnDelete plus the concrete item type, such as
                 // "CareerProfile.OnDelete.SkillVM". Each branch below must subscribe with that
                 // same type as the generic argument, or the message is not delivered.
-                eventName = $"{nameof(CareerProfile)}.{nameof(CareerProfile.OnDelete)}.{item.GetType().Name}";
+                eventName = $"{nameof(CareerProfile)}.OnDelete.{item.GetType().Name}";
 
                 // The subscription must be in place before vm.Delete() runs, so a delete message
                 // sent right away is still caught. Each handler reloads only its own tab and then
@@ -703,7 +703,7 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.CareerProfile
 
 
             // Subscribe to event
-            var eventName = $"{nameof(CareerProfile)}.{nameof(CareerProfile.OnAdd)}.{typeof(EducationHistoryVM).Name}";
+            var eventName = $"{nameof(CareerProfile)}.OnAdd.{typeof(EducationHistoryVM).Name}";
             // Subscribed before the editor opens, so the add message is caught. It is also left
             // subscribed if the user cancels the action sheet, until the next add message.
             MessagingCenter.Subscribe<EducationHistoryVM>(this, eventName, async (sender) =>
@@ -814,7 +814,7 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.CareerProfile
 
 
             // Subscribe to event
-            var eventName = $"{nameof(CareerProfile)}.{nameof(CareerProfile.OnAdd)}.{typeof(WorkHistoryVM).Name}";
+            var eventName = $"{nameof(CareerProfile)}.OnAdd.{typeof(WorkHistoryVM).Name}";
             // One-shot: the handler reloads work history and then removes itself after the first
             // add message.
             MessagingCenter.Subscribe<WorkHistoryVM>(this, eventName, async (sender) =>
@@ -893,7 +893,7 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.CareerProfile
 
 
             // Subscribe to event
-            var eventName = $"{nameof(CareerProfile)}.{nameof(CareerProfile.OnAdd)}.{typeof(LicenceVM).Name}";
+            var eventName = $"{nameof(CareerProfile)}.OnAdd.{typeof(LicenceVM).Name}";
             // Licences have no provider source, so the editor always opens on a blank licence.
             MessagingCenter.Subscribe<LicenceVM>(this, eventName, async (sender) =>
             {
@@ -1009,7 +1009,7 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.CareerProfile
 
 
             // Subscribe to event
-            var eventName = $"{nameof(CareerProfile)}.{nameof(CareerProfile.OnAdd)}.{typeof(LocationVM).Name}";
+            var eventName = $"{nameof(CareerProfile)}.OnAdd.{typeof(LocationVM).Name}";
             MessagingCenter.Subscribe<LocationVM>(this, eventName, async (sender) =>
             {
                 await this.RefreshLocations(forceRefresh: true);
@@ -1031,7 +1031,7 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.CareerProfile
 
 
             // Subscribe to event
-            var eventName = $"{nameof(CareerProfile)}.{nameof(CareerProfile.OnAdd)}.{typeof(OccupationVM).Name}";
+            var eventName = $"{nameof(CareerProfile)}.OnAdd.{typeof(OccupationVM).Name}";
             MessagingCenter.Subscribe<OccupationVM>(this, eventName, async (sender) =>
             {
                 await this.RefreshOccupations(forceRefresh: true);
@@ -1053,7 +1053,7 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.CareerProfile
 
 
             // Subscribe to event
-            var eventName = $"{nameof(CareerProfile)}.{nameof(CareerProfile.OnAdd)}.{typeof(SkillVM).Name}";
+            var eventName = $"{nameof(CareerProfile)}.OnAdd.{typeof(SkillVM).Name}";
             MessagingCenter.Subscribe<SkillVM>(this, eventName, async (sender) =>
             {
                 await this.RefreshSkills(forceRefresh: true);

@@ -145,7 +145,7 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.CareerProfile
 
 		internal override async Task<bool> Delete()
 		{
-			if (await _messageService.DisplayAlertMessageDialogForResult("Confirm", "Are you sure you want to delete this skill record?", "Yes", "No", isMaterialDialog: false))
+			if (await _messageService.DisplayAlertMessageDialogForResult("Confirm", "Are you sure you want to delete this skill record?", "Yes", "No"))
 			{
 				await _careerProfileController.DeleteSkill(Skill);
 				MessagingCenter.Send(this, "CareerProfile.OnDelete." + typeof(SkillVM).Name);

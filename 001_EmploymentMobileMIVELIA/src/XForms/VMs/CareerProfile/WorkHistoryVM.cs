@@ -237,7 +237,7 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.CareerProfile
 
         internal override async Task<bool> Delete()
         {
-            if (await _messageService.DisplayAlertMessageDialogForResult("Confirm", "Are you sure you want to delete this work history record?", "Yes", "No", isMaterialDialog: false))
+            if (await _messageService.DisplayAlertMessageDialogForResult("Confirm", "Are you sure you want to delete this work history record?", "Yes", "No"))
             {
                 await _careerProfileController.DeleteWorkHistory(WorkHistory);
                 MessagingCenter.Send(this, "CareerProfile.OnDelete." + typeof(WorkHistoryVM).Name);

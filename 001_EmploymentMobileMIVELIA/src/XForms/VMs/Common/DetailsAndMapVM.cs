@@ -41,7 +41,7 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.Common
 
                 HtmlWebViewSource = new HtmlWebViewSource()
                 {
-                    Html = HtmlHelper.InjectDeviceViewPort(Utilities.GenerateHtml(isClearContent: true)),
+                    Html = HtmlHelper.InjectDeviceViewPort(Utilities.GenerateHtml()),
                     BaseUrl = BaseUrl
                 };
             }

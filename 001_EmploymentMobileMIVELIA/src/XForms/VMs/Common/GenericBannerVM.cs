@@ -126,8 +126,8 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.Common
         {
             if(DesignMode.IsDesignModeEnabled)
             {
-                BannerTitle = Utilities.GenerateSentences(1, delimiter: " ");
-                BannerDescription = Utilities.GenerateSentences(2, delimiter: " ");
+                BannerTitle = Utilities.GenerateSentences(1, particle: " ");
+                BannerDescription = Utilities.GenerateSentences(2, particle: " ");
                 Icon = Utilities.RandomFontAwesomeCode();
                 IsDismissable = Utilities.RandomBool();
             }

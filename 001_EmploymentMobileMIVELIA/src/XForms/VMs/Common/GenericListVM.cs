@@ -293,7 +293,7 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.Common
 
 				MessagingCenter.Send(this, $"GenericListVM.OnTouched.{Title}", SelectedItem.Model.UserData);
 
-				_ = _navigateToScreen.OpenScreen(SelectedItem.Model.UserData);
+				_navigateToScreen.OpenScreen(SelectedItem.Model.UserData);
 
 				// Clearing the selection lets the same item be chosen again.
 				SelectedItem = null;

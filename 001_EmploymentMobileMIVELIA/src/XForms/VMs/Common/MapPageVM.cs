@@ -11,6 +11,7 @@ using Xamarin.Essentials;
 using Employment.Mobile.Base.Portable.IoC;
 using Xamarin.Forms;
 using Xamarin.Forms.Maps;
+using Map = Xamarin.Forms.Maps.Map;
 
 namespace Employment.Mobile.MIVELIA.XForms.VMs.Common
 {

@@ -3,7 +3,6 @@ using Employment.Mobile.MIVELIA.Portable.Models;
 using Employment.Mobile.MIVELIA.Portable.Models.Providers;
 using Employment.Mobile.Base.Portable.Helpers;
 using Employment.Mobile.Base.Portable.IoC;
-using Employment.Mobile.Base.Portable.Services.BackgroundServices;
 using Serilog;
 using System;
 using System.Threading.Tasks;

@@ -2,7 +2,6 @@ using System.Windows.Input;
 
 using Employment.Mobile.MIVELIA.XForms.VMs.Common;
 using Employment.Mobile.Base.Portable;
-using Employment.Mobile.Base.Portable.VMs;
 using Employment.Mobile.SystemPortable;
 
 using System;

@@ -11,7 +11,6 @@ using Employment.Mobile.Base.Portable;
 using Employment.Mobile.Base.Portable.Helpers;
 using Employment.Mobile.Base.Portable.IoC;
 using Employment.Mobile.Base.Portable.Models.CMS;
-using Employment.Mobile.Base.Portable.VMs;
 using Employment.Mobile.MIVELIA.XForms.VMs.Common;
 using Xamarin.Forms;
 

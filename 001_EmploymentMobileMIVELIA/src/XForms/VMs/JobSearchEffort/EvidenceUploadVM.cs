@@ -257,7 +257,7 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.JobSearchEffort
                     });
 
                     // Flags the dashboard to refresh its job search effort data on the next load.
-                    _jobSeekerService.DashboardCacheUpdateFor = Portable.Models.DashboardItems.DashboardCacheUpdateFor.JobSearchEffort;
+                    _jobSeekerService.DashboardCacheUpdateFor = Portable.Models.DashboardItems.DashboardCacheUpdateFor.JobseekerEffort;
 
                     // The jobs-changed message goes out before the close message, so listeners
                     // refresh before the upload screen is dismissed.

@@ -687,7 +687,7 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.JobSearchEffort
                     _jobSeekerService.DashboardCacheUpdateFor = DashboardCacheUpdateFor.Dashboard;
                     // Listeners reload the job list. CloseView then clears ExternalApplication and
                     // asks for this view to close.
-                    MessagingCenter.Send<string>(Constants.Views.GenericStringSource, Constants.Messages.JobSearchEffort.JobsChanged);
+                    MessagingCenter.Send<string>("GenericStringSource", "JobSearchEffort.JobsChanged");
                     CloseView();
                 }
             }
@@ -908,7 +908,7 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.JobSearchEffort
             {
                 ExternalApplication = null;
             }
-            MessagingCenter.Send<string>(Constants.Views.GenericStringSource, Constants.Messages.JobSearchEffort.CloseExternalJobApplication);
+            MessagingCenter.Send<string>("GenericStringSource", "JobSearchEffort.CloseExternalJobApplication");
         }
     }
 }

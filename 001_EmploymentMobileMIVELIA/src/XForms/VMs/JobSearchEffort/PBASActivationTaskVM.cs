@@ -1,6 +1,5 @@
 using System;
 using Employment.Mobile.Base.Portable.Helpers;
-using Employment.Mobile.Base.Portable.Xamarin.VM;
 using Employment.Mobile.SystemPortable;
 using Employment.Mobile.SystemPortable.Helpers;
 using Employment.Mobile.MIVELIA.Portable.Models.JobSearchEffort;

@@ -45,7 +45,7 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.JobSearchEffort
         /// </summary>
         public ICommand Touch_SaveAdHocDeclaration => new Command(async () => await OnSubmittedActivationTask(), () => AcceptedDeclaration);
         public ICommand Touch_CancelAdHocDeclaration => new Command(() => MessagingCenter.Send("GenericStringSource",
-            PagesChanged.JobSearchEffort.ClosePBASAdHoc));
+            "JobSearchEffort.ClosePBASAdHoc"));
         public string TaskType { get; set; }
 
         /// <summary>
@@ -78,7 +78,7 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.JobSearchEffort
                     // this check a second time. The recursion ends only when the injected text is
                     // recognised as having the viewport tag; otherwise it would keep repeating.
                     DeclarationText = HtmlHelper.InjectDeviceViewPortSimple(value,
-                        encase: true);
+                        addViewport: true);
                 }
                 else
                 {
@@ -108,8 +108,8 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.JobSearchEffort
                 IsInsert = RandomBool();
                 AssignedToReEngagement = RandomBool();
                 AdHocTaskTitle = RandomWords(2, 5);
-                AdHocTaskDescription = GenerateHtml(encase: true);
-                DeclarationText = GenerateHtml(encase: true);
+                AdHocTaskDescription = GenerateHtml();
+                DeclarationText = GenerateHtml();
                 AssignedAdHocTaskThisPeriod = RandomBool();
                 UnitType = AssignedAdHocTaskThisPeriod ? RandomEntryFromList(
                     new List<string>
@@ -155,10 +155,10 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.JobSearchEffort
                     // The cache flag is set before JobsChanged is sent, so the dashboard handling
                     // that message sees NavigateBack.
                     _jobSeekerService.DashboardCacheUpdateFor = Portable.Models.DashboardItems.DashboardCacheUpdateFor.NavigateBack;
-                    MessagingCenter.Send("GenericStringSource", PagesChanged.JobSearchEffort.JobsChanged);
+                    MessagingCenter.Send("GenericStringSource", "JobSearchEffort.JobsChanged");
                     // The screen is closed only after a successful save. On failure it stays open
                     // with an error dialog.
-                    MessagingCenter.Send("GenericStringSource", PagesChanged.JobSearchEffort.ClosePBASAdHoc);
+                    MessagingCenter.Send("GenericStringSource", "JobSearchEffort.ClosePBASAdHoc");
                 }
                 else
                 {

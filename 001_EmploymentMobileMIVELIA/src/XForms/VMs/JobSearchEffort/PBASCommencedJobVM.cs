@@ -1,7 +1,6 @@
 using Employment.Mobile.MIVELIA.Portable;
 using Employment.Mobile.MIVELIA.Portable.Helpers;
 using Employment.Mobile.MIVELIA.Portable.Models;
-using Employment.Mobile.MIVELIA.Portable.Models.Common;
 using Employment.Mobile.MIVELIA.Portable.Models.DashboardItems;
 using Employment.Mobile.MIVELIA.Portable.Models.Forms;
 using Employment.Mobile.MIVELIA.Portable.Models.JobSearchEffort;
@@ -16,7 +15,6 @@ using Employment.Mobile.Base.Portable.IoC;
 using Employment.Mobile.Base.Portable.Models;
 using Employment.Mobile.Base.Portable.Models.Cache;
 using Employment.Mobile.Base.Portable.Services;
-using Employment.Mobile.Base.Portable.Services.Interfaces;
 using Employment.Mobile.SystemPortable.Helpers;
 using Serilog;
 using System;
@@ -418,7 +416,7 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.JobSearchEffort
 
         public override async Task Init()
         {
-            OccupationSelector.OccupationSelector = new OccupationSelector
+            OccupationSelector.OccupationSelector = new Portable.Models.Forms.OccupationSelector
             {
                 DisplayInstructions = false,
                 LabelColor = "#191919",
@@ -499,7 +497,7 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.JobSearchEffort
                         if (result?.CommencedJobId > 0)
                         {
                             // Flags the dashboard so that job search effort data is reloaded.
-                            _jobSeekerService.DashboardCacheUpdateFor = DashboardCacheUpdateFor.JobSearchEffort;
+                            _jobSeekerService.DashboardCacheUpdateFor = DashboardCacheUpdateFor.JobseekerEffort;
                             MessagingCenter.Send<string>("GenericStringSource", "JobSearchEffort.JobsChanged");
                             CloseView();
                         }

@@ -7,7 +7,6 @@ using Employment.Mobile.MIVELIA.Portable;
 using Employment.Mobile.MIVELIA.Portable.Models.JobSearchEffort;
 using Employment.Mobile.MIVELIA.Portable.Services.Interface;
 using Employment.Mobile.MIVELIA.XForms.Helpers;
-using Employment.Mobile.MIVELIA.XForms.VMs.Tasks;
 using Employment.Mobile.Base.Portable;
 using Employment.Mobile.Base.Portable.Helpers;
 using Employment.Mobile.Base.Portable.IoC;

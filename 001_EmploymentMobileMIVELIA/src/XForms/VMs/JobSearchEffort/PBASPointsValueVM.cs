@@ -1,7 +1,6 @@
 using System.Threading.Tasks;
 using Employment.Mobile.MIVELIA.Portable.Models.JobSearchEffort;
 using Employment.Mobile.MIVELIA.Portable.Services;
-using Employment.Mobile.Base.Portable.Xamarin.VM;
 using Employment.Mobile.SystemPortable;
 using Xamarin.Forms;
 

@@ -10,11 +10,9 @@ using Employment.Mobile.MIVELIA.Portable.Models.DashboardItems;
 using Employment.Mobile.MIVELIA.Portable.Models.Forms;
 using Employment.Mobile.MIVELIA.XForms.Extensions;
 using Employment.Mobile.MIVELIA.XForms.VMs.Common;
-using Employment.Mobile.MIVELIA.XForms.VMs.JobSearchEffort.PBAS;
 using Employment.Mobile.MIVELIA.XForms.VMs.JobSeekerDashboard;
 using Employment.Mobile.MIVELIA.XForms.Views.Common;
 using Employment.Mobile.Base.Portable;
-using Employment.Mobile.Base.Portable.Globals;
 using Employment.Mobile.Base.Portable.Helpers;
 using Employment.Mobile.Base.Portable.IoC;
 using Employment.Mobile.Base.Portable.Models;
@@ -1033,7 +1031,7 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.JobSearchEffort
                         {
                             if (JobApplications.AllApplicationHistories?.Any() == true)
                             {
-                                JobApplications.AllApplicationHistories.Where(a => a.ReEngagementRequirementId > 0).ForEach(b =>
+                                JobApplications.AllApplicationHistories.Where(a => a.ReEngagementRequirementId > 0).ToList().ForEach(b =>
                                 {
                                     if (!currentJobSearchRequirement.JobSearchReEngagementEfforts.Any(d => d.ApplicationEmailHistoryId == b.ApplicationID))
                                     {
@@ -1044,7 +1042,7 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.JobSearchEffort
                         }
                         else if (JobApplications.AllApplicationHistories?.Any() == true)
                         {
-                            JobApplications.AllApplicationHistories.Where(a => a.ReEngagementRequirementId > 0).ForEach(b =>
+                            JobApplications.AllApplicationHistories.Where(a => a.ReEngagementRequirementId > 0).ToList().ForEach(b =>
                             {
                                 waitingForBusAdjustment += b.ApplicationMethod == "UPLO" ? b.NumberOfJobs ?? 0 : 1;
                             });

@@ -4,6 +4,7 @@ using Employment.Mobile.MIVELIA.XForms.VMs.Common;
 using Employment.Mobile.Base.Portable;
 using Employment.Mobile.Base.Portable.Helpers;
 using Employment.Mobile.Base.Portable.Models.Addresses;
+using Location = Employment.Mobile.Base.Portable.Models.Addresses.Location;
 using Employment.Mobile.Base.Portable.Models.CMS;
 using Serilog;
 using System;

@@ -16,6 +16,7 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.JobSeekerDashboard
     using Employment.Mobile.Base.Portable;
     using Employment.Mobile.Base.Portable.IoC;
     using Employment.Mobile.Base.Portable.Models.Addresses;
+    using Location = Employment.Mobile.Base.Portable.Models.Addresses.Location;
     using Newtonsoft.Json;
     using Serilog;
     using Serilog.Core;

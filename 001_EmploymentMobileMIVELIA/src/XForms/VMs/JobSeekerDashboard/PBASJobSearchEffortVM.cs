@@ -1,4 +1,3 @@
-using Employment.Mobile.MIVELIA.Portable.DataObjectModels;
 using Employment.Mobile.MIVELIA.Portable.Models;
 using Employment.Mobile.MIVELIA.Portable.Models.ReEngagement;
 using Employment.Mobile.MIVELIA.Portable.Services.Interface;

@@ -234,6 +234,12 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.JobSeekerDashboard
             set => SetProperty(ref _isVisible, value);
         }
 
+        /// <summary>
+        /// Sent (with this page as sender) when IsBusyRefreshing changes; the dashboard child view
+        /// models listen for it.
+        /// </summary>
+        public const string MessageBusyRefreshing = "JobSeekerDashboard.IsBusyRefreshing";
+
         public bool IsBusyRefreshing
         {
             get => _isBusyRefreshing;
@@ -334,7 +340,7 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.JobSeekerDashboard
                 if (firstNudgeMessage == null)
                 {
                     MessagingCenter.Unsubscribe<GenericBannerVM>(this, "GenericBanner.DismissGenericBanner.Nudge");
-                    _jobseekerService.DashboardCacheUpdateFor = DashboardCacheUpdateFor.Nudge;
+                    _jobseekerService.DashboardCacheUpdateFor = DashboardCacheUpdateFor.Nudges;
                 }
                 else
                 {
@@ -526,7 +532,7 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.JobSeekerDashboard
         public override async Task Refresh()
         {
             //Refresh Dashboard Data
-            if (_jobseekerService.DashboardCacheUpdateFor != DashboardCacheUpdateFor.NA && AuthenticationController.IsAuthenticated)
+            if (_jobseekerService.DashboardCacheUpdateFor != DashboardCacheUpdateFor.None && AuthenticationController.IsAuthenticated)
             {
                 await FetchDashboard();
             }
@@ -610,7 +616,7 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.JobSeekerDashboard
             MessagingCenter.Send(this, "JobSeekerDashboard.IsBusyRefreshing");
 
             _trackService.TrackEvent("Dashboard: pull to refresh dashboard");
-            // Manual is not NA, so a pull-to-refresh always fetches when the user is
+            // Manual is not None, so a pull-to-refresh always fetches when the user is
             // authenticated.
             _jobseekerService.DashboardCacheUpdateFor = DashboardCacheUpdateFor.Manual;
             await Refresh();
@@ -625,9 +631,9 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.JobSeekerDashboard
             {
                 Utilities.StartStopwatch("DashboardLoad");
                 
-                // ignoreCache forces a network load; the cached copy is only used by the handlers
-                // that edit and re-cache the model.
-                DashboardDataModel = await _jobseekerService.GetDashboardDataModelAsync(ignoreCache: true);
+                // useCache false forces a network load; the cached copy is only used by the
+                // handlers that edit and re-cache the model.
+                DashboardDataModel = await _jobseekerService.GetDashboardDataModelAsync(System.Threading.CancellationToken.None, useCache: false);
                 
                 elapsedTimeFetchingDashboardModel = Utilities.StopStopwatch("DashboardLoad");
             });
@@ -935,8 +941,7 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.JobSeekerDashboard
                         "Network Error",
                         "Something is not quite right. Please try again later or use mobile-friendly careers-portal.example.", 
                         string.Empty, 
-                        "OK", 
-                        showCancelButton: false);
+                        "OK");
                     
                     Logout();
                     

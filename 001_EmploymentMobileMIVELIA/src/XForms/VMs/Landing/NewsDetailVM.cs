@@ -2,7 +2,6 @@ using System.Threading.Tasks;
 using Employment.Mobile.MIVELIA.Portable;
 using Employment.Mobile.MIVELIA.Portable.Services.Interface;
 using Employment.Mobile.Base.Portable;
-using Employment.Mobile.Base.Portable.Constants;
 using Employment.Mobile.Base.Portable.Helpers;
 using Employment.Mobile.Base.Portable.Interface;
 using Xamarin.Forms;

@@ -2,14 +2,12 @@ using System;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Employment.Mobile.Base.Portable;
-using Employment.Mobile.Base.Portable.Constants;
 using Employment.Mobile.Base.Portable.Helpers;
 using Employment.Mobile.Base.Portable.Interface;
 using Employment.Mobile.Base.Portable.Models;
 using Newtonsoft.Json;
 using Serilog;
 using Xamarin.Forms;
-using Constants = Employment.Mobile.Base.Portable.Constants;
 
 namespace Employment.Mobile.MIVELIA.XForms.VMs.Landing
 {

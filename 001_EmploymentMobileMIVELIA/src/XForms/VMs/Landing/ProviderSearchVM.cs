@@ -2,7 +2,6 @@ using Employment.Mobile.MIVELIA.Portable;
 using Employment.Mobile.MIVELIA.Portable.Models;
 using Employment.Mobile.MIVELIA.Portable.Models.LocationSearch;
 using Employment.Mobile.Base.Portable;
-using Employment.Mobile.Base.Portable.Analytics;
 using Employment.Mobile.Base.Portable.Models;
 using Employment.Mobile.Base.Portable.Models.Cache;
 using Employment.Mobile.SystemPortable.Helpers;
@@ -18,7 +17,6 @@ using Employment.Mobile.MIVELIA.Portable.Helpers;
 using Employment.Mobile.MIVELIA.Portable.Models.Provider;
 using Newtonsoft.Json;
 using Xamarin.Forms;
-using Application = Android.App.Application;
 using Employment.Mobile.Base.Portable.Helpers;
 
 namespace Employment.Mobile.MIVELIA.XForms.VMs.Landing

@@ -5,7 +5,6 @@ using Employment.Mobile.MIVELIA.Portable.Services.Interface;
 using Employment.Mobile.Base.Portable;
 using Employment.Mobile.Base.Portable.Helpers;
 using Employment.Mobile.Base.Portable.IoC;
-using Employment.Mobile.Base.Portable.VMs;
 using System;
 using System.Threading.Tasks;
 using System.Windows.Input;

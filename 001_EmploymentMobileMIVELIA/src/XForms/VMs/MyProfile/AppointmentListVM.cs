@@ -108,7 +108,7 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.MyProfile
         #region IService implementation
         public override async Task Init()
         {
-            await _messageService.ExecuteTaskWithProgressDialogAsync(string.Empty, "Retrieving Appointments ...", task: async () =>
+            await _messageService.ExecuteTaskWithProgressDialogAsync(string.Empty, "Retrieving Appointments ...", taskFunction: async () =>
             {
                 // Grouping runs before types load, so the list shows all appointments straight
                 // away. Setting SelectedAppointmentType below then filters again with the 'All'
@@ -356,7 +356,7 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.MyProfile
                 var cancellationTokenSource = new CancellationTokenSource();
                 try
                 {
-                    await _messageService.ExecuteTaskWithProgressDialogAsync(string.Empty, "Deleting appointment ...", task: async () =>
+                    await _messageService.ExecuteTaskWithProgressDialogAsync(string.Empty, "Deleting appointment ...", taskFunction: async () =>
                     {
                         // An appointment without an Id sends 0 to the service.
                         var deleteResult = await _appointmentService.DeleteAppointmentPersonalAsync(cancellationTokenSource.Token, appointment.Id.GetValueOrDefault());
@@ -369,7 +369,7 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.MyProfile
                             FilterAppointmentsByAppointmentType(SelectedAppointmentType?.Code);
                             ServiceFactory.Resolve<IJobSeekerService>().DashboardCacheUpdateFor = DashboardCacheUpdateFor.AppointmentsAll;
                         }
-                    }, cancellationTokenSource: cancellationTokenSource);
+                    }, cts: cancellationTokenSource);
                 }
                 catch (OperationCanceledException) { }
             }

@@ -9,7 +9,6 @@ using Employment.Mobile.MIVELIA.Portable.Models.Forms;
 using Employment.Mobile.Base.Portable;
 using Employment.Mobile.Base.Portable.Helpers;
 using Employment.Mobile.Base.Portable.IoC;
-using Employment.Mobile.Base.Portable.Repositories;
 using Employment.Mobile.SystemPortable;
 using Newtonsoft.Json;
 using Xamarin.Forms;

@@ -110,7 +110,7 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.ParticipationHistory
 				this.ComplianceImage = Utilities.RandomResourceImage();
 				var zones = new List<string> {"Demerit Zone", "Payment Suspension", "Warning Zone"};
 				this.ZoneTitle = Utilities.RandomEntryFromList(zones);
-				this.Addendum = Utilities.GenerateHtml(includeHeading: true);
+				this.Addendum = Utilities.GenerateHtml();
 				this.AddendumColor = Utilities.RandomBool() ? "#FF0000" : "#191919";
 				if (Utilities.RandomBool())
 				{
@@ -139,10 +139,10 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.ParticipationHistory
 			var zoneViewModel = await _participationHistoryService.GetComplianceStatusViewModel();
 			if (zoneViewModel != null)
 			{
-				// The header shows if either the current zone or the pre-compliance zone is not
-				// Compliant.
+				// The header shows if the current zone is not Compliant or a pre-compliance zone is
+				// set.
 				this.ShowParticipationHistoryHeader = (zoneViewModel.JobSeekerComplianceZone != JobSeekerComplianceZone.Compliant) ||
-				                                (zoneViewModel.JobSeekerPreComplianceZone != JobSeekerComplianceZone.Compliant);
+				                                (zoneViewModel.JobSeekerPreComplianceZone != JobSeekerPreComplianceZone.NA);
 				if (this.ShowParticipationHistoryHeader)
 				{
 					this.ComplianceDate = zoneViewModel.ComplianceDate ?? string.Empty;
@@ -175,7 +175,7 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.ParticipationHistory
 			else
 			{
 				await _messageService.DisplayAlertMessageDialogForResult("Network Error",
-					"An error was encountered retrieving Participation History details, please try again later");
+					"An error was encountered retrieving Participation History details, please try again later", "OK", null);
 				// After GoBack the code still hides progress and sets HasLoaded.
 				_navigateToScreen.GoBack();
 			}

@@ -90,7 +90,7 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.ParticipationHistory
 				EventDate = $"Date: {eventDate.ToString("dd MMM yyyy")}";
 				EventExpiresDate = $"Expired: {Utilities.RandomDateTime().ToString("dd MMM yyyy")}";
 				Details = $"Reason: {Utilities.RandomWords(5, 30)}";
-				Addendum = Utilities.GenerateHtml(includeHeading: true);
+				Addendum = Utilities.GenerateHtml();
 				ImageSource = Utilities.RandomResourceImage();
 			}
 		}

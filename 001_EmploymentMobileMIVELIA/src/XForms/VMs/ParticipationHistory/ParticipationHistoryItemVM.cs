@@ -1,5 +1,4 @@
 using Employment.Mobile.MIVELIA.Portable.Models.Compliance;
-using Employment.Mobile.MIVELIA.Portable.Models.DTO.Request.ComplianceRequest;
 using Employment.Mobile.MIVELIA.Portable.Services.Interface;
 using Employment.Mobile.Base.Portable.Helpers;
 using Employment.Mobile.Base.Portable.IoC;
@@ -8,7 +7,6 @@ using System.Threading.Tasks;
 using Xamarin.Forms;
 using Constants = Employment.Mobile.SystemPortable.Constants;
 using System;
-using Employment.Mobile.Base.Portable.Models.Session;
 using Employment.Mobile.Base.Portable;
 using Newtonsoft.Json;
 using Employment.Mobile.SystemPortable.Extensions;

@@ -4,7 +4,6 @@ using Employment.Mobile.Base.Portable;
 using Employment.Mobile.Base.Portable.Helpers;
 using Employment.Mobile.Base.Portable.IoC;
 using Employment.Mobile.SystemPortable;
-using Employment.Mobile.SystemPortable.Logging;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -136,7 +135,7 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.ProviderSearch
         {
             _messageService.ShowProgress("Loading display");
 
-            var codes = await _adwService.GetAdwCodes("SFC", onUnknownThrow: true, swallowException: true);
+            var codes = await _adwService.GetAdwCodes("SFC");
             ProviderTypes = new ObservableCollection<AdwCode>(codes ?? new List<AdwCode>());
             // The "All provider types" entry has an empty code, meaning no type filter. It is only
             // added when real types loaded, so a failed lookup leaves the list empty.
@@ -145,7 +144,7 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.ProviderSearch
 
             SelectedProviderType = ProviderTypes.FirstOrDefault();
             
-            var codes2 = await _adwService.GetAdwCodes("PDK", onUnknownThrow: true, swallowException: true);
+            var codes2 = await _adwService.GetAdwCodes("PDK");
             // Radius codes are sorted numerically, as in activity search. A non-numeric code
             // throws.
             var myCodes = codes2?.OrderBy(r => Convert.ToInt32(r.Code)).ToList() ?? new System.Collections.Generic.List<AdwCode>();

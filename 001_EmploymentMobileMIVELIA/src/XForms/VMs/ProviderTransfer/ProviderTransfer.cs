@@ -156,7 +156,7 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.ProviderTransfer
 
             await _authenticationService.OnCreate();
 
-            _messageService.ShowProgress();
+            _messageService.ShowProgress("Loading");
 
             ParticipantInitiatedTransferLimit transfers = await _jobSeekerService.GetParticipantInitiatedTransferLimit();
 
@@ -193,7 +193,7 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.ProviderTransfer
         {
             _trackService.TrackEvent("Provider search clicked", new Dictionary<string, string>() { { "screen", "TransferSummary" } });
 
-            _messageService.ShowProgress();
+            _messageService.ShowProgress("Loading");
 
             var providers = await _jobSeekerService.GetDESProviderTransferList();
 
@@ -329,7 +329,7 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.ProviderTransfer
                 ProviderName = "The Salvation Army Employment Plus";
                 State = Utilities.GenerateWords(1);
                 Location = Utilities.GenerateAddress();
-                Service = randomContractSites.RandomEntryFromList();
+                Service = Utilities.RandomEntryFromList(randomContractSites);
                 TransfersRemaining = Utilities.GenerateNumbers(1);
             }
         }
@@ -341,7 +341,7 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.ProviderTransfer
         {
             await _authenticationService.OnCreate();
 
-            _messageService.ShowProgress();
+            _messageService.ShowProgress("Loading");
 
             ParticipantInitiatedTransferLimit transfers = await _jobSeekerService.GetParticipantInitiatedTransferLimit();
 
@@ -380,7 +380,7 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.ProviderTransfer
         /// </summary>
         public async Task TransferToProvider()
         {
-            _messageService.ShowProgress();
+            _messageService.ShowProgress("Loading");
 
             var isTransferToProviderSuccessful = await _jobSeekerService.DESProviderTransferTo(ProviderContract);
 

@@ -3,7 +3,6 @@ using Employment.Mobile.MIVELIA.Portable.Models;
 using Employment.Mobile.MIVELIA.Portable.Models.Forms;
 using Employment.Mobile.MIVELIA.Portable.Models.JobSeeker;
 using Employment.Mobile.MIVELIA.XForms.Services.Interface;
-using Employment.Mobile.MIVELIA.XForms.Views.Documents;
 using Employment.Mobile.MIVELIA.XForms.Views.Resumes;
 using Employment.Mobile.Base.Portable;
 using Employment.Mobile.Base.Portable.Helpers;
@@ -363,7 +362,7 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.Resumes
 
                         // The bytes are kept before the size check. If the file is too large, the
                         // caller clears FilePath, and that blocks submit.
-                        if (!_fileService.CheckDocumentForSize(filePath: filePath, sizeLimit: maxFileSize))
+                        if (!_fileService.CheckDocumentForSize(filePath: filePath, fileSize: maxFileSize))
                         {
                             retVal = $"The document size exceeds {(DocumentType == JobSeekerDocumentType.Resume ? "2MB" : "1MB")}.";
                         }

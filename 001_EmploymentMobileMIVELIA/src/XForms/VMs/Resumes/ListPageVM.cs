@@ -1,7 +1,6 @@
 using Employment.Mobile.MIVELIA.Portable;
 using Employment.Mobile.MIVELIA.Portable.Models.JobSeeker;
 using Employment.Mobile.MIVELIA.XForms.Services.Interface;
-using Employment.Mobile.MIVELIA.XForms.Views.Documents;
 using Employment.Mobile.Base.Portable;
 using Employment.Mobile.Base.Portable.Helpers;
 using Employment.Mobile.Base.Portable.Services;
@@ -272,7 +271,7 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.Resumes
 
                     //Clears any old resume files in the cache
                     IEnumerable<string> foundFiles = Resumes.Select(dataItem => GetTemporaryDocumentFileName(dataItem?.Model));
-                    IReadOnlyList<string> deletedFiles = _fileService.DeleteWithExclusions(fileMask: $"{fileNameResumePrefix}*", exclusions: foundFiles.ToList());
+                    IReadOnlyList<string> deletedFiles = _fileService.DeleteWithExclusions(fileNamePattern: $"{fileNameResumePrefix}*", exclusions: foundFiles.ToList());
                     if(deletedFiles.Any())
                     {
                         foreach (var file in deletedFiles)
@@ -283,7 +282,7 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.Resumes
 
                     //Clears any old cover letter files in the cache
                     IEnumerable<string> foundCoverletters = CoverLetters.Select(dataItem => GetTemporaryDocumentFileName(dataItem?.Model));
-                    deletedFiles = _fileService.DeleteWithExclusions(fileMask: $"{fileNameCoverLetterPrefix}*", exclusions: foundCoverletters.ToList());
+                    deletedFiles = _fileService.DeleteWithExclusions(fileNamePattern: $"{fileNameCoverLetterPrefix}*", exclusions: foundCoverletters.ToList());
                     if (deletedFiles.Any())
                     {
                         foreach (var file in deletedFiles)

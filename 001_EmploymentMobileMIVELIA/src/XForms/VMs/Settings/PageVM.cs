@@ -3,7 +3,6 @@ using Employment.Mobile.MIVELIA.Portable.Models;
 using Employment.Mobile.MIVELIA.Portable.Models.JobSeeker;
 using Employment.Mobile.MIVELIA.XForms.Models;
 using Employment.Mobile.Base.Portable;
-using Employment.Mobile.Base.Portable.Exceptions;
 using Employment.Mobile.Base.Portable.Helpers;
 using Employment.Mobile.Base.Portable.Interface.OIDC;
 using Employment.Mobile.Base.Portable.IoC;
@@ -565,15 +564,15 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.Settings
             var message = string.Empty;
             switch (result)
             {
-                case StartupDataDownloadState.Success:
-                // ApiFailure is reported to the user the same as Success.
-                case StartupDataDownloadState.ApiFailure:
+                case StartupDataDownloadState.DownloadedAndVerified:
+                // Downloaded (without a new verification) is reported to the user the same.
+                case StartupDataDownloadState.Downloaded:
                     message = "Data has been cleared and refreshed, please check if News articles are present and Job searches or Provider searches are working now.";
                     break;
-                case StartupDataDownloadState.Failure:
+                case StartupDataDownloadState.FailedAppVerification:
                     message = "Data has been cleared but something went wrong, can you please close and restart the app or try the website at https://jobsearch.gov.au for now.";
                     break;
-                case StartupDataDownloadState.Unavailable:
+                case StartupDataDownloadState.ListeningForNetworkStateChange:
                     message = "Data has been cleared, could you please change between WiFi or your mobile internet to trigger a network change then check if News articles are present and Job searches or Provider searches are working now.";
                     break;
             }

@@ -160,7 +160,7 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.ToDo
                 Title = $"{Utilities.RandomWords(1, 4)}";
                 IsInContrainedView = Utilities.RandomBool();
                 ActionTitle = $"To {Utilities.RandomWords(2, 4)}";
-                Time = Utilities.RandomDateTime().PrettyPrintDateTime();
+                Time = DateTimeHelper.PrettyPrintDateTime(Utilities.RandomDateTime(), "dd MMM yyyy hh:mm tt");
 
             }
         }

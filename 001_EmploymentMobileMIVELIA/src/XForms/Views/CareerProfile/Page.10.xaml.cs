@@ -41,9 +41,9 @@ namespace Employment.Mobile.MIVELIA.XForms.Views.CareerProfile
 					HorizontalOptions = LayoutOptions.End,
 					VerticalOptions = LayoutOptions.Center
 				};
-				// Binds to this page rather than the row, because each row's BindingContext is the
-				// list item; the command lives on the page.
-				deleteButton.SetBinding(Button.CommandProperty, new Binding("DeleteCareerProfileItem", source: this));
+				// Binds to the page's view model (thisPage) rather than the row, because each row's
+				// BindingContext is the list item; the command lives on the page's view model.
+				deleteButton.SetBinding(Button.CommandProperty, new Binding("DeleteCareerProfileItem", source: thisPage));
 				// "." passes the whole bound item, so the command receives the entry to delete.
 				deleteButton.SetBinding(Button.CommandParameterProperty, new Binding("."));
 				AutomationProperties.SetIsInAccessibleTree(deleteButton, true);

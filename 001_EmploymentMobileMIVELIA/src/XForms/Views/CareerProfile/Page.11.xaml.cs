@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 
+using Employment.Mobile.MIVELIA.XForms.Helpers;
+using Employment.Mobile.MIVELIA.XForms.VMs.CareerProfile;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -34,18 +36,18 @@ namespace Employment.Mobile.MIVELIA.XForms.Views.CareerProfile
                                       // is absent, while the "as Style" cast yields null for a
                                       // non-Style entry and the label stays unstyled.
                                       Style = Resources["listViewCellTitle"] as Style
-                                }.Bind(Label.TextProperty, nameof(SummaryViewModel.Type)),
+                                }.Bind(Label.TextProperty, nameof(EducationHistoryVM.Type)),
                                 new Label
                                 {
 
                                     Style = Resources["listViewCellSubTitle"] as Style
-                                }.Bind(Label.TextProperty, nameof(SummaryViewModel.Title)),
+                                }.Bind(Label.TextProperty, nameof(EducationHistoryVM.Title)),
 
                                 new Label
                                 {
 
                                       StyleClass = new List<string> { "listViewCellDescription" }
-                                }.Bind(Label.TextProperty, nameof(SummaryViewModel.Year))
+                                }.Bind(Label.TextProperty, nameof(EducationHistoryVM.Year))
                     }
                 }
             };
@@ -74,17 +76,17 @@ namespace Employment.Mobile.MIVELIA.XForms.Views.CareerProfile
                         {
 
                                       Style = Resources["listViewCellTitle"] as Style
-                        }.Bind(Label.TextProperty, nameof(SummaryViewModel.Title)),
+                        }.Bind(Label.TextProperty, nameof(WorkHistoryVM.Title)),
                         new Label
                         {
 
                                     Style = Resources["listViewCellSubTitle"] as Style
-                        }.Bind(Label.TextProperty, nameof(SummaryViewModel.EmployerName)),
+                        }.Bind(Label.TextProperty, nameof(WorkHistoryVM.EmployerName)),
                         new Label
                         {
 
                                       StyleClass = new List<string> { "listViewCellDescription" }
-                        }.Bind(Label.TextProperty, nameof(SummaryViewModel.Period))
+                        }.Bind(Label.TextProperty, nameof(WorkHistoryVM.Period))
                     }
                 }
             };

@@ -4,7 +4,6 @@ using Xamarin.Forms;
 using Rg.Plugins.Popup.Services;
 using Employment.Mobile.MIVELIA.XForms.Views.Common;
 using Employment.Mobile.MIVELIA.XForms.VMs.CareerProfile;
-using Employment.Mobile.MIVELIA.XForms.Popups.Common;
 
 namespace Employment.Mobile.MIVELIA.XForms.Views.CareerProfile
 {
@@ -64,10 +63,10 @@ namespace Employment.Mobile.MIVELIA.XForms.Views.CareerProfile
 				deleteButton.WidthRequest = 30d;
 				deleteButton.HeightRequest = 30d;
 				deleteButton.HorizontalOptions = LayoutOptions.End;
-				// The command is looked up on the enclosing Page, not on the row's item, because
-				// the item's binding context holds only entry data; the trash button therefore
-				// needs an ancestor binding to reach the page's DeleteCareerProfileItem.
-				deleteButton.SetBinding(Button.CommandProperty, new Binding("DeleteCareerProfileItem", source: new RelativeBindingSource(RelativeBindingSourceMode.FindAncestor, typeof(Page))));
+				// The command is looked up on the enclosing Page's view model, not on the row's
+				// item, because the item's binding context holds only entry data; the trash button
+				// therefore needs an ancestor binding to reach DeleteCareerProfileItem.
+				deleteButton.SetBinding(Button.CommandProperty, new Binding("DeleteCareerProfileItem", source: new RelativeBindingSource(RelativeBindingSourceMode.FindAncestorBindingContext, typeof(Page))));
 				// "." passes the whole bound entry as the parameter, so the page's command
 				// receives the exact item to delete.
 				deleteButton.SetBinding(Button.CommandParameterProperty, new Binding("."));

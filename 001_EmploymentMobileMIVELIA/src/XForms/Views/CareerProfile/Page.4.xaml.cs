@@ -8,6 +8,8 @@ namespace Employment.Mobile.MIVELIA.XForms.Views.CareerProfile
     {
         private sealed partial class ace
         {
+            internal object[] parentValues;
+
             internal object LoadDataTemplate()
             {
                 var rootLayout = new StackLayout

@@ -10,6 +10,8 @@ namespace Employment.Mobile.MIVELIA.XForms.Views.CareerProfile
     {
         private sealed partial class SkillItemTemplate
         {
+            internal object[] parentValues;
+
             /// <summary>
             /// Builds one skill row per call. Every lookup below throws KeyNotFoundException if a
             /// resource key is missing from both the parent elements and the application.

@@ -3,7 +3,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Employment.Mobile.MIVELIA.XForms.Views.Common;
 using Employment.Mobile.MIVELIA.XForms.VMs.CareerProfile;
-using Employment.Web.Mobile.ContentItems;
 
 namespace Employment.Mobile.MIVELIA.XForms.Views.CareerProfile
 {
@@ -13,6 +12,7 @@ namespace Employment.Mobile.MIVELIA.XForms.Views.CareerProfile
         public Page()
         {
             InitializeComponent ();
+            InitializeLayout ();
         }
 
         private View CreateCareerProfileItemView()
@@ -49,9 +49,9 @@ namespace Employment.Mobile.MIVELIA.XForms.Views.CareerProfile
                 HorizontalOptions = LayoutOptions.End,
                 VerticalOptions = LayoutOptions.Center
             };
-            // The command binds to this page, not the item, so every row shares the page's
-            // command; the item itself is passed as the parameter below.
-            deleteButton.SetBinding (Button.CommandProperty, new Binding ("DeleteCareerProfileItem", source: this));
+            // The command binds to the page's view model (thisPage), not the item, so every row
+            // shares the page's command; the item itself is passed as the parameter below.
+            deleteButton.SetBinding (Button.CommandProperty, new Binding ("DeleteCareerProfileItem", source: thisPage));
             // "." binds to the row's whole binding context, so the command receives the item to
             // delete.
             deleteButton.SetBinding (Button.CommandParameterProperty, new Binding ("."));

@@ -17,7 +17,7 @@ namespace Employment.Mobile.MIVELIA.XForms.Views.CareerProfile
 
 				var stackLayout = new StackLayout ();
 				stackLayout.SetValue (StackLayout.OrientationProperty, StackOrientation.Horizontal);
-				stackLayout.SetValue (Layout.PaddingProperty, new Thickness (5.0));
+				stackLayout.SetValue (Xamarin.Forms.Layout.PaddingProperty, new Thickness (5.0));
 
 				var labelsStackLayout = new StackLayout ();
 				labelsStackLayout.SetValue (StackLayout.OrientationProperty, StackOrientation.Vertical);

@@ -13,11 +13,17 @@ namespace Employment.Mobile.MIVELIA.XForms.Views.CareerProfile
 
     public partial class Page : BaseContentPage
     {
+        private Button Info;
+        private Button Action;
+        private StackLayout Popup;
+
         /// <summary>
-        /// Builds the tab bar, header, overlapping tab sections, action button and popup in code;
-        /// StaticResource lookups need the dictionaries added first.
+        /// Builds the tab bar, header, overlapping tab sections, action button and popup in code,
+        /// after InitializeComponent has loaded Page.xaml (the view model thisPage and the
+        /// occupation group header template); StaticResource lookups need the dictionaries added
+        /// first.
         /// </summary>
-        private void InitializeComponent()
+        private void InitializeLayout()
         {
             var assembly = typeof(Page).GetTypeInfo().Assembly;
 
@@ -78,11 +84,7 @@ namespace Employment.Mobile.MIVELIA.XForms.Views.CareerProfile
                 };
             }
 
-            var viewModel = new PageVM();
-            thisPage = viewModel;
-
             Title = "Career Profile";
-            BindingContext = viewModel;
 
             Resources.Add(StyleSheet.FromResource("Assets/styles.css", assembly));
             Resources.Add(LoadDictionary("colors.xaml"));
@@ -249,8 +251,8 @@ namespace Employment.Mobile.MIVELIA.XForms.Views.CareerProfile
                 VerticalOptions = LayoutOptions.FillAndExpand,
                 SelectionMode = SelectionMode.None,
                 EmptyView = CreateEmptyLabel("You have not added any occupations."),
-                GroupHeaderTemplate = new DataTemplate(LoadOccupationGroupHeaderTemplate),
-                ItemTemplate = new DataTemplate(LoadOccupationTemplate)
+                GroupHeaderTemplate = (DataTemplate)Resources["GroupHeaderTemplate"],
+                ItemTemplate = CreateCareerProfileItemTemplate()
             };
             occupationList.SetBinding(ItemsView.ItemsSourceProperty, "OccupationGroups");
             occupationList.SetBinding(IsVisibleProperty, "HasOccupations");
@@ -330,7 +332,7 @@ namespace Employment.Mobile.MIVELIA.XForms.Views.CareerProfile
                 RowHeight = ByPlatform(85, 75),
                 HorizontalOptions = LayoutOptions.FillAndExpand,
                 VerticalOptions = LayoutOptions.FillAndExpand,
-                ItemTemplate = new DataTemplate(LoadAvailableEducationHistoryTemplate)
+                ItemTemplate = EducationTemplate
             };
             availableEducationList.SetBinding(ListView.ItemsSourceProperty, "AvailableEducationHistory");
             availableEducationList.SetBinding(IsVisibleProperty, "IsAvailableEducationHistoryVisible");
@@ -343,7 +345,7 @@ namespace Employment.Mobile.MIVELIA.XForms.Views.CareerProfile
                 RowHeight = ByPlatform(85, 75),
                 HorizontalOptions = LayoutOptions.FillAndExpand,
                 VerticalOptions = LayoutOptions.FillAndExpand,
-                ItemTemplate = new DataTemplate(LoadAvailableWorkHistoryTemplate)
+                ItemTemplate = ExperienceTemplate
             };
             availableWorkList.SetBinding(ListView.ItemsSourceProperty, "AvailableWorkHistory");
             availableWorkList.SetBinding(IsVisibleProperty, "IsAvailableWorkHistoryVisible");
@@ -370,6 +372,31 @@ namespace Employment.Mobile.MIVELIA.XForms.Views.CareerProfile
             root.Children.Add(footer);
 
             Content = root;
+        }
+
+        private object LoadEducationHistoryTemplate() => new EducationHistoryItemTemplate().LoadDataTemplate();
+
+        private object LoadWorkHistoryTemplate() => new ace { parentValues = new object[] { this } }.LoadDataTemplate();
+
+        private object LoadLicenceTemplate() => new acf { parentValues = new object[] { this } }.LoadDataTemplate();
+
+        private object LoadSkillTemplate() => new SkillItemTemplate { parentValues = new object[] { this } }.LoadDataTemplate();
+
+        private object LoadLocationTemplate() => CreateCareerProfileItemView();
+
+        /// <summary>
+        /// A row picked in the provider-history popup opens for adding; the selection is cleared
+        /// so the same row can be picked again.
+        /// </summary>
+        private void Handle_AvailableItemSelected(object sender, SelectedItemChangedEventArgs e)
+        {
+            if (e.SelectedItem == null)
+            {
+                return;
+            }
+
+            thisPage.AddAvailableHistory(e.SelectedItem);
+            ((ListView)sender).SelectedItem = null;
         }
     }
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Threading.Tasks;
 using Employment.Mobile.MIVELIA.XForms.VMs;
-using Employment.Mobile.Base.Portable.CustomWebView;
 using Employment.Mobile.Base.Portable;
 using Employment.Mobile.Base.Portable.IoC;
 using Serilog;

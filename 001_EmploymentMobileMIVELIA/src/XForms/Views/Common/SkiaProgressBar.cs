@@ -6,7 +6,6 @@ using Serilog;
 using SkiaSharp;
 using SkiaSharp.Views.Forms;
 using Xamarin.Forms;
-using static System.Math;
 
 namespace Employment.Mobile.MIVELIA.XForms.Views.Common
 {

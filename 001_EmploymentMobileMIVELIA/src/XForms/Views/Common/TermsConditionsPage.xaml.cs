@@ -1,5 +1,4 @@
 using Employment.Mobile.MIVELIA.XForms.VMs.Common;
-using Employment.Mobile.Base.XForms.Views;
 using Xamarin.Forms.Xaml;
 
 namespace Employment.Mobile.MIVELIA.XForms.Views.Common

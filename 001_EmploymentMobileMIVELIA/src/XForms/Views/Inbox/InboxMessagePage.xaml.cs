@@ -2,7 +2,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Employment.Mobile.MIVELIA.XForms;
 using Employment.Mobile.MIVELIA.XForms.VMs;
-using Employment.Mobile.MIVELIA.XForms.Enumerations;
 using Employment.Mobile.MIVELIA.XForms.VMs.Inbox;
 using Employment.Mobile.MIVELIA.XForms.Views.Common;
 

@@ -5,11 +5,6 @@ using Xamarin.Forms.Xaml;
 using Employment.Mobile.MIVELIA.XForms.VMs.JobSearchEffort;
 using Employment.Mobile.MIVELIA.XForms.Behaviors;
 using SkiaSharp.Views.Forms;
-using Employment.Mobile.MIVELIA.Portable.Core.Images;
-using Employment.Mobile.MIVELIA.Portable.Core.VMs.MessageBoxes;
-using Employment.Mobile.MIVELIA.Portable.Core.Confirm;
-using Employment.Mobile.MIVELIA.XForms.VCs;
-using Employment.Mobile.Base.XForms;
 
 namespace Employment.Mobile.MIVELIA.XForms.Views.JobSearchEffort
 {

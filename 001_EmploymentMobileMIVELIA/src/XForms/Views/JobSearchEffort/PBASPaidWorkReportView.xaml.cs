@@ -1,14 +1,9 @@
-using Employment.Mobile.MIVELIA.Portable.JobSearchEffort.ViewModels;
 using Employment.Mobile.MIVELIA.XForms.Behaviors;
 using Employment.Mobile.MIVELIA.XForms.Converters;
 using Employment.Mobile.MIVELIA.XForms.Effects;
 using Employment.Mobile.MIVELIA.XForms.Extensions;
-using Employment.Mobile.MIVELIA.XForms.Utilities.Contracts;
-using Employment.Mobile.MIVELIA.XForms.Utilities.Implementations.Dialog;
 using Employment.Mobile.MIVELIA.XForms.Validators.Implementations;
 using Employment.Mobile.MIVELIA.XForms.VMs.JobSearchEffort;
-using Employment.Mobile.Base.XForms.Controls;
-using Employment.Web.Mobile.Platform.MIVELIA.Portable.JobSearchEffort;
 using Microsoft.AppCenter.Analytics;
 using System;
 using System.Reflection;
@@ -276,7 +271,7 @@ namespace Employment.Mobile.MIVELIA.XForms.Views.JobSearchEffort
 
             headerView.Content = headerGrid;
             paidWorkReports.Header = headerView;
-            paidWorkReports.ItemTemplate = new DataTemplate(LoadPaidWorkReportTemplate);
+            paidWorkReports.ItemTemplate = CreatePaidWorkItemTemplate();
             formLayout.Children.Add(paidWorkReports);
 
             var addEmployerButton = new Button

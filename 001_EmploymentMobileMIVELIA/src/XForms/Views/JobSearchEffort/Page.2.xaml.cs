@@ -12,15 +12,9 @@ using Xamarin.Forms.Xaml;
 
 namespace Employment.Mobile.MIVELIA.XForms.Views.JobSearchEffort
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class Page : Employment.Mobile.MIVELIA.XForms.Views.Common.BaseContentPage
     {
         private PageVM thisPage;
-
-        public Page()
-        {
-            InitializeComponent();
-        }
 
         /// <summary>
         /// Builds the whole tree in code with PageVM as BindingContext. Colour and font resources

@@ -8,9 +8,6 @@ namespace Employment.Mobile.MIVELIA.XForms.Views.JobSearchEffort
     [XamlFilePath("XForms/Views/JobSearchEffort/Page.xaml")]
     public partial class Page : Employment.Mobile.MIVELIA.XForms.Views.Common.BaseContentPage
     {
-		
-		[GeneratedCode("Xamarin.Forms.Build.Tasks.XamlG", "2.0.0.0")]
-		private PageVM thisPage;
 
         private void __InitComponentRuntime ()
         {

@@ -1,11 +1,6 @@
-using Employment.Mobile.MIVELIA.Shared;
-using Employment.Mobile.MIVELIA.Shared.Model.Jobs;
-using Employment.Mobile.MIVELIA.Shared.Services.JobAlert;
-using Employment.Mobile.MIVELIA.Shared.Services.JobSearch;
 using Employment.Mobile.MIVELIA.XForms.Helpers;
 using Employment.Mobile.MIVELIA.XForms.Views.Common;
 using Xamarin.Forms;
-using EM_Location = Employment.Mobile.MIVELIA.XForms.Models.Location;
 
 namespace Employment.Mobile.MIVELIA.XForms.Views.Jobs
 {

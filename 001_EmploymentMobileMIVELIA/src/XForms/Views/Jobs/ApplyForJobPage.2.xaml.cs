@@ -1,8 +1,5 @@
 using System;
 using System.Reflection;
-using Employment.Mobile.MIVELIA.Shared;
-using Employment.Mobile.MIVELIA.Shared.Model.Jobs;
-using Employment.Mobile.MIVELIA.Shared.Services.JobSearch;
 using Employment.Mobile.MIVELIA.XForms.Converters;
 using Employment.Mobile.MIVELIA.XForms.Helpers;
 using Employment.Mobile.MIVELIA.XForms.VMs.Jobs;
@@ -17,12 +14,6 @@ namespace Employment.Mobile.MIVELIA.XForms.Views.Jobs
     [Xamarin.Forms.Xaml.XamlFilePath("XForms/Views/Jobs/ApplyForJobPage.xaml")]
     public partial class ApplyForJobPage : BaseContentPage
     {
-        // ApplyForJobPage
-        public ApplyForJobPage()
-        {
-            InitializeComponent();
-        }
-
         /// <summary>
         /// Builds the page in code. Order matters: resources and FieldLabelStyle must be added
         /// before any row helper runs, and the templates before the selector holding them.
@@ -51,19 +42,13 @@ namespace Employment.Mobile.MIVELIA.XForms.Views.Jobs
             fieldLabelStyle.Setters.Add(new Setter { Property = View.VerticalOptionsProperty, Value = LayoutOptions.Center });
             Resources.Add("FieldLabelStyle", fieldLabelStyle);
 
-            var questionTextTemplate = new DataTemplate();
-            var questionTextLoader = new QuestionTextTemplateLoader { parentValues = new object[] { questionTextTemplate, this }, root = this };
-            ((IDataTemplate)questionTextTemplate).LoadTemplate = questionTextLoader.LoadDataTemplate;
+            var questionTextTemplate = CreateQuestionTextTemplate();
             Resources.Add("questionTextContentView", questionTextTemplate);
 
-            var questionYesNoTemplate = new DataTemplate();
-            var questionYesNoLoader = new QuestionYesNoTemplateLoader { parentValues = new object[] { questionYesNoTemplate, this }, root = this };
-            ((IDataTemplate)questionYesNoTemplate).LoadTemplate = questionYesNoLoader.LoadDataTemplate;
+            var questionYesNoTemplate = CreateQuestionYesNoTemplate();
             Resources.Add("questionYesNoContentView", questionYesNoTemplate);
 
-            var questionSelectChoiceTemplate = new DataTemplate();
-            var questionSelectChoiceLoader = new QuestionSelectChoiceTemplateLoader { parentValues = new object[] { questionSelectChoiceTemplate, this }, root = this };
-            ((IDataTemplate)questionSelectChoiceTemplate).LoadTemplate = questionSelectChoiceLoader.LoadDataTemplate;
+            var questionSelectChoiceTemplate = CreateQuestionSelectChoiceTemplate();
             Resources.Add("questionSelectChoiceContentView", questionSelectChoiceTemplate);
 
             var applyForJobDataTemplateSelector = new ApplyForJobDataTemplateSelector

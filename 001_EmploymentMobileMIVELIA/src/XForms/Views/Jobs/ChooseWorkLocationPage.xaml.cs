@@ -1,5 +1,3 @@
-using Employment.Mobile.MIVELIA.Base.XForms.Adapters;
-using Employment.Mobile.MIVELIA.Shared.Model.Jobs;
 using Employment.Mobile.MIVELIA.XForms.Views.Common;
 using Xamarin.Forms;
 

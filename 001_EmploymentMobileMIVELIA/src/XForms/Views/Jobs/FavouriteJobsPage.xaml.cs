@@ -1,4 +1,3 @@
-using Employment.Mobile.MIVELIA.Shared.Services.JobSearch;
 using Xamarin.Forms;
 
 namespace Employment.Mobile.MIVELIA.XForms.Views.Jobs

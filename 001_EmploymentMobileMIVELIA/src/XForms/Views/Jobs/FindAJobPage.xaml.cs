@@ -1,7 +1,4 @@
-using Employment.Mobile.MIVELIA.Shared;
-using Employment.Mobile.MIVELIA.Shared.Services.JobSearch;
 using Xamarin.Forms;
-using EM_Location = Employment.Mobile.MIVELIA.XForms.Models.Location;
 
 namespace Employment.Mobile.MIVELIA.XForms.Views.Jobs
 {

@@ -1,7 +1,3 @@
-using Employment.Mobile.MIVELIA.Base.XForms.Adapters;
-using Employment.Mobile.MIVELIA.Shared;
-using Employment.Mobile.MIVELIA.Shared.Model.Jobs;
-using Employment.Mobile.MIVELIA.Shared.Services.JobSearch;
 using Employment.Mobile.MIVELIA.XForms.Helpers;
 using Employment.Mobile.MIVELIA.XForms.Views.Common;
 using Xamarin.Forms;

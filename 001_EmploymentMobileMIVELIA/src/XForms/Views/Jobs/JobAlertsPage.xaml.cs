@@ -1,6 +1,3 @@
-using Employment.Mobile.MIVELIA.Shared;
-using Employment.Mobile.MIVELIA.Shared.Services.JobAlert;
-using Employment.Mobile.MIVELIA.Shared.Services.JobSearch;
 using Employment.Mobile.MIVELIA.XForms.Views.Common;
 using Xamarin.Forms;
 

@@ -1,9 +1,9 @@
 using System;
-using System.Diagnostics;
 using dotMorten.Xamarin.Forms;
 using Employment.Mobile.MIVELIA.XForms.Converters;
 using Employment.Mobile.MIVELIA.XForms.Views.Common;
 using Employment.Mobile.MIVELIA.XForms.VMs.Jobs;
+using Employment.Mobile.MIVELIA.XForms.VMs.JobSeekerDashboard;
 using Xamarin.Forms;
 using Xamarin.Forms.StyleSheets;
 using Xamarin.Forms.Xaml;
@@ -12,6 +12,9 @@ namespace Employment.Mobile.MIVELIA.XForms.Views.Jobs
 {
 	public partial class JobSearchAdvancedPage : BaseContentPage
 	{
+		private AutoSuggestBox asbJobKeywords;
+		private Button btnJobSearch;
+
 		[System.CodeDom.Compiler.GeneratedCodeAttribute("Xamarin.Forms.Build.Tasks.XamlG", "2.0.0.0")]
 		private void InitializeComponent()
 		{

@@ -1,17 +1,28 @@
 using System;
 using Employment.Mobile.MIVELIA.XForms.Views.Common;
 using Employment.Mobile.MIVELIA.XForms.VMs.Jobs;
+using Employment.Mobile.MIVELIA.XForms.VMs.JobSeekerDashboard;
 using dotMorten.Xamarin.Forms;
 using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
 
 namespace Employment.Mobile.MIVELIA.XForms.Views.Jobs
 {
+    /// <summary>
+    /// This page allows users to perform a job search by keyword.
+    /// </summary>
+    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class JobSearchAdvancedPage : BaseContentPage
     {
         public JobSearchAdvancedVM VM => BindingContext as JobSearchAdvancedVM;
 
+        /// <summary>
+        /// Builds the layout (InitializeComponent, in code); named elements are only usable after
+        /// this call.
+        /// </summary>
         public JobSearchAdvancedPage()
         {
+            // Must run before any code touches the named controls.
             InitializeComponent();
         }
 

@@ -1,5 +1,3 @@
-using Employment.Mobile.MIVELIA.Shared.Model.Jobs;
-using Employment.Mobile.MIVELIA.Shared.Services.JobSearch;
 using Employment.Mobile.MIVELIA.XForms.Views.Common;
 using Xamarin.Forms;
 

@@ -1,4 +1,3 @@
-using Employment.Mobile.MIVELIA.Base.Portable.Session;
 using Employment.Mobile.MIVELIA.XForms.Views.Common;
 using Xamarin.Forms;
 

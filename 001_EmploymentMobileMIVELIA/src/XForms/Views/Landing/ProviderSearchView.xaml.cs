@@ -4,7 +4,6 @@ using Xamarin.Essentials;
 using Xamarin.Forms;
 using Employment.Mobile.MIVELIA.XForms.VMs.Landing;
 using System.Collections.Generic;
-using Employment.Mobile.Base.XForms.Controls;
 
 namespace Employment.Mobile.MIVELIA.XForms.Views.Landing
 {

@@ -1,6 +1,5 @@
 using Employment.Mobile.MIVELIA.XForms.VMs.ToDo;
 using Employment.Mobile.MIVELIA.XForms.Views.Common;
-using Employment.Mobile.Base.XForms.MVVM;
 
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -30,6 +30,26 @@ namespace Employment.Mobile.Base.Portable.Helpers
         }
 
         /// <summary>
+        /// Counts the words of a text split at separator, a word longer than longWordLength
+        /// counting once for each longWordLength characters (so long words fill a line as several
+        /// would). Null or empty text has 0 words.
+        /// </summary>
+        public static int WordCount(this string text, string separator, int longWordLength)
+        {
+            if (string.IsNullOrEmpty(text))
+            {
+                return 0;
+            }
+
+            int count = 0;
+            foreach (var word in text.Split(new[] { separator }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                count += longWordLength > 0 ? (word.Length + longWordLength - 1) / longWordLength : 1;
+            }
+            return count;
+        }
+
+        /// <summary>
         /// True when the job seeker takes part in a digital service: any type but Undefined and
         /// None (not online servicing).
         /// </summary>

@@ -142,7 +142,7 @@ namespace Employment.Mobile.Base.Portable.Helpers
 		/// <returns>The ceiling.</returns>
 		/// <param name="number">Number.</param>
 		/// <param name="ceiling">Ceiling.</param>
-		public static int Ceiling(int number, int ceiling = 10)
+		public static int Ceiling(this int number, int ceiling = 10)
 		{
 			// Integer ceiling division. For example, 25 items in pages of 10 gives (25 + 9) / 10 =
 			// 3, and 0 gives 0. A ceiling of 0 throws DivideByZeroException, and a number near
@@ -177,7 +177,7 @@ namespace Employment.Mobile.Base.Portable.Helpers
 		/// </summary>
 		/// <returns>The html to phone number links.</returns>
 		/// <param name="html">Html.</param>
-		public static string ConvertHtmlToPhoneNumberLinks(string html)
+		public static string ConvertHtmlToPhoneNumberLinks(this string html)
 		{
 			if (!string.IsNullOrEmpty(html))
 			{
@@ -304,7 +304,7 @@ namespace Employment.Mobile.Base.Portable.Helpers
 
 		#region Value Checking
 
-		public static bool IsNumber(string possibleNumber)
+		public static bool IsNumber(this string possibleNumber)
 		{
 			// Uses the current culture, so decimal and group separators depend on the device
 			// locale. This also applies to IsDecimal, IsLong and IsInt.
@@ -326,7 +326,7 @@ namespace Employment.Mobile.Base.Portable.Helpers
 			return int.TryParse(possibleNumber, out _);
 		}
 
-		public static bool IsHex(string possibleHex)
+		public static bool IsHex(this string possibleHex)
 		{
 			// Accepts at most eight hex digits without a "0x" prefix, because the value must fit
 			// in an int.
@@ -631,7 +631,7 @@ namespace Employment.Mobile.Base.Portable.Helpers
 		}
 
 
-		public static string RemoveNonAlphanumeric(string str)
+		public static string RemoveNonAlphanumeric(this string str)
 		{
 			if (string.IsNullOrEmpty(str))
 			{

@@ -9,6 +9,9 @@ namespace Employment.Mobile.Base.Portable.Models
 
         ServiceLevel,
         CorrelationId,
-        CorrelationType
+        CorrelationType,
+        JobSeekerType,
+        DigitalServiceInfo,
+        UserRole
     }
 }

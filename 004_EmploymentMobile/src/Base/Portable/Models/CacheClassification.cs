@@ -43,6 +43,7 @@ namespace Employment.Mobile.Base.Portable.Models
         Unclassified,
         UseCheckDataClearance,
         UserData,
-        ViewModel
+        ViewModel,
+        JobSeekerEffortAndHistory
     }
 }

@@ -14,7 +14,9 @@ namespace Employment.Mobile.Base.Portable.Models
         {
             Success = 1,
             PartialSuccess = 2,
-            Failed = 3
+            Failed = 3,
+            // Name the Forms code uses for a result that succeeded with warnings
+            Warn = PartialSuccess
         }
     }
 }
