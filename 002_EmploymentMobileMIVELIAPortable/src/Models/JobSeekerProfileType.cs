@@ -7,11 +7,6 @@ namespace Employment.Mobile.MIVELIA.Portable.Models
     {
         None,
         Private,
-        Public,
-        // Names the Forms code uses: a registered (JSR) job seeker is Private, a public (JSP) one Public
-        Jobseeker = Private,
-        Job_Seeker = Private,
-        HD = Private,
-        PublicJobseeker = Public
+        Public
     }
 }

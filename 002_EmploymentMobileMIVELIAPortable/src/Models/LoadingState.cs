@@ -8,11 +8,6 @@ namespace Employment.Mobile.MIVELIA.Portable.Models
         Initial,
         Loading,
         DataLoaded,
-        FailedLoading,
-        // Names the Forms dashboard uses
-        Initialising = Initial,
-        CheckingLogin = Loading,
-        Loaded = DataLoaded,
-        LoadFailed = FailedLoading
+        FailedLoading
     }
 }

@@ -16,12 +16,6 @@ namespace Employment.Mobile.MIVELIA.Portable.Models
         Location,
         LocationName,
         MyLocation,
-        Region,
-        // Other names the Forms code uses
-        Regions = Region,
-        Postcode = PostCode,
-        RecentLocation = RecentLocations,
-        FullAddress = Address,
-        NoResults = None
+        Region
     }
 }

@@ -200,7 +200,7 @@ namespace Employment.Mobile.MIVELIA.XForms.Extensions
 				PeriodLength = jobSearchEffortv2.PeriodLength,
 				UnacceptableJobs = jobSearchEffortv2.UnacceptableJobs,
 				HasCurrentDiversificationRequirement = jobSearchEffortv2.HasCurrentDiversificationRequirement,
-				EffortHistory = (hasHistory ? EffortHistory.JobSearchEffort : EffortHistory.NoData)
+				EffortHistory = (hasHistory ? EffortHistory.HasJSEHistory : EffortHistory.NoHistory)
 			};
 		}
 
@@ -231,7 +231,7 @@ namespace Employment.Mobile.MIVELIA.XForms.Extensions
 				NoLongerRequiredText = pointsEffort.NoLongerRequiredText,
 				PointsInformationBannerType = pointsEffort.PointsInformationBannerType,
 				ActivationTasksDetails = pointsEffort.ActivationTasksDetails,
-				EffortHistory = (hasHistory ? EffortHistory.PointsEffort : EffortHistory.NoData),
+				EffortHistory = (hasHistory ? EffortHistory.HasPbasHistory : EffortHistory.NoHistory),
 				IsPbasPeriod = true
 			};
 		}

@@ -114,7 +114,7 @@ namespace Employment.Mobile.MIVELIA.XForms.Helpers
                     Serilog.Log.Verbose($"ActivityListController.MessagingCenter: {$"GenericListVM.OnSort."}{genericList.Title} event SortOrderKey:{sortOrderKey}.");
                     _cacheProvider.Set($"GenericListOnUpdate_Ignore_Partial.{genericList.Title}", true, _cacheProvider.OneSecond);
                     // Changes the shared searchCriteria, so later Refresh events keep this order.
-                    searchCriteria.SortBy = ExtensionMethods.ParseEnum(ActivitySearchOrder.Relevance, $"{sortOrderKey}");
+                    searchCriteria.SortBy = ExtensionMethods.ParseEnum(ActivitySearchOrder.None, $"{sortOrderKey}");
                     await UpdateSearchResults(genericListVM, genericList, searchCriteria);
                 });
                 MessagingCenter.Unsubscribe<GenericListVM>(this, $"GenericListVM.Refresh.{genericList.Title}");

@@ -87,9 +87,9 @@ namespace Employment.Mobile.MIVELIA.XForms.Helpers
                 var return_session = await _toDoListService.ConfirmSessionAttendance(session);
                 if (return_session != null)
                 {
-                    // A Warn result is handled the same as Success, so the attendance is recorded
+                    // A PartialSuccess result is handled the same as Success, so the attendance is recorded
                     // and the success message is sent.
-                    if (return_session.Result.Equals(WebServiceResult.Operation.Success) || return_session.Result.Equals(WebServiceResult.Operation.Warn))
+                    if (return_session.Result.Equals(WebServiceResult.Operation.Success) || return_session.Result.Equals(WebServiceResult.Operation.PartialSuccess))
                     {
                         _trackService.TrackEvent("attendance_confirmed", new Dictionary<string, string> { { "screen", "ToDoCell" }, { "attendance_type", "session" } });
 
@@ -169,7 +169,7 @@ namespace Employment.Mobile.MIVELIA.XForms.Helpers
 
             if (webServiceResult != null)
             {
-                if (webServiceResult.Result.Equals(WebServiceResult.Operation.Success) || webServiceResult.Result.Equals(WebServiceResult.Operation.Warn))
+                if (webServiceResult.Result.Equals(WebServiceResult.Operation.Success) || webServiceResult.Result.Equals(WebServiceResult.Operation.PartialSuccess))
                 {
                     _trackService.TrackEvent("attendance_confirmed", new Dictionary<string, string> { { "screen", "ToDoCell" }, { "attendance_type", "normal" } });
                     await _messageService.DisplayAlertMessageDialogForResult("Attendance Confirmed", "Result Recorded", "OK", null);

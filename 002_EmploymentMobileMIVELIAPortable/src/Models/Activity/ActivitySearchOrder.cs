@@ -8,8 +8,6 @@ namespace Employment.Mobile.MIVELIA.Portable.Models.Activity
         None,
         Name,
         Location,
-        Distance,
-        // No explicit order: the server's relevance order
-        Relevance = None
+        Distance    
     }
 }

@@ -12,8 +12,6 @@ namespace Employment.Mobile.MIVELIA.Portable.Models.Compliance
         PaymentSuspended,
         ServingPenalty,
         ReapplyContactDHS,
-        Stop,
-        // Other name for Compliant
-        InCompliance = Compliant
+        Stop
     }
 }

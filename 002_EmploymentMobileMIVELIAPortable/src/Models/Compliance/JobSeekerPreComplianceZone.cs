@@ -9,9 +9,6 @@ namespace Employment.Mobile.MIVELIA.Portable.Models.Compliance
         Voluntary,
         ThinkTime,
         PreStart,
-        FirstAppointmentCompleted,
-        // Other names for no pre-compliance zone
-        None = NA,
-        NoPreCompliance = NA
+        FirstAppointmentCompleted
     }
 }

@@ -8,9 +8,5 @@ namespace Employment.Mobile.MIVELIA.Portable.Models.JobSearchEffort
         NoHistory,
         HasPbasHistory,
         HasJSEHistory,
-        // Names the Forms code uses
-        NoData = NoHistory,
-        JobSearchEffort = HasJSEHistory,
-        PointsEffort = HasPbasHistory
     }
 }

@@ -6,7 +6,6 @@ namespace Employment.Mobile.MIVELIA.Portable.Models.JobSeeker
     public enum JobSeekerDocumentType
     {
         Resume = 1,
-        CoverLetter = 2,
-        Coverletter = CoverLetter
+        CoverLetter = 2
     }
 }

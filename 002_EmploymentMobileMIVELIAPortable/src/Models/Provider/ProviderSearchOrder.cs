@@ -13,7 +13,6 @@ namespace Employment.Mobile.MIVELIA.Portable.Models.Provider
         StarRatingAscending,
         StarRatingDescending,
         DistanceAscending,
-        DistanceDescending,
-        Distance = DistanceAscending
+        DistanceDescending
     }
 }

@@ -13,8 +13,6 @@ namespace Employment.Mobile.Base.Portable
         Error,
         PoroRequired, // This is specific to Agent Portal so the AuthenticationService knows to upgrade the Required Resource to the AgentPortal.
         IntegrationPartnerCallbackContext,
-        InvalidAccessLinked,
-        // Name the Forms code uses for OK
-        Success = OK
+        InvalidAccessLinked
     }
 }

@@ -283,10 +283,10 @@ namespace Employment.Mobile.MIVELIA.XForms.Services.Implementation
                         {
                             switch (result)
                             {
-                                case OperationResult.Success:
+                                case OperationResult.Suceeded:
                                     await Login(_loginCallback);
                                     break;
-                                case OperationResult.Cancelled:
+                                case OperationResult.Canceled:
                                     InvokeCallback(_loginCallback, result, msg);
                                     break;
                                 case OperationResult.Failed:
@@ -314,18 +314,18 @@ namespace Employment.Mobile.MIVELIA.XForms.Services.Implementation
             // The authentication result is applied only on success. Other outcomes are mapped to
             // failure messages below.
             var authResult = AuthenticationController.ProcessAuthenticationToken(null, aDFSLogin.JWTToken);
-            if(authResult == AuthenticationResult.Success)
+            if(authResult == AuthenticationResult.OK)
             {
                 AuthenticationController.ProcessAuthenticationResult(authResult);
             }
             switch (authResult)
             {
-                case AuthenticationResult.Success:
+                case AuthenticationResult.OK:
                     // After a successful login the backup is dropped, so a later cancel cannot
                     // bring back a superseded token.
                     OIDCConfig.BackupToken = null;
                     ClearCookiesDuringLogin = false;
-                    InvokeCallback(_loginCallback, OperationResult.Success, "");
+                    InvokeCallback(_loginCallback, OperationResult.Suceeded, "");
                     break;
                 case AuthenticationResult.InvalidAccessLinked:
                     InvokeCallback(_loginCallback, OperationResult.Failed, "Please go to Australian JobSearch website to link your MyGov username to your Jobseeker Profile.");
@@ -344,7 +344,7 @@ namespace Employment.Mobile.MIVELIA.XForms.Services.Implementation
         {
             SaveToken(token);
             Log.Verbose($"OIDCService.OnAuthenticationCompleted: token {token}");
-            InvokeCallback(_registrationCallback, OperationResult.Success, "");
+            InvokeCallback(_registrationCallback, OperationResult.Suceeded, "");
         }
 
         public void OnAuthenticationCanceled(string cancellationReason)
@@ -362,7 +362,7 @@ namespace Employment.Mobile.MIVELIA.XForms.Services.Implementation
             // A pending registration takes precedence over the login callback, so a cancel during
             // the register step inside Login is reported to the registration handler. That handler
             // then reports to the login callback.
-            InvokeCallback(_registrationCallback ?? _loginCallback, OperationResult.Cancelled, error);
+            InvokeCallback(_registrationCallback ?? _loginCallback, OperationResult.Canceled, error);
         }
 
         public void OnAuthenticationFailed(string message, Exception exception)

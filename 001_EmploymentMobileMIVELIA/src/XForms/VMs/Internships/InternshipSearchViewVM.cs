@@ -143,7 +143,7 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.Internships
             var searchMatchResults = await LocationHelper.GetMatchedLocations(key, true);
 
             // No matches returns only the current-location option and adds nothing to the cache.
-            if (searchMatchResults.LocationSearchFieldType == LocationSearchFieldType.NoResults)
+            if (searchMatchResults.LocationSearchFieldType == LocationSearchFieldType.None)
             {
                 return LocationHelper.AddMyLocation();
             }
@@ -245,13 +245,13 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.Internships
                             selectedLocation = recentLocations.FirstOrDefault(a => a.Description.Equals(location));
                             break;
                         }
-                    case LocationSearchFieldType.Regions:
-                    case LocationSearchFieldType.Postcode:
+                    case LocationSearchFieldType.Region:
+                    case LocationSearchFieldType.PostCode:
                     case LocationSearchFieldType.LocationName:
                         {
                             var searchMatchResults = await LocationHelper.GetMatchedLocations(location, false);
 
-                            if (searchMatchResults.LocationSearchFieldType != LocationSearchFieldType.NoResults)
+                            if (searchMatchResults.LocationSearchFieldType != LocationSearchFieldType.None)
                             {
                                 selectedLocation = searchMatchResults.Results.FirstOrDefault(a => a.Description.Equals(location));
                             }

@@ -132,7 +132,7 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.JobSearchEffort
         /// <summary>
         /// Open the JSØ's cover letter command.
         /// </summary>
-        public ICommand TouchOpenCoverletterCommand => new Command(async () => await DownloadDocument(JobSeekerDocumentType.Coverletter));
+        public ICommand TouchOpenCoverletterCommand => new Command(async () => await DownloadDocument(JobSeekerDocumentType.CoverLetter));
 
         #endregion
 
@@ -877,7 +877,7 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.JobSearchEffort
                 string documentName = GetTemporaryDocumentFileName(jobSeekerDocumentType);
                 // A missing id is sent as 0. The command is available in the view only when
                 // HasResume or HasCoverLetter is true.
-                document = await _jobSeekerDocumentService.GetCandidateDocument(documentName, jobSeekerDocumentType == JobSeekerDocumentType.Coverletter ?
+                document = await _jobSeekerDocumentService.GetCandidateDocument(documentName, jobSeekerDocumentType == JobSeekerDocumentType.CoverLetter ?
                     (ExternalApplication.CoverLetterId ?? 0) : (ExternalApplication.ResumeId ?? 0));
             });
 
@@ -885,7 +885,7 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.JobSearchEffort
             // message is shown in that case.
             if (document?.Exists ?? false)
             {
-                document.FileDisplayName = jobSeekerDocumentType == JobSeekerDocumentType.Coverletter ? "Cover Letter" : Constants.ResumeWithAccent.ToUpperFirstChar() ?? "";
+                document.FileDisplayName = jobSeekerDocumentType == JobSeekerDocumentType.CoverLetter ? "Cover Letter" : Constants.ResumeWithAccent.ToUpperFirstChar() ?? "";
                 _documentViewer.NavigateToFileContentTypeDisplay(document);
             }
         }
@@ -894,7 +894,7 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.JobSearchEffort
         {
             // The id is part of the file name so that different documents get different temporary
             // files.
-            return jobSeekerDocumentType == JobSeekerDocumentType.Coverletter ? $"CoverLetter{ExternalApplication.CoverLetterId ?? 0}" : $"Resume{ExternalApplication.ResumeId ?? 0}";
+            return jobSeekerDocumentType == JobSeekerDocumentType.CoverLetter ? $"CoverLetter{ExternalApplication.CoverLetterId ?? 0}" : $"Resume{ExternalApplication.ResumeId ?? 0}";
         }
 
         /// <summary>

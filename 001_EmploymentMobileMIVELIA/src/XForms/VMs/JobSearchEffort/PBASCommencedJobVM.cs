@@ -568,7 +568,7 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.JobSearchEffort
                 // expired gets a new entry.
                 cachedSearchResult.Add(new CachedSearchResult
                 {
-                    LocationSearchFieldType = LocationSearchFieldType.FullAddress,
+                    LocationSearchFieldType = LocationSearchFieldType.Address,
                     SearchKey = key,
                     AddressResults = searchResults,
                     CachedAt = DateTimeHelper.CurrentDateTime

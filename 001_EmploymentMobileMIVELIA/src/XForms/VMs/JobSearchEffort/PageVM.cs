@@ -681,7 +681,7 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.JobSearchEffort
                 {
                     JobSearchEffort.SetJobSearchEffort(jobseekerEffort, ReEngagement, !jobseekerEffort.IsCurrentApplicationPeriod);
                     JobEffortOptions.IsCurrentApplicationPeriod = JobSearchEffort.JobseekerEffort.IsCurrentApplicationPeriod;
-                    JobEffortOptions.CanUploadEvidence = MiveliaAuthenticationController.JobSeekerProfile == JobSeekerProfileType.HD;
+                    JobEffortOptions.CanUploadEvidence = MiveliaAuthenticationController.JobSeekerProfile == JobSeekerProfileType.Private;
                     HasDiversificationSurvey = JobSearchEffort.JobseekerEffort.HasCurrentDiversificationRequirement;
 
                     var applicationHistories = await _jobApplicationService.GetApplicationHistoryList(JobSearchEffort.JobseekerEffort.StartDate, JobSearchEffort.JobseekerEffort.EndDate);
@@ -765,7 +765,7 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.JobSearchEffort
 
                     line = 920;
 
-                    if (MiveliaAuthenticationController.JobSeekerProfile == JobSeekerProfileType.HD)
+                    if (MiveliaAuthenticationController.JobSeekerProfile == JobSeekerProfileType.Private)
                     {
                         ReEngagement = await _jobApplicationService.GetReEngagement();
                     }
@@ -906,7 +906,7 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.JobSearchEffort
             var previousSelection = SelectedJobSeekerEffort;
             SelectedJobSeekerEffort = null;
 
-            if (MiveliaAuthenticationController.JobSeekerProfile == JobSeekerProfileType.HD)
+            if (MiveliaAuthenticationController.JobSeekerProfile == JobSeekerProfileType.Private)
             {
                 ReEngagement = await _jobApplicationService.GetReEngagement(true);
             }
@@ -1163,7 +1163,7 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.JobSearchEffort
         {
             var tmpText = string.Empty;
 
-            if (MiveliaAuthenticationController.JobSeekerProfile == JobSeekerProfileType.HD)
+            if (MiveliaAuthenticationController.JobSeekerProfile == JobSeekerProfileType.Private)
             {
                 var tmpResp = await _cmsService.GetPublishedList("JobSearchEffortTemplates");
                 if (tmpResp?.Any() == true)

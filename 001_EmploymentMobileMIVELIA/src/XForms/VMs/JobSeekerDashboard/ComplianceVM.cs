@@ -127,13 +127,13 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.JobSeekerDashboard
 			{
 				additionalLink = $"<br/><br/>Go to <a href='{Constants.HtmlAppPageNavigationPreface}EppList'>Job Plan</a> to know what next.";
 			}
-			else if (complianceStatus.JobSeekerPreComplianceZone != JobSeekerPreComplianceZone.NoPreCompliance &&
+			else if (complianceStatus.JobSeekerPreComplianceZone != JobSeekerPreComplianceZone.NA &&
 					complianceStatus.JobSeekerPreComplianceZone != JobSeekerPreComplianceZone.FirstAppointmentCompleted)
 			{
 				// DJ
 				additionalLink = $"<br/><br/>Go to <a href='{Constants.HtmlAppPageNavigationPreface}CreateSchedulePage'>Schedule Meeting</a> to set up a jobactive meeting.";
 			}
-			else if (complianceStatus.JobSeekerComplianceZone == JobSeekerComplianceZone.InCompliance) // InCompliance
+			else if (complianceStatus.JobSeekerComplianceZone == JobSeekerComplianceZone.Compliant) // Compliant
 			{
 				// Unlike the other branches, this text has no leading line breaks.
 				if (reEngagement.HasCurrentReengagementRequirement || complianceStatus.IsStudy || complianceStatus.IsContactRequired)

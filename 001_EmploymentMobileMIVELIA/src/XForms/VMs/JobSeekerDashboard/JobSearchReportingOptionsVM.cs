@@ -65,8 +65,8 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.JobSeekerDashboard
             {
                 this.EffortPeriod = jobseekerEffort.StartDate.ToString("dd MMM yyyy") + " to " + jobseekerEffort.EndDate.ToString("dd MMM yyyy");
                 this.IsCurrentApplicationPeriod = jobseekerEffort.IsCurrentApplicationPeriod;
-                // Evidence upload is allowed only for the Job_Seeker profile type.
-                this.CanUploadEvidence = MiveliaAuthenticationController.JobSeekerProfile == Portable.Models.JobSeekerProfileType.Job_Seeker;
+                // Evidence upload is allowed only for the Private profile type.
+                this.CanUploadEvidence = MiveliaAuthenticationController.JobSeekerProfile == Portable.Models.JobSeekerProfileType.Private;
             }
         }
 

@@ -475,15 +475,15 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.JobSeekerDashboard
         {
             Utilities.StartStopwatch("PageVMInit");
             
-            // Init only does work from the Initialising state. Moving to CheckingLogin before the
+            // Init only does work from the Initial state. Moving to Loading before the
             // first await stops a second call from starting the login and load again.
-            if (LoadingState == LoadingState.Initialising)
+            if (LoadingState == LoadingState.Initial)
             {
-                LoadingState = LoadingState.CheckingLogin;
+                LoadingState = LoadingState.Loading;
                 await _authenticationService.OnCreate();
     
                 // The model is cleared before fetching, so a failed fetch leaves it null and the
-                // state becomes LoadFailed rather than showing stale data.
+                // state becomes FailedLoading rather than showing stale data.
                 DashboardDataModel = null;
     
                 // we need to fetch the DashboardDataModel since we can't tell if it's stale
@@ -494,20 +494,20 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.JobSeekerDashboard
     
                     // update our state based on the result
                     LoadingState = DashboardDataModel != null
-                        ? LoadingState.Loaded
-                        : LoadingState.LoadFailed;
+                        ? LoadingState.DataLoaded
+                        : LoadingState.FailedLoading;
                 }
                 else
                 {
                     // do not fetch anything, the user is not yet logged in
-                    LoadingState = LoadingState.LoadFailed;
+                    LoadingState = LoadingState.FailedLoading;
                 }
     
                 // check whether the logged in state allows us to continue
-                var canContinue = LoadingState == LoadingState.Loaded || LoadingState == LoadingState.LoadFailed;
+                var canContinue = LoadingState == LoadingState.DataLoaded || LoadingState == LoadingState.FailedLoading;
                 if (canContinue)
                 {
-                    // Only a Loaded state returns true here. A load failure or unauthenticated
+                    // Only a DataLoaded state returns true here. A load failure or unauthenticated
                     // user shows the error and signs out instead of binding data.
                     canContinue = await HandleLoginResult();
                 }
@@ -725,7 +725,7 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.JobSeekerDashboard
                      DashboardDataModel.ComplianceStatus.JobSeekerComplianceZone !=
                      JobSeekerComplianceZone.None) ||
                     DashboardDataModel.ComplianceStatus.JobSeekerPreComplianceZone !=
-                    JobSeekerPreComplianceZone.None)
+                    JobSeekerPreComplianceZone.NA)
                 {
                     Compliance.AssignComplianceBanner(
                         DashboardDataModel.ComplianceStatus, DashboardDataModel.ComplianceStatus.ComplianceBanner, DashboardDataModel.ReEngagement, DashboardDataModel.DigitalJobSeekerInfo);
@@ -927,7 +927,7 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.JobSeekerDashboard
         
         private async Task<bool> HandleLoginResult()
         {
-            if (LoadingState == LoadingState.LoadFailed)
+            if (LoadingState == LoadingState.FailedLoading)
             {
                 // The alert and sign-out happen at most once per instance of this view model.
                 if (!displayedNetworkError)
@@ -948,7 +948,7 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.JobSeekerDashboard
                     displayedNetworkError = true;
                 }
             }
-            else if (LoadingState == LoadingState.Loaded)
+            else if (LoadingState == LoadingState.DataLoaded)
             {
                 // track the event; the screen is: "JobSeekerDashboard"
                 _trackService.AnalyticsAdditionalProperties[AdditionalAnalyticsType.JobSeekerType] =

@@ -336,10 +336,10 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.Landing
 				{
 					Log.Verbose($"{nameof(LandingVM)}.BtnOAuthLogin_Click: Completed Login with result {result}");
 					ReEvaluateTokenButtons();
-					// Reset first so only a Success result lets ShowDashboard proceed.
+					// Reset first so only a Suceeded result lets ShowDashboard proceed.
 					_isLoginSuccessful = false;
 					_messageService.HideProgress();
-					if (result == OperationResult.Success)
+					if (result == OperationResult.Suceeded)
 					{
 						_trackService.TrackEvent("oidcsignin", new Dictionary<string, string>()
 						{
@@ -348,7 +348,7 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.Landing
 						});
 						_isLoginSuccessful = true;
 					}
-					if (result == OperationResult.Cancelled)
+					if (result == OperationResult.Canceled)
 					{
 						_trackService.TrackEvent("oidcsignin", new Dictionary<string, string>()
 						{

@@ -203,7 +203,7 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.Landing
             {
                 // With no input the list shows recent locations, and a later selection is resolved
                 // against favourites.
-                _lastSearchFieldType = LocationSearchFieldType.RecentLocation;
+                _lastSearchFieldType = LocationSearchFieldType.RecentLocations;
                 return await GetRecentLocations();
             }
             
@@ -309,7 +309,7 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.Landing
                 {
                     switch (_lastSearchFieldType)
                     {
-                        case LocationSearchFieldType.RecentLocation:
+                        case LocationSearchFieldType.RecentLocations:
                             var recentLocations = await GetRecentLocationsAsAdwCodes();
                             // Recent locations are matched by exact description, case-sensitive.
                             selectedLocation = recentLocations.FirstOrDefault(a => a.Description.Equals(location));

@@ -168,7 +168,7 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.ProviderSearch
             var hasError = false;
             // SelectedRadius is not null-checked and needs a loaded radius list. The radius is
             // converted to float for this criteria type.
-            var criteria = new ProviderSearchCriteria { ProviderType = SelectedProviderType?.Code ?? string.Empty, Radius = Convert.ToSingle(SelectedRadius.Code), SortBy = ProviderSearchOrder.Distance, PageSize = SelectedResultCount ?? 25 };
+            var criteria = new ProviderSearchCriteria { ProviderType = SelectedProviderType?.Code ?? string.Empty, Radius = Convert.ToSingle(SelectedRadius.Code), SortBy = ProviderSearchOrder.DistanceAscending, PageSize = SelectedResultCount ?? 25 };
             
             //If harvest labour provider, no location required - we are just going back to the defaults
             if (!HarvestProviderSelected)

@@ -500,11 +500,11 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.Settings
             // Profile types other than the two listed get no categories, so no options are built.
             switch (MiveliaAuthenticationController.JobSeekerProfile)
             {
-                case JobSeekerProfileType.Jobseeker:
+                case JobSeekerProfileType.Private:
                     categories = await _adwService.GetRelatedCodes("JSNC", "PRI", false, true, true);
                     break;
 
-                case JobSeekerProfileType.PublicJobseeker:
+                case JobSeekerProfileType.Public:
                     categories = await _adwService.GetRelatedCodes("JSNC", "PUB", false, true, true);
                     break;
             }

@@ -7,9 +7,6 @@ namespace Employment.Mobile.Base.Portable.Models
     {
         Suceeded = 1,
         Failed = 2,
-        Canceled = 3,
-        // Names the Forms code uses for the same results
-        Success = Suceeded,
-        Cancelled = Canceled
+        Canceled = 3
     }
 }

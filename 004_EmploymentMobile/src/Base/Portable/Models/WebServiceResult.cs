@@ -14,9 +14,7 @@ namespace Employment.Mobile.Base.Portable.Models
         {
             Success = 1,
             PartialSuccess = 2,
-            Failed = 3,
-            // Name the Forms code uses for a result that succeeded with warnings
-            Warn = PartialSuccess
+            Failed = 3
         }
     }
 }
