@@ -72,7 +72,7 @@ namespace Employment.Mobile.Base.AndroidUI
             if (activity == null || activity.IsFinishing)
                 return;
 
-            FileService fileService = ServiceFactory.Resolve<FileService>();
+            Portable.Services.FileService fileService = ServiceFactory.Resolve<Portable.Services.FileService>();
 
             // Above SDK 28 the system document picker chooses the location, and the copy happens
             // later in the activity result. Older versions show an in-app name dialog and copy
@@ -231,7 +231,7 @@ namespace Employment.Mobile.Base.AndroidUI
             {
                 string destinationFullFileName = System.IO.Path.Combine(destinationDirectoryPath, destinationFileName);
                 // Only the source's file name is passed to the copy, not its full path.
-                if (ServiceFactory.Resolve<FileService>().Copy(System.IO.Path.GetFileName(sourceFullFileName), destinationFullFileName))
+                if (ServiceFactory.Resolve<Portable.Services.FileService>().Copy(System.IO.Path.GetFileName(sourceFullFileName), destinationFullFileName))
                     return Android.Net.Uri.FromFile(new Java.IO.File(destinationFullFileName));
             }
             catch (Exception ex)

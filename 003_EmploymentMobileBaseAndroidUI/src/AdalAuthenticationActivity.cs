@@ -26,7 +26,7 @@ namespace Employment.Mobile.Base.AndroidUI
             var url = this.Intent.GetStringExtra("Url");
             var callback = this.Intent.GetStringExtra("Callback");
             // on start fire the UI webview to point to authn Url
-            WebView webView = FindViewById<WebView>(Resource.Id.agentWebView);
+            Android.Webkit.WebView webView = FindViewById<Android.Webkit.WebView>(Resource.Id.agentWebView);
 
             NoValidationWebViewClient webViewClient = new NoValidationWebViewClient(callback);
 
@@ -76,18 +76,18 @@ namespace Employment.Mobile.Base.AndroidUI
         /// Logs the SSL error and cancels the load; the page with the certificate error does not
         /// load.
         /// </summary>
-        public override void OnReceivedSslError(WebView view, SslErrorHandler handler, Android.Net.Http.SslError error)
+        public override void OnReceivedSslError(Android.Webkit.WebView view, SslErrorHandler handler, Android.Net.Http.SslError error)
         {
             Log.Information($"AdalAuthenticationActivity.OnReceivedSslError, error: {error.PrimaryError}, certificate: {error.Certificate}");
             handler.Cancel();
         }
 
-        public override void OnPageFinished(WebView view, string url)
+        public override void OnPageFinished(Android.Webkit.WebView view, string url)
         {
             base.OnPageFinished(view, url);
         }
 
-        public override void OnLoadResource(WebView view, string url)
+        public override void OnLoadResource(Android.Webkit.WebView view, string url)
         {
             Log.Verbose("AdalAuthenticationActivity.OnLoadResource: " + url);
             base.OnLoadResource(view, url);

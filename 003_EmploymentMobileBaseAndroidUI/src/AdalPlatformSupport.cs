@@ -4,7 +4,6 @@ namespace Employment.Mobile.Base.AndroidUI
     using Android.App;
     using Android.Content;
     using Android.Graphics;
-    using Android.Locations;
     using Android.OS;
     using Android.Runtime;
     using Android.Util;
@@ -14,6 +13,7 @@ namespace Employment.Mobile.Base.AndroidUI
     using Employment.Mobile.Base.Portable;
     using Employment.Mobile.Base.Portable.IoC;
     using Microsoft.IdentityModel.Clients.ActiveDirectory;
+    using PlatformParameters = Microsoft.IdentityModel.Clients.ActiveDirectory.AndroidPlatformParameters;
     using Serilog;
 
     /// <summary>
@@ -57,7 +57,7 @@ namespace Employment.Mobile.Base.AndroidUI
         }
     }
 
-    public class AdalWebView : WebView
+    public class AdalWebView : Android.Webkit.WebView
     {
         protected AuthenticationAgentActivity Activity;
 

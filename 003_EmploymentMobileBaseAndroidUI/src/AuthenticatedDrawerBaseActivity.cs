@@ -49,7 +49,7 @@ namespace Employment.Mobile.Base.AndroidUI
             // Detaches first, so the handler runs once per subscription, whatever the result.
             AuthenticationController.AuthenticationCompletedEventHandler -= AuthenticationCompletedEvent;
 
-            if (authenticationResult == AuthenticationResult.LoggedInAuthenticated)
+            if (authenticationResult == AuthenticationResult.OK)
             {
                 // Slight delay to avoid menu screen delay after returning from login
                 await Task.Delay(500);

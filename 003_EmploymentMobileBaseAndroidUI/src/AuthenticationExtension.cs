@@ -13,11 +13,11 @@ namespace Employment.Mobile.Base.AndroidUI
         }
 
         /// <summary>
-        /// Only a LoggedInAuthenticated result is tracked; other results do nothing.
+        /// Only an OK result is tracked; other results do nothing.
         /// </summary>
         public void AuthenticationCompleted(IAuthenticatedBaseView authenticatedView, AuthenticationResult result)
         {
-            if (result == AuthenticationResult.LoggedInAuthenticated)
+            if (result == AuthenticationResult.OK)
             {
                 ServiceFactory.Resolve<ITrackService>().TrackEvent("Login Successful", null);
             }

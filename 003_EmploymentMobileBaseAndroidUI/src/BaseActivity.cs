@@ -46,7 +46,7 @@ namespace Employment.Mobile.Base.AndroidUI
         {
             // Caches are cleared at Moderate or more severe trim levels.
             if (level >= TrimMemory.Moderate)
-                Utilities.ClearAllCaches();
+                Portable.Helpers.Utilities.ClearAllCaches();
             base.OnTrimMemory(level);
         }
 

@@ -46,7 +46,7 @@ namespace Employment.Mobile.Base.AndroidUI
         public override void OnTrimMemory([GeneratedEnum] TrimMemory level)
         {
             if (level >= TrimMemory.Moderate)
-                Utilities.ClearAllCaches();
+                Portable.Helpers.Utilities.ClearAllCaches();
             base.OnTrimMemory(level);
         }
 

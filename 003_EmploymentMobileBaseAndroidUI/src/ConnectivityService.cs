@@ -21,11 +21,11 @@ namespace Employment.Mobile.Base.AndroidUI
 		{
 			get
 			{
-				if (ConnectionState.IsExpired(ConnectionStateType.Online))
+				if (ConnectionState.IsExpired(ConnectionStateType.DeviceOnline))
 				{
 					// Stored as false before the check, so it stays offline when no activity or
 					// ConnectivityManager is available.
-					ConnectionState.SuppressAndSetValue(ConnectionStateType.Online, false);
+					ConnectionState.SuppressAndSetValue(ConnectionStateType.DeviceOnline, false);
 					var activity = _topMostViewService?.view;
 					if (activity != null)
 					{
@@ -44,9 +44,9 @@ namespace Employment.Mobile.Base.AndroidUI
 		{
 			get
 			{
-				if (ConnectionState.IsExpired(ConnectionStateType.Mobile))
+				if (ConnectionState.IsExpired(ConnectionStateType.ConnectedMobileNetwork))
 				{
-					ConnectionState.SuppressAndSetValue(ConnectionStateType.Mobile, false);
+					ConnectionState.SuppressAndSetValue(ConnectionStateType.ConnectedMobileNetwork, false);
 
 					var activity = _topMostViewService?.view;
 					if (activity != null)

@@ -26,7 +26,7 @@ namespace Employment.Mobile.Base.AndroidUI
 
 
         #region Services
-        private FileService _fileService => ServiceFactory.Resolve<FileService>();
+        private Portable.Services.FileService _fileService => ServiceFactory.Resolve<Portable.Services.FileService>();
 
         private IMessageService _messageService => ServiceFactory.Resolve<IMessageService>();
 

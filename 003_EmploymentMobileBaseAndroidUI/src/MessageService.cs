@@ -65,7 +65,7 @@ namespace Employment.Mobile.Base.AndroidUI
             {
                 // With delayTillReady the dialog waits until a top view exists, which covers
                 // alerts raised before the first screen is attached.
-                Utilities.ExecuteWhenReady(() => { return ServiceFactory.Resolve<ITopMostViewService>().view != null; }, () => {
+                Portable.Helpers.Utilities.ExecuteWhenReady(() => { return ServiceFactory.Resolve<ITopMostViewService>().view != null; }, () => {
                     ExtensionDisplayAlertMessageDialog(true, alertTitle, alertMessage, "OK", string.Empty);
                 });
             }
@@ -99,7 +99,7 @@ namespace Employment.Mobile.Base.AndroidUI
 
                 if (delayTillReady)
                 {
-                    Utilities.ExecuteWhenReady(() => { return ServiceFactory.Resolve<ITopMostViewService>().view != null; }, () => {
+                    Portable.Helpers.Utilities.ExecuteWhenReady(() => { return ServiceFactory.Resolve<ITopMostViewService>().view != null; }, () => {
                         ExtensionDisplayActionSheet(title, options);
                     });
                 }
@@ -263,7 +263,7 @@ namespace Employment.Mobile.Base.AndroidUI
 
                 if (delayTillReady)
                 {
-                    Utilities.ExecuteWhenReady(() => { return ServiceFactory.Resolve<ITopMostViewService>().view != null; }, () => {
+                    Portable.Helpers.Utilities.ExecuteWhenReady(() => { return ServiceFactory.Resolve<ITopMostViewService>().view != null; }, () => {
                         ExtensionDisplayAlertMessageDialog(true, alertTitle, alertMessage, positiveButtonText, negativeButtonText);
                     });
                 }

@@ -19,7 +19,7 @@ namespace Employment.Mobile.Base.AndroidUI
         }
 
         [Obsolete("Use ActivityService.StartActivityWithChooser")]
-        public static void StartActivityWithChooser(Context context, Intent intent, string title = "Open with")
+        public static void StartActivityWithChooser(this Context context, Intent intent, string title = "Open with")
         {
             IoC.ServiceFactory.Resolve<LauncherService>().StartActivityWithChooser(intent, title);
         }

@@ -1,8 +1,6 @@
 using Android.App;
 using Android.Content;
-using Android.Icu.Util;
 using Android.Net;
-using Android.Net.Wifi;
 using Android.OS;
 using Android.Views;
 using Android.Webkit;

@@ -4,8 +4,6 @@ using Android.Content;
 using Android.OS;
 using Android.Views;
 using Android.Widget;
-using Employment.Mobile.Base.Portable.Auth.Services;
-using Employment.Mobile.Base.Portable.CoreSettings.Interface;
 using Employment.Mobile.Base.Portable.Extensions;
 using Employment.Mobile.Base.Portable.IoC;
 using Employment.Mobile.SystemPortable;

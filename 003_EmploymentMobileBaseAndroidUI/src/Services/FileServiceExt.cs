@@ -1,6 +1,5 @@
 using Android.Content;
 using Android.Net;
-using Employment.Mobile.Base.Portable.Contracts;
 using Employment.Mobile.Base.Portable.Services;
 
 namespace Employment.Mobile.Base.AndroidUI.Services

@@ -13,7 +13,7 @@ namespace Employment.Mobile.Base.AndroidUI.Shared
     {
         public static Android.Net.Uri GetUri(string fileName)
         {
-			File file = new File(ServiceFactory.Resolve<FileService>().GetFullFilePath(fileName));
+			File file = new File(ServiceFactory.Resolve<Portable.Services.FileService>().GetFullFilePath(fileName));
 
 			return Android.Net.Uri.FromFile(file);
         }
@@ -30,7 +30,7 @@ namespace Employment.Mobile.Base.AndroidUI.Shared
                 ret = context.ContentResolver.OpenInputStream(Android.Net.Uri.Parse(resourceUrl)).ReadFully();
             }
             else
-                ret = ServiceFactory.Resolve<FileService>().GetFileAsBytesExplicit(resourceUrl);
+                ret = ServiceFactory.Resolve<Portable.Services.FileService>().GetFileAsBytesExplicit(resourceUrl);
 
             return ret;
         }

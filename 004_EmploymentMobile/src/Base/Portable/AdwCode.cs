@@ -42,13 +42,13 @@ namespace Employment.Mobile.Base.Portable
 
 	public static class AdwCodeExtension
 	{
-		public static string[] ConvertIndexesToAdwCodes(int[] indexes, AdwCode[] adwList)
+		public static string[] ConvertIndexesToAdwCodes(this int[] indexes, AdwCode[] adwList)
 		{
 			// Each index must be within adwList, or the indexer throws.
 			return indexes.Select(index => adwList[index].Code).ToArray();
 		}
 
-		public static int[] ConvertAdwCodesToIndexes(string[] adwCodes, AdwCode[] adwList)
+		public static int[] ConvertAdwCodesToIndexes(this string[] adwCodes, AdwCode[] adwList)
 		{
 			var adws = adwList.ToList();
 			// A code that is not in adwList maps to -1.

@@ -14,7 +14,7 @@ namespace Employment.Mobile.Base.Portable.Extensions
         /// <returns>The string.</returns>
         /// <param name="strValue">String value.</param>
         /// <typeparam name="T">The 1st type parameter.</typeparam>
-        public static T FromString<T>(string strValue) where T : class
+        public static T FromString<T>(this string strValue) where T : class
         {
             if (!string.IsNullOrEmpty(strValue))
             {

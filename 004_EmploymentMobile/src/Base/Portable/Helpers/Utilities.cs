@@ -465,7 +465,7 @@ namespace Employment.Mobile.Base.Portable.Helpers
 
 		#region Stream Methods
 
-		public static byte[] ReadFully(Stream input)
+		public static byte[] ReadFully(this Stream input)
 		{
 			// Copies from the current position of input to its end. The caller keeps ownership of
 			// input and must dispose it.

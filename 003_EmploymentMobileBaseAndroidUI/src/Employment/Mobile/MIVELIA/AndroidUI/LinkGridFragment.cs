@@ -8,7 +8,6 @@ namespace Employment.Mobile.MIVELIA.AndroidUI
     using Android.Widget;
     using Employment.Mobile.Base.AndroidUI;
     using Employment.Mobile.Base.Portable;
-    using Employment.Mobile.Base.Portable.DataServices;
     using Employment.Mobile.Base.Portable.IoC;
 
     /// <summary>
