@@ -27,7 +27,7 @@ namespace Employment.Mobile.Base.AndroidUI
         /// <summary>
         /// Get name of the view that is passed in the message data/link.
         /// </summary>
-        public static LinkItem GetRedirectView(Activity context, string homeViewName)
+        public static LinkItem GetRedirectView(this Activity context, string homeViewName)
         {
             // The LinkName extra, set by notifications, takes precedence over a deep-link URI in
             // Intent.Data.

@@ -15,7 +15,7 @@ namespace Employment.Mobile.MIVELIA.AndroidUI
     /// Base for searchable list screens. Subclasses react to text changes, submits and row taps,
     /// and return the result through NavigateBack.
     /// </summary>
-    public abstract class BaseSearchListActivity : Employment.Mobile.Base.AndroidUI.BaseActivity, ISearchListView
+    public abstract class BaseSearchListActivity : Employment.Mobile.Base.AndroidUI.BaseActivity, ISearchListView, SearchView.IOnQueryTextListener
     {
         private bool ready;
         private SearchBar searchBar;

@@ -57,7 +57,7 @@ namespace Employment.Mobile.MIVELIA.AndroidUI
         {
             if (!string.IsNullOrEmpty(data))
             {
-                var vm = Page.VM;
+                var vm = (XForms.VMs.CareerProfile.PageVM)Page.BindingContext;
                 // This is a substring match. Locations is checked first, so data naming both tabs
                 // opens on Locations; data naming neither leaves FirstTab unchanged.
                 if (data.Contains(nameof(CareerProfileTab.Locations)))

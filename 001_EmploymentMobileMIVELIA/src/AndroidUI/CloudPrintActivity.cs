@@ -1,14 +1,11 @@
 using Android.App;
 using Android.Views;
 using Android.OS;
-using Android.Print;
 
 using Employment.Mobile.MIVELIA.Portable;
 using Employment.Mobile.Base.AndroidUI;
 using Employment.Mobile.Base.Portable;
 using Employment.Mobile.Base.Portable.Services.Interface;
-using Employment.Mobile.Base.Portable.ViewState;
-using Employment.Mobile.SystemPortable.ViewState;
 using Serilog;
 
 namespace Employment.Mobile.MIVELIA.AndroidUI

@@ -60,7 +60,7 @@ namespace Employment.Mobile.MIVELIA.AndroidUI
                 // Invisible rather than Gone keeps its space in the row.
                 var resourceId = 0;
 
-                if (value == DocumentUploadStatus.Success)
+                if (value == DocumentUploadStatus.Sent)
                 {
                     resourceId = Resource.Drawable.ic_tick_circle;
                 }
@@ -68,7 +68,7 @@ namespace Employment.Mobile.MIVELIA.AndroidUI
                 {
                     resourceId = Resource.Drawable.ic_error_circle;
                 }
-                else if (value == DocumentUploadStatus.Uploading)
+                else if (value == DocumentUploadStatus.Sending)
                 {
                     resourceId = Resource.Drawable.ic_more_circle;
                 }

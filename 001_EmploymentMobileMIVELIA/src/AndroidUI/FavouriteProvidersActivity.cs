@@ -7,7 +7,6 @@ using Employment.Mobile.MIVELIA.XForms.Views.Common;
 using Xamarin.Forms.Platform.Android;
 using Employment.Mobile.MIVELIA.XForms.Helpers;
 using Employment.Mobile.Base.Portable.IoC;
-using Employment.Mobile.MIVELIA.XForms.Serialisers;
 using Employment.Mobile.MIVELIA.XForms.Services;
 using Android.OS;
 using Android.Runtime;

@@ -116,7 +116,7 @@ namespace Employment.Mobile.MIVELIA.AndroidUI
 			else if (item.ItemId != Resource.Id.generic_list_menu_sort_by && !_cacheProvider.Get<bool>("NavBar_ActioningButton"))
 			{
 				// The flag lives for one second, so further taps within that second are ignored.
-				_cacheProvider.Set("NavBar_ActioningButton", true, timeToLive: _cacheProvider.OneSecond);
+				_cacheProvider.Set("NavBar_ActioningButton", true, absoluteExpiry: _cacheProvider.OneSecond);
 
 				var vm = (Page as GenericListPage).VM;
 				var key = vm.Model.SortBy.Keys.ElementAtOrDefault(item.ItemId);

@@ -4,7 +4,6 @@ using Android.Content;
 using Android.OS;
 using Android.Support.V4.View;
 using Employment.Mobile.Base.AndroidUI;
-using Employment.Mobile.Base.AndroidUI.Extension;
 using Employment.Mobile.Base.Portable;
 using Employment.Mobile.Base.Portable.Extensions;
 using Employment.Mobile.Base.Portable.Interface;
@@ -25,7 +24,7 @@ namespace Employment.Mobile.MIVELIA.AndroidUI
         NewsPagerAdapter newsPagerAdapter;
         INewsService _newsService => ServiceFactory.Resolve<INewsService>();
 
-        public HomeFragment() : base(MenuType.LandingPage, Resource.Layout.HomeFragment)
+        public HomeFragment() : base(MenuType.None, Resource.Layout.HomeFragment)
         {
 
         }

@@ -18,6 +18,7 @@ namespace Employment.Mobile.MIVELIA.AndroidUI
             IOCC.RegisterSingleton<INavigateToScreen, NavigateToScreen>();
             IOCC.RegisterSingleton<IBarcodeScanner, BarcodeScanner>();
             IOCC.RegisterSingleton<IImageHelper, ImageHelper>();
+            IOCC.RegisterSingleton<ILocalNotifications, Base.AndroidUI.LocalNotificationsService>();
         }
     }
 }

@@ -1,10 +1,8 @@
 using Android.App;
 using Android.OS;
-using AndroidX.AppCompat.App;
 using Employment.Mobile.MIVELIA.Portable;
 using Employment.Mobile.MIVELIA.XForms;
 using Employment.Mobile.MIVELIA.XForms.Helpers;
-using Employment.Mobile.MIVELIA.XForms.Serialisers;
 using Employment.Mobile.MIVELIA.XForms.Views.Common;
 using Employment.Mobile.MIVELIA.XForms.Views.Internships;
 using Employment.Mobile.Base.AndroidUI;

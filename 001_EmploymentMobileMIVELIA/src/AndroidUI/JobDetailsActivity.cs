@@ -173,7 +173,7 @@ namespace Employment.Mobile.MIVELIA.AndroidUI {
                 SetFavouriteJobState(pageVM.Model.VacancyModel.IsFavourite);
                 
                 // This is required for mobile adjusting with user touch changes and then refetching from the api.
-                _cacheProvider.Set("JobDetails_FavouriteStateChanged", pageVM.Model.VacancyModel, _cacheProvider.TenMinutes, expiredCallback: null, useExpiredCache: true);
+                _cacheProvider.Set("JobDetails_FavouriteStateChanged", pageVM.Model.VacancyModel, _cacheProvider.TenMinutes, Base.Portable.Models.CacheClassification.Session, expiredEvent: null);
             }
         }
 

@@ -45,7 +45,7 @@ namespace Employment.Mobile.MIVELIA.AndroidUI
             var xfFragment = Page.CreateSupportFragment(this);
 
             // The bottom toolbar is built once here and rebuilt whenever authentication changes.
-            this.InitBottomToolbar(this.FindViewById<ViewGroup>(Base.AndroidUI.Resource.Id.base_main_layout), false);
+            ToolbarHelper.InitBottomToolbar(this, this.FindViewById<ViewGroup>(Base.AndroidUI.Resource.Id.base_main_layout), false);
 
             // The Forms page is shown by adding its support fragment to the flContent container.
             Android.Support.V4.App.FragmentTransaction transaction = this.SupportFragmentManager.BeginTransaction();
@@ -61,7 +61,7 @@ namespace Employment.Mobile.MIVELIA.AndroidUI
             MessagingCenter.Subscribe<LandingVM>(this, "LandingPage.AuthenticationChanged", (sender) =>
             {
                 Log.Verbose("JobSeekerDashboardActivity.MessagingCenter: LandingPage.AuthenticationChanged event.");
-                this.InitBottomToolbar(this.FindViewById<ViewGroup>(Base.AndroidUI.Resource.Id.base_main_layout), false);
+                ToolbarHelper.InitBottomToolbar(this, this.FindViewById<ViewGroup>(Base.AndroidUI.Resource.Id.base_main_layout), false);
 
                 FlyoutMenuType = _menuOverride.GetMenuType();
                 _menuOverride.ReloadLeftNavMenu();

@@ -1,16 +1,13 @@
 using Android.App;
 using Android.Views;
-using Employment.Mobile.MIVELIA.XForms.Serialisers;
 using Employment.Mobile.MIVELIA.XForms.VMs.Common;
 using Employment.Mobile.MIVELIA.XForms.VMs.Jobs;
 using Employment.Mobile.MIVELIA.XForms.Views.Common;
 using Employment.Mobile.Base.AndroidUI;
 using Employment.Mobile.Base.Portable.IoC;
 using Xamarin.Forms;
-using Android.Views.Accessibility;
 using PopupMenu = Android.Widget.PopupMenu;
 using Android.Support.V4.View;
-using Android.Support.Design.Widget;
 using Android.Support.V4.Content;
 using Employment.Mobile.MIVELIA.XForms.Helpers;
 using Employment.Mobile.Base.Portable.Helpers;
@@ -18,12 +15,10 @@ using Employment.Mobile.MIVELIA.Portable;
 using Android.Runtime;
 using Android.OS;
 using Employment.Mobile.MIVELIA.XForms.Services;
-using Employment.Mobile.MIVELIA.Portable.Models.Jobseeker;
 using Employment.Mobile.Base.Portable.Models.Forms;
 using Android.Widget;
 using Employment.Mobile.Base.Portable;
 using Employment.Mobile.MIVELIA.XForms.Views.LightTouchDeclaration;
-using Employment.Mobile.MIVELIA.XForms.Factories;
 using Employment.Mobile.MIVELIA.XForms.VMs.LightTouchDeclaration;
 
 namespace Employment.Mobile.MIVELIA.AndroidUI

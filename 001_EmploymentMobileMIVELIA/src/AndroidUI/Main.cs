@@ -146,7 +146,7 @@ namespace Employment.Mobile.MIVELIA.AndroidUI
         {
             Log.Verbose($"Main.LogUnhandledException: in LogUnhandledException ");
 
-            var msg = ex.Message + Environment.NewLine + ex.StackTrace;
+            var msg = ex.Message + System.Environment.NewLine + ex.StackTrace;
 
             Log.Error(exception: ex, messageTemplate: $"Main.LogUnhandledException: {msg}");
         }

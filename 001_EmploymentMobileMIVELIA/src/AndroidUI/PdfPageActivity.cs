@@ -10,7 +10,6 @@ using Employment.Mobile.MIVELIA.XForms.VMs.Common;
 using Employment.Mobile.Base.AndroidUI;
 using Java.IO;
 using Android.Webkit;
-using Android.Print;
 using Android.Runtime;
 
 namespace Employment.Mobile.MIVELIA.AndroidUI

@@ -155,7 +155,7 @@ namespace Employment.Mobile.MIVELIA.AndroidUI
             else
             {
                 // Shows an alert and navigates back when no details and map model is returned.
-                await _messageService.DisplayAlertMessageDialogForResult("Information", "Provider not found.");
+                await _messageService.DisplayAlertMessageDialogForResult("Information", "Provider not found.", "OK", null);
                 _navigationService.GoBack();
             }
         }

@@ -1,8 +1,6 @@
 using Android.App;
-using Android.App.Job;
 using Android.Content;
 using Android.OS;
-using AndroidX.AppCompat.App;
 using Android.Views;
 using Employment.Mobile.Base.AndroidUI;
 using Android.Widget;
@@ -15,15 +13,11 @@ using System.Collections.Generic;
 using System;
 using Employment.Mobile.MIVELIA.XForms.Helpers;
 using Employment.Mobile.Base.Portable.IoC;
-using Employment.Mobile.MIVELIA.XForms.Serialisers;
 using Employment.Mobile.MIVELIA.XForms.Services;
 using Xamarin.Forms;
 using Employment.Mobile.Base.Portable.Helpers;
 using Newtonsoft.Json;
-using Employment.Mobile.MIVELIA.Portable.Exceptions;
 using Employment.Mobile.SystemPortable;
-using Employment.Mobile.SystemPortable.Processing;
-using Android.Support.Design.Widget;
 
 namespace Employment.Mobile.MIVELIA.AndroidUI
 {

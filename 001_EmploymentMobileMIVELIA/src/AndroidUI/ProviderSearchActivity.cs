@@ -1,11 +1,8 @@
 using Android.App;
 using Android.OS;
-using AndroidX.AppCompat.App;
-using Employment.Mobile.MIVELIA.XForms.Views.EasyRegistration;
 using Employment.Mobile.MIVELIA.XForms.Views.ProviderSearch;
 
 using Employment.Mobile.Base.AndroidUI;
-using Employment.Mobile.Base.AndroidUI.Helpers;
 
 namespace Employment.Mobile.MIVELIA.AndroidUI
 {

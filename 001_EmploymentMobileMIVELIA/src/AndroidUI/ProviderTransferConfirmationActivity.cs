@@ -7,7 +7,6 @@ using Android.Runtime;
 using Android.Support.V4.App;
 using Android.Views;
 using Android.Widget;
-using Employment.Mobile.MIVELIA.Portable.ViewState;
 using Employment.Mobile.MIVELIA.XForms;
 using Employment.Mobile.MIVELIA.XForms.Views;
 using Employment.Mobile.MIVELIA.XForms.Views.ProviderTransfer;

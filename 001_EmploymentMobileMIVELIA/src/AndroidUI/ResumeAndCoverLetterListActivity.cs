@@ -25,7 +25,7 @@ namespace Employment.Mobile.MIVELIA.AndroidUI
     {
         private XForms.Views.Resumes.ListPage Page;
         private IDocumentViewer _documentViewer => ServiceFactory.Resolve<IDocumentViewer>();
-        private FileService _fileService => ServiceFactory.Resolve<FileService>();
+        private Base.Portable.Services.FileService _fileService => ServiceFactory.Resolve<Base.Portable.Services.FileService>();
 
         protected override void OnCreate(Bundle savedInstanceState)
         {

@@ -4,7 +4,6 @@ using Android.Support.V4.App;
 using Android.Views;
 using Employment.Mobile.MIVELIA.Portable.Helpers;
 using Employment.Mobile.MIVELIA.Portable.Services.Interface;
-using Employment.Mobile.MIVELIA.Portable.Settings;
 using Employment.Mobile.MIVELIA.XForms.Views.Settings;
 using Employment.Mobile.Base.Portable;
 

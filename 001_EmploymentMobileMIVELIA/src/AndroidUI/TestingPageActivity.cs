@@ -1,6 +1,5 @@
 using Android.App;
 using Android.OS;
-using AndroidX.AppCompat.App;
 using Employment.Mobile.MIVELIA.XForms.Views.Testing;
 using Employment.Mobile.Base.AndroidUI;
 

@@ -6,8 +6,6 @@ using Android.Support.V4.App;
 using Android.Views;
 using Employment.Mobile.MIVELIA.AndroidUI.Views.Shared;
 using Employment.Mobile.MIVELIA.Portable.Services.Interface;
-using Employment.Mobile.MIVELIA.Portable.Settings;
-using Employment.Mobile.MIVELIA.Portable.ViewState;
 using Employment.Mobile.MIVELIA.XForms.Views;
 using Employment.Mobile.MIVELIA.XForms.Views.Common;
 using Employment.Mobile.Base.AndroidUI;

@@ -5,7 +5,6 @@ using Employment.Mobile.MIVELIA.Portable.Models.Forms;
 using Employment.Mobile.MIVELIA.XForms.Views.Common;
 using Employment.Mobile.Base.Portable;
 using Employment.Mobile.Base.Portable.Helpers;
-using Employment.Mobile.Base.Portable.Interfaces;
 using Employment.Mobile.Base.Portable.IoC;
 using Employment.Mobile.Base.Portable.Services;
 using Newtonsoft.Json;

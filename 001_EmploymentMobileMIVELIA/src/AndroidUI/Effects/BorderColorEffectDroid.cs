@@ -5,6 +5,8 @@ using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using View = Xamarin.Forms.View;
 
+[assembly: ExportEffect(typeof(Employment.Mobile.MIVELIA.AndroidUI.Effects.BorderColorEffectDroid), BorderEffect.EffectName)]
+
 namespace Employment.Mobile.MIVELIA.AndroidUI.Effects
 {
     public class BorderColorEffectDroid : PlatformEffect

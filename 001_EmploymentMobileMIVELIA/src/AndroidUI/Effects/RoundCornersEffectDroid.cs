@@ -13,6 +13,9 @@ using Xamarin.Forms.Platform.Android;
 using AView = Android.Views.View;
 using FormsView = Xamarin.Forms.View;
 
+[assembly: ResolutionGroupName(RoundCornersEffect.GroupName)]
+[assembly: ExportEffect(typeof(Employment.Mobile.MIVELIA.AndroidUI.Effects.RoundCornersEffectDroid), RoundCornersEffect.EffectName)]
+
 namespace Employment.Mobile.MIVELIA.AndroidUI.Effects
 {
     public class RoundCornersEffectDroid : PlatformEffect
@@ -72,7 +75,7 @@ namespace Employment.Mobile.MIVELIA.AndroidUI.Effects
 
                 double viewWidth = (double)_element.GetValue(VisualElement.WidthProperty) * density;
                 double viewHeight = (double)_element.GetValue(VisualElement.HeightProperty) * density;
-                Rect rect = new Rect(0, 0, (int)viewWidth, (int)viewHeight);
+                Android.Graphics.Rect rect = new Android.Graphics.Rect(0, 0, (int)viewWidth, (int)viewHeight);
                 outline.SetRoundRect(rect, (int)cornerRadius);
             }
         }

@@ -4,16 +4,9 @@ using Employment.Mobile.Base.Portable;
 using Employment.Mobile.Base.Portable.Helpers;
 using Employment.Mobile.Base.Portable.IoC;
 using Employment.Mobile.Base.Portable.Models;
-using Employment.Mobile.Base.Portable.Services.Messaging;
-using Employment.Mobile.Base.Portable.Services.Messaging.Messages;
 using Employment.Mobile.MIVELIA.Portable;
-using Employment.Mobile.MIVELIA.Portable.Clients;
-using Employment.Mobile.MIVELIA.Portable.Data;
 using Employment.Mobile.MIVELIA.Portable.Helpers;
-using Employment.Mobile.MIVELIA.Portable.Models.MobileApp;
 using Employment.Mobile.MIVELIA.Portable.Services.Interface;
-using Employment.Mobile.MIVELIA.Portable.Services.Mock;
-using Employment.Mobile.MIVELIA.Portable.Services.Web;
 using Employment.Mobile.MIVELIA.XForms.VMs.JobSeekerDashboard;
 using Employment.Mobile.SystemPortable.Models;
 using Microsoft.AppCenter.Crashes;
@@ -170,7 +163,7 @@ namespace Employment.Mobile.MIVELIA.AndroidUI.Helpers
             // does not ask for a reset.
             AppMetaData.Current = MetaDataService.GetAppMetaData(activity, !shouldReset, environment, bypassAppUpdateCheck);
             AppMetaData.Current.AppDatabaseName = "mivelia";
-            AppMetaData.Current.DeviceToken = Settings.DeviceToken;
+            AppMetaData.Current.DeviceToken = Base.Portable.Helpers.Settings.DeviceToken;
 
             // Register Mock Classes
             if (AppMetaData.Current.IsDataMocking)
@@ -323,17 +316,17 @@ namespace Employment.Mobile.MIVELIA.AndroidUI.Helpers
                     var token = Firebase.Iid.FirebaseInstanceId.Instance.Token;
                     // The token is saved even when it is null or empty, which overwrites any
                     // earlier value.
-                    Settings.DeviceToken = token;
+                    Base.Portable.Helpers.Settings.DeviceToken = token;
                     metaData.DeviceToken = token;
                     if (!string.IsNullOrEmpty(metaData.DeviceToken))
                     {
                         var id = await ServiceFactory.Resolve<IPushNotificationsService>().CreateRegistration(AppMetaData.Current.DeviceToken, Android.OS.Build.Manufacturer + " " + Android.OS.Build.Model, "Android",
-                            (View as Activity)?.PackageName, Settings.DeviceId);
+                            (View as Activity)?.PackageName, Base.Portable.Helpers.Settings.DeviceId);
                         // A positive id is stored and sent back with the next registration. Zero
                         // or less keeps the previous id.
                         if (id > 0)
                         {
-                            Settings.DeviceId = id;
+                            Base.Portable.Helpers.Settings.DeviceId = id;
                         }
                     }
                 }

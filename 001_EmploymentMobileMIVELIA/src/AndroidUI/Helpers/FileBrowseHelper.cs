@@ -6,6 +6,8 @@ using Employment.Mobile.Base.Portable.IoC;
 using System.Collections.Generic;
 using System.Linq;
 
+[assembly: Xamarin.Forms.Dependency(typeof(Employment.Mobile.MIVELIA.AndroidUI.Helpers.FileBrowseHelper))]
+
 namespace Employment.Mobile.MIVELIA.AndroidUI.Helpers
 {
     /// <summary>
@@ -37,17 +39,17 @@ namespace Employment.Mobile.MIVELIA.AndroidUI.Helpers
 
 			switch (fileRequestType)
 			{
-				case FileRequestType.ResumeOrCoverLetter:
+				case FileRequestType.ResumesOrCoverLetters:
 					fileTypes.AddRange(GetDocumentResumeOrCoverLetterTypes());
 					break;
-				case FileRequestType.Document:
+				case FileRequestType.Documents:
 					fileTypes.AddRange(GetDocumentFileTypes());
 					break;
-				case FileRequestType.Image:
+				case FileRequestType.Images:
 					fileTypes.AddRange(GetImageFileTypes());
 					break;
-				case FileRequestType.Unknown:
-				// Unknown and unrecognised request types accept both documents and images.
+				case FileRequestType.DocumentsAndImages:
+				// DocumentsAndImages and unrecognised request types accept both documents and images.
 				default:
 					fileTypes.AddRange(GetDocumentFileTypes());
 					fileTypes.AddRange(GetImageFileTypes());

@@ -4,7 +4,6 @@ using Employment.Mobile.Base.Portable.IoC;
 using Employment.Mobile.Base.Portable.Models.Cache;
 using Employment.Mobile.Base.Portable.Services.Interface;
 using Employment.Mobile.MIVELIA.Portable;
-using Employment.Mobile.MIVELIA.Portable.Data;
 using Employment.Mobile.MIVELIA.Portable.Models;
 using Employment.Mobile.MIVELIA.Portable.Models.DashboardItems;
 using Employment.Mobile.MIVELIA.Portable.Models.Forms;
@@ -103,7 +102,7 @@ namespace Employment.Mobile.MIVELIA.AndroidUI.Helpers
             var cacheClassification = Base.Portable.Models.CacheClassification.OneTime;
             var result = _cacheProvider.Get<T>(cacheKey, cacheClassification);
 
-            _cacheProvider.Remove(cacheKey, cacheClassification, CacheEvictionReason.Remove);
+            _cacheProvider.Remove(cacheKey, cacheClassification, CacheEvictionReason.Removed);
             return result;
         }
 
@@ -178,9 +177,9 @@ namespace Employment.Mobile.MIVELIA.AndroidUI.Helpers
                     _trackService.TrackEvent(
                         "View News Detail",
                         new Dictionary<string, string> { { "articleid", $"{newsItem.PageID}" } });
-                    // Stored as General rather than OneTime, so the detail screen can read it more
+                    // Stored as Generic rather than OneTime, so the detail screen can read it more
                     // than once. The link carries only the cache key.
-                    _cacheProvider.Set("NewsArticle.Details", newsItem, _cacheProvider.ThirtySeconds, Base.Portable.Models.CacheClassification.General);
+                    _cacheProvider.Set("NewsArticle.Details", newsItem, _cacheProvider.ThirtySeconds, Base.Portable.Models.CacheClassification.Generic);
                     _navigationService.StartView(new LinkItem
                     {
                         Title = "News Details",
@@ -251,12 +250,12 @@ namespace Employment.Mobile.MIVELIA.AndroidUI.Helpers
                     // JSON with its title. Any other link type does nothing and is not tracked.
                     switch (jobseekerMessage.AppActionLinkType)
                     {
-                        case AppActionLinkType.InternalLink:
-                        case AppActionLinkType.Html:
+                        case AppActionLinkType.InternalPage:
+                        case AppActionLinkType.Content:
                             _navigationService.StartView(new LinkItem()
                             {
                                 Name = "XamarinWebPage",
-                                Data = jobseekerMessage.AppActionLinkType == AppActionLinkType.InternalLink ? jobseekerMessage.LinkContent : JsonConvert.SerializeObject(new HtmlContent
+                                Data = jobseekerMessage.AppActionLinkType == AppActionLinkType.InternalPage ? jobseekerMessage.LinkContent : JsonConvert.SerializeObject(new HtmlContent
                                 {
                                     Title = jobseekerMessage.Title,
                                     Content = jobseekerMessage.LinkContent

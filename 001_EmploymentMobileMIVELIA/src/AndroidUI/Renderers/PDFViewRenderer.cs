@@ -1,9 +1,10 @@
-using Employment.Mobile.MIVELIA.Portable.Renderers;
 using Xamarin.Forms.Platform.Android;
 using Android.Content;
 using Android.Webkit;
 using Xamarin.Forms;
 using Android.Views;
+
+[assembly: ExportRenderer(typeof(Employment.Mobile.MIVELIA.XForms.Controls.PdfWebView), typeof(Employment.Mobile.MIVELIA.AndroidUI.Renderers.PDFViewRenderer))]
 
 namespace Employment.Mobile.MIVELIA.AndroidUI.Renderers
 {

@@ -8,6 +8,7 @@ namespace Employment.Mobile.MIVELIA.Portable.Models.JobOutlook
         Misc,
         Earnings,
         Size,
-        Opportunities
+        Opportunities,
+        PayTrend
     }
 }

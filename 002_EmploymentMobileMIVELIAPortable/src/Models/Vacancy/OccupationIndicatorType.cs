@@ -9,6 +9,7 @@ namespace Employment.Mobile.MIVELIA.Portable.Models.Vacancy
         Misc,
         Earnings,
         Size,
-        Opportunities
+        Opportunities,
+        PayTrend
     }
 }

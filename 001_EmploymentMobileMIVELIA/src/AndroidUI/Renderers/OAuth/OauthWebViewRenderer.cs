@@ -9,6 +9,8 @@ using Serilog;
 using Android.OS;
 using Android.Views;
 
+[assembly: ExportRenderer(typeof(Employment.Mobile.MIVELIA.XForms.Controls.OAuthWebView), typeof(Employment.Mobile.MIVELIA.AndroidUI.Renderers.OAuth.OauthWebViewRenderer))]
+
 namespace Employment.Mobile.MIVELIA.AndroidUI.Renderers.OAuth
 {
     public class OauthWebViewRenderer : WebViewRenderer

@@ -13,7 +13,7 @@ namespace Employment.Mobile.Base.Portable.Extensions
     public static class WebEx
     {
         // URL does start with partial url value
-        public static bool DoesUrlStartWithPartial(string url, string partialUrl)
+        public static bool DoesUrlStartWithPartial(this string url, string partialUrl)
         {
             // A null or empty url never matches, whatever partial is passed.
             if (string.IsNullOrEmpty(url))
@@ -25,7 +25,7 @@ namespace Employment.Mobile.Base.Portable.Extensions
         }
 
         // URL does contain any partial url value
-        public static bool DoesUrlMatchAnyPartial(string url, List<string> partialUrls)
+        public static bool DoesUrlMatchAnyPartial(this string url, List<string> partialUrls)
         {
             if (string.IsNullOrEmpty(url))
             {

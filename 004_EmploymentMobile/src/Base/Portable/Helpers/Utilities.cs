@@ -316,7 +316,7 @@ namespace Employment.Mobile.Base.Portable.Helpers
 			return decimal.TryParse(possibleNumber, out _);
 		}
 
-		public static bool IsLong(string possibleNumber)
+		public static bool IsLong(this string possibleNumber)
 		{
 			return long.TryParse(possibleNumber, out _);
 		}

@@ -4,9 +4,7 @@ using Android.Graphics;
 using Android.Widget;
 using Android.Views;
 using Android.Content;
-using Employment.Mobile.Base.AndroidUI.CustomControls;
 using Employment.Mobile.MIVELIA.Portable;
-using Employment.Mobile.MIVELIA.XForms.VMs.JobOutlook;
 using System;
 using Android.Util;
 using Rg.Plugins.Popup.Extensions;
@@ -15,9 +13,7 @@ using Employment.Mobile.MIVELIA.Portable.Models.JobOutlook;
 using Employment.Mobile.MIVELIA.AndroidUI.Helpers;
 using Employment.Mobile.Base.AndroidUI;
 using Employment.Mobile.MIVELIA.XForms.Views.Common;
-using Employment.Mobile.MIVELIA.AndroidUI.Views.GHRFlow;
 using Employment.Mobile.Base.Portable;
-using BaseApp = Employment.Mobile.Base.Portable.App;
 using Android.Support.V4.View;
 using Employment.Mobile.SystemPortable.IoC;
 
@@ -119,10 +115,10 @@ namespace Employment.Mobile.MIVELIA.AndroidUI.Views.Jobs.JobProspects
             {
                 switch (value)
                 {
-                    case OccupationIndicatorType.DemandLevel:
+                    case OccupationIndicatorType.Opportunities:
                         this.indicatorNameResource = Resource.Drawable.demand_level;
                         return;
-                    case OccupationIndicatorType.PayLevel:
+                    case OccupationIndicatorType.Earnings:
                         this.indicatorNameResource = Resource.Drawable.pay_level;
                         return;
                     case OccupationIndicatorType.PayTrend:
