@@ -512,8 +512,8 @@ namespace Android.Content.Res
         public int GetIdentifier(string name, string defType, string defPackage)
         {
             var slash = name.IndexOf('/');
-            if (slash > 0) { defType = name.Substring(0, slash).Split(':').Last(); name = name.Substring(slash + 1); }
-            return ResourceRegistry.IdOf(defType, name);
+            if (slash > 0) { defPackage = name.Contains("android:") ? "android" : defPackage; defType = name.Substring(0, slash).Split(':').Last(); name = name.Substring(slash + 1); }
+            return ResourceRegistry.IdOf(defPackage == "android" ? "android:" + defType : defType, name);
         }
 
         /// <summary>A colour from the app's values (res/values/*.xml).</summary>

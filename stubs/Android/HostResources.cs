@@ -66,15 +66,15 @@ namespace Android.Host
 
         static ResourceRegistry()
         {
-            Add("id", "home", Android.Resource.Id.Home);
-            Add("id", "content", Android.Resource.Id.Content);
-            Add("id", "text1", Android.Resource.Id.Text1);
-            Add("id", "text2", Android.Resource.Id.Text2);
-            Add("id", "alertTitle", AlertTitleId);
-            Add("id", "message", MessageId);
-            Add("id", "button1", Button1);
-            Add("id", "button2", Button2);
-            Add("id", "button3", Button3);
+            Add("android:id", "home", Android.Resource.Id.Home);
+            Add("android:id", "content", Android.Resource.Id.Content);
+            Add("android:id", "text1", Android.Resource.Id.Text1);
+            Add("android:id", "text2", Android.Resource.Id.Text2);
+            Add("android:id", "alertTitle", AlertTitleId);
+            Add("android:id", "message", MessageId);
+            Add("android:id", "button1", Button1);
+            Add("android:id", "button2", Button2);
+            Add("android:id", "button3", Button3);
         }
 
         static void Add(string kind, string name, int id)
@@ -104,14 +104,16 @@ namespace Android.Host
 
         internal static int IdOf(string kind, string name) => byName.TryGetValue((kind, name), out var id) ? id : 0;
 
-        /// <summary>Resolves "@+id/x", "@id/x", "@android:id/x", "@layout/x"; new "@+id" names get a runtime id.</summary>
+        /// <summary>Resolves "@+id/x", "@id/x", "@android:id/x" (the framework's), "@layout/x"; new "@+id" names get a runtime id.</summary>
         internal static int Resolve(string reference)
         {
             if (string.IsNullOrEmpty(reference) || reference[0] != '@') return 0;
-            var body = reference.Substring(1).TrimStart('+').Replace("android:", string.Empty);
+            var body = reference.Substring(1).TrimStart('+');
+            var framework = body.StartsWith("android:", StringComparison.Ordinal);
+            if (framework) body = body.Substring("android:".Length);
             var slash = body.IndexOf('/');
             if (slash < 0) return 0;
-            var kind = body.Substring(0, slash);
+            var kind = (framework ? "android:" : string.Empty) + body.Substring(0, slash);
             var name = body.Substring(slash + 1);
             lock (byId)
             {

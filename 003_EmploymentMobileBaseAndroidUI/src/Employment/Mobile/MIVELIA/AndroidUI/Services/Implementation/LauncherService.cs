@@ -110,9 +110,10 @@ namespace Employment.Mobile.MIVELIA.AndroidUI.Services.Implementation
         public void LaunchScreen(string title, string name, Dictionary<string, string> data, bool reuseScreen = false)
         {
             // The lookup goes through the base library name first, then the raw name; "WebView"
-            // always maps to WebViewActivity.
+            // always maps to WebViewActivity. An assembly-qualified name skips the base library
+            // lookup, whose template would make it an invalid type name (.NET throws on those).
             string viewType = NavigationExtension.GetViewTypeFromBaseLibrary(name);
-            Type type = name == "WebView" ? typeof(WebViewActivity) : Type.GetType(viewType);
+            Type type = name == "WebView" ? typeof(WebViewActivity) : name.Contains(",") ? null : Type.GetType(viewType);
             if (type == null)
             {
                 type = Type.GetType(name);
