@@ -1,7 +1,10 @@
 using System;
+using System.Diagnostics;
 using System.IO;
-using Employment.Mobile.Base.Portable;
-using Employment.Mobile.SystemPortable.Models;
+using System.Net.Http;
+using System.Threading;
+using Android.Host;
+using Employment.Mobile.MIVELIA.AndroidUI;
 using Xunit;
 
 // The app is one process with shared state (container, databases, settings): tests run one at a time.
@@ -10,15 +13,19 @@ using Xunit;
 namespace Employment.Mobile.Tests
 {
     /// <summary>
-    /// One process-wide setup, as the app's start does it: a data folder of the run, app metadata
-    /// and the container's registrations (the container locks after its first resolve).
+    /// Starts the program once for all tests as the launcher starts it: the server stand-in on
+    /// localhost, then the app on the stand-in device, up to its landing page.
     /// </summary>
     public static class TestEnvironment
     {
+        public const string ServerUrl = "http://localhost:5080";
         private static readonly object Gate = new object();
         private static bool _started;
+        private static Process _server;
 
         public static string DataFolder { get; } = Path.Combine(Path.GetTempPath(), "mivelia-tests-" + Guid.NewGuid().ToString("N"));
+
+        public static readonly TimeSpan Timeout = TimeSpan.FromSeconds(60);
 
         public static void Start()
         {
@@ -29,10 +36,52 @@ namespace Employment.Mobile.Tests
                 Directory.CreateDirectory(DataFolder);
                 Environment.SetEnvironmentVariable("HOME", DataFolder);
                 Environment.SetEnvironmentVariable("MIVELIA_DATA_DIR", DataFolder);
-                AppMetaData.Current = new AppMetaData { AppName = "mivelia", AppDatabaseName = "mivelia", ApplicationVersion = "1.0", BaseServiceUri = "http://localhost:5080/api/" };
-                IOCManagerBase.RegisterClasses();
-                MIVELIA.Portable.IOCManagerPortable.RegisterClasses();
+                AndroidHost.DataDir = DataFolder;
+                StartServer();
+                Launcher.Device.Prepare();
+                AndroidHost.Launch(typeof(Main).Assembly);
+                Assert.True(AndroidHost.WaitFor(() => AndroidHost.TopActivity is LandingActivity, Timeout), "the app did not reach its landing page");
                 _started = true;
+            }
+        }
+
+        /// <summary>
+        /// Runs the server stand-in built beside the tests, unless one already answers.
+        /// </summary>
+        private static void StartServer()
+        {
+            if (ServerAnswers())
+                return;
+            var configuration = new DirectoryInfo(AppContext.BaseDirectory).Parent.Name;
+            var dll = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "..", "..", "..", "..", "stubs", "Server", "bin", configuration, "net10.0", "Employment.Mobile.Server.dll"));
+            _server = Process.Start(new ProcessStartInfo("dotnet", $"\"{dll}\" --urls {ServerUrl}")
+            {
+                WorkingDirectory = Path.GetDirectoryName(dll),
+                RedirectStandardOutput = true,
+                RedirectStandardError = true
+            });
+            _server.OutputDataReceived += (s, e) => { };
+            _server.BeginOutputReadLine();
+            _server.BeginErrorReadLine();
+            AppDomain.CurrentDomain.ProcessExit += (s, e) => { try { _server.Kill(); } catch (InvalidOperationException) { } };
+            var deadline = DateTime.Now + Timeout;
+            while (!ServerAnswers())
+            {
+                Assert.True(DateTime.Now < deadline && !_server.HasExited, "the server stand-in did not start");
+                Thread.Sleep(200);
+            }
+        }
+
+        private static bool ServerAnswers()
+        {
+            try
+            {
+                using (var client = new HttpClient { Timeout = TimeSpan.FromSeconds(2) })
+                    return client.GetAsync(ServerUrl + "/api/Address?regions=true").Result.IsSuccessStatusCode;
+            }
+            catch (AggregateException)
+            {
+                return false;
             }
         }
     }

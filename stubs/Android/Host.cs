@@ -86,7 +86,13 @@ namespace Android.Host
                 }
                 return dataDir;
             }
-            set { dataDir = System.IO.Path.GetFullPath(value); System.IO.Directory.CreateDirectory(dataDir); }
+            set
+            {
+                dataDir = System.IO.Path.GetFullPath(value);
+                // The app's personal folder (Environment.SpecialFolder.MyDocuments) is in the data folder too.
+                System.IO.Directory.CreateDirectory(System.IO.Path.Combine(dataDir, "Documents"));
+                System.Environment.SetEnvironmentVariable("HOME", dataDir);
+            }
         }
 
         internal static string DataPath(params string[] parts)

@@ -1,7 +1,8 @@
 // The device's part, no more: plays the phone for the app on the Android host stand-in. It
 // creates the app's [Application] class, starts the MainLauncher activity (with a deep link if one
 // is given, as the OS would deliver it) and prints each screen, dialog and toast as it appears.
-// Usage: Employment.Mobile.Launcher [--data DIR] [miveliaLaunchScheme://...]
+// Usage: Employment.Mobile.Launcher [--data DIR] [--manifest FILE] [miveliaLaunchScheme://...]
+// (--manifest: the installed build's AndroidManifest.xml, by default the one beside the launcher)
 // Then, on standard input: "back", "menu ID", "dialog N" (press a dialog's button 1-3), "quit".
 using System;
 using System.IO;
@@ -13,16 +14,18 @@ namespace Employment.Mobile.Launcher
     {
         public static int Main(string[] args)
         {
-            string deepLink = null;
+            string deepLink = null, manifest = null;
             for (var i = 0; i < args.Length; i++)
             {
                 if (args[i] == "--data" && i + 1 < args.Length)
                     AndroidHost.DataDir = args[++i];
+                else if (args[i] == "--manifest" && i + 1 < args.Length)
+                    manifest = args[++i];
                 else
                     deepLink = args[i];
             }
 
-            Device.Prepare();
+            Device.Prepare(manifest);
             AndroidHost.EventRaised += e => Console.WriteLine(e.ToString());
             AndroidHost.Launch(typeof(MIVELIA.AndroidUI.Main).Assembly, deepLink);
             Settle();
@@ -63,10 +66,10 @@ namespace Employment.Mobile.Launcher
     /// </summary>
     public static class Device
     {
-        public static void Prepare()
+        public static void Prepare(string manifest = null)
         {
             var folder = AppContext.BaseDirectory;
-            AndroidHost.ManifestPath = Path.Combine(folder, "AndroidManifest.xml");
+            AndroidHost.ManifestPath = manifest ?? Path.Combine(folder, "AndroidManifest.xml");
             AndroidHost.RegisterResources(typeof(Base.AndroidUI.Resource), Path.Combine(folder, "Resources", "Base"));
             AndroidHost.RegisterResources(typeof(MIVELIA.AndroidUI.Resource), Path.Combine(folder, "Resources", "App"));
         }

@@ -1,3 +1,4 @@
+using System.Linq;
 using Employment.Mobile.Base.Portable;
 using Employment.Mobile.Base.Portable.IoC;
 using Employment.Mobile.Base.Portable.Models;
@@ -20,12 +21,15 @@ namespace Employment.Mobile.Tests.Base
             var settings = ServiceFactory.Resolve<IAppSettingsService>();
             settings.Set("settings-test-key", "stored");
             settings.Set("settings-test-number", 42);
+            var allBytes = Enumerable.Range(0, 256).Select(b => (byte)b).Reverse().ToArray();
+            settings.Set("settings-test-bytes", allBytes);
 
             ServiceFactory.Resolve<ICacheProvider>().ClearCache(CacheClassification.AppSettingsService);
 
             Assert.True(settings.Exists("settings-test-key"));
             Assert.Equal("stored", settings.Get("settings-test-key"));
             Assert.Equal(42, settings.Get<int>("settings-test-number"));
+            Assert.Equal(allBytes, settings.Get<byte[]>("settings-test-bytes"));
         }
 
         [Fact]

@@ -113,12 +113,10 @@ namespace Employment.Mobile.Base.Portable
                 return default(T);
             }
 
-            // Byte arrays round-trip through UTF-16 (Encoding.Unicode), matching Set<T>, so two
-            // bytes become one char: 4 bytes are stored as a 2-char string.
+            // Byte arrays are stored as Base64, matching Set<T>.
             if (typeof(T) == typeof(byte[]))
             {
-                var encoding = Encoding.Unicode;
-                return (T)(object)encoding.GetBytes(stringValue);
+                return (T)(object)System.Convert.FromBase64String(stringValue);
             }
             // ChangeType uses the current culture for numbers and dates and throws if the stored
             // text does not parse as T.
@@ -135,8 +133,7 @@ namespace Employment.Mobile.Base.Portable
 
             if (typeof(T) == typeof(byte[]))
             {
-                var encoding = Encoding.Unicode;
-                return (T)(object)encoding.GetBytes(stringValue);
+                return (T)(object)System.Convert.FromBase64String(stringValue);
             }
             return (T)System.Convert.ChangeType(stringValue, typeof(T));
         }
@@ -147,9 +144,8 @@ namespace Employment.Mobile.Base.Portable
             string objString;
             if (type == typeof(byte[]))
             {
-                var byteArray = (value as byte[]);
-                var encoding = Encoding.Unicode;
-                objString = encoding.GetString(byteArray, 0, byteArray.Length);
+                // Base64, since arbitrary bytes do not survive a text encoding such as UTF-16.
+                objString = System.Convert.ToBase64String(value as byte[]);
             }
             else if (type == typeof(System.DateTime))
             {

@@ -89,6 +89,16 @@ namespace Employment.Mobile.Base.Portable
 
         public HttpClient HttpClient { get; set; }
 
+        /// <summary>
+        /// Uses the platform's client when it provides one, else a managed client kept as the
+        /// fallback.
+        /// </summary>
+        public WebServiceClient()
+        {
+            FallbackHttpClient = FallbackHttpClient ?? new HttpClient();
+            HttpClient = PlatformProvidedClient ?? FallbackHttpClient;
+        }
+
         // determine whether or not to just return a null object when the server responds with 400 Bad Request
         // the other default error handling happens only if the status code is NOT 400 Bad Request
         public bool HandleBadRequest { get; set; }

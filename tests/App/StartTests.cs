@@ -1,0 +1,68 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Text;
+using System.Threading;
+using System.Linq;
+using Android.App;
+using Android.Host;
+using Employment.Mobile.MIVELIA.AndroidUI;
+using Employment.Mobile.MIVELIA.XForms.VMs.Landing;
+using Xunit;
+
+namespace Employment.Mobile.Tests.App
+{
+    public class StartTests
+    {
+        public StartTests()
+        {
+            TestEnvironment.Start();
+        }
+
+        [Fact]
+        public void StartReachesTheLandingPageWithTheServersNews()
+        {
+            var landing = (LandingVM)AndroidHost.Run(() => AndroidHost.TopActivity.FormsPages().Single().BindingContext);
+
+            Assert.True(AndroidHost.WaitFor(() => landing.NewsArticles?.Count > 0, TestEnvironment.Timeout), "no news on the landing page");
+            var titles = AndroidHost.Run(() => landing.NewsArticles.Select(n => n.NewsItem.ClickThroughTitle).ToList());
+            Assert.Contains(titles, t => t.Contains("Harvest work across Australia"));
+            Assert.DoesNotContain(AndroidHost.Activities, a => a is SplashScreenActivity);
+        }
+
+        [Fact]
+        public void ALockedVersionShowsTheUpdateDialogAndGoesNoFurther()
+        {
+            // An older build installed on another device: the launcher in a process of its own.
+            var folder = Path.Combine(TestEnvironment.DataFolder, "old-version");
+            Directory.CreateDirectory(folder);
+            var manifest = Path.Combine(folder, "AndroidManifest.xml");
+            File.WriteAllText(manifest, File.ReadAllText(AndroidHost.ManifestPath).Replace("android:versionName=\"1.0\"", "android:versionName=\"0.8\""));
+            var launcher = Path.Combine(AppContext.BaseDirectory, "Employment.Mobile.Launcher.dll");
+            var device = Process.Start(new ProcessStartInfo("dotnet", $"\"{launcher}\" --data \"{folder}\" --manifest \"{manifest}\"")
+            {
+                RedirectStandardInput = true,
+                RedirectStandardOutput = true
+            });
+            var output = new StringBuilder();
+            var shown = new ManualResetEventSlim();
+            device.OutputDataReceived += (sender, e) =>
+            {
+                lock (output) output.AppendLine(e.Data);
+                if (e.Data?.StartsWith("dialog-shown: AlertDialog \"New app version available\"") == true) shown.Set();
+            };
+            device.BeginOutputReadLine();
+
+            Assert.True(shown.Wait(TestEnvironment.Timeout), "no update dialog: " + output);
+            device.StandardInput.WriteLine("dialog 2");
+            device.StandardInput.WriteLine("quit");
+            Assert.True(device.WaitForExit((int)TestEnvironment.Timeout.TotalMilliseconds));
+            device.WaitForExit();
+
+            var text = output.ToString();
+            Assert.Contains("external-intent", text);
+            Assert.Contains("market://", text);
+            Assert.DoesNotContain("LandingActivity", text);
+        }
+    }
+}
