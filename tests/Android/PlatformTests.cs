@@ -1,0 +1,48 @@
+using System.Threading.Tasks;
+using Android.Content;
+using Android.Host;
+using Employment.Mobile.Base.Portable;
+using Employment.Mobile.Base.Portable.IoC;
+using Employment.Mobile.MIVELIA.AndroidUI;
+using Employment.Mobile.MIVELIA.iOSUI.Shared;
+using Newtonsoft.Json;
+using Xunit;
+
+namespace Employment.Mobile.Tests.Android
+{
+    public class PlatformTests
+    {
+        public PlatformTests()
+        {
+            TestEnvironment.Start();
+        }
+
+        [Fact]
+        public void MessageServiceShowsTheDialogOnTheTopViewAndReturnsThePressedButton()
+        {
+            var answer = AndroidHost.Run(() => ServiceFactory.Resolve<IMessageService>().DisplayAlertMessageDialogForResult("Confirm", "Are you sure?", "Yes", "No"));
+
+            Assert.True(AndroidHost.WaitFor(() => AndroidHost.TopDialog?.Title == "Confirm", TestEnvironment.Timeout));
+            Assert.Equal("Are you sure?", AndroidHost.TopDialog.Message);
+            AndroidHost.Run(() => AndroidHost.TopDialog.GetButton(DialogButtonType.Positive).PerformClick());
+
+            Assert.True(answer.Wait(TestEnvironment.Timeout));
+            Assert.True(answer.Result);
+        }
+
+        [Fact]
+        public void AHostedPageGetsTheLinkDataOfItsScreen()
+        {
+            var args = new WebsiteRedirectArgs("Manage your Profile", "View or update your Profile.", "Go to Profile", new LinkItem("Profile", "sso://jobseekers/careerprofile"));
+            AndroidHost.Run(() => ServiceFactory.Resolve<INavigationService>().StartView(new LinkItem("Profile", "WebsiteRedirect") { Data = JsonConvert.SerializeObject(args) }));
+
+            Assert.True(AndroidHost.WaitFor(() => AndroidHost.TopActivity is WebsiteRedirectActivity, TestEnvironment.Timeout));
+            var model = AndroidHost.Run(() => ((MIVELIA.XForms.Views.WebsiteRedirect.Page)((WebsiteRedirectActivity)AndroidHost.TopActivity).Page).VM.Model);
+            Assert.Equal("Manage your Profile", model.Title);
+            Assert.Equal("sso://jobseekers/careerprofile", model.CTALink.Name);
+
+            AndroidHost.Run(AndroidHost.PressBack);
+            Assert.True(AndroidHost.WaitFor(() => AndroidHost.TopActivity is LandingActivity, TestEnvironment.Timeout));
+        }
+    }
+}
