@@ -33,11 +33,24 @@ namespace Employment.Mobile.Tests.App
         [Fact]
         public void ALockedVersionShowsTheUpdateDialogAndGoesNoFurther()
         {
-            // An older build installed on another device: the launcher in a process of its own.
-            var folder = Path.Combine(TestEnvironment.DataFolder, "old-version");
+            var output = RunAnotherDevice("android:versionName=\"1.0\"", "android:versionName=\"0.8\"",
+                "dialog-shown: AlertDialog \"New app version available\"", "dialog 2");
+
+            Assert.Contains("external-intent", output);
+            Assert.Contains("market://", output);
+            Assert.DoesNotContain("LandingActivity", output);
+        }
+
+        /// <summary>
+        /// The app installed on another device (the launcher in a process of its own) with one
+        /// change to its manifest; answers the dialog that appears with the given input.
+        /// </summary>
+        private static string RunAnotherDevice(string manifestText, string replacement, string awaitedLine, string answer)
+        {
+            var folder = Path.Combine(TestEnvironment.DataFolder, "device-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
             var manifest = Path.Combine(folder, "AndroidManifest.xml");
-            File.WriteAllText(manifest, File.ReadAllText(AndroidHost.ManifestPath).Replace("android:versionName=\"1.0\"", "android:versionName=\"0.8\""));
+            File.WriteAllText(manifest, File.ReadAllText(AndroidHost.ManifestPath).Replace(manifestText, replacement));
             var launcher = Path.Combine(AppContext.BaseDirectory, "Employment.Mobile.Launcher.dll");
             var device = Process.Start(new ProcessStartInfo("dotnet", $"\"{launcher}\" --data \"{folder}\" --manifest \"{manifest}\"")
             {
@@ -49,20 +62,16 @@ namespace Employment.Mobile.Tests.App
             device.OutputDataReceived += (sender, e) =>
             {
                 lock (output) output.AppendLine(e.Data);
-                if (e.Data?.StartsWith("dialog-shown: AlertDialog \"New app version available\"") == true) shown.Set();
+                if (e.Data?.StartsWith(awaitedLine) == true) shown.Set();
             };
             device.BeginOutputReadLine();
 
-            Assert.True(shown.Wait(TestEnvironment.Timeout), "no update dialog: " + output);
-            device.StandardInput.WriteLine("dialog 2");
+            Assert.True(shown.Wait(TestEnvironment.Timeout), "not shown: " + output);
+            device.StandardInput.WriteLine(answer);
             device.StandardInput.WriteLine("quit");
             Assert.True(device.WaitForExit((int)TestEnvironment.Timeout.TotalMilliseconds));
             device.WaitForExit();
-
-            var text = output.ToString();
-            Assert.Contains("external-intent", text);
-            Assert.Contains("market://", text);
-            Assert.DoesNotContain("LandingActivity", text);
+            lock (output) return output.ToString();
         }
     }
 }
