@@ -3,7 +3,8 @@
 folders with Debian's aapt (apt-get install aapt android-framework-res), as Xamarin keeps them.
 
 Both projects' resources are packaged together, as the app packages them, so a name has one id in
-both classes. Names keep the spelling the code uses (aapt wants lower-case file names).
+both classes; the library's class holds its own names, the app's all of them. Names keep the
+spelling the code uses (aapt wants lower-case file names).
 Run from anywhere: python3 tools/make-resources.py
 """
 import os, re, shutil, subprocess, tempfile
@@ -26,12 +27,14 @@ def code_spellings():
                         names[(kind, name.lower())] = name
     return names
 
-def main():
-    folders = [os.path.join(f, "Resources") for f, _ in TARGETS if os.path.isdir(os.path.join(f, "Resources"))]
-    manifest = os.path.join(APP, "AndroidManifest.xml")
-    if not os.path.exists(manifest):
-        manifest = "/tmp/aapt/AndroidManifest.xml"
+def aapt_fields(folders, manifest):
+    """(kind, name) -> id of the R.java that aapt makes from these resource folders."""
     with tempfile.TemporaryDirectory() as gen:
+        if manifest is None:
+            # A library's own manifest: its package alone.
+            manifest = os.path.join(gen, "AndroidManifest.xml")
+            with open(manifest, "w") as f:
+                f.write('<manifest xmlns:android="http://schemas.android.com/apk/res/android" package="library"/>')
         args = ["aapt", "package", "-f", "-m", "--auto-add-overlay", "-J", gen, "-M", manifest, "-I", FRAMEWORK]
         for i, folder in enumerate(folders):
             # Only the resource sub-folders go to aapt (the designer file beside them would not).
@@ -43,17 +46,26 @@ def main():
         subprocess.run(args, check=True)
         rjava = next(os.path.join(d, f) for d, _, fs in os.walk(gen) for f in fs if f == "R.java")
         text = open(rjava).read()
-    spellings = code_spellings()
-    classes = []
+    fields = {}
     for kind, body in re.findall(r"public static final class (\w+) \{(.*?)\n    \}", text, re.S):
-        csharp_kind = KINDS.get(kind, kind[0].upper() + kind[1:])
-        fields = []
         for name, value in re.findall(r"public static final int (\w+)=(0x[0-9a-f]+);", body):
-            name = spellings.get((csharp_kind, name.lower()), name)
-            fields.append(f"\t\t\tpublic const int {name} = {int(value, 16)};")
-        if fields:
-            classes.append(f"\t\tpublic partial class {csharp_kind}\n\t\t{{\n" + "\n".join(fields) + "\n\t\t}\n")
+            fields[(kind, name)] = int(value, 16)
+    return fields
+
+def main():
+    folders = [os.path.join(f, "Resources") for f, _ in TARGETS if os.path.isdir(os.path.join(f, "Resources"))]
+    manifest = os.path.join(APP, "AndroidManifest.xml")
+    merged = aapt_fields(folders, manifest)
+    spellings = code_spellings()
     for folder, namespace in TARGETS:
+        # The library's class has its own names, the app's all of them, with the app's ids.
+        own = merged if folder == APP else aapt_fields([os.path.join(folder, "Resources")], None)
+        classes = []
+        for kind in sorted({k for k, _ in own}):
+            csharp_kind = KINDS.get(kind, kind[0].upper() + kind[1:])
+            fields = [f"\t\t\tpublic const int {spellings.get((csharp_kind, name.lower()), name)} = {merged[(k, name)]};"
+                      for k, name in sorted(own) if k == kind]
+            classes.append(f"\t\tpublic partial class {csharp_kind}\n\t\t{{\n" + "\n".join(fields) + "\n\t\t}\n")
         os.makedirs(os.path.join(folder, "Resources"), exist_ok=True)
         out = os.path.join(folder, "Resources", "Resource.designer.cs")
         with open(out, "w") as f:
