@@ -27,6 +27,7 @@ namespace Employment.Mobile.Tests.App
             Assert.True(AndroidHost.WaitFor(() => landing.NewsArticles?.Count > 0, TestEnvironment.Timeout), "no news on the landing page");
             var titles = AndroidHost.Run(() => landing.NewsArticles.Select(n => n.NewsItem.ClickThroughTitle).ToList());
             Assert.Contains(titles, t => t.Contains("Harvest work across Australia"));
+            Assert.True(AndroidHost.Run(() => landing.NewsArticles.All(n => n.NewsItem.ImageFileByteArray?.Length > 0)), "the news images were not downloaded");
             Assert.DoesNotContain(AndroidHost.Activities, a => a is SplashScreenActivity);
         }
 

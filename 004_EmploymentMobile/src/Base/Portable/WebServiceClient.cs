@@ -53,7 +53,7 @@ namespace Employment.Mobile.Base.Portable
         /// </summary>
         protected static readonly Mutex _mutex = new Mutex();
         protected HttpClientHandler httpClientHandler;
-        private string userAgentKey;
+        private string userAgentKey = "User-Agent";
         protected bool shouldRetryRequest;
 
         /// <summary>
