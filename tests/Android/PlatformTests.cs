@@ -3,6 +3,7 @@ using Android.Content;
 using Android.Host;
 using Employment.Mobile.Base.Portable;
 using Employment.Mobile.Base.Portable.IoC;
+using Employment.Mobile.Base.Portable.Services.Interface;
 using Employment.Mobile.MIVELIA.AndroidUI;
 using Employment.Mobile.MIVELIA.iOSUI.Shared;
 using Newtonsoft.Json;
@@ -28,6 +29,29 @@ namespace Employment.Mobile.Tests.Android
 
             Assert.True(answer.Wait(TestEnvironment.Timeout));
             Assert.True(answer.Result);
+        }
+
+        [Fact]
+        public void ConnectivityServiceAnswersFromTheDevicesNetwork()
+        {
+            var connectivity = ServiceFactory.Resolve<IConnectivityService>();
+            try
+            {
+                AndroidHost.Run(() => AndroidHost.SetNetwork(null));
+                AndroidHost.Run(() => connectivity.ConnectionState.Reset());
+                Assert.False(AndroidHost.Run(() => connectivity.IsDeviceOnline));
+
+                AndroidHost.Run(() => AndroidHost.SetNetwork(global::Android.Net.ConnectivityType.Mobile));
+                AndroidHost.Run(() => connectivity.ConnectionState.Reset());
+                Assert.True(AndroidHost.Run(() => connectivity.IsDeviceOnline));
+                Assert.True(AndroidHost.Run(() => connectivity.IsDeviceConnectedMobileNetwork));
+            }
+            finally
+            {
+                AndroidHost.Run(() => AndroidHost.SetNetwork(global::Android.Net.ConnectivityType.Wifi));
+                AndroidHost.Run(() => connectivity.ConnectionState.Reset());
+            }
+            Assert.False(AndroidHost.Run(() => connectivity.IsDeviceConnectedMobileNetwork));
         }
 
         [Fact]
