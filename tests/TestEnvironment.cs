@@ -1,10 +1,13 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net.Http;
 using System.Threading;
+using Android.App;
 using Android.Host;
 using Employment.Mobile.MIVELIA.AndroidUI;
+using Employment.Mobile.MIVELIA.XForms.VMs.Landing;
 using Xunit;
 
 // The app is one process with shared state (container, databases, settings): tests run one at a time.
@@ -41,6 +44,10 @@ namespace Employment.Mobile.Tests
                 Launcher.Device.Prepare();
                 AndroidHost.Launch(typeof(Main).Assembly);
                 Assert.True(AndroidHost.WaitFor(() => AndroidHost.TopActivity is LandingActivity, Timeout), "the app did not reach its landing page");
+                // Started: the landing page has loaded its news (the last of the start's downloads).
+                var landing = (LandingVM)AndroidHost.Run(() => AndroidHost.TopActivity.FormsPages().Single().BindingContext);
+                Assert.True(AndroidHost.WaitFor(() => landing.NewsArticles?.Count > 0 && landing.NewsArticles.All(n => n.NewsItem.ImageFileByteArray != null || n.NewsItem.ImageFilePath != null), Timeout), "no news on the landing page");
+                AndroidHost.WaitForIdle(Timeout);
                 _started = true;
             }
         }
