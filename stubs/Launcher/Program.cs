@@ -26,7 +26,13 @@ namespace Employment.Mobile.Launcher
             }
 
             Device.Prepare(manifest);
-            AndroidHost.EventRaised += e => Console.WriteLine(e.ToString());
+            AndroidHost.EventRaised += e =>
+            {
+                Console.WriteLine(e.ToString());
+                // A screen is printed once it has appeared, after its own start-up work.
+                if (e.Kind == "activity-resumed")
+                    AndroidHost.Post(() => Console.WriteLine(AndroidHost.Describe(e.Subject)));
+            };
             AndroidHost.Launch(typeof(MIVELIA.AndroidUI.Main).Assembly, deepLink);
             Settle();
 
@@ -55,9 +61,6 @@ namespace Employment.Mobile.Launcher
         static void Settle()
         {
             AndroidHost.WaitForIdle(TimeSpan.FromSeconds(60));
-            var top = AndroidHost.TopActivity;
-            if (top != null)
-                Console.WriteLine(AndroidHost.Describe(top));
         }
     }
 
