@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 
 namespace Employment.Mobile.Base.Portable.Helpers
 {
@@ -8,6 +10,22 @@ namespace Employment.Mobile.Base.Portable.Helpers
     /// </summary>
     public static class BaseHelperExtensions
     {
+        /// <summary>
+        /// True for no value or a zero duration.
+        /// </summary>
+        public static bool IsNullOrEmpty(this TimeSpan? timeSpan)
+        {
+            return !timeSpan.HasValue || timeSpan.Value == TimeSpan.Zero;
+        }
+
+        /// <summary>
+        /// The descriptions of the codes.
+        /// </summary>
+        public static List<string> ToListString(this List<AdwCode> codes)
+        {
+            return codes?.Select(code => code.ToString()).ToList();
+        }
+
         /// <summary>
         /// True when the two values differ by no more than precision.
         /// </summary>
