@@ -21,7 +21,8 @@ namespace Employment.Mobile.Tests
     /// </summary>
     public static class TestEnvironment
     {
-        public const string ServerUrl = "http://localhost:5080";
+        /// <summary>The server stand-in's address: localhost:5080, or the port MIVELIA_PORT names (the app's manifest is pointed at it).</summary>
+        public static readonly string ServerUrl = "http://localhost:" + (Environment.GetEnvironmentVariable("MIVELIA_PORT") ?? "5080");
         private static readonly object Gate = new object();
         private static bool _started;
         private static Process _server;
@@ -41,7 +42,7 @@ namespace Employment.Mobile.Tests
                 Environment.SetEnvironmentVariable("MIVELIA_DATA_DIR", DataFolder);
                 AndroidHost.DataDir = DataFolder;
                 StartServer();
-                Launcher.Device.Prepare();
+                Launcher.Device.Prepare(Manifest());
                 AndroidHost.Launch(typeof(Main).Assembly);
                 Assert.True(AndroidHost.WaitFor(() => AndroidHost.TopActivity is LandingActivity, Timeout), "the app did not reach its landing page");
                 // Started: the landing page has loaded its news (the last of the start's downloads).
@@ -50,6 +51,14 @@ namespace Employment.Mobile.Tests
                 AndroidHost.WaitForIdle(Timeout);
                 _started = true;
             }
+        }
+
+        /// <summary>The installed app's manifest, its BaseServiceUri pointed at ServerUrl.</summary>
+        private static string Manifest()
+        {
+            var manifest = Path.Combine(DataFolder, "AndroidManifest.xml");
+            File.WriteAllText(manifest, File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "AndroidManifest.xml")).Replace("http://localhost:5080/", ServerUrl + "/"));
+            return manifest;
         }
 
         /// <summary>
