@@ -53,6 +53,33 @@ namespace Employment.Mobile.Tests
             }
         }
 
+        /// <summary>
+        /// Signs in as a user does, from the drawer's "Sign In" (through the sign-in pages of the
+        /// server stand-in), unless signed in already; ends on the dashboard.
+        /// </summary>
+        public static void SignIn()
+        {
+            Start();
+            var signIn = AndroidHost.Run(() => DrawerRows().FirstOrDefault(r => r.Text == "Sign In"));
+            if (signIn != null)
+                AndroidHost.Run(() => signIn.Drawer.PerformItemClick(signIn.Position));
+            Assert.True(AndroidHost.WaitFor(() => Employment.Mobile.Base.Portable.AuthenticationController.IsAuthenticated
+                && !AndroidHost.Activities.Any(a => a is AuthWebPageActivity), Timeout), "not signed in");
+            for (var i = 0; i < 10 && !AndroidHost.WaitFor(() => AndroidHost.TopActivity is JobSeekerDashboardActivity, TimeSpan.FromSeconds(1)); i++)
+                AndroidHost.PressBack();
+            Assert.True(AndroidHost.Run(() => AndroidHost.TopActivity is JobSeekerDashboardActivity), "not on the dashboard");
+            AndroidHost.WaitForIdle(Timeout);
+        }
+
+        private sealed record DrawerRow(global::Android.Widget.ListView Drawer, int Position, string Text);
+
+        private static DrawerRow[] DrawerRows()
+        {
+            var drawer = AndroidHost.TopActivity?.FindViewById<global::Android.Widget.ListView>(Resource.Id.left_drawer);
+            return drawer == null ? new DrawerRow[0] : Enumerable.Range(0, drawer.ChildCount)
+                .Select(i => new DrawerRow(drawer, i, (drawer.GetChildAt(i) as global::Android.Widget.TextView)?.Text)).ToArray();
+        }
+
         /// <summary>The installed app's manifest, its BaseServiceUri pointed at ServerUrl.</summary>
         private static string Manifest()
         {
