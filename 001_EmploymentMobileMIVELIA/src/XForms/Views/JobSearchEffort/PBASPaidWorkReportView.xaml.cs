@@ -100,7 +100,7 @@ namespace Employment.Mobile.MIVELIA.XForms.Views.JobSearchEffort
             {
                 Text = (string)FindResource("fa-info-circle"),
                 TextColor = (Color)FindResource("BahamaBlue"),
-                FontFamily = (string)FindResource("FontAwesome"),
+                FontFamily = (OnPlatform<string>)FindResource("FontAwesome"),
                 FontSize = 22d,
                 HeightRequest = 40d,
                 HorizontalTextAlignment = TextAlignment.Start,
@@ -277,7 +277,7 @@ namespace Employment.Mobile.MIVELIA.XForms.Views.JobSearchEffort
             var addEmployerButton = new Button
             {
                 Style = (Style)FindResource("standardBlueButton"),
-                FontFamily = (string)FindResource("FontAwesome"),
+                FontFamily = (OnPlatform<string>)FindResource("FontAwesome"),
                 HeightRequest = 35d,
                 WidthRequest = 150d
             };

@@ -270,7 +270,7 @@ namespace Employment.Mobile.MIVELIA.XForms.Views.JobSearchEffort
                 HorizontalOptions = LayoutOptions.End,
                 Text = (string)GetStaticResource("fa-chevron-down"),
                 TextColor = (Color)GetStaticResource("DarkBlack"),
-                FontFamily = (string)GetStaticResource("FontAwesome"),
+                FontFamily = (OnPlatform<string>)GetStaticResource("FontAwesome"),
                 FontSize = 22,
                 HeightRequest = 40,
                 WidthRequest = 20,
