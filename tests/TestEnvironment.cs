@@ -7,6 +7,7 @@ using System.Threading;
 using Android.App;
 using Android.Host;
 using Employment.Mobile.MIVELIA.AndroidUI;
+using Employment.Mobile.Launcher;
 using Employment.Mobile.MIVELIA.XForms.VMs.Landing;
 using Xunit;
 
@@ -60,24 +61,32 @@ namespace Employment.Mobile.Tests
         public static void SignIn()
         {
             Start();
-            var signIn = AndroidHost.Run(() => DrawerRows().FirstOrDefault(r => r.Text == "Sign In"));
-            if (signIn != null)
-                AndroidHost.Run(() => signIn.Drawer.PerformItemClick(signIn.Position));
+            if (!AndroidHost.Run(() => Employment.Mobile.Base.Portable.AuthenticationController.IsAuthenticated))
+                Tap("Sign In");
             Assert.True(AndroidHost.WaitFor(() => Employment.Mobile.Base.Portable.AuthenticationController.IsAuthenticated
                 && !AndroidHost.Activities.Any(a => a is AuthWebPageActivity), Timeout), "not signed in");
             for (var i = 0; i < 10 && !AndroidHost.WaitFor(() => AndroidHost.TopActivity is JobSeekerDashboardActivity, TimeSpan.FromSeconds(1)); i++)
                 AndroidHost.PressBack();
             Assert.True(AndroidHost.Run(() => AndroidHost.TopActivity is JobSeekerDashboardActivity), "not on the dashboard");
-            AndroidHost.WaitForIdle(Timeout);
+            AndroidHost.Settle(Timeout);
         }
 
-        private sealed record DrawerRow(global::Android.Widget.ListView Drawer, int Position, string Text);
+        /// <summary>Taps what is called TEXT on the screen on top, as a finger does, and waits until the app has settled.</summary>
+        public static void Tap(string text) => Act(() => Finger.Tap(text));
 
-        private static DrawerRow[] DrawerRows()
+        /// <summary>Types VALUE into the input called TEXT, as the keyboard does, and waits until the app has settled.</summary>
+        public static void Type(string text, string value) => Act(() => Finger.Type(text, value));
+
+        /// <summary>Picks VALUE in the picker called TEXT and waits until the app has settled.</summary>
+        public static void Pick(string text, string value) => Act(() => Finger.Pick(text, value));
+
+        /// <summary>The outline of the screen on top (top dialog, popup or activity), as the launcher prints it.</summary>
+        public static string Screen => AndroidHost.Run(() => AndroidHost.Describe(Finger.TopScreen));
+
+        private static void Act(Func<string> action)
         {
-            var drawer = AndroidHost.TopActivity?.FindViewById<global::Android.Widget.ListView>(Resource.Id.left_drawer);
-            return drawer == null ? new DrawerRow[0] : Enumerable.Range(0, drawer.ChildCount)
-                .Select(i => new DrawerRow(drawer, i, (drawer.GetChildAt(i) as global::Android.Widget.TextView)?.Text)).ToArray();
+            AndroidHost.Run(action);
+            AndroidHost.Settle(Timeout);
         }
 
         /// <summary>The installed app's manifest, its BaseServiceUri pointed at ServerUrl.</summary>

@@ -50,6 +50,8 @@ namespace Android.Host
         static readonly object gate = new object();
         static Thread mainThread;
         static int pending;
+        static int ran;
+        static int httpInFlight;
         static string dataDir;
 
         internal static readonly List<Activity> Stack = new List<Activity>();
@@ -125,6 +127,7 @@ namespace Android.Host
             lock (gate)
             {
                 if (mainThread != null) return;
+                System.Diagnostics.DiagnosticListener.AllListeners.Subscribe(new HttpWatch());
                 mainThread = new Thread(Loop) { IsBackground = true, Name = "main" };
                 mainThread.Start();
             }
@@ -137,7 +140,7 @@ namespace Android.Host
             {
                 try { action(); }
                 catch (Exception e) { ReportUnhandled(e); }
-                finally { Interlocked.Decrement(ref pending); }
+                finally { Interlocked.Increment(ref ran); Interlocked.Decrement(ref pending); }
             }
         }
 
@@ -181,6 +184,49 @@ namespace Android.Host
                 Thread.Sleep(10);
             }
             return false;
+        }
+
+        /// <summary>
+        /// Waits until the app has settled: nothing queued or run on the main thread and no HTTP
+        /// request of the process open, for a quiet second (a screen's start-up work, its HTTP calls
+        /// and what they start have ended). False when the time is up first.
+        /// </summary>
+        public static bool Settle(TimeSpan timeout)
+        {
+            var end = DateTime.UtcNow + timeout;
+            var quietSince = DateTime.UtcNow;
+            var lastRan = Volatile.Read(ref ran);
+            while (DateTime.UtcNow < end)
+            {
+                var now = Volatile.Read(ref ran);
+                if (Volatile.Read(ref pending) > 0 || Volatile.Read(ref httpInFlight) > 0 || now != lastRan)
+                {
+                    quietSince = DateTime.UtcNow;
+                    lastRan = now;
+                }
+                else if (DateTime.UtcNow - quietSince >= TimeSpan.FromMilliseconds(1100))
+                    return true;
+                Thread.Sleep(20);
+            }
+            return false;
+        }
+
+        /// <summary>Counts the process's open HTTP requests, from the events HttpClient's handler writes.</summary>
+        sealed class HttpWatch : IObserver<System.Diagnostics.DiagnosticListener>, IObserver<KeyValuePair<string, object>>
+        {
+            public void OnNext(System.Diagnostics.DiagnosticListener listener)
+            {
+                if (listener.Name == "HttpHandlerDiagnosticListener") listener.Subscribe(this);
+            }
+
+            public void OnNext(KeyValuePair<string, object> e)
+            {
+                if (e.Key == "System.Net.Http.HttpRequestOut.Start") Interlocked.Increment(ref httpInFlight);
+                else if (e.Key == "System.Net.Http.HttpRequestOut.Stop") Interlocked.Decrement(ref httpInFlight);
+            }
+
+            public void OnCompleted() { }
+            public void OnError(Exception error) { }
         }
 
         /// <summary>Polls a condition on the main thread until it holds or the time is up.</summary>
@@ -519,54 +565,12 @@ namespace Android.Host
 
         // ---------------------------------------------------------------- describing a screen
 
-        /// <summary>A text outline of an activity's views (type, id name, text), of a dialog, or of a Forms page.</summary>
+        /// <summary>A text outline of an activity (its menu items, views and Forms pages), a dialog, a view or a Forms element.</summary>
         public static string Describe(object subject)
         {
             var sb = new System.Text.StringBuilder();
-            switch (subject)
-            {
-                case Activity a:
-                    sb.AppendLine(a.GetType().Name + " \"" + a.Title + "\"");
-                    Describe(a.Window.DecorView, sb, 1);
-                    foreach (var page in a.FormsPages()) DescribeElement(page, sb, 1);
-                    break;
-                case Dialog d:
-                    sb.AppendLine(d.ToString());
-                    if (d.ContentView != null) Describe(d.ContentView, sb, 1);
-                    break;
-                case View v:
-                    Describe(v, sb, 0);
-                    break;
-                case Xamarin.Forms.Element e:
-                    DescribeElement(e, sb, 0);
-                    break;
-            }
+            foreach (var node in ScreenNode.Walk(subject)) sb.AppendLine(new string(' ', node.Depth * 2) + node.Line);
             return sb.ToString();
-        }
-
-        static void Describe(View v, System.Text.StringBuilder sb, int depth)
-        {
-            if (v.Visibility == ViewStates.Gone) return;
-            var line = new string(' ', depth * 2) + v.GetType().Name;
-            if (v.Id > 0) line += "#" + (ResourceRegistry.NameOf(v.Id) ?? v.Id.ToString());
-            var text = v.DescribeText();
-            if (!string.IsNullOrEmpty(text)) line += " \"" + text + "\"";
-            sb.AppendLine(line);
-            if (v is ViewGroup g)
-                for (int i = 0; i < g.ChildCount; i++) Describe(g.GetChildAt(i), sb, depth + 1);
-        }
-
-        static void DescribeElement(Xamarin.Forms.Element e, System.Text.StringBuilder sb, int depth)
-        {
-            if (e is Xamarin.Forms.VisualElement ve && !ve.IsVisible) return;
-            var line = new string(' ', depth * 2) + e.GetType().Name;
-            foreach (var name in new[] { "Title", "Text", "Placeholder" })
-            {
-                var value = e.GetType().GetProperty(name, BindingFlags.Public | BindingFlags.Instance)?.GetValue(e) as string;
-                if (!string.IsNullOrEmpty(value)) line += " " + name + "=\"" + value + "\"";
-            }
-            sb.AppendLine(line);
-            foreach (var child in ((Xamarin.Forms.IElementController)e).LogicalChildren) DescribeElement(child, sb, depth + 1);
         }
     }
 }

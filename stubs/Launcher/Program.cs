@@ -3,7 +3,9 @@
 // is given, as the OS would deliver it) and prints each screen, dialog and toast as it appears.
 // Usage: Employment.Mobile.Launcher [--data DIR] [--manifest FILE] [miveliaLaunchScheme://...]
 // (--manifest: the installed build's AndroidManifest.xml, by default the one beside the launcher)
-// Then, on standard input: "back", "menu ID", "dialog N" (press a dialog's button 1-3), "quit".
+// Then, on standard input, one command a line, each read once the app has settled: "tap TEXT",
+// "type TEXT = VALUE", "pick TEXT = VALUE", "show", "back", "menu ID", "dialog N" (press a
+// dialog's button 1-3), "quit". A screen is printed once it has settled on top.
 using System;
 using System.IO;
 using Android.Host;
@@ -26,13 +28,7 @@ namespace Employment.Mobile.Launcher
             }
 
             Device.Prepare(manifest);
-            AndroidHost.EventRaised += e =>
-            {
-                Console.WriteLine(e.ToString());
-                // A screen is printed once it has appeared, after its own start-up work.
-                if (e.Kind == "activity-resumed")
-                    AndroidHost.Post(() => Console.WriteLine(AndroidHost.Describe(e.Subject)));
-            };
+            AndroidHost.EventRaised += e => Console.WriteLine(e.ToString());
             AndroidHost.Launch(typeof(MIVELIA.AndroidUI.Main).Assembly, deepLink);
             Settle();
 
@@ -42,25 +38,54 @@ namespace Employment.Mobile.Launcher
                 var words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
                 if (words.Length == 0)
                     continue;
-                AndroidHost.Run(() =>
+                var rest = line.Trim().Substring(words[0].Length).Trim();
+                var (name, value) = rest.Contains('=') ? (rest.Substring(0, rest.IndexOf('=')).Trim(), rest.Substring(rest.IndexOf('=') + 1).Trim()) : (rest, null);
+                try
                 {
-                    switch (words[0])
+                    AndroidHost.Run(() =>
                     {
-                        case "back": AndroidHost.PressBack(); break;
-                        case "menu": AndroidHost.PressMenuItem(int.Parse(words[1])); break;
-                        case "dialog": AndroidHost.TopDialog?.GetButton(-int.Parse(words[1])).PerformClick(); break;
-                        default: Console.WriteLine("? back | menu ID | dialog N | quit"); break;
-                    }
-                });
-                Settle();
+                        switch (words[0])
+                        {
+                            case "tap": Console.WriteLine(Finger.Tap(rest)); break;
+                            case "type": Console.WriteLine(Finger.Type(name, value ?? "")); break;
+                            case "pick": Console.WriteLine(Finger.Pick(name, value ?? "")); break;
+                            case "show": Console.WriteLine(AndroidHost.Describe(Finger.TopScreen)); break;
+                            case "back": AndroidHost.PressBack(); break;
+                            case "menu": AndroidHost.PressMenuItem(int.Parse(words[1])); break;
+                            case "dialog": AndroidHost.TopDialog?.GetButton(-int.Parse(words[1])).PerformClick(); break;
+                            default: Console.WriteLine("? tap TEXT | type TEXT = VALUE | pick TEXT = VALUE | show | back | menu ID | dialog N | quit"); break;
+                        }
+                    });
+                }
+                catch (Exception e) when (e is InvalidOperationException || e is FormatException)
+                {
+                    Console.WriteLine("? " + e.Message);
+                }
+                Settle(words[0] != "type" && words[0] != "pick" && words[0] != "show");
             }
             AndroidHost.Shutdown();
             return 0;
         }
 
-        static void Settle()
+        static object shown;
+        static string shownOutline;
+
+        /// <summary>
+        /// Waits until the app has settled, then prints the screen on top if another screen is on
+        /// top than the one printed last, or (after a tap or a key) if what it shows has changed.
+        /// </summary>
+        static void Settle(bool printChanges = true)
         {
-            AndroidHost.WaitForIdle(TimeSpan.FromSeconds(60));
+            AndroidHost.Settle(TimeSpan.FromSeconds(60));
+            AndroidHost.Run(() =>
+            {
+                var top = Finger.TopScreen;
+                var outline = top == null ? null : AndroidHost.Describe(top);
+                if (top != null && (top != shown || printChanges && outline != shownOutline))
+                    Console.WriteLine(outline);
+                shown = top;
+                shownOutline = outline;
+            });
         }
     }
 
