@@ -149,10 +149,11 @@ namespace Employment.Mobile.Launcher
             return found ?? throw new InvalidOperationException("nothing called \"" + text + "\" here");
         }
 
-        /// <summary>A form's label: the text of the Forms label or Android text view shown just before an input.</summary>
+        /// <summary>A form's label: the text of the Forms label or Android text view shown just before an input, a switch or a check box.</summary>
         static string[] LabelBefore(System.Collections.Generic.List<ScreenNode> nodes, int index)
         {
-            if (!(nodes[index].Target is InputView || nodes[index].Target is Picker || nodes[index].Target is DatePicker || nodes[index].Target is TimePicker || nodes[index].Target is Android.Widget.EditText))
+            var target = nodes[index].Target;
+            if (!(target is InputView || target is Picker || target is DatePicker || target is TimePicker || target is Switch || target is CheckBox || target is Android.Widget.EditText))
                 return new string[0];
             for (var i = index - 1; i >= 0; i--)
             {
