@@ -39,8 +39,10 @@ namespace Employment.Mobile.MIVELIA.AndroidUI
 
         protected override void OnCreate(Android.OS.Bundle savedInstanceState)
         {
-            // The menu type must be set before base.OnCreate builds the drawer.
+            // The menu type must be set before base.OnCreate builds the drawer; a sign-in started
+            // from here reloads it with the signed-in menu.
             FlyoutMenuType = ServiceFactory.Resolve<IMenuOverride>().GetMenuType();
+            ReloadLeftNavOnLogin = true;
             base.OnCreate(savedInstanceState);
 
             _topMostViewService.FormContext = this;
