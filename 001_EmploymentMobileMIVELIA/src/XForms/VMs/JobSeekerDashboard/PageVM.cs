@@ -909,9 +909,9 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.JobSeekerDashboard
             
             foreach (var fb in fbs)
             {
-                // Type "C" job seekers get every stored button; all others get only the Employment
-                // Services ones.
-                if (fb.JobSeekerType == MenuType.Jobseeker_Employment_Services || DashboardDataModel.JobSeekerType == "C")
+                // Type "C" job seekers get every stored button; all others get only the ones seeded
+                // for every signed-in user.
+                if (fb.JobSeekerType == MenuType.ListAuthenticatedUser || DashboardDataModel.JobSeekerType == "C")
                     items.Add(new LinkItem(fb.Name, fb.Action, fb.IconCode, fb.JobSeekerType, fb.Color));
             }
 
