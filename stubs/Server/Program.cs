@@ -1,7 +1,8 @@
 // Stand-in for the app's back end and its myGov/ADFS sign-in services: a small working replacement
 // on Kestrel, state in memory (State.cs) seeded from Data/seed.json. API routes sit under /api, as
 // the manifest's BaseServiceUri (http://localhost:5080/api/) expects; static files under /Content.
-// Start: dotnet run --project stubs/Server [--urls http://localhost:NNNN] [--data <folder>]
+// Start: dotnet run --project stubs/Server [--urls http://localhost:NNNN] [--data <folder>] [--user NAME]
+// (--user: the seed user, by unique or given name, who signs in when the sign-in asks for no one)
 using Employment.Mobile.Server;
 
 var builder = WebApplication.CreateBuilder(args);
@@ -15,4 +16,5 @@ var api = app.MapGroup("/api");
 SystemApi.Map(app, api);
 ReferenceApi.Map(api);
 AccountApi.Map(app, api);
+JobseekerApi.Map(app, api);
 app.Run();

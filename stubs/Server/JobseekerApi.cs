@@ -1,0 +1,230 @@
+// Stand-in for the app's back end: the signed-in job seeker's dashboard and the calls around it
+// (Jobseeker/dashboard, jobs/jobsofinterest, jobseeker/updateLastLogon, Dismissal/create, delete
+// and search). The job seeker of each seed user comes from Data/jobseekers.json; sign-ins and
+// dismissals are kept in memory, and a dismissal changes what later reads return.
+using System.Text.Json;
+using System.Text.Json.Nodes;
+using static Employment.Mobile.Server.State;
+
+namespace Employment.Mobile.Server;
+
+public sealed record Dismissal(int DismissalId, string DismissalType, string DismissalSubType, string UserId, string ResourceId,
+    DateTime? DismissedUntil, DateTime? CreatedOn, string CreatedBy);
+
+public sealed class JobseekerState
+{
+    /// <summary>The seed's job seekers by the users' UniqueName.</summary>
+    public Dictionary<string, JsonObject> JobSeekers { get; private init; }
+    /// <summary>Sign-ins per user: the API token they came with, and when.</summary>
+    public readonly Dictionary<string, List<(string Token, DateTime At)>> Logons = new();
+    public readonly List<Dismissal> Dismissals = new();
+    public readonly object Gate = new();
+    public int NextDismissalId = 1;
+
+    public static JobseekerState Load(string dataDir) => new()
+    {
+        JobSeekers = JsonSerializer.Deserialize<Dictionary<string, JsonObject>>(File.ReadAllText(Path.Combine(dataDir, "jobseekers.json")), Json),
+    };
+
+    public bool IsDismissed(string user, string type, string resourceId, DateTime now) =>
+        Dismissals.Any(d => d.UserId == user && d.DismissalType == type && d.ResourceId == resourceId && (d.DismissedUntil == null || d.DismissedUntil > now));
+}
+
+public static class JobseekerApi
+{
+    public static void Map(WebApplication app, RouteGroupBuilder api)
+    {
+        var js = JobseekerState.Load(app.Configuration["data"] ?? Path.Combine(AppContext.BaseDirectory, "Data"));
+
+        api.MapGet("/Jobseeker/dashboard", (HttpRequest r, State s) =>
+        {
+            var user = s.Caller(r);
+            if (user == null) return Results.Unauthorized();
+            lock (js.Gate)
+                return js.JobSeekers.ContainsKey(user.UniqueName) ? Results.Ok(Dashboard(s, js, user, BearerToken(r), DateTime.Now)) : Results.NotFound();
+        });
+
+        // A sign-in is counted once per API token, however often the app reports it.
+        api.MapPut("/jobseeker/updateLastLogon", (HttpRequest r, State s) =>
+        {
+            var user = s.Caller(r);
+            if (user == null) return Results.Unauthorized();
+            var now = DateTime.Now;
+            lock (js.Gate)
+            {
+                var logons = js.Logons.TryGetValue(user.UniqueName, out var l) ? l : js.Logons[user.UniqueName] = new();
+                if (!logons.Any(x => x.Token == BearerToken(r)))
+                    logons.Add((BearerToken(r), now));
+            }
+            return Results.Ok(now.ToString("s"));
+        });
+
+        api.MapGet("/jobs/jobsofinterest", (HttpRequest r, State s) =>
+        {
+            var user = s.Caller(r);
+            if (user == null) return Results.Unauthorized();
+            var max = int.TryParse(Query(r, "maxresults"), out var m) && m > 0 ? m : 2;
+            lock (js.Gate)
+                return Results.Ok(JobsOfInterest(js, user, DateTime.Now).Take(max).ToList());
+        });
+
+        api.MapPost("/Dismissal/create", async (HttpRequest r, State s) =>
+        {
+            var user = s.Caller(r);
+            if (user == null) return Results.Unauthorized();
+            var d = await JsonSerializer.DeserializeAsync<Dismissal>(r.Body, Json);
+            if (string.IsNullOrEmpty(d?.DismissalType) || string.IsNullOrEmpty(d.ResourceId))
+                return Results.BadRequest("DismissalType and ResourceId are required");
+            lock (js.Gate)
+            {
+                // A second dismissal of the same item replaces the first.
+                js.Dismissals.RemoveAll(x => x.UserId == user.UniqueName && x.DismissalType == d.DismissalType && x.ResourceId == d.ResourceId);
+                js.Dismissals.Add(d with { DismissalId = js.NextDismissalId++, UserId = user.UniqueName, CreatedOn = DateTime.Now, CreatedBy = user.UniqueName });
+            }
+            return Results.Ok(true);
+        });
+
+        api.MapPost("/Dismissal/delete", async (HttpRequest r, State s) =>
+        {
+            var user = s.Caller(r);
+            if (user == null) return Results.Unauthorized();
+            var d = await JsonSerializer.DeserializeAsync<Dismissal>(r.Body, Json);
+            lock (js.Gate)
+                return Results.Ok(js.Dismissals.RemoveAll(x => x.UserId == user.UniqueName && Matches(x, d)) > 0);
+        });
+
+        api.MapPost("/Dismissal/search", async (HttpRequest r, State s) =>
+        {
+            var user = s.Caller(r);
+            if (user == null) return Results.Unauthorized();
+            var d = await JsonSerializer.DeserializeAsync<Dismissal>(r.Body, Json);
+            lock (js.Gate)
+                return Results.Ok(js.Dismissals.Where(x => x.UserId == user.UniqueName && Matches(x, d)).ToList());
+        });
+    }
+
+    /// <summary>The criteria a dismissal gives: its id, else each of type, subtype and resource it names.</summary>
+    static bool Matches(Dismissal x, Dismissal d) =>
+        d == null || (d.DismissalId > 0 ? x.DismissalId == d.DismissalId
+            : (string.IsNullOrEmpty(d.DismissalType) || x.DismissalType == d.DismissalType)
+              && (string.IsNullOrEmpty(d.DismissalSubType) || x.DismissalSubType == d.DismissalSubType)
+              && (string.IsNullOrEmpty(d.ResourceId) || x.ResourceId == d.ResourceId));
+
+    static IEnumerable<JsonNode> JobsOfInterest(JobseekerState js, User user, DateTime now) =>
+        (js.JobSeekers.GetValueOrDefault(user.UniqueName)?["JobsOfInterest"] as JsonArray ?? [])
+            .Where(v => !js.IsDismissed(user.UniqueName, "JobOfInterest", (string)v["Id"], now)).Select(v => v.DeepClone());
+
+    /// <summary>
+    /// The dashboard of the user's job seeker: the one place it is computed, from the job seeker's
+    /// seed, the user's role, the CMS tips, the sign-ins (the last visit is the latest sign-in with
+    /// another token than this call's) and the user's dismissals.
+    /// </summary>
+    public static JsonObject Dashboard(State s, JobseekerState js, User user, string token, DateTime now)
+    {
+        var seed = js.JobSeekers[user.UniqueName];
+        var name = user.UniqueName;
+        var isPublic = user.Role == "JSP";
+        var requirement = seed["Requirement"] as JsonObject;
+        var access = seed["Access"] as JsonObject ?? new JsonObject();
+        var profile = seed["Profile"] as JsonObject ?? new JsonObject();
+        var compliance = seed["Compliance"] as JsonObject;
+        var banner = compliance?["Banner"]?.DeepClone() as JsonObject;
+        if (banner != null)
+            banner["IsDismissed"] = js.IsDismissed(name, "ComplianceStatusBanner_JobSeekerDashboard", (string)banner["ResourceId"], now);
+        var notice = (seed["Notices"] as JsonArray ?? [])
+            .FirstOrDefault(n => !js.IsDismissed(name, (string)n["DismissalType"], (string)n["ResourceId"], now));
+        var inbox = seed["Inbox"] as JsonArray ?? [];
+        var tips = s.Seed.Cms.Lists.TryGetValue("Hydra_Volunteer_TipsAndAdvice", out var t) ? t : [];
+        var lastLogin = js.Logons.TryGetValue(name, out var logons) ? logons.Where(l => l.Token != token).Select(l => (DateTime?)l.At).LastOrDefault() : null;
+        return new JsonObject
+        {
+            ["JobSeekerId"] = (long)seed["JobSeekerId"],
+            ["Name"] = (string)seed["Name"],
+            ["JobSeekerType"] = isPublic ? "P" : "C",
+            ["ContractType"] = (string)seed["ContractType"],
+            ["WelcomeToContractText"] = (string)seed["WelcomeToContractText"],
+            ["CorrelationId"] = Guid.NewGuid().ToString(),
+            ["LastLogin"] = lastLogin,
+            ["DigitalJobSeekerInfo"] = seed["DigitalJobSeekerInfo"]?.DeepClone(),
+            ["JobseekerEffort"] = Effort(requirement, seed["AppliedJobs"] as JsonArray ?? [], now),
+            ["IsPBAS"] = (bool?)requirement?["Pbas"] ?? false,
+            ["IsCompellable"] = requirement != null,
+            ["InboxTotalMessages"] = inbox.Count,
+            ["InboxUnReadMessages"] = inbox.Count(m => !(bool)m["Read"]),
+            ["ComplianceStatus"] = new JsonObject
+            {
+                ["JobSeekerComplianceZone"] = (string)compliance?["JobSeekerComplianceZone"] ?? "Compliant",
+                ["JobSeekerPreComplianceZone"] = "NA",
+                ["ConfirmedDemerits"] = (int?)compliance?["ConfirmedDemerits"] ?? 0,
+                ["ProviderPhoneNumber"] = (string)compliance?["ProviderPhoneNumber"],
+                ["ComplianceBanner"] = banner,
+            },
+            ["JobseekerMessage"] = notice?.DeepClone(),
+            ["Nudges"] = seed["Nudges"]?.DeepClone() ?? new JsonArray(),
+            ["ToDos"] = new JsonArray((seed["ToDos"] as JsonArray ?? []).Select(todo =>
+            {
+                var copy = (JsonObject)todo.DeepClone();
+                copy["ToDoDate"] = now.Date.AddDays((int)copy["InDays"]).AddHours(10);
+                copy.Remove("InDays");
+                return (JsonNode)copy;
+            }).ToArray()),
+            ["IsToDoAvailable"] = true,
+            ["TipsAndAdvice"] = new JsonArray(tips.Select(tip => (JsonNode)new JsonObject
+            {
+                ["Title"] = tip.Title,
+                ["Url"] = tip.Description == "Link" ? tip.Value : null,
+                ["Screen"] = tip.Description == "Screen" ? tip.Value : null,
+                ["ImageUrl"] = tip.Extension?.GetValueOrDefault("imageUrl"),
+            }).ToArray()),
+            ["IsTipsAndAdviceAvailable"] = tips.Count > 0,
+            ["IsJobsOfInterestAvailable"] = isPublic,
+            ["JobsOfInterest"] = new JsonArray(JobsOfInterest(js, user, now).ToArray()),
+            ["IsJobsAppliedAvailable"] = isPublic,
+            ["IsPublicVoluntaryContentAvailable"] = isPublic,
+            ["HasAccessToMyProvider"] = seed["Provider"] != null,
+            ["IsProviderChoiceAvailable"] = seed["Provider"] != null,
+            ["IsEligibleForInternships"] = (bool?)access["Internships"] ?? false,
+            ["IsActivitySearchAvailable"] = (bool?)access["Activities"] ?? false,
+            ["IsProviderTransferAvailable"] = (bool?)access["ProviderTransfer"] ?? false,
+            ["HasAccessToParticipationHistory"] = (bool?)access["ParticipationHistory"] ?? false,
+            ["HasLocationsInProfile"] = (bool?)profile["HasLocations"] ?? false,
+            ["HasOccupationsInProfile"] = (bool?)profile["HasOccupations"] ?? false,
+        };
+    }
+
+    /// <summary>
+    /// The effort of the requirement's current period (the one holding today): jobs applied for in
+    /// it (PBAS: their points) against the target. With no requirement, the jobs applied for so far.
+    /// </summary>
+    static JsonObject Effort(JsonObject requirement, JsonArray applied, DateTime now)
+    {
+        var today = now.Date;
+        if (requirement == null)
+            return new JsonObject { ["EffortAppliedFor"] = applied.Count, ["EffortHistory"] = "NoHistory" };
+        var pbas = (bool?)requirement["Pbas"] ?? false;
+        var length = (int)requirement["PeriodLength"];
+        var first = DateTime.Parse((string)requirement["PeriodStart"]);
+        var start = first.AddDays(Math.Floor((today - first).TotalDays / length) * length);
+        var end = start.AddDays(length - 1);
+        var inPeriod = applied.Where(a => today.AddDays(-(int)a["DaysAgo"]) >= start).ToList();
+        var done = pbas ? inPeriod.Sum(a => (int?)a["Points"] ?? 0) : inPeriod.Count;
+        var target = (int)requirement["Target"];
+        return new JsonObject
+        {
+            ["IsCurrentApplicationPeriod"] = true,
+            ["StartDate"] = start,
+            ["EndDate"] = end,
+            ["EffortTarget"] = target,
+            ["EffortAppliedFor"] = done,
+            ["EffortRemaining"] = Math.Max(0, target - done),
+            ["BankedPoints"] = (int?)requirement["BankedPoints"] ?? 0,
+            ["BankedPointsTotal"] = (int?)requirement["BankedPointsTotal"] ?? 0,
+            ["DaysRemaining"] = (end - today).Days,
+            ["DaysElapsed"] = (today - start).Days,
+            ["PeriodLength"] = length,
+            ["IsPbasPeriod"] = pbas,
+            ["EffortHistory"] = pbas ? "HasPbasHistory" : "HasJSEHistory",
+            ["PointsInformationBannerType"] = (string)requirement["PointsInformationBannerType"] ?? "none",
+        };
+    }
+}
