@@ -30,8 +30,12 @@ public static class AccountApi
             }));
         app.MapGet("/oauth/jwks", () => Results.Ok(new { keys = Array.Empty<object>() }));
 
+        // The user a run chose with --user NAME (read from the command line only: the USER
+        // environment variable is no choice).
+        var chosen = new ConfigurationBuilder().AddCommandLine(Environment.GetCommandLineArgs()[1..]).Build()["user"];
+
         // No login page: the user is the one named by login_hint, else the holder of a myGov
-        // access token sent as bearer, else the first user of the seed data.
+        // access token sent as bearer, else the one --user chose, else the first user of the seed data.
         app.MapGet("/oauth/authorize", (HttpRequest r, State s) =>
         {
             var client = s.Seed.Clients.FirstOrDefault(c => c.ClientId == Query(r, "client_id"));
@@ -44,6 +48,7 @@ public static class AccountApi
             var hint = Query(r, "login_hint");
             var user = hint.Length > 0 ? s.FindUser(hint)
                 : s.AccessTokens.TryGetValue(BearerToken(r) ?? "", out var myGov) && myGov.Client.Kind == "mygov" && myGov.Expires > DateTime.UtcNow ? myGov.User
+                : !string.IsNullOrEmpty(chosen) ? s.Seed.Users.FirstOrDefault(u => chosen.Equals(u.UniqueName, StringComparison.OrdinalIgnoreCase) || chosen.Equals(u.GivenName, StringComparison.OrdinalIgnoreCase))
                 : s.Seed.Users.FirstOrDefault();
             if (user == null)
                 return Redirect(redirectUri, state, ("error", "access_denied"), ("error_description", "Unknown user"));
