@@ -286,13 +286,14 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.Landing
 		}
 		void ShowDashboard()
 		{
-			// Navigation waits until the login callback has set _isLoginSuccessful; the flag is
-			// cleared only once the dashboard is opened.
+			// Navigation waits until the login callback has set _isLoginSuccessful; the flags are
+			// cleared once the dashboard is opened, so the waits of later appearances open no other.
 			ExecuteWhenReady(() => _isLoginSuccessful, () =>
 			{
 				Log.Verbose($"{nameof(LandingVM)}.{nameof(ShowDashboard)}");
 				_navigateToScreen.StartView(new LinkItem("My Dashboard", "JobSeekerDashboard"));
 				_isLoggingIn = false;
+				_isLoginSuccessful = false;
 			});
 		}
 
