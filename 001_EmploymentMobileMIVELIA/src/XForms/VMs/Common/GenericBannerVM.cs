@@ -23,7 +23,8 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.Common
         private string _bannerDescription;
         private Color _descriptionColor = Color.DarkGray;
         private bool _isDismissable;
-        private bool _isDismissed;
+        // No banner yet counts as dismissed, as a null banner does (setting null again changes nothing).
+        private bool _isDismissed = true;
         private GenericBanner _genericBanner;
         private string _accessibleTextForDismiss = "Dismiss banner";
 
