@@ -184,9 +184,18 @@ namespace Employment.Mobile.Base.Portable
             {
                 if (token.IsTokenValid)
                 {
-                    AuthorizationClaimSetValidatingEventHandler(authenticatedView, token.ClaimSet);
-                    resultCode = AuthenticationResult.OK;
-                    authenticationToken = token;
+                    try
+                    {
+                        AuthorizationClaimSetValidatingEventHandler(authenticatedView, token.ClaimSet);
+                        resultCode = AuthenticationResult.OK;
+                        authenticationToken = token;
+                    }
+                    catch (AuthenticationException ex)
+                    {
+                        // A refused claim set (e.g. the role): UserAuthenticationCompleted shows its message.
+                        loginException = ex;
+                        authenticationToken = null;
+                    }
                 }
                 else
                 {
