@@ -1,6 +1,7 @@
 #!/usr/bin/env bash
-# Starts the server stand-in on localhost:5080 (MIVELIA_PORT sets another port), then the app on
-# the stand-in device (the launcher), and stops the server when the launcher ends. Arguments go to
+# Starts the server stand-in on localhost:5080 (MIVELIA_PORT sets another port, MIVELIA_USER the
+# seed user who signs in), then the app on the stand-in device (the launcher), and stops the
+# server when the launcher ends. Arguments go to
 # the launcher ([--data DIR] [miveliaLaunchScheme://...]); the commands it takes are in README.md.
 set -u
 root="$(cd "$(dirname "$0")/../.." && pwd)"
@@ -12,7 +13,7 @@ if [ "$port" != 5080 ]; then
     manifest="$(mktemp -d)/AndroidManifest.xml"
     sed "s#http://localhost:5080/#http://localhost:$port/#" "$bin/AndroidManifest.xml" > "$manifest"
 fi
-dotnet "$root/stubs/Server/bin/Debug/net10.0/Employment.Mobile.Server.dll" --urls "http://localhost:$port" >/dev/null 2>&1 &
+dotnet "$root/stubs/Server/bin/Debug/net10.0/Employment.Mobile.Server.dll" --urls "http://localhost:$port" ${MIVELIA_USER:+--user "$MIVELIA_USER"} >/dev/null 2>&1 &
 server=$!
 trap 'kill $server 2>/dev/null' EXIT
 for _ in $(seq 1 100); do
