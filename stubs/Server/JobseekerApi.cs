@@ -193,8 +193,8 @@ public static class JobseekerApi
     }
 
     /// <summary>
-    /// The effort of the requirement's current period (the one holding today): jobs applied for in
-    /// it (PBAS: their points) against the target. With no requirement, the jobs applied for so far.
+    /// The effort of the requirement's current period: jobs applied for in it (PBAS: their points)
+    /// against the target. With no requirement, the jobs applied for so far.
     /// </summary>
     static JsonObject Effort(JsonObject requirement, JsonArray applied, DateTime now)
     {
@@ -203,8 +203,7 @@ public static class JobseekerApi
             return new JsonObject { ["EffortAppliedFor"] = applied.Count, ["EffortHistory"] = "NoHistory" };
         var pbas = (bool?)requirement["Pbas"] ?? false;
         var length = (int)requirement["PeriodLength"];
-        var first = DateTime.Parse((string)requirement["PeriodStart"]);
-        var start = first.AddDays(Math.Floor((today - first).TotalDays / length) * length);
+        var start = today.AddDays(-(int)requirement["PeriodBeganDaysAgo"]);
         var end = start.AddDays(length - 1);
         var inPeriod = applied.Where(a => today.AddDays(-(int)a["DaysAgo"]) >= start).ToList();
         var done = pbas ? inPeriod.Sum(a => (int?)a["Points"] ?? 0) : inPeriod.Count;
