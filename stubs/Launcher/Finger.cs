@@ -34,6 +34,10 @@ namespace Employment.Mobile.Launcher
                     if (row.Group >= 0) list.NotifyRowTapped(row.Group, row.Index, (Cell)row.Content);
                     else list.NotifyRowTapped(row.Index, (Cell)row.Content);
                     break;
+                case ScreenRow row when row.List is SelectableItemsView items && items.SelectionMode == SelectionMode.Multiple:
+                    // A row of a multiple-choice list is ticked or unticked.
+                    if (!items.SelectedItems.Remove(row.Item)) items.SelectedItems.Add(row.Item);
+                    break;
                 case ScreenRow row when row.List is SelectableItemsView items:
                     items.SelectedItem = row.Item;
                     break;
@@ -198,7 +202,7 @@ namespace Employment.Mobile.Launcher
         /// <summary>Focuses or unfocuses an input as the keyboard does (Focused / Unfocused are raised).</summary>
         static void Focus(VisualElement element, bool focused)
         {
-            var key = (BindablePropertyKey)typeof(VisualElement).GetField("IsFocusedPropertyKey", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            var key = (BindablePropertyKey)typeof(VisualElement).GetField("IsFocusedPropertyKey", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
             ((IVisualElementController)element).SetValueFromRenderer(key, focused);
         }
     }

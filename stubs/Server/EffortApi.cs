@@ -23,6 +23,8 @@ public sealed class Requirement
     public bool Pbas { get; set; }
     /// <summary>Jobs (JSE) or points (PBAS) to report in each period.</summary>
     public int Target { get; set; }
+    public int PeriodBeganDaysAgo { get; set; }
+    public int PeriodLength { get; set; } = 28;
     public int BankedPointsTotal { get; set; }
     public int PastPeriods { get; set; }
     public int JseHistoryTarget { get; set; }
@@ -92,7 +94,7 @@ public sealed class EffortState
             {
                 r.FileBytes = File.ReadAllBytes(Path.Combine(dataDir, "Effort", r.File));
                 r.DocumentGuid = Guid.NewGuid();
-                r.Body["DocumentName"] = Path.GetFileNameWithoutExtension(r.File);
+                r.Body["DocumentName"] ??= Path.GetFileNameWithoutExtension(r.File);
                 r.Body["FileType"] = Path.GetExtension(r.File).TrimStart('.');
             }
             Linked(r);
@@ -122,23 +124,23 @@ public sealed class EffortState
 
     public IEnumerable<Report> Of(User user) => Reports.Where(r => r.User == user.UniqueName);
 
-    public static (DateTime Start, DateTime End) PeriodOf(DateTime day) =>
-        (new DateTime(day.Year, day.Month, 1), new DateTime(day.Year, day.Month, 1).AddMonths(1).AddDays(-1));
+    /// <summary>The reporting period of a requirement that holds a day: periods of PeriodLength days, the current one begun PeriodBeganDaysAgo.</summary>
+    public static (DateTime Start, DateTime End) PeriodOf(Requirement q, DateTime day)
+    {
+        var current = Today.AddDays(-q.PeriodBeganDaysAgo);
+        var start = current.AddDays(Math.Floor((day.Date - current).TotalDays / q.PeriodLength) * q.PeriodLength);
+        return (start, start.AddDays(q.PeriodLength - 1));
+    }
 
     public static bool In(Report r, (DateTime Start, DateTime End) p) => r.Date.Date >= p.Start && r.Date.Date <= p.End;
 
     /// <summary>The periods of a requirement, current first: points periods for PBAS, job search periods otherwise, then any JSE history.</summary>
     public static IEnumerable<(DateTime Start, DateTime End, bool Pbas)> Periods(Requirement q)
     {
-        for (var i = 0; i <= q.PastPeriods; i++)
+        for (var i = 0; i <= q.PastPeriods + (q.Pbas && q.JseHistoryTarget > 0 ? 1 : 0); i++)
         {
-            var p = PeriodOf(Today.AddMonths(-i));
-            yield return (p.Start, p.End, q.Pbas);
-        }
-        if (q.Pbas && q.JseHistoryTarget > 0)
-        {
-            var p = PeriodOf(Today.AddMonths(-q.PastPeriods - 1));
-            yield return (p.Start, p.End, false);
+            var p = PeriodOf(q, Today.AddDays(-i * q.PeriodLength));
+            yield return (p.Start, p.End, q.Pbas && i <= q.PastPeriods);
         }
     }
 
@@ -148,10 +150,11 @@ public sealed class EffortState
     /// <summary>Points a report earns: a PerPeriod activity once a period, paid work by whole hours, evidence by jobs.</summary>
     public int Points(Report r)
     {
+        var q = Seed.Requirements.GetValueOrDefault(r.User);
         var task = Task(r.LinkType ?? r.TaskType);
         if (task == null) return 0;
         if (task.UnitType == "PerPeriod" && r.TaskType != "PaidWork"
-            && Reports.Any(o => o.User == r.User && o.Id < r.Id && o.TaskType == r.TaskType && o.LinkType == r.LinkType && In(o, PeriodOf(r.Date))))
+            && Reports.Any(o => o.User == r.User && o.Id < r.Id && o.TaskType == r.TaskType && o.LinkType == r.LinkType && q != null && In(o, PeriodOf(q, r.Date))))
             return 0;
         return r.TaskType switch
         {
@@ -193,7 +196,7 @@ public static class EffortApi
         {
             var from = DateTime.TryParse(Query(r, "startDate"), out var f) ? f : DateTime.MinValue;
             var to = DateTime.TryParse(Query(r, "endDate"), out var t) ? t : DateTime.MaxValue.Date;
-            return Results.Ok(e.Of(u).Where(x => IsApplication(x) && EffortState.In(x, (from, to))).OrderByDescending(x => x.Date).Select(x => History(x, q)).ToList());
+            return Results.Ok(e.Of(u).Where(x => IsApplication(x) && EffortState.In(x, (from, to))).OrderByDescending(x => x.Date).ThenByDescending(x => x.Id).Select(x => History(x, q)).ToList());
         }));
 
         api.MapGet("/Applications/reengagementnumbers", (HttpRequest r, State s, EffortState e) => Call(r, s, e, (u, q) =>
@@ -294,7 +297,7 @@ public static class EffortApi
 
         api.MapGet("/jobeffort/diversificationdeclaration", (HttpRequest r, State s, EffortState e) => Call(r, s, e, (u, q) =>
         {
-            var made = e.Diversification.GetValueOrDefault(u.UniqueName)?.LastOrDefault(d => EffortState.Date(d, "CreatedOn") >= EffortState.PeriodOf(Today).Start);
+            var made = q == null ? null : e.Diversification.GetValueOrDefault(u.UniqueName)?.LastOrDefault(d => EffortState.Date(d, "CreatedOn") >= EffortState.PeriodOf(q, Today).Start);
             return made == null ? Results.NotFound() : Results.Ok(made);
         }));
 
@@ -319,7 +322,7 @@ public static class EffortApi
         })));
 
         api.MapGet("/points/availableactivationtasks", (HttpRequest r, State s, EffortState e) => Call(r, s, e, (u, q) =>
-            Results.Ok(q?.Pbas == true && Query(r, "pointPeriodId") == PeriodId(Today).ToString() ? e.Seed.TaskPointValues : [])));
+            Results.Ok(q?.Pbas == true && Query(r, "pointPeriodId") == PeriodId(PeriodOf(q, Today).Start).ToString() ? e.Seed.TaskPointValues : [])));
 
         api.MapPost("/points/createorupdatejobinterview", (HttpRequest r, State s, EffortState e) =>
             Call(r, s, e, async (u, q) => Save(e, u, "JobInterviewJobSeekerCreated", "JobInterviewId", "InterviewDate", await Body(r))));
@@ -353,8 +356,9 @@ public static class EffortApi
         // Paid work: one report a period, its employers and hours in PaidWorkReports.
         api.MapPost("/points/createorupdatepaidworkreport", (HttpRequest r, State s, EffortState e) => Call(r, s, e, async (u, q) =>
         {
+            if (q == null) return Results.NotFound();
             var body = await Body(r);
-            var report = e.Of(u).FirstOrDefault(x => x.TaskType == "PaidWork" && ((long?)body["WorkReferenceId"] is > 0 and var id ? x.Id == id : EffortState.In(x, EffortState.PeriodOf(Today))));
+            var report = e.Of(u).FirstOrDefault(x => x.TaskType == "PaidWork" && ((long?)body["WorkReferenceId"] is > 0 and var id ? x.Id == id : EffortState.In(x, EffortState.PeriodOf(q, Today))));
             if (report == null)
                 e.Reports.Add(report = new Report { Id = ++e.NextId, User = u.UniqueName, TaskType = "PaidWork", Date = Today });
             foreach (var work in EffortState.Works(new Report { Body = body }))
@@ -425,8 +429,8 @@ public static class EffortApi
 
         api.MapGet("/points/pointsbreakdown", (HttpRequest r, State s, EffortState e) => Call(r, s, e, (u, q) =>
         {
-            if (!DateTime.TryParse(Query(r, "date"), out var day)) return Results.BadRequest("date is required");
-            var period = EffortState.PeriodOf(day);
+            if (q == null || !DateTime.TryParse(Query(r, "date"), out var day)) return Results.BadRequest("date is required");
+            var period = EffortState.PeriodOf(q, day);
             var rows = e.Of(u).Where(x => EffortState.In(x, period) && !x.ReEngagement).OrderBy(x => x.Date)
                 .Select(x => $"<tr><td>{x.Date:dd MMM yyyy}</td><td>{Name(e, x)}</td><td>{e.Points(x)}</td></tr>");
             var total = e.Of(u).Where(x => EffortState.In(x, period) && !x.ReEngagement).Sum(e.Points);
@@ -482,7 +486,7 @@ public static class EffortApi
 
     static bool IsApplication(Report r) => EffortState.IsApplication(r);
 
-    static long PeriodId(DateTime day) => day.Year * 100 + day.Month;
+    static long PeriodId(DateTime start) => long.Parse(start.ToString("yyyyMMdd"));
 
     static IEnumerable<(DateTime Start, DateTime End, bool Pbas)> Efforts(EffortState e, User u, Requirement q) =>
         q == null ? [] : EffortState.Periods(q);

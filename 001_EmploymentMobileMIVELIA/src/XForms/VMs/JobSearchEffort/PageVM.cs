@@ -767,7 +767,7 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.JobSearchEffort
 
                     if (MiveliaAuthenticationController.JobSeekerProfile == JobSeekerProfileType.Private)
                     {
-                        ReEngagement = await _jobApplicationService.GetReEngagement();
+                        ReEngagement = await _jobApplicationService.GetReEngagement(true);
                     }
 
                     line = 925;
