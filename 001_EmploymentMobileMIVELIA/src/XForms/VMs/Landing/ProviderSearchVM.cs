@@ -315,6 +315,7 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.Landing
                             selectedLocation = recentLocations.FirstOrDefault(a => a.Description.Equals(location));
                             break;
                         case LocationSearchFieldType.Location:
+                        case LocationSearchFieldType.Both:
                         case LocationSearchFieldType.Suburb:
                         case LocationSearchFieldType.Region:                                               
                             // This lookup does not pass excludeRegions, unlike the suggestion
