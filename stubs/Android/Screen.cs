@@ -8,6 +8,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
+using System.Text.RegularExpressions;
 using Android.App;
 using Android.Views;
 using Xamarin.Forms;
@@ -35,6 +36,14 @@ namespace Android.Host
         internal ScreenSpan(Label label, Span span) { Label = label; Span = span; }
         public Label Label { get; }
         public Span Span { get; }
+    }
+
+    /// <summary>A link of the page a web view shows.</summary>
+    public sealed class ScreenLink
+    {
+        internal ScreenLink(Webkit.WebView web, string href) { WebView = web; Href = href; }
+        public Webkit.WebView WebView { get; }
+        public string Href { get; }
     }
 
     /// <summary>One thing shown: a view, a Forms element, a row, a span, a menu or toolbar item.</summary>
@@ -101,8 +110,28 @@ namespace Android.Host
             if (!v.Enabled) line += " (disabled)";
             var node = new ScreenNode(v, parent, depth, line, new[] { text, (v as Widget.TextView)?.Hint, v.ContentDescription, id });
             nodes.Add(node);
+            if (v is Webkit.WebView web && web.Html != null) WalkPage(web, node, depth + 1, nodes);
             if (v is ViewGroup g)
                 for (int i = 0; i < g.ChildCount; i++) WalkView(g.GetChildAt(i), node, depth + 1, nodes);
+        }
+
+        /// <summary>The text a web page shows, a block a line (an image by its alt text), and its links (hidden elements, head and scripts left out).</summary>
+        static void WalkPage(Webkit.WebView web, ScreenNode parent, int depth, List<ScreenNode> nodes)
+        {
+            var html = Regex.Replace(web.Html, @"<(head|script|style)\b.*?</\1>|<(\w+)[^>]*display:\s*none[^>]*>.*?</\2>", "", RegexOptions.Singleline | RegexOptions.IgnoreCase);
+            html = Regex.Replace(html, @"<img\b[^>]*alt=['""]([^'""]*)['""][^>]*>", "[$1]", RegexOptions.IgnoreCase);
+            foreach (var block in Regex.Split(html, @"<(?:br|/?(?:p|div|h\d|li|ul|ol|tr|table))\b[^>]*>", RegexOptions.IgnoreCase))
+            {
+                var text = System.Net.WebUtility.HtmlDecode(Regex.Replace(Regex.Replace(block, "<[^>]*>", ""), @"\s+", " ")).Trim();
+                if (text.Length == 0) continue;
+                var line = new ScreenNode(text, parent, depth, "Text \"" + text + "\"", new[] { text });
+                nodes.Add(line);
+                foreach (Match a in Regex.Matches(block, @"<a\b[^>]*href=['""]([^'""]*)['""][^>]*>(.*?)</a>", RegexOptions.Singleline | RegexOptions.IgnoreCase))
+                {
+                    var label = System.Net.WebUtility.HtmlDecode(Regex.Replace(a.Groups[2].Value, "<[^>]*>", "")).Trim();
+                    nodes.Add(new ScreenNode(new ScreenLink(web, System.Net.WebUtility.HtmlDecode(a.Groups[1].Value)), line, depth + 1, "Link \"" + label + "\"", new[] { label }));
+                }
+            }
         }
 
         static string Text(object o, string property) => o.GetType().GetProperty(property)?.GetValue(o) as string;

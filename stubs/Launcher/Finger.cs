@@ -20,7 +20,7 @@ namespace Employment.Mobile.Launcher
         public static object TopScreen =>
             (object)AndroidHost.Dialogs.LastOrDefault(d => d.IsShowing) ?? (object)PopupNavigation.Instance.PopupStack.LastOrDefault() ?? AndroidHost.TopActivity;
 
-        /// <summary>Taps what is called TEXT: a button, row, tab, toolbar or menu item, switch, check box, link, or a view with a tap handler.</summary>
+        /// <summary>Taps what is called TEXT: a button, row, tab, toolbar or menu item, switch, check box, link (of a label or a web page), or a view with a tap handler.</summary>
         public static string Tap(string text)
         {
             var node = Find(text, n => Tappable(n) != null);
@@ -34,12 +34,19 @@ namespace Employment.Mobile.Launcher
                     if (row.Group >= 0) list.NotifyRowTapped(row.Group, row.Index, (Cell)row.Content);
                     else list.NotifyRowTapped(row.Index, (Cell)row.Content);
                     break;
+                case ScreenRow row when row.List is SelectableItemsView items && items.SelectionMode == SelectionMode.Multiple:
+                    // A tap toggles the row in a multiple selection.
+                    if (!items.SelectedItems.Remove(row.Item)) items.SelectedItems.Add(row.Item);
+                    break;
                 case ScreenRow row when row.List is SelectableItemsView items:
                     items.SelectedItem = row.Item;
                     break;
                 case ScreenRow row:
                     // A suggestion of a suggest box.
                     row.List.GetType().GetMethod("SendSuggestionChosen").Invoke(row.List, new[] { row.Item });
+                    break;
+                case ScreenLink link:
+                    link.WebView.Navigate(link.Href);
                     break;
                 case ScreenSpan span:
                     foreach (var tap in span.Span.GestureRecognizers.OfType<TapGestureRecognizer>()) tap.SendTapped(span.Label);
@@ -172,6 +179,7 @@ namespace Employment.Mobile.Launcher
                 {
                     case Android.Views.MenuItem _:
                     case ScreenSpan _:
+                    case ScreenLink _:
                     case Button _:
                     case ImageButton _:
                     case ToolbarItem _:
