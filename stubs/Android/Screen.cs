@@ -80,7 +80,11 @@ namespace Android.Host
                     var root = new ScreenNode(a, null, 0, a.GetType().Name + " \"" + a.Title + "\"", new[] { a.Title });
                     nodes.Add(root);
                     foreach (var item in a.OptionsMenu?.Items.Where(i => i.IsVisible) ?? Enumerable.Empty<Views.MenuItem>())
+                    {
                         nodes.Add(new ScreenNode(item, root, 1, "MenuItem \"" + item + "\"", new[] { item.ToString() }));
+                        foreach (var sub in (item.SubMenu as Views.Menu)?.Items.Where(i => i.IsVisible) ?? Enumerable.Empty<Views.MenuItem>())
+                            nodes.Add(new ScreenNode(sub, nodes.Last(), 2, "MenuItem \"" + sub + "\"" + (sub.IsChecked ? " [x]" : ""), new[] { sub.ToString() }));
+                    }
                     WalkView(a.Window.DecorView, root, 1, nodes);
                     foreach (var page in a.FormsPages()) WalkElement(page, root, 1, nodes);
                     break;
@@ -218,7 +222,16 @@ namespace Android.Host
         /// <summary>The rows of a CollectionView or CarouselView: their item template's content, made once per item, as a renderer would.</summary>
         static void WalkRows(ItemsView items, ScreenNode parent, int depth, List<ScreenNode> nodes)
         {
-            if (items.ItemsSource == null) return;
+            if (items.ItemsSource == null || !items.ItemsSource.Cast<object>().Any())
+            {
+                // No rows: the empty view shows, in the list's binding context (the renderer adds it as a child).
+                if (items.EmptyView is FView empty)
+                {
+                    if (empty.Parent == null) empty.Parent = items;
+                    WalkElement(empty, parent, depth, nodes);
+                }
+                return;
+            }
             var made = rowViews.GetOrCreateValue(items);
             var flat = items is GroupableItemsView grouped && grouped.IsGrouped
                 ? items.ItemsSource.Cast<object>().SelectMany(g => ((IEnumerable)g).Cast<object>())
