@@ -67,7 +67,7 @@ namespace Employment.Mobile.MIVELIA.AndroidUI
                     SetFavouriteProviderState(_providerDetails.IsFavourite);
                     // Caches the changed provider under a fixed key for ten minutes so other
                     // screens can pick up the new favourite state.
-                    _cacheProvider.Set<ProviderDetails>("ProviderDetails_FavouriteStateChanged", _providerDetails, _cacheProvider.TenMinutes, CacheClassification.Providers, 1, null, CacheItemPriority.Normal, true);
+                    _cacheProvider.Set<ProviderDetails>("ProviderDetails_FavouriteStateChanged", _providerDetails, _cacheProvider.TenMinutes, CacheClassification.Model, 1, null, CacheItemPriority.Normal, true);
                     break;
                 case Resource.Id.mi_share:
                     AsyncHelpers.RunSync(() =>

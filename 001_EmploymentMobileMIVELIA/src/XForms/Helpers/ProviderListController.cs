@@ -152,10 +152,9 @@ namespace Employment.Mobile.MIVELIA.XForms.Helpers
             MessagingCenter.Subscribe<GenericListVM>(this, $"GenericListVM.OnAppearing.{genericList.Title}", async (sender) =>
             {
                 Log.Verbose($"ProviderListController.MessagingCenter: GenericListVM.OnAppearing.{genericList.Title} event.");
-                // Read without a classification, while the favourites list reads it as
-                // CacheClassification.Model, so both must resolve to the same entry for the change
-                // to be seen.
-                var providerModel = _cacheProvider.Get<ProviderDetails>("ProviderDetails_FavouriteStateChanged"); // Only used when coming back from the profile page.
+                // Read as CacheClassification.Model, as the favourites list reads it and the
+                // details screen stores it.
+                var providerModel = _cacheProvider.Get<ProviderDetails>("ProviderDetails_FavouriteStateChanged", CacheClassification.Model); // Only used when coming back from the profile page.
                 if (providerModel != null)
                 {
                     // Stops at the first matching key and clears the cache entry only when a match
