@@ -446,11 +446,11 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.JobSeekerDashboard
                     _jobseekerService.DashboardCacheUpdateFor = DashboardCacheUpdateFor.JobseekerMessage;
                     await Refresh();
                     
-                    // send tracking event
+                    // send tracking event (the refreshed model may hold no notice any more)
                     _trackService.TrackEvent("JobseekerMessageBanner_dismissed", new Dictionary<string, string>
                     {
                         {"screen", "Dashboard"},
-                        {"banner_type", DashboardDataModel.JobseekerMessage.DismissalType ?? ""}
+                        {"banner_type", DashboardDataModel.JobseekerMessage?.DismissalType ?? ""}
                     });
                 }
             });
