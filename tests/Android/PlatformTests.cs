@@ -52,6 +52,8 @@ namespace Employment.Mobile.Tests.Android
                 AndroidHost.Run(() => connectivity.ConnectionState.Reset());
             }
             Assert.False(AndroidHost.Run(() => connectivity.IsDeviceConnectedMobileNetwork));
+            // Also leaves the app knowing it is online again (its back-end check reads that).
+            Assert.True(AndroidHost.Run(() => connectivity.IsDeviceOnline));
         }
 
         [Fact]
