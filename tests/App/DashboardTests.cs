@@ -1,0 +1,119 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Net.Sockets;
+using Android.Host;
+using Android.Widget;
+using Employment.Mobile.Base.Portable;
+using Employment.Mobile.MIVELIA.AndroidUI;
+using Xunit;
+
+namespace Employment.Mobile.Tests.App
+{
+    /// <summary>Sign in, the dashboard after it, sign out (issue J1).</summary>
+    public class DashboardTests
+    {
+        public DashboardTests()
+        {
+            TestEnvironment.Start();
+        }
+
+        [Fact]
+        public void SignInShowsTheJobSeekersDashboardAndSignOutEndsIt()
+        {
+            TestEnvironment.SignIn();
+
+            var screen = TestEnvironment.Screen;
+            Assert.Contains(", Alex Citizen\"", screen);
+            Assert.Contains("\"10 of 100\"", screen);                       // PBAS points: two jobs of this period
+            Assert.Contains("Appointment with your provider", screen);     // a to-do
+            Assert.Contains("\"You missed an appointment.", screen);       // the compliance banner
+            Assert.Contains("\"Tasks To Do\"", screen);                    // the signed-in menu
+            Assert.Contains("Name=\"Interview Practice\"", screen);        // a frequent button
+            Assert.Equal("2", AndroidHost.Run(() => ((TextView)AndroidHost.TopActivity.OptionsMenu
+                .FindItem(Resource.Id.action_inbox).ActionView.FindViewById(Resource.Id.counter_textview)).Text));
+
+            TestEnvironment.Tap("Sign Out");
+
+            Assert.True(AndroidHost.WaitFor(() => AndroidHost.TopActivity is LandingActivity, TestEnvironment.Timeout));
+            Assert.Contains(AndroidHost.Toasts, t => t.Text == "Signed out successfully");
+            Assert.False(AuthenticationController.IsAuthenticated);
+            Assert.Contains("\"Sign In\"", TestEnvironment.Screen);
+        }
+
+        [Fact]
+        public void ADismissedNoticeIsNotReadAgain()
+        {
+            TestEnvironment.SignIn();
+            Assert.Contains("\"Office closure\"", TestEnvironment.Screen);
+
+            TestEnvironment.Tap("Dismiss message banner");
+
+            // The dashboard is read again after the dismissal: the server now sends the next notice.
+            var screen = TestEnvironment.Screen;
+            Assert.DoesNotContain("\"Office closure\"", screen);
+            Assert.Contains("\"Reporting reminder\"", screen);
+            AndroidHost.Run(AndroidHost.PressBack);
+            Assert.True(AndroidHost.WaitFor(() => AndroidHost.TopActivity is LandingActivity, TestEnvironment.Timeout));
+        }
+
+        [Fact]
+        public void ARoleTheAppDoesNotKnowIsRefusedWithItsMessage()
+        {
+            var output = SignInOnAnotherDevice("Casey");
+
+            Assert.Contains("\"Error\": Login user role is invalid.", output);
+            Assert.DoesNotContain("Label Text=\"Good ", output);          // no dashboard greets anyone
+            Assert.DoesNotContain("crash", output);
+        }
+
+        /// <summary>
+        /// The app on another device, run by the launcher, against a server stand-in of its own on
+        /// which USER signs in; taps the drawer's Sign In and returns what the launcher printed.
+        /// </summary>
+        private static string SignInOnAnotherDevice(string user)
+        {
+            var folder = Path.Combine(TestEnvironment.DataFolder, "device-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var url = "http://localhost:" + ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            var manifest = Path.Combine(folder, "AndroidManifest.xml");
+            File.WriteAllText(manifest, File.ReadAllText(AndroidHost.ManifestPath).Replace(TestEnvironment.ServerUrl + "/", url + "/"));
+            var configuration = new DirectoryInfo(AppContext.BaseDirectory).Parent.Name;
+            var serverDll = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "..", "..", "..", "..", "stubs", "Server", "bin", configuration, "net10.0", "Employment.Mobile.Server.dll"));
+            using var server = Process.Start(new ProcessStartInfo("dotnet", $"\"{serverDll}\" --urls {url} --user {user}")
+            {
+                WorkingDirectory = Path.GetDirectoryName(serverDll),
+                RedirectStandardOutput = true
+            });
+            try
+            {
+                using (var client = new HttpClient())
+                    while (!client.GetAsync(url + "/api/Address?regions=true").ContinueWith(t => t.IsCompletedSuccessfully).Result)
+                    {
+                        Assert.False(server.HasExited, "the server stand-in did not start");
+                        System.Threading.Thread.Sleep(200);
+                    }
+                var launcher = Path.Combine(AppContext.BaseDirectory, "Employment.Mobile.Launcher.dll");
+                using var device = Process.Start(new ProcessStartInfo("dotnet", $"\"{launcher}\" --data \"{folder}\" --manifest \"{manifest}\"")
+                {
+                    RedirectStandardInput = true,
+                    RedirectStandardOutput = true
+                });
+                device.StandardInput.Write("tap Sign In\nquit\n");
+                var output = device.StandardOutput.ReadToEndAsync();
+                Assert.True(device.WaitForExit((int)TestEnvironment.Timeout.TotalMilliseconds * 2), "the launcher did not end");
+                return output.Result;
+            }
+            finally
+            {
+                server.Kill();
+            }
+        }
+    }
+}
