@@ -50,8 +50,6 @@ namespace Employment.Mobile.Tests.Android
             {
                 AndroidHost.Run(() => AndroidHost.SetNetwork(global::Android.Net.ConnectivityType.Wifi));
                 AndroidHost.Run(() => connectivity.ConnectionState.Reset());
-                // Read again, as the app's network receiver does after a reset: the next tests find the device online.
-                AndroidHost.Run(() => connectivity.IsDeviceOnline);
             }
             Assert.False(AndroidHost.Run(() => connectivity.IsDeviceConnectedMobileNetwork));
             // Also leaves the app knowing it is online again (its back-end check reads that).
