@@ -18,5 +18,6 @@ SystemApi.Map(app, api);
 ReferenceApi.Map(api);
 AccountApi.Map(app, api);
 JobseekerApi.Map(app, api);
+ProvidersApi.Map(api);
 EffortApi.Map(api);
 app.Run();
