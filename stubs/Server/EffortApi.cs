@@ -102,19 +102,16 @@ public sealed class EffortState
         return state;
     }
 
-    /// <summary>The report's own record gets the ids the app links it by.</summary>
+    /// <summary>A seed report's own record gets the ids and date the app links and shows it by.</summary>
     static void Linked(Report r)
     {
-        var id = r.Id;
         switch (r.TaskType)
         {
-            case "JobInterviewJobSeekerCreated": r.Body["JobInterviewId"] = id; r.Body["InterviewDate"] = r.Date; break;
-            case "CommencedJob": r.Body["CommencedJobId"] = id; r.Body["CommencementDate"] = r.Date; break;
-            case "Volunteering": r.Body["WorkId"] = id; r.Body["WorkReferenceId"] = id; r.Body["UpdatedOn"] = r.Date; break;
-            case "PaidWork": r.Body["WorkReferenceId"] = id; r.Body["LastUpdated"] = r.Date; break;
+            case "JobInterviewJobSeekerCreated": r.Body["JobInterviewId"] = r.Id; r.Body["InterviewDate"] = r.Date; r.Body["StatusCode"] = "SUB"; break;
+            case "CommencedJob": r.Body["CommencedJobId"] = r.Id; r.Body["CommencementDate"] = r.Date; r.Body["StatusCode"] = "SUB"; break;
+            case "Volunteering": r.Body["WorkId"] = r.Id; r.Body["WorkReferenceId"] = r.Id; r.Body["UpdatedOn"] = r.Date; r.Body["StatusCode"] = "SUB"; break;
+            case "PaidWork": r.Body["WorkReferenceId"] = r.Id; r.Body["LastUpdated"] = r.Date; break;
         }
-        if (r.Body.ContainsKey("StatusCode") || r.TaskType is "JobInterviewJobSeekerCreated" or "CommencedJob" or "Volunteering")
-            r.Body["StatusCode"] = "SUB";
     }
 
     /// <summary>Today as the app's dates are: no time zone.</summary>
