@@ -34,7 +34,7 @@ namespace Employment.Mobile.MIVELIA.XForms.Views.CareerProfile
 				var deleteButton = new Button
 				{
 					Text = (string)GetStaticResource("fa-trash-o"),
-					FontFamily = (string)GetStaticResource("FontAwesome"),
+					FontFamily = (OnPlatform<string>)GetStaticResource("FontAwesome"),
 					Style = (Style)GetStaticResource("standardBlueButton"),
 					WidthRequest = 30d,
 					HeightRequest = 30d,

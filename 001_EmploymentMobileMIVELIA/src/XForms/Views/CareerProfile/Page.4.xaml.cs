@@ -51,7 +51,7 @@ namespace Employment.Mobile.MIVELIA.XForms.Views.CareerProfile
                 var deleteButton = new Button
                 {
                     Text = (string) FindResource("fa-trash-o"),
-                    FontFamily = (string) FindResource("FontAwesome"),
+                    FontFamily = (OnPlatform<string>) FindResource("FontAwesome"),
                     Style = (Style) FindResource("standardBlueButton"),
                     VerticalOptions = LayoutOptions.Center,
                     WidthRequest = 30.0d,

@@ -37,7 +37,7 @@ namespace Employment.Mobile.MIVELIA.XForms.Views.CareerProfile
                 rowStack.Children.Add(descriptionLabel);
 
                 var topSkillLabel = new Label();
-                topSkillLabel.FontFamily = (string)FindResource("FontAwesome");
+                topSkillLabel.FontFamily = (OnPlatform<string>)FindResource("FontAwesome");
                 topSkillLabel.Text = (string)FindResource("fa-star");
                 topSkillLabel.TextColor = (Color)FindResource("Gold");
                 topSkillLabel.FontSize = 25d;
@@ -48,7 +48,7 @@ namespace Employment.Mobile.MIVELIA.XForms.Views.CareerProfile
 
                 var deleteButton = new Button();
                 deleteButton.Text = (string)FindResource("fa-trash-o");
-                deleteButton.FontFamily = (string)FindResource("FontAwesome");
+                deleteButton.FontFamily = (OnPlatform<string>)FindResource("FontAwesome");
                 deleteButton.Style = (Style)FindResource("standardBlueButton");
                 deleteButton.WidthRequest = 30d;
                 deleteButton.HeightRequest = 30d;

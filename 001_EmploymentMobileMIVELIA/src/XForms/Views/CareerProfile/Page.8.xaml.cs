@@ -42,7 +42,7 @@ namespace Employment.Mobile.MIVELIA.XForms.Views.CareerProfile
             var deleteButton = new Button
             {
                 Text = FindResource<string> ("fa-trash-o"),
-                FontFamily = FindResource<string> ("FontAwesome"),
+                FontFamily = FindResource<OnPlatform<string>> ("FontAwesome"),
                 Style = FindResource<Style> ("standardBlueButton"),
                 WidthRequest = 30d,
                 HeightRequest = 30d,

@@ -38,7 +38,7 @@ namespace Employment.Mobile.MIVELIA.XForms.Views.CareerProfile
 
 				var deleteButton = new Button ();
 				deleteButton.Text = (string)FindResource ("fa-trash-o");
-				deleteButton.FontFamily = (string)FindResource ("FontAwesome");
+				deleteButton.FontFamily = (OnPlatform<string>)FindResource ("FontAwesome");
 				deleteButton.Style = (Style)FindResource ("standardBlueButton");
 				deleteButton.SetValue (VisualElement.WidthRequestProperty, 30.0);
 				deleteButton.SetValue (VisualElement.HeightRequestProperty, 30.0);

@@ -144,13 +144,14 @@ namespace Employment.Mobile.MIVELIA.XForms.Views.CareerProfile
 
             var infoButton = new Button
             {
-                FontFamily = (string)StaticResource("FontAwesome"),
+                FontFamily = (OnPlatform<string>)StaticResource("FontAwesome"),
                 Text = (string)StaticResource("fa-info-circle"),
                 StyleClass = new List<string> { "bluePageTitleIcon" },
                 HorizontalOptions = LayoutOptions.End,
                 HeightRequest = 25,
                 WidthRequest = 25
             };
+            infoButton.StyleId = "Info"; // as x:Name does
             infoButton.SetBinding(Button.CommandProperty, "InformationCommand");
             header.Children.Add(infoButton);
             Info = infoButton;
@@ -261,7 +262,7 @@ namespace Employment.Mobile.MIVELIA.XForms.Views.CareerProfile
             // Action button
             var actionButton = new Button
             {
-                FontFamily = (string)StaticResource("FontAwesome"),
+                FontFamily = (OnPlatform<string>)StaticResource("FontAwesome"),
                 FontSize = 25,
                 TextColor = Color.White,
                 HorizontalOptions = LayoutOptions.End,
@@ -272,6 +273,7 @@ namespace Employment.Mobile.MIVELIA.XForms.Views.CareerProfile
             };
             AbsoluteLayout.SetLayoutFlags(actionButton, AbsoluteLayoutFlags.PositionProportional);
             AbsoluteLayout.SetLayoutBounds(actionButton, new Rectangle(0.9, 0.9, 70, 70));
+            actionButton.StyleId = "Action"; // as x:Name does
             actionButton.SetBinding(Button.TextProperty, "ActionIcon");
             actionButton.SetBinding(Button.CommandProperty, "ActionCommand");
             content.Children.Add(actionButton);
@@ -313,7 +315,7 @@ namespace Employment.Mobile.MIVELIA.XForms.Views.CareerProfile
             });
             var closeButton = new Button
             {
-                FontFamily = (string)StaticResource("FontAwesome"),
+                FontFamily = (OnPlatform<string>)StaticResource("FontAwesome"),
                 Text = (string)StaticResource("fa-close"),
                 HeightRequest = 40,
                 WidthRequest = 40,
