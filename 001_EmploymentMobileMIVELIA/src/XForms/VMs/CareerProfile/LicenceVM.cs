@@ -193,7 +193,7 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.CareerProfile
 		{
 			if (!string.IsNullOrEmpty(Licence.StateCode))
 			{
-				return States?.Where((AdwCode i) => i.Code.Equals(Licence.StateCode, StringComparison.OrdinalIgnoreCase))?.FirstOrDefault();
+				return States?.Where((AdwCode i) => Licence.StateCode.Equals(i.Code, StringComparison.OrdinalIgnoreCase))?.FirstOrDefault();
 			}
 			return null;
 		}
