@@ -32,15 +32,16 @@ namespace Employment.Mobile.MIVELIA.XForms.Views.CareerProfile
                                 new Label
                                 {
 
-                                      // Resources indexer throws KeyNotFoundException if the key
-                                      // is absent, while the "as Style" cast yields null for a
-                                      // non-Style entry and the label stays unstyled.
-                                      Style = Resources["listViewCellTitle"] as Style
+                                      // Looked up as the other rows' styles are (the page's
+                                      // dictionaries, then the application's), since the indexer
+                                      // does not search the loaded dictionaries; the "as Style"
+                                      // cast yields null for a non-Style entry.
+                                      Style = GetStaticResource("listViewCellTitle") as Style
                                 }.Bind(Label.TextProperty, nameof(EducationHistoryVM.Type)),
                                 new Label
                                 {
 
-                                    Style = Resources["listViewCellSubTitle"] as Style
+                                    Style = GetStaticResource("listViewCellSubTitle") as Style
                                 }.Bind(Label.TextProperty, nameof(EducationHistoryVM.Title)),
 
                                 new Label
@@ -75,12 +76,12 @@ namespace Employment.Mobile.MIVELIA.XForms.Views.CareerProfile
                         new Label
                         {
 
-                                      Style = Resources["listViewCellTitle"] as Style
+                                      Style = GetStaticResource("listViewCellTitle") as Style
                         }.Bind(Label.TextProperty, nameof(WorkHistoryVM.Title)),
                         new Label
                         {
 
-                                    Style = Resources["listViewCellSubTitle"] as Style
+                                    Style = GetStaticResource("listViewCellSubTitle") as Style
                         }.Bind(Label.TextProperty, nameof(WorkHistoryVM.EmployerName)),
                         new Label
                         {
