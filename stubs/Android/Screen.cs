@@ -130,7 +130,7 @@ namespace Android.Host
                 case CheckBox cb: shown.Add(cb.IsChecked ? "[x]" : "[ ]"); break;
                 case RadioButton rb: shown.Add((rb.IsChecked ? "(o) " : "( ) ") + rb.Content); names.Add(rb.Content?.ToString()); break;
                 case Picker p: shown.Add("Selected=\"" + (p.SelectedIndex >= 0 && p.SelectedIndex < p.Items.Count ? p.Items[p.SelectedIndex] : "") + "\""); break;
-                case DatePicker dp: shown.Add("Date=\"" + dp.Date.ToString(dp.Format) + "\""); break;
+                case DatePicker dp: shown.Add("Date=\"" + (string.IsNullOrWhiteSpace(dp.Format) ? "" : dp.Date.ToString(dp.Format)) + "\""); break;
                 case TimePicker tp: shown.Add("Time=\"" + tp.Time + "\""); break;
             }
             if (shown.Count == 0 && !string.IsNullOrEmpty(automationName)) shown.Add("Name=\"" + automationName + "\"");

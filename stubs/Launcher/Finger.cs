@@ -121,7 +121,7 @@ namespace Employment.Mobile.Launcher
                     var items = picker.Items.ToList();
                     var index = items.IndexOf(value);
                     if (index < 0) index = items.FindIndex(i => string.Equals(i, value, StringComparison.CurrentCultureIgnoreCase));
-                    if (index < 0) index = items.FindIndex(i => i.IndexOf(value, StringComparison.CurrentCultureIgnoreCase) >= 0);
+                    if (index < 0) index = items.FindIndex(i => i?.IndexOf(value, StringComparison.CurrentCultureIgnoreCase) >= 0);
                     if (index < 0) throw new InvalidOperationException("no \"" + value + "\" among " + string.Join(", ", items));
                     picker.SelectedIndex = index;
                     break;
@@ -149,7 +149,7 @@ namespace Employment.Mobile.Launcher
             return found ?? throw new InvalidOperationException("nothing called \"" + text + "\" here");
         }
 
-        /// <summary>A form's label: the text of the Forms label or Android text view shown just before an input, a switch or a check box.</summary>
+        /// <summary>A form's label: the text of the Forms label or Android text view shown just before an input, a switch or a check box (a mark such as "*" or an icon is passed over).</summary>
         static string[] LabelBefore(System.Collections.Generic.List<ScreenNode> nodes, int index)
         {
             var target = nodes[index].Target;
@@ -157,7 +157,7 @@ namespace Employment.Mobile.Launcher
                 return new string[0];
             for (var i = index - 1; i >= 0; i--)
             {
-                if (nodes[i].Target is Label label) return new[] { label.Text ?? label.FormattedText?.ToString() };
+                if (nodes[i].Target is Label label && (label.Text ?? label.FormattedText?.ToString() ?? "").Any(char.IsLetterOrDigit)) return new[] { label.Text ?? label.FormattedText?.ToString() };
                 if (nodes[i].Target is Android.Widget.TextView view && !(view is Android.Widget.EditText)) return new[] { view.Text };
                 if (nodes[i].Target is InputView || nodes[i].Target is Android.Widget.EditText) break;
             }
