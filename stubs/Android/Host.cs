@@ -59,7 +59,7 @@ namespace Android.Host
         static readonly List<Widget.Toast> toasts = new List<Widget.Toast>();
         static readonly List<PostedNotification> notifications = new List<PostedNotification>();
         static readonly List<Intent> externalIntents = new List<Intent>();
-        static readonly Dictionary<Intent, (Activity caller, int requestCode)> awaitingResult = new Dictionary<Intent, (Activity, int)>();
+        static readonly Dictionary<Intent, Action<Result, Intent>> awaitingResult = new Dictionary<Intent, Action<Result, Intent>>();
         static readonly List<Exception> crashes = new List<Exception>();
         static readonly List<HostEvent> events = new List<HostEvent>();
 
@@ -413,13 +413,27 @@ namespace Android.Host
         /// <summary>The other app an external intent went to (camera, file picker, ...) returns: the caller's OnActivityResult runs.</summary>
         public static void FinishExternal(Intent intent, Result resultCode, Intent data = null)
         {
-            (Activity caller, int requestCode) target;
+            Action<Result, Intent> answer;
             lock (gate)
             {
-                if (!awaitingResult.TryGetValue(intent, out target)) return;
+                if (!awaitingResult.TryGetValue(intent, out answer)) return;
                 awaitingResult.Remove(intent);
             }
-            Post(() => { if (!target.caller.IsDestroyed) target.caller.PerformActivityResult(target.requestCode, resultCode, data); });
+            Post(() => answer(resultCode, data));
+        }
+
+        /// <summary>The external intents (pickers, camera) started for a result and not answered yet.</summary>
+        public static IReadOnlyList<Intent> AwaitingExternal { get { lock (gate) return awaitingResult.Keys.ToList(); } }
+
+        /// <summary>Starts an intent no app activity handles (a device picker) whose result, when FinishExternal gives it, goes to answer.</summary>
+        public static void StartExternal(Intent intent, Action<Result, Intent> answer)
+        {
+            lock (gate)
+            {
+                externalIntents.Add(intent);
+                awaitingResult[intent] = answer;
+            }
+            Record("external-intent", intent.ToString(), intent);
         }
 
         /// <summary>Delivers a push message to the app's FirebaseMessagingService.</summary>
@@ -470,7 +484,7 @@ namespace Android.Host
                 lock (gate)
                 {
                     externalIntents.Add(intent);
-                    if (requestCode >= 0 && from is Activity a) awaitingResult[intent] = (a, requestCode);
+                    if (requestCode >= 0 && from is Activity a) awaitingResult[intent] = (result, data) => { if (!a.IsDestroyed) a.PerformActivityResult(requestCode, result, data); };
                 }
                 Record("external-intent", intent.ToString(), intent);
                 return;

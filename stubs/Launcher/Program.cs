@@ -5,9 +5,11 @@
 // (--manifest: the installed build's AndroidManifest.xml, by default the one beside the launcher)
 // Then, on standard input, one command a line, each read once the app has settled: "tap TEXT",
 // "type TEXT = VALUE", "pick TEXT = VALUE", "show", "back", "menu ID", "dialog N" (press a
-// dialog's button 1-3), "quit". A screen is printed once it has settled on top.
+// dialog's button 1-3), "file PATH" (the open picker returns that file; "file" alone cancels it),
+// "quit". A screen is printed once it has settled on top.
 using System;
 using System.IO;
+using System.Linq;
 using Android.Host;
 
 namespace Employment.Mobile.Launcher
@@ -53,7 +55,8 @@ namespace Employment.Mobile.Launcher
                             case "back": AndroidHost.PressBack(); break;
                             case "menu": AndroidHost.PressMenuItem(int.Parse(words[1])); break;
                             case "dialog": AndroidHost.TopDialog?.GetButton(-int.Parse(words[1])).PerformClick(); break;
-                            default: Console.WriteLine("? tap TEXT | type TEXT = VALUE | pick TEXT = VALUE | show | back | menu ID | dialog N | quit"); break;
+                            case "file": AnswerPicker(rest); break;
+                            default: Console.WriteLine("? tap TEXT | type TEXT = VALUE | pick TEXT = VALUE | show | back | menu ID | dialog N | file [PATH] | quit"); break;
                         }
                     });
                 }
@@ -65,6 +68,15 @@ namespace Employment.Mobile.Launcher
             }
             AndroidHost.Shutdown();
             return 0;
+        }
+
+        /// <summary>The device's open picker (a file or photo chooser) returns the file the user names, or is cancelled when none is named.</summary>
+        static void AnswerPicker(string path)
+        {
+            var picker = AndroidHost.AwaitingExternal.LastOrDefault() ?? throw new InvalidOperationException("no picker is open");
+            if (path.Length > 0 && !File.Exists(path)) throw new InvalidOperationException("no file " + path);
+            AndroidHost.FinishExternal(picker, path.Length > 0 ? Android.App.Result.Ok : Android.App.Result.Canceled,
+                path.Length > 0 ? new Android.Content.Intent().SetData(Android.Net.Uri.FromFile(new Java.IO.File(Path.GetFullPath(path)))) : null);
         }
 
         static object shown;
