@@ -18,4 +18,5 @@ ReferenceApi.Map(api);
 AccountApi.Map(app, api);
 JobseekerApi.Map(app, api);
 CareerProfileApi.Map(api);
+ProvidersApi.Map(api);
 app.Run();
