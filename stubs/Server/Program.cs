@@ -18,6 +18,7 @@ SystemApi.Map(app, api);
 ReferenceApi.Map(api);
 AccountApi.Map(app, api);
 JobseekerApi.Map(app, api);
+CareerProfileApi.Map(api);
 ProvidersApi.Map(api);
 EffortApi.Map(api);
 app.Run();
