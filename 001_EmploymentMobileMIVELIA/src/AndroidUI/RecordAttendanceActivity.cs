@@ -34,7 +34,7 @@ namespace Employment.Mobile.MIVELIA.AndroidUI
             base.OnCreate(savedInstanceState);
             // The cache key and classification have to match the ones used when the task was
             // stored. If the entry is missing or expired, null comes back.
-            var model = _cacheProvider.Get<ToDo>("NavigateToScreen_ToDoInAppAction.ToDo", CacheClassification.AfterDay);
+            var model = _cacheProvider.Get<ToDo>("NavigateToScreen_ToDoInAppAction.ToDo", CacheClassification.SessionAndPersistent);
             if (model != null)
             {
                 Title = model.Title;

@@ -23,7 +23,7 @@ namespace Employment.Mobile.MIVELIA.AndroidUI
 			// before base.OnCreate.
 			Page = new ToDoDetails();
 			(Page as ToDoDetails).VM.Model = _cacheProvider.Get<MIVELIA.Portable.Models.ToDos.ToDo>("NavigateToToDoDetails.ToDoEvent",
-				CacheClassification.ViewModel);
+				CacheClassification.SessionAndPersistent);
 			base.OnCreate(savedInstanceState);
 		}
 	}

@@ -275,7 +275,7 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.MyProfile
 			}
 
 			MessagingCenter.Send("GenericStringSource", "AppointmentDetails.AppointmentTitle",
-				_updateMode);
+				(int) _updateMode);
 		}
 
 		/// <summary>
