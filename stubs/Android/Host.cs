@@ -385,7 +385,8 @@ namespace Android.Host
         {
             Run(() =>
             {
-                var dialog = Dialogs.LastOrDefault();
+                // A dialog of another activity is under the top one: Back goes to the top activity.
+                var dialog = Dialogs.LastOrDefault(d => d.OwnerActivity == null || d.OwnerActivity == TopActivity);
                 if (dialog != null)
                 {
                     if (dialog.Cancelable) dialog.Cancel();

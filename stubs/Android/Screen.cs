@@ -37,6 +37,14 @@ namespace Android.Host
         public Span Span { get; }
     }
 
+    /// <summary>A link of the page a WebView shows (its href, as the page has it).</summary>
+    public sealed class ScreenLink
+    {
+        internal ScreenLink(Webkit.WebView webView, string href) { WebView = webView; Href = href; }
+        public Webkit.WebView WebView { get; }
+        public string Href { get; }
+    }
+
     /// <summary>One thing shown: a view, a Forms element, a row, a span, a menu or toolbar item.</summary>
     public sealed class ScreenNode
     {
@@ -101,6 +109,12 @@ namespace Android.Host
             if (!v.Enabled) line += " (disabled)";
             var node = new ScreenNode(v, parent, depth, line, new[] { text, (v as Widget.TextView)?.Hint, v.ContentDescription, id });
             nodes.Add(node);
+            if (v is Webkit.WebView web && web.Html != null)
+                foreach (System.Text.RegularExpressions.Match m in System.Text.RegularExpressions.Regex.Matches(web.Html, "<a\\s[^>]*href=['\"]([^'\"]*)['\"][^>]*>(.*?)</a>", System.Text.RegularExpressions.RegexOptions.IgnoreCase | System.Text.RegularExpressions.RegexOptions.Singleline))
+                {
+                    var link = System.Net.WebUtility.HtmlDecode(System.Text.RegularExpressions.Regex.Replace(m.Groups[2].Value, "<[^>]+>", "")).Trim();
+                    nodes.Add(new ScreenNode(new ScreenLink(web, System.Net.WebUtility.HtmlDecode(m.Groups[1].Value)), node, depth + 1, "Link \"" + link + "\"", new[] { link }));
+                }
             if (v is ViewGroup g)
                 for (int i = 0; i < g.ChildCount; i++) WalkView(g.GetChildAt(i), node, depth + 1, nodes);
         }

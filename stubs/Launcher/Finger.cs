@@ -16,9 +16,9 @@ namespace Employment.Mobile.Launcher
 {
     public static class Finger
     {
-        /// <summary>What the screen shows on top: the top dialog, else the top popup, else the top activity.</summary>
+        /// <summary>What the screen shows on top: the top dialog (of the top activity: another's is under it), else the top popup, else the top activity.</summary>
         public static object TopScreen =>
-            (object)AndroidHost.Dialogs.LastOrDefault(d => d.IsShowing) ?? (object)PopupNavigation.Instance.PopupStack.LastOrDefault() ?? AndroidHost.TopActivity;
+            (object)AndroidHost.Dialogs.LastOrDefault(d => d.IsShowing && (d.OwnerActivity == null || d.OwnerActivity == AndroidHost.TopActivity)) ?? (object)PopupNavigation.Instance.PopupStack.LastOrDefault() ?? AndroidHost.TopActivity;
 
         /// <summary>Taps what is called TEXT: a button, row, tab, toolbar or menu item, switch, check box, link, or a view with a tap handler.</summary>
         public static string Tap(string text)
@@ -40,6 +40,9 @@ namespace Employment.Mobile.Launcher
                 case ScreenRow row:
                     // A suggestion of a suggest box.
                     row.List.GetType().GetMethod("SendSuggestionChosen").Invoke(row.List, new[] { row.Item });
+                    break;
+                case ScreenLink link:
+                    link.WebView.Navigate(link.Href);
                     break;
                 case ScreenSpan span:
                     foreach (var tap in span.Span.GestureRecognizers.OfType<TapGestureRecognizer>()) tap.SendTapped(span.Label);
@@ -173,6 +176,7 @@ namespace Employment.Mobile.Launcher
                 {
                     case Android.Views.MenuItem _:
                     case ScreenSpan _:
+                    case ScreenLink _:
                     case Button _:
                     case ImageButton _:
                     case ToolbarItem _:
@@ -198,7 +202,7 @@ namespace Employment.Mobile.Launcher
         /// <summary>Focuses or unfocuses an input as the keyboard does (Focused / Unfocused are raised).</summary>
         static void Focus(VisualElement element, bool focused)
         {
-            var key = (BindablePropertyKey)typeof(VisualElement).GetField("IsFocusedPropertyKey", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            var key = (BindablePropertyKey)typeof(VisualElement).GetField("IsFocusedPropertyKey", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
             ((IVisualElementController)element).SetValueFromRenderer(key, focused);
         }
     }

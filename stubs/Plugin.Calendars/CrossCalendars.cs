@@ -16,7 +16,8 @@ namespace Plugin.Calendars
     public class CalendarsImplementation
     {
         readonly object _lock = new object();
-        readonly List<Calendar> _calendars = new List<Calendar>();
+        // The phone comes with one calendar (its account's), as a device set up by its user does.
+        readonly List<Calendar> _calendars = new List<Calendar> { new Calendar { Name = "My calendar", ExternalID = "1" } };
         // Event id -> (calendar id, event).
         readonly Dictionary<string, (string CalendarId, CalendarEvent Event)> _events = new Dictionary<string, (string, CalendarEvent)>();
 

@@ -36,7 +36,7 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.Appointments
         /// <summary>
         /// Duration is in minutes. For example, a start of 9:30 with a Duration of 90 gives 11:00.
         /// </summary>
-        public TimeSpan EndTime => Model?.StartTime.Add(new TimeSpan(0, Model?.Duration ?? 0, 0,0)) ?? new TimeSpan();
+        public TimeSpan EndTime => Model?.StartTime.Add(new TimeSpan(0, Model?.Duration ?? 0, 0)) ?? new TimeSpan();
 
         public string EndTimeString => EndDateTime.ToString("h:mm tt");
 
