@@ -18,11 +18,17 @@ namespace Employment.Mobile.Tests.App
     /// Tasks to do, attendance and appointments, as a signed-in user reaches them from the
     /// dashboard (the server stand-in holds Alex's tasks and appointments, Data/tasks.json).
     /// </summary>
-    public class TasksTests
+    public class TasksTests : IDisposable
     {
         public TasksTests()
         {
             Start();
+            Dispose();
+        }
+
+        /// <summary>Back to the landing page or the dashboard.</summary>
+        public void Dispose()
+        {
             for (var i = 0; i < 10 && !(AndroidHost.TopActivity is LandingActivity || AndroidHost.TopActivity is JobSeekerDashboardActivity); i++)
                 Back();
         }
