@@ -50,10 +50,11 @@ namespace Employment.Mobile.Launcher
                             case "type": Console.WriteLine(Finger.Type(name, value ?? "")); break;
                             case "pick": Console.WriteLine(Finger.Pick(name, value ?? "")); break;
                             case "show": Console.WriteLine(AndroidHost.Describe(Finger.TopScreen)); break;
+                            case "camera": AndroidHost.CameraImage = rest; Console.WriteLine("the camera sees " + rest); break;
                             case "back": AndroidHost.PressBack(); break;
                             case "menu": AndroidHost.PressMenuItem(int.Parse(words[1])); break;
                             case "dialog": AndroidHost.TopDialog?.GetButton(-int.Parse(words[1])).PerformClick(); break;
-                            default: Console.WriteLine("? tap TEXT | type TEXT = VALUE | pick TEXT = VALUE | show | back | menu ID | dialog N | quit"); break;
+                            default: Console.WriteLine("? tap TEXT | type TEXT = VALUE | pick TEXT = VALUE | show | camera FILE | back | menu ID | dialog N | quit"); break;
                         }
                     });
                 }
