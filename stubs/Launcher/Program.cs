@@ -5,7 +5,8 @@
 // (--manifest: the installed build's AndroidManifest.xml, by default the one beside the launcher)
 // Then, on standard input, one command a line, each read once the app has settled: "tap TEXT",
 // "type TEXT = VALUE", "pick TEXT = VALUE", "show", "back", "menu ID", "dialog N" (press a
-// dialog's button 1-3), "file PATH" (the open picker returns that file; "file" alone cancels it),
+// dialog's button 1-3), "camera FILE" (what the camera sees), "file PATH" (the open picker
+// returns that file; "file" alone cancels it),
 // "quit". A screen is printed once it has settled on top.
 using System;
 using System.IO;
@@ -52,11 +53,12 @@ namespace Employment.Mobile.Launcher
                             case "type": Console.WriteLine(Finger.Type(name, value ?? "")); break;
                             case "pick": Console.WriteLine(Finger.Pick(name, value ?? "")); break;
                             case "show": Console.WriteLine(AndroidHost.Describe(Finger.TopScreen)); break;
+                            case "camera": AndroidHost.CameraImage = rest; Console.WriteLine("the camera sees " + rest); break;
                             case "back": AndroidHost.PressBack(); break;
                             case "menu": AndroidHost.PressMenuItem(int.Parse(words[1])); break;
                             case "dialog": AndroidHost.TopDialog?.GetButton(-int.Parse(words[1])).PerformClick(); break;
                             case "file": AnswerPicker(rest); break;
-                            default: Console.WriteLine("? tap TEXT | type TEXT = VALUE | pick TEXT = VALUE | show | back | menu ID | dialog N | file [PATH] | quit"); break;
+                            default: Console.WriteLine("? tap TEXT | type TEXT = VALUE | pick TEXT = VALUE | show | back | menu ID | dialog N | camera FILE | file [PATH] | quit"); break;
                         }
                     });
                 }

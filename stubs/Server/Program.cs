@@ -21,4 +21,5 @@ JobseekerApi.Map(app, api);
 CareerProfileApi.Map(api);
 ProvidersApi.Map(api);
 EffortApi.Map(api);
+TasksApi.Map(api);
 app.Run();
