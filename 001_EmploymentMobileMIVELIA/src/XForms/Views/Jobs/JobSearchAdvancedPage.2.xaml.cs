@@ -289,7 +289,7 @@ namespace Employment.Mobile.MIVELIA.XForms.Views.Jobs
 			var label = new Label
 			{
 				Text = (string)GetStaticResource("fa-times-circle"),
-				FontFamily = (string)GetStaticResource("FontAwesome"),
+				FontFamily = (OnPlatform<string>)GetStaticResource("FontAwesome"),
 				HorizontalTextAlignment = TextAlignment.End,
 				VerticalTextAlignment = TextAlignment.Center,
 				BackgroundColor = Color.Transparent,
