@@ -15,4 +15,5 @@ var api = app.MapGroup("/api");
 SystemApi.Map(app, api);
 ReferenceApi.Map(api);
 AccountApi.Map(app, api);
+JobsApi.Map(api);
 app.Run();

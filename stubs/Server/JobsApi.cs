@@ -1,0 +1,246 @@
+// Stand-in for the app's back end: job vacancies (search, details, employer logos), the signed-in
+// user's saved and viewed jobs, and the industry and occupation lists of the search form. State in
+// memory (JobsState), seeded from Data/jobs.json and Data/Logos; the occupation lists come from the
+// ADW tables of seed.json (OC1 industries, AZ4 occupations).
+using System.Text.Json;
+using System.Text.Json.Nodes;
+using System.Text.RegularExpressions;
+using static Employment.Mobile.Server.State;
+
+namespace Employment.Mobile.Server;
+
+public static class JobsApi
+{
+    public static void Map(RouteGroupBuilder api)
+    {
+        var configuration = ((IEndpointRouteBuilder)api).ServiceProvider.GetRequiredService<IConfiguration>();
+        var jobs = JobsState.Load(configuration["data"] ?? Path.Combine(AppContext.BaseDirectory, "Data"));
+
+        // Open to everyone; a signed-in caller also sees which results are saved or viewed.
+        api.MapPost("/jobs/vacancysearch", async (HttpRequest r, State s) =>
+        {
+            var criteria = await JsonSerializer.DeserializeAsync<Criteria>(r.Body, Json) ?? new Criteria();
+            var user = s.Caller(r)?.UniqueName;
+            lock (jobs)
+            {
+                var found = Sort(jobs.Vacancies.Where(v => v.Open && Matches(v, criteria)), criteria.Sort).ToList();
+                return Results.Ok(new
+                {
+                    SearchId = Guid.NewGuid(),
+                    Results = found.Select(v => jobs.Model(v, user)),
+                    TotalJobs = found.Count,
+                    TotalPositions = found.Sum(v => v.Int("PositionsAvailable")),
+                });
+            }
+        });
+
+        // A closed vacancy answers with ClosedVacancy only; an unknown one with 404.
+        api.MapGet("/jobs/vacancy", (HttpRequest r, State s) =>
+        {
+            lock (jobs)
+            {
+                var vacancy = jobs.Find(Query(r, "vacancyId"));
+                if (vacancy == null) return Results.NotFound();
+                if (!vacancy.Open)
+                    return Results.Ok(new { ClosedVacancy = new { VacancyId = vacancy.Id, VacancyTitle = vacancy.Text("VacancyTitle"), Message = $"This job closed on {vacancy.Expiry:dd MMMM yyyy}." } });
+                return Results.Ok(new { VacancyModel = jobs.Model(vacancy, s.Caller(r)?.UniqueName), vacancy.DaysOld });
+            }
+        });
+
+        api.MapGet("/jobs/favouritejobs", (HttpRequest r, State s) =>
+        {
+            var user = s.Caller(r);
+            if (user == null) return Results.Unauthorized();
+            lock (jobs)
+                return Results.Ok(jobs.History(user.UniqueName).Values.Where(h => h.IsFavourite == true).OrderByDescending(h => h.JobFavouriteDate)
+                    .Select(h => h with { ExpiryDate = jobs.Find($"{h.JobID}")?.Expiry, JobTitle = jobs.Find($"{h.JobID}")?.Text("VacancyTitle") }));
+        });
+
+        api.MapPut("/jobs/favouritejob", (HttpRequest r, State s) => SetFavourite(r, s, jobs, true));
+        api.MapDelete("/jobs/favouritejob", (HttpRequest r, State s) => SetFavourite(r, s, jobs, false));
+
+        api.MapPost("/jobs/logvacancyview", (HttpRequest r, State s) =>
+        {
+            var user = s.Caller(r);
+            if (user == null) return Results.Unauthorized();
+            lock (jobs)
+            {
+                var vacancy = jobs.Find(Query(r, "vacancyId"));
+                if (vacancy == null) return Results.NotFound();
+                vacancy.Views++;
+                var history = jobs.History(user.UniqueName);
+                history[vacancy.Id] = jobs.Entry(user.UniqueName, vacancy.Id) with { IsViewed = true, ViewedOn = DateTime.Now };
+                return Results.Ok(true);
+            }
+        });
+
+        api.MapGet("/jobs/logo", (HttpRequest r) =>
+            jobs.Logos.TryGetValue($"empid-{Query(r, "empid")}.png", out var file) ? SystemApi.File(file) : Results.NotFound());
+
+        api.MapGet("/occupations/industryList", (State s) => Results.Ok(new
+        {
+            Industries = s.Seed.Adw.Codes.TryGetValue("OC1", out var rows) ? rows.Select(c => new { Title = c[1], Code = c[0] }) : null,
+            SupportsAutoComplete = false,
+        }));
+
+        // Occupations of an industry (the first digit of their code), or those whose title holds a keyword.
+        api.MapGet("/occupations/occupations", (HttpRequest r, State s) =>
+        {
+            var industry = Query(r, "industryCode");
+            var keyword = Query(r, "keyWord");
+            var rows = s.Seed.Adw.Codes.TryGetValue("AZ4", out var az4) ? az4 : [];
+            return Results.Ok(rows
+                .Where(c => industry.Length > 0 ? c[0].StartsWith(industry, StringComparison.Ordinal) : keyword.Length > 0 && c[1].Contains(keyword, StringComparison.OrdinalIgnoreCase))
+                .Select(c => new { Title = c[1], Code = c[0], Score = 100 }));
+        });
+    }
+
+    static IResult SetFavourite(HttpRequest r, State s, JobsState jobs, bool favourite)
+    {
+        var user = s.Caller(r);
+        if (user == null) return Results.Unauthorized();
+        lock (jobs)
+        {
+            var vacancy = jobs.Find(Query(r, "vacancyId"));
+            if (vacancy == null) return Results.NotFound();
+            var entry = jobs.Entry(user.UniqueName, vacancy.Id);
+            jobs.History(user.UniqueName)[vacancy.Id] = entry with { IsFavourite = favourite, JobFavouriteDate = favourite ? DateTime.Now : entry.JobFavouriteDate };
+            return Results.Ok(true);
+        }
+    }
+
+    /// <summary>The search form's criteria (VacancySearchCriteria); Sort is VacancySearchOrder's number.</summary>
+    public sealed class Criteria
+    {
+        public string Keyword { get; set; }
+        public string Location { get; set; }
+        public bool ExactWords { get; set; }
+        public bool ExcludeCommission { get; set; }
+        public bool ExcludeBusiness { get; set; }
+        public bool ExcludeExternal { get; set; }
+        public bool IsApprenticeJob { get; set; }
+        public bool IsCommissionJob { get; set; }
+        public bool IsBusinessJob { get; set; }
+        public bool IsGovernmentJob { get; set; }
+        public bool IsHarvestJob { get; set; }
+        public bool IsIndigenousJob { get; set; }
+        public bool IsWorkExperienceJob { get; set; }
+        public string[] SpecialVacancyType { get; set; }
+        public string Industry { get; set; }
+        public string Occupation { get; set; }
+        public int JobAge { get; set; }
+        public string Tenure { get; set; }
+        public string WorkType { get; set; }
+        public string Salary { get; set; }
+        public long? JobId { get; set; }
+        public int Sort { get; set; }
+    }
+
+    static bool Matches(Vacancy v, Criteria c)
+    {
+        if (c.JobId is long id) return v.Id == id;
+        var text = $"{v.Text("VacancyTitle")} {v.Text("EmployerName")} {Regex.Replace(v.Text("VacancyDescription") ?? "", "<[^>]*>", " ")}";
+        var keyword = c.Keyword?.Trim() ?? "";
+        var words = c.ExactWords ? [keyword] : keyword.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        var special = new Dictionary<string, bool> { ["AP"] = c.IsApprenticeJob, ["GO"] = c.IsGovernmentJob, ["HA"] = c.IsHarvestJob, ["IN"] = c.IsIndigenousJob, ["WE"] = c.IsWorkExperienceJob };
+        return words.All(w => text.Contains(w, StringComparison.OrdinalIgnoreCase))
+            && (string.IsNullOrEmpty(c.Location) || v.Text("LocationCode") == c.Location || v.Text("LocationCode").StartsWith(c.Location + "-", StringComparison.Ordinal))
+            && (string.IsNullOrEmpty(c.Industry) || v.Text("AnszcoCode").StartsWith(c.Industry, StringComparison.Ordinal))
+            && (string.IsNullOrEmpty(c.Occupation) || v.Text("AnszcoCode").StartsWith(c.Occupation, StringComparison.Ordinal))
+            && (string.IsNullOrEmpty(c.Tenure) || v.Text("Tenure") == c.Tenure)
+            && (string.IsNullOrEmpty(c.WorkType) || v.Text("WorkType") == c.WorkType)
+            && (string.IsNullOrEmpty(c.Salary) || v.Text("Salary") == c.Salary)
+            && (c.JobAge <= 0 || v.DaysOld <= c.JobAge)
+            && !(c.ExcludeCommission && v.Flag("IsCommission")) && !(c.ExcludeBusiness && v.Flag("IsBusiness")) && !(c.ExcludeExternal && v.Flag("IsExternalJob"))
+            && (!c.IsCommissionJob || v.Flag("IsCommission")) && (!c.IsBusinessJob || v.Flag("IsBusiness"))
+            && special.Where(kv => kv.Value).All(kv => v.SpecialTypes.Contains(kv.Key))
+            && (c.SpecialVacancyType == null || c.SpecialVacancyType.Length == 0 || c.SpecialVacancyType.Any(v.SpecialTypes.Contains));
+    }
+
+    static IEnumerable<Vacancy> Sort(IEnumerable<Vacancy> found, int order) => order switch
+    {
+        1 => found.OrderBy(v => v.Text("VacancyTitle")),
+        2 => found.OrderByDescending(v => v.Text("VacancyTitle")),
+        3 => found.OrderByDescending(v => v.DaysOld),
+        5 => found.OrderBy(v => v.Text("VacancySuburb")).ThenBy(v => v.Text("VacancyTitle")),
+        6 => found.OrderByDescending(v => v.Text("VacancySuburb")).ThenBy(v => v.Text("VacancyTitle")),
+        _ => found.OrderBy(v => v.DaysOld),
+    };
+}
+
+/// <summary>One seed vacancy: its fields as the seed gives them, and its views.</summary>
+public sealed class Vacancy(JsonObject fields)
+{
+    public JsonObject Fields { get; } = fields;
+    public long Id => (long)Fields["VacancyId"];
+    public int DaysOld => Int("DaysOld");
+    public DateTime Posted => DateTime.Today.AddDays(-DaysOld);
+    public DateTime Expiry => DateTime.Today.AddDays(Int("ClosesInDays"));
+    public bool Open => Int("ClosesInDays") >= 0;
+    public string[] SpecialTypes => Fields["SpecialVacancyTypes"]?.AsArray().Select(n => (string)n).ToArray() ?? [];
+    public long Views { get; set; }
+
+    public string Text(string name) => (string)Fields[name] ?? "";
+    public int Int(string name) => (int?)Fields[name] ?? 0;
+    public bool Flag(string name) => (bool?)Fields[name] ?? false;
+}
+
+/// <summary>A user's record of one job (the app's JobHistory).</summary>
+public sealed record JobHistory(int JobHistoryId, long JobID, bool? IsViewed, DateTime? ViewedOn, bool? IsFavourite, DateTime JobFavouriteDate, DateTime? ExpiryDate, string JobTitle);
+
+public sealed class JobsState
+{
+    public List<Vacancy> Vacancies { get; private init; }
+    public Dictionary<string, StoredFile> Logos { get; private init; }
+    readonly Dictionary<string, Dictionary<long, JobHistory>> _histories = new(StringComparer.OrdinalIgnoreCase);
+    int _nextHistoryId = 1;
+
+    public static JobsState Load(string dataDir)
+    {
+        var seed = JsonNode.Parse(File.ReadAllText(Path.Combine(dataDir, "jobs.json")), documentOptions: new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip }).AsObject();
+        var logos = Path.Combine(dataDir, "Logos");
+        var state = new JobsState
+        {
+            Vacancies = seed["Vacancies"].AsArray().Select(v => new Vacancy(v.AsObject())).ToList(),
+            Logos = Directory.Exists(logos)
+                ? Directory.GetFiles(logos).ToDictionary(Path.GetFileName, f => new StoredFile(Path.GetFileName(f), File.ReadAllBytes(f), File.GetLastWriteTime(f), $"\"{Path.GetFileNameWithoutExtension(f)}\""), StringComparer.OrdinalIgnoreCase)
+                : new(),
+        };
+        foreach (var (user, ids) in seed["Favourites"]?.AsObject() ?? new JsonObject())
+            foreach (var id in ids.AsArray().Select(n => (long)n))
+                state.History(user)[id] = state.Entry(user, id) with { IsFavourite = true, JobFavouriteDate = DateTime.Today.AddDays(-7) };
+        return state;
+    }
+
+    public Vacancy Find(string id) => long.TryParse(id, out var n) ? Vacancies.FirstOrDefault(v => v.Id == n) : null;
+
+    public Dictionary<long, JobHistory> History(string user) =>
+        _histories.TryGetValue(user, out var h) ? h : _histories[user] = new();
+
+    public JobHistory Entry(string user, long id) =>
+        History(user).TryGetValue(id, out var h) ? h : new JobHistory(_nextHistoryId++, id, false, null, false, default, null, null);
+
+    /// <summary>The vacancy as the app's VacancySearchModel, with what the user has saved or viewed.</summary>
+    public JsonObject Model(Vacancy v, string user)
+    {
+        var model = v.Fields.DeepClone().AsObject();
+        var history = user != null && History(user).TryGetValue(v.Id, out var h) ? h : null;
+        var plain = Regex.Replace(v.Text("VacancyDescription"), "<[^>]*>", "").Trim();
+        model["VacancyAnnotatedDescription"] = plain.Length > 120 ? plain[..117] + "..." : plain;
+        foreach (var name in new[] { "CreationDate", "ModifiedDate", "DisplayFromDate" })
+            model[name] = v.Posted;
+        model["ExpiryDate"] = v.Expiry;
+        model["IsNewJob"] = v.DaysOld <= 2;
+        model["IsFavourite"] = history?.IsFavourite == true;
+        model["ViewCount"] = v.Views;
+        model["RelativeLogoUrl"] = Logos.ContainsKey($"empid-{v.Int("EmployerId")}.png") ? $"jobs/logo?empid={v.Int("EmployerId")}" : null;
+        model["IsCommission"] = v.Flag("IsCommission");
+        model["IsHarvest"] = v.SpecialTypes.Contains("HA");
+        model["IsApprentice"] = v.SpecialTypes.Contains("AP");
+        model["IsGovernmentJob"] = v.SpecialTypes.Contains("GO");
+        model["SpecialVacancyTypes"] = new JsonArray(v.SpecialTypes.Select(t => (JsonNode)t).ToArray());
+        model["LocationCodeLevel1"] = v.Text("LocationCode").Split('-')[0];
+        model.Remove("ClosesInDays");
+        return model;
+    }
+}
