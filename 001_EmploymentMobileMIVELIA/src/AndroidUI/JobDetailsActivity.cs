@@ -78,6 +78,7 @@ namespace Employment.Mobile.MIVELIA.AndroidUI {
                 else if (data.IsLong()) {
                     await FetchAndAssignVacancy(Convert.ToInt64(data));
                 }
+                await LogVacancyView();
             }
         }
 
