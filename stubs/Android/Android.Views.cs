@@ -313,7 +313,8 @@ namespace Android.Views
             items.Add(item);
             return item;
         }
-        public IMenuItem FindItem(int id) => items.FirstOrDefault(i => i.ItemId == id);
+        /// <summary>The item with this id, in this menu or else in a sub-menu, as Android's findItem.</summary>
+        public IMenuItem FindItem(int id) => items.FirstOrDefault(i => i.ItemId == id) ?? items.Select(i => i.SubMenu?.FindItem(id)).FirstOrDefault(i => i != null);
         public IMenuItem GetItem(int index) => items[index];
         public int Size() => items.Count;
         public void SetGroupCheckable(int group, bool checkable, bool exclusive) { foreach (var i in items.Where(i => i.GroupId == group)) i.SetCheckable(checkable); }

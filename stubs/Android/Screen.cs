@@ -71,7 +71,13 @@ namespace Android.Host
                     var root = new ScreenNode(a, null, 0, a.GetType().Name + " \"" + a.Title + "\"", new[] { a.Title });
                     nodes.Add(root);
                     foreach (var item in a.OptionsMenu?.Items.Where(i => i.IsVisible) ?? Enumerable.Empty<Views.MenuItem>())
-                        nodes.Add(new ScreenNode(item, root, 1, "MenuItem \"" + item + "\"", new[] { item.ToString() }));
+                    {
+                        var node = new ScreenNode(item, root, 1, "MenuItem \"" + item + "\"", new[] { item.ToString() });
+                        nodes.Add(node);
+                        // A sub-menu's items (as a tap on their item opens them).
+                        foreach (var sub in (item.SubMenu as Views.Menu)?.Items.Where(i => i.IsVisible) ?? Enumerable.Empty<Views.MenuItem>())
+                            nodes.Add(new ScreenNode(sub, node, 2, "MenuItem \"" + sub + "\"", new[] { sub.ToString() }));
+                    }
                     WalkView(a.Window.DecorView, root, 1, nodes);
                     foreach (var page in a.FormsPages()) WalkElement(page, root, 1, nodes);
                     break;
@@ -189,8 +195,22 @@ namespace Android.Host
         /// <summary>The rows of a CollectionView or CarouselView: their item template's content, made once per item, as a renderer would.</summary>
         static void WalkRows(ItemsView items, ScreenNode parent, int depth, List<ScreenNode> nodes)
         {
-            if (items.ItemsSource == null) return;
             var made = rowViews.GetOrCreateValue(items);
+            if (items.ItemsSource?.Cast<object>().Any() != true)
+            {
+                // An empty list shows its empty view (a view, a text, or made from its template).
+                if (!made.TryGetValue(items, out var empty))
+                {
+                    empty = items.EmptyViewTemplate?.CreateContent() as FView ?? items.EmptyView as FView
+                        ?? (items.EmptyView != null ? new Label { Text = items.EmptyView.ToString() } : null);
+                    if (empty == null) return;
+                    if (items.EmptyViewTemplate != null) empty.BindingContext = items.EmptyView;
+                    empty.Parent = items;
+                    made[items] = empty;
+                }
+                WalkElement(empty, parent, depth, nodes);
+                return;
+            }
             var flat = items is GroupableItemsView grouped && grouped.IsGrouped
                 ? items.ItemsSource.Cast<object>().SelectMany(g => ((IEnumerable)g).Cast<object>())
                 : items.ItemsSource.Cast<object>();
