@@ -50,6 +50,9 @@ namespace Employment.Mobile.Tests.Android
             {
                 AndroidHost.Run(() => AndroidHost.SetNetwork(global::Android.Net.ConnectivityType.Wifi));
                 AndroidHost.Run(() => connectivity.ConnectionState.Reset());
+                // Read again after the reset, as the app's own change handler does, so the tests after
+                // this one find the device online (a reset state reads offline until then).
+                AndroidHost.Run(() => connectivity.IsDeviceOnline);
             }
             Assert.False(AndroidHost.Run(() => connectivity.IsDeviceConnectedMobileNetwork));
         }
