@@ -1,56 +1,58 @@
-using System;
-using System.Collections.Generic;
 using System.Linq;
 using Android.App;
+using Android.Content;
 using Android.Host;
 using Employment.Mobile.MIVELIA.AndroidUI;
-using Employment.Mobile.MIVELIA.Portable.Models.Vacancy;
-using Employment.Mobile.MIVELIA.XForms.Views.Common;
 using Employment.Mobile.MIVELIA.XForms.VMs.Common;
-using Rg.Plugins.Popup.Services;
-using Xamarin.Forms;
+using Employment.Mobile.MIVELIA.XForms.VMs.Jobs;
 using Xunit;
+using static Employment.Mobile.Tests.TestEnvironment;
 
 namespace Employment.Mobile.Tests.App
 {
-    /// <summary>Finding jobs: search, results, details, saved jobs.</summary>
+    /// <summary>Finding jobs: search, results, a job's details, saved jobs.</summary>
     public class JobsTests
     {
         public JobsTests()
         {
-            TestEnvironment.Start();
+            Start();
         }
 
         [Fact]
-        public void ASearchFromTheLandingPageListsTheJobsThatMatch()
+        public void ASearchListsTheOpenJobsOfItsLocationInTheOrderChosen()
         {
-            SearchFromLanding("sales", "Sydney - City and Inner South");
+            SearchFromLanding("", "Sydney - City and Inner South");
 
-            Assert.Equal(new[] { "Sales Assistant" }, ResultTitles());
-            Assert.Equal("Found 1 job", Run(() => ListVM().Description));
+            var results = Screen;
+            Assert.Contains("Found 4 jobs", results);
+            Assert.DoesNotContain("Cook - Aged Care Kitchen", results);   // Parramatta
+            Assert.DoesNotContain("Kitchen Hand", results);               // the Sydney one has closed
+            Assert.True(results.IndexOf("Chef de Partie") < results.IndexOf("Sales Assistant"), "not newest first");
+
+            Tap("Title descending");
+            Assert.Equal(new[] { "Sales Assistant", "Chef de Partie", "Cafe All-rounder", "Barista" }, Run(() => ListVM().Items.Select(i => i.Title).ToArray()));
+            ToLanding();
         }
 
         [Fact]
         public void AJobsDetailsShowItsAdvertItsMapAndItsShareText()
         {
             SearchFromLanding("chef");
-            TapRow("Chef de Partie");
+            Tap("Chef de Partie");
 
-            var details = DetailsVM();
-            var html = Run(() => details.HtmlWebViewSource.Html);
+            var html = Run(() => DetailsVM().HtmlWebViewSource.Html);
             Assert.Contains("Chef de Partie", html);
             Assert.Contains("1 Martin Place, SYDNEY, NSW", html);
             Assert.Contains("jobs/logo?empid=101", html);
             Assert.Contains("Please select Apply Online", html);
 
-            AndroidHost.Run(() => AndroidHost.PressMenuItem(Resource.Id.shareMenuAction));
-            var shared = AndroidHost.ExternalIntents.Last();
-            Assert.Equal("https://jobactive.gov.au/Job/View/Details/5001001", shared.GetStringExtra(global::Android.Content.Intent.ExtraText).Split(" - ").Last());
+            Tap("Share");
+            var shared = AndroidHost.ExternalIntents.Last().GetStringExtra(Intent.ExtraText);
+            Assert.EndsWith(" - https://jobactive.gov.au/Job/View/Details/5001001", shared);
 
-            Tap(Run(() => OnScreen().OfType<Button>().First(b => b.Text.EndsWith("Map")).Text));
-            Assert.True(AndroidHost.WaitFor(() => AndroidHost.TopActivity is XamarinMapPageActivity, TestEnvironment.Timeout), "no map");
-            var map = (MapPageVM)Run(() => AndroidHost.TopActivity.FormsPages().Single().BindingContext);
-            Assert.Equal(-33.8679, Run(() => map.SelectedLocation.Latitude), 4);
+            Tap("Map");
+            Assert.IsType<XamarinMapPageActivity>(AndroidHost.TopActivity);
+            Assert.Equal(-33.8679, Run(() => ((MapPageVM)AndroidHost.TopActivity.FormsPages().Single().BindingContext).SelectedLocation.Latitude), 4);
             ToLanding();
         }
 
@@ -58,36 +60,54 @@ namespace Employment.Mobile.Tests.App
         public void AFavouriteShowsAmongSavedJobsAndGoesWhenRemoved()
         {
             ToLanding();
-            TestEnvironment.SignIn();
-            SearchFromLanding("child care");
-            TapRow("Child Care Educator");
-            DetailsVM();
-            AndroidHost.Run(() => AndroidHost.PressMenuItem(Resource.Id.JobDetailsFavourite));
-
+            SignIn();
+            Tap("Job Search");
+            Loaded();
+            Type("Enter job title or keyword", "child care");
+            Tap("Search");
+            Tap("Child Care Educator");
+            Tap("Favourite");
             ToLanding();
-            AndroidHost.Run(() => AndroidHost.PressMenuItem(Resource.Id.action_landing_favourite));
-            Assert.Contains("Child Care Educator", SavedJobs());
+            Tap("Favourites");
+            Assert.Contains("Child Care Educator", Screen);
 
-            TapRow("Child Care Educator");
-            DetailsVM();
-            AndroidHost.Run(() => AndroidHost.PressMenuItem(Resource.Id.JobDetailsFavourite));
+            // Opened again: the first opening was counted, and the heart is on.
+            Tap("Child Care Educator");
+            Assert.Contains("1 person has viewed this job.", Run(() => DetailsVM().HtmlWebViewSource.Html));
+            Tap("Favourite");
             AndroidHost.PressBack();
-            Assert.DoesNotContain("Child Care Educator", SavedJobs());
+            Settle(Timeout);
+            Assert.DoesNotContain("Child Care Educator", Screen);
+
+            // A saved job that has closed since says so and goes back.
+            Tap("Kitchen Hand");
+            Assert.Contains("This job closed on", Screen);
+            Tap("OK");
+            Assert.IsType<FavouriteJobsActivity>(AndroidHost.TopActivity);
             ToLanding();
         }
 
-        // The page's UI as a user reaches it; the helpers below stand in for the launcher's commands.
-        static T Run<T>(Func<T> f) => AndroidHost.Run(f);
-
-        static void ToLanding()
+        [Fact]
+        public void MistakesInASearchGetTheCodesOwnMessages()
         {
-            for (var i = 0; i < 10 && !(AndroidHost.TopActivity is LandingActivity); i++)
-            {
-                AndroidHost.PressBack();
-                AndroidHost.WaitForIdle(TestEnvironment.Timeout);
-            }
-            Assert.True(AndroidHost.TopActivity is LandingActivity, string.Join("\n", AndroidHost.Events.TakeLast(30)));
+            ToLanding();
+            Tap("ADVANCED SEARCH");
+            Loaded();
+            Type("Enter a specific job id", "12ab");
+            Tap("Search");
+            Assert.Contains("Job Id must only contain numbers or please clear the field", Screen);
+            Tap("OK");
+
+            Type("Enter a specific job id", "");
+            Type("Enter job title or keyword", "chef");
+            Tap("Select a location");
+            Tap("Victoria");
+            Tap("Search");
+            Assert.Contains("No jobs found. Please refine your search.", Screen);
+            ToLanding();
         }
+
+        static T Run<T>(System.Func<T> f) => AndroidHost.Run(f);
 
         static void SearchFromLanding(string keywords, string location = null)
         {
@@ -97,78 +117,28 @@ namespace Employment.Mobile.Tests.App
             if (location != null)
             {
                 Tap("Select a location");
-                Pick(location);
+                Tap(location);
             }
             Tap("SEARCH");
         }
 
-        static IEnumerable<Element> Elements(Element e) =>
-            new[] { e }.Concat(((IElementController)e).LogicalChildren.SelectMany(Elements));
-
-        static IEnumerable<Element> OnScreen() =>
-            PopupNavigation.Instance.PopupStack.Any() ? Elements(PopupNavigation.Instance.PopupStack.Last())
-                : AndroidHost.TopActivity.FormsPages().SelectMany(Elements);
-
-        static void Type(string placeholder, string text) => AndroidHost.Run(() =>
-            OnScreen().OfType<dotMorten.Xamarin.Forms.AutoSuggestBox>().First(b => b.PlaceholderText == placeholder).SendUserInput(text));
-
-        static void Tap(string text)
+        static void ToLanding()
         {
-            AndroidHost.Run(() =>
+            for (var i = 0; i < 10 && !(AndroidHost.TopActivity is LandingActivity); i++)
             {
-                var element = OnScreen().First(e => e is Button b && b.Text == text || e is Label l && (l.Text == text || AutomationProperties.GetName(l) == text));
-                if (element is Button button)
-                    button.SendClicked();
-                else
-                    ((View)element).GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped((View)element);
-            });
-            AndroidHost.WaitForIdle(TestEnvironment.Timeout);
+                AndroidHost.PressBack();
+                Settle(Timeout);
+            }
+            Assert.IsType<LandingActivity>(AndroidHost.TopActivity);
         }
 
-        static void Pick(string item)
-        {
-            Assert.True(AndroidHost.WaitFor(() => PopupNavigation.Instance.PopupStack.Any(), TestEnvironment.Timeout), "no picker");
-            AndroidHost.Run(() =>
-            {
-                var picker = (GenericPickerVM)PopupNavigation.Instance.PopupStack.Last().BindingContext;
-                picker.SelectedItem = picker.GenericPickerModel.PickerGroupsList.SelectMany(g => g).First(i => i.ItemContent == item);
-                picker.ItemSelectedCommand.Execute(null);
-            });
-            Assert.True(AndroidHost.WaitFor(() => !PopupNavigation.Instance.PopupStack.Any(), TestEnvironment.Timeout), "the picker stayed open");
-        }
+        /// <summary>Waits for the screen's progress dialog to go (its work is not always on the main thread or HTTP).</summary>
+        static void Loaded() => Assert.True(AndroidHost.WaitFor(() => !AndroidHost.Dialogs.Any(d => d.IsShowing), Timeout), "still loading");
 
-        static GenericListVM ListVM() => ((GenericListPage)AndroidHost.TopActivity.FormsPages().Single()).VM;
+        static void Settle(System.TimeSpan timeout) => AndroidHost.Settle(timeout);
 
-        static void TapRow(string title)
-        {
-            Assert.True(AndroidHost.WaitFor(() => AndroidHost.TopActivity is GenericListActivity && !AndroidHost.Dialogs.Any()
-                && ListVM().Items?.Any(i => i.Title == title) == true, TestEnvironment.Timeout), "no row " + title + AndroidHost.Run(() => AndroidHost.Describe(AndroidHost.TopActivity) + string.Join("|", AndroidHost.Dialogs) + string.Join("|", (AndroidHost.TopActivity.FormsPages().FirstOrDefault()?.BindingContext as GenericListVM)?.Items?.Select(i => i.Title) ?? new string[0])));
-            AndroidHost.Run(() =>
-            {
-                var list = ListVM();
-                list.SelectedItem = list.Items.First(i => i.Title == title);
-                list.SelectionChangedCommand.Execute(null);
-            });
-        }
+        static GenericListVM ListVM() => (GenericListVM)AndroidHost.TopActivity.FormsPages().Single().BindingContext;
 
-        static Employment.Mobile.MIVELIA.XForms.VMs.Jobs.JobDetailsVM DetailsVM()
-        {
-            Assert.True(AndroidHost.WaitFor(() => AndroidHost.TopActivity is JobDetailsActivity a
-                && (a.FormsPages().SingleOrDefault()?.BindingContext as Employment.Mobile.MIVELIA.XForms.VMs.Jobs.JobDetailsVM)?.HtmlWebViewSource != null, TestEnvironment.Timeout), "no job details");
-            return Run(() => (Employment.Mobile.MIVELIA.XForms.VMs.Jobs.JobDetailsVM)AndroidHost.TopActivity.FormsPages().Single().BindingContext);
-        }
-
-        static string[] SavedJobs()
-        {
-            Assert.True(AndroidHost.WaitFor(() => AndroidHost.TopActivity is FavouriteJobsActivity && !AndroidHost.Dialogs.Any(), TestEnvironment.Timeout), "no saved jobs");
-            AndroidHost.WaitForIdle(TestEnvironment.Timeout);
-            return Run(() => ListVM().Items?.Select(i => i.Title).ToArray() ?? new string[0]);
-        }
-
-        static string[] ResultTitles()
-        {
-            Assert.True(AndroidHost.WaitFor(() => AndroidHost.TopActivity is JobsListActivity && !AndroidHost.Dialogs.Any(), TestEnvironment.Timeout), "no results screen");
-            return Run(() => ListVM().Items?.Select(i => i.Title).ToArray() ?? new string[0]);
-        }
+        static JobDetailsVM DetailsVM() => (JobDetailsVM)AndroidHost.TopActivity.FormsPages().Single().BindingContext;
     }
 }
