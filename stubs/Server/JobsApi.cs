@@ -1,7 +1,6 @@
-// Stand-in for the app's back end: job vacancies (search, details, employer logos), the signed-in
-// user's saved and viewed jobs, and the industry and occupation lists of the search form. State in
-// memory (JobsState), seeded from Data/jobs.json and Data/Logos; the occupation lists come from the
-// ADW tables of seed.json (OC1 industries, AZ4 occupations).
+// Stand-in for the app's back end: job vacancies (search, details, employer logos) and the
+// signed-in user's saved and viewed jobs. State in memory (JobsState), seeded from Data/jobs.json
+// and Data/Logos. A search's industry and occupation are codes of the ADW tables OC1 and AZ4.
 using System.Text.Json;
 using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
@@ -76,23 +75,6 @@ public static class JobsApi
 
         api.MapGet("/jobs/logo", (HttpRequest r) =>
             jobs.Logos.TryGetValue($"empid-{Query(r, "empid")}.png", out var file) ? SystemApi.File(file) : Results.NotFound());
-
-        api.MapGet("/occupations/industryList", (State s) => Results.Ok(new
-        {
-            Industries = s.Seed.Adw.Codes.TryGetValue("OC1", out var rows) ? rows.Select(c => new { Title = c[1], Code = c[0] }) : null,
-            SupportsAutoComplete = false,
-        }));
-
-        // Occupations of an industry (the first digit of their code), or those whose title holds a keyword.
-        api.MapGet("/occupations/occupations", (HttpRequest r, State s) =>
-        {
-            var industry = Query(r, "industryCode");
-            var keyword = Query(r, "keyWord");
-            var rows = s.Seed.Adw.Codes.TryGetValue("AZ4", out var az4) ? az4 : [];
-            return Results.Ok(rows
-                .Where(c => industry.Length > 0 ? c[0].StartsWith(industry, StringComparison.Ordinal) : keyword.Length > 0 && c[1].Contains(keyword, StringComparison.OrdinalIgnoreCase))
-                .Select(c => new { Title = c[1], Code = c[0], Score = 100 }));
-        });
     }
 
     static IResult SetFavourite(HttpRequest r, State s, JobsState jobs, bool favourite)
