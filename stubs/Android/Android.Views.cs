@@ -313,7 +313,7 @@ namespace Android.Views
             items.Add(item);
             return item;
         }
-        /// <summary>The item with this id, in this menu or else in a sub-menu, as Android's findItem.</summary>
+        /// <summary>The item with the id, in this menu or its sub-menus (as Android's findItem searches).</summary>
         public IMenuItem FindItem(int id) => items.FirstOrDefault(i => i.ItemId == id) ?? items.Select(i => i.SubMenu?.FindItem(id)).FirstOrDefault(i => i != null);
         public IMenuItem GetItem(int index) => items[index];
         public int Size() => items.Count;

@@ -17,5 +17,6 @@ SystemApi.Map(app, api);
 ReferenceApi.Map(api);
 AccountApi.Map(app, api);
 JobseekerApi.Map(app, api);
+ProvidersApi.Map(api);
 JobsApi.Map(api);
 app.Run();
