@@ -285,9 +285,7 @@ namespace Android.Webkit
             }
         }
 
-        /// <summary>A page loaded from data (HTML the app made) shows its text as a person reads it (hidden elements left out); a page loaded from an address shows the address.</summary>
-        internal override string DescribeText() => StatusCode != 0 || string.IsNullOrEmpty(Html) ? Url
-            : WebUtility.HtmlDecode(Regex.Replace(Regex.Replace(Html, @"<(head|style|script)[^>]*>.*?</\1>|<(\w+)[^>]*display:\s*none[^>]*>.*?</\2>|<[^>]*>", " ", RegexOptions.Singleline | RegexOptions.IgnoreCase), @"\s+", " ")).Trim();
+        internal override string DescribeText() => Url;
     }
 
     /// <summary>The WebViews' shared cookie jar.</summary>
