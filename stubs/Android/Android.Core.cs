@@ -49,6 +49,7 @@ namespace Android
 
         public sealed class Layout
         {
+            public const int SimpleListItem1 = 17367043;
             public const int SimpleListItem2 = 17367044;
             public const int SimpleSpinnerItem = 17367048;
         }

@@ -218,10 +218,10 @@ namespace Android.Host
             return view;
         }
 
-        // android.R.layout.simple_list_item_2 / simple_spinner_item
+        // android.R.layout.simple_list_item_1 / simple_list_item_2 / simple_spinner_item
         static View Framework(Context context, int layoutId)
         {
-            if (layoutId == Android.Resource.Layout.SimpleSpinnerItem)
+            if (layoutId == Android.Resource.Layout.SimpleSpinnerItem || layoutId == Android.Resource.Layout.SimpleListItem1)
                 return new Widget.TextView(context) { Id = Android.Resource.Id.Text1 };
             if (layoutId == Android.Resource.Layout.SimpleListItem2)
             {

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Android.App;
 using Android.Content;
 using Android.Content.PM;
@@ -136,6 +137,8 @@ namespace Employment.Mobile.MIVELIA.AndroidUI
         {
             set
             {
+                // One row a job, in the controller's order (SelectJob takes the row's position).
+                lvList.Adapter = new ArrayAdapter(Activity, Android.Resource.Layout.SimpleListItem1, value.Select(job => $"{job.Title}, {job.Location}").ToList());
             }
         }
 
