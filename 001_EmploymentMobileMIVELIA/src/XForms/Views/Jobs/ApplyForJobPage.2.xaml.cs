@@ -77,7 +77,7 @@ namespace Employment.Mobile.MIVELIA.XForms.Views.Jobs
             form.Children.Add(new Label { Text = "Select the personal information you want displayed with your application." });
             form.Children.Add(CreatePersonalInfoRow("Name:", "Name", "SendName", null));
             form.Children.Add(CreatePersonalInfoRow("Home phone number:", "HomePhone", "SendHomePhone", "CanToggleSendHomePhone"));
-            form.Children.Add(CreatePersonalInfoRow("Mobile phone number:", "MobilePhone", "SendMobilePhone", "CanToggleMobilePhone"));
+            form.Children.Add(CreatePersonalInfoRow("Mobile phone number:", "MobilePhone", "SendMobilePhone", "CanToggleSendMobilePhone"));
             form.Children.Add(CreatePersonalInfoRow("Other phone number:", "OtherPhone", "SendOtherPhone", "CanToggleSendOtherPhone"));
             form.Children.Add(CreatePersonalInfoRow("Email:", "Email", "SendEmail", "CanToggleSendEmail"));
 
