@@ -130,14 +130,16 @@ public static class AccountApi
             }
         });
 
+        // Every category offered to the user's profile, off until the user turns it on.
         api.MapGet("/Notification/Settings", (HttpRequest r, State s) =>
         {
             var user = s.Caller(r);
             if (user == null) return Results.Unauthorized();
             lock (s.Gate)
-                return Results.Ok(s.NotificationSettings.TryGetValue(user.UniqueName, out var saved)
-                    ? saved.Select(kv => new { ADWCategoryCode = kv.Key, ActiveFlag = kv.Value }).ToList()
-                    : []);
+            {
+                var saved = s.NotificationSettings.GetValueOrDefault(user.UniqueName) ?? new();
+                return Results.Ok(Offered(s, user).Select(code => new { ADWCategoryCode = code, ActiveFlag = saved.GetValueOrDefault(code) }).ToList());
+            }
         });
 
         // Categories are the ADW JSNC codes offered to the user's profile (PRI for role JSR, PUB for JSP).
@@ -146,8 +148,7 @@ public static class AccountApi
             var user = s.Caller(r);
             if (user == null) return Results.Unauthorized();
             var body = await JsonSerializer.DeserializeAsync<List<Category>>(r.Body, Json) ?? [];
-            var profile = user.Role == "JSP" ? "PUB" : "PRI";
-            var offered = s.Seed.Adw.Related.TryGetValue("JSNC", out var rows) ? rows.Where(x => x[2] == profile).Select(x => x[0]).ToHashSet() : [];
+            var offered = Offered(s, user);
             var unknown = body.Select(c => c.ADWCategoryCode).Where(c => !offered.Contains(c ?? "")).ToList();
             if (unknown.Count > 0)
                 return Results.BadRequest("Unknown notification categories: " + string.Join(", ", unknown));
@@ -162,6 +163,9 @@ public static class AccountApi
 
     sealed record Registration(string RegistrationToken, string DeviceType, string OperatingSystem, string MobileAppDescription, long CurrentDeviceId);
     sealed record Category(string ADWCategoryCode, bool ActiveFlag);
+
+    static HashSet<string> Offered(State s, User user) =>
+        s.Seed.Adw.Related.TryGetValue("JSNC", out var rows) ? rows.Where(x => x[2] == (user.Role == "JSP" ? "PUB" : "PRI")).Select(x => x[0]).ToHashSet() : [];
 
     static string Issuer(HttpRequest r) => ServerUrl(r) + "/oauth";
 
