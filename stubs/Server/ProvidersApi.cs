@@ -56,6 +56,9 @@ public sealed class ProviderJobseeker
     public string FirstGivenName { get; set; }
     public string Surname { get; set; }
     public bool IsSensitive { get; set; }
+    /// <summary>Contact details an application for a job can include.</summary>
+    public string EmailAddress { get; set; }
+    public string MobilePhoneNumber { get; set; }
     public List<Placement> Placements { get; set; } = new();
     public int TransfersAllowed { get; set; }
     public int TransfersCompleted { get; set; }
@@ -144,7 +147,7 @@ public static class ProvidersApi
 
         api.MapGet("/PlacementSites", (HttpRequest r, State s) => WithJobseeker(s, r, data, js => Results.Ok(new
         {
-            js.JobseekerId, js.FirstGivenName, js.Surname, js.IsSensitive,
+            js.JobseekerId, js.FirstGivenName, js.Surname, js.IsSensitive, js.EmailAddress, js.MobilePhoneNumber,
             PlacementDetails = js.Placements.Select((p, i) => (Placement: p, Site: data.Find(p.Site), Number: i + 1)).Select(x => new
             {
                 x.Site.SiteName, x.Site.SiteCode, SiteEmailAddress = x.Site.Email, LocationName = x.Site.Location,
