@@ -1,6 +1,8 @@
-// Stand-in for the app's back end: job vacancies (search, details, employer logos) and the
-// signed-in user's saved and viewed jobs. State in memory (JobsState), seeded from Data/jobs.json
-// and Data/Logos. A search's industry and occupation are codes of the ADW tables OC1 and AZ4.
+// Stand-in for the app's back end: job vacancies (search, details, employer logos), the signed-in
+// user's saved and viewed jobs, applications (online, with the employer's questions, or by email),
+// job alerts (settings, the jobs of an alert, the notifications they make). State in memory
+// (JobsState), seeded from Data/jobs.json and Data/Logos. A search's industry and occupation are
+// codes of the ADW tables OC1 and AZ4.
 using System.Text.Json;
 using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
@@ -75,7 +77,120 @@ public static class JobsApi
 
         api.MapGet("/jobs/logo", (HttpRequest r) =>
             jobs.Logos.TryGetValue($"empid-{Query(r, "empid")}.png", out var file) ? SystemApi.File(file) : Results.NotFound());
+
+        // The employer's questions, with the caller's application and answers once applied.
+        api.MapGet("/JobApplicationQuestionnaire", (HttpRequest r, State s) => ForVacancy(r, s, jobs, Query(r, "JobId"), (user, vacancy) =>
+        {
+            var questionnaire = jobs.Questionnaires.GetValueOrDefault(vacancy.Id);
+            var applied = jobs.Applications.LastOrDefault(a => a.User == user && a.JobID == vacancy.Id);
+            return Results.Ok(new
+            {
+                JobID = vacancy.Id, QuestionnaireID = (long?)questionnaire?["QuestionnaireID"] ?? 0, ApplicationID = applied?.Id ?? 0,
+                Questions = questionnaire?["Questions"], Answers = applied?.Answers ?? [],
+            });
+        }));
+
+        api.MapPost("/JobApplyOnline", async (HttpRequest r, State s) =>
+        {
+            var application = await JsonSerializer.DeserializeAsync<OnlineApplication>(r.Body, Json);
+            return ForVacancy(r, s, jobs, $"{application?.JobID}", (user, vacancy) =>
+            {
+                var unanswered = jobs.Questionnaires.GetValueOrDefault(vacancy.Id)?["Questions"]?.AsArray()
+                    .FirstOrDefault(q => (bool?)q["Required"] == true && !(application.Answers ?? []).Any(a => a.QuestionId == (long)q["QuestionId"] && (!string.IsNullOrWhiteSpace(a.AnswerText) || !string.IsNullOrEmpty(a.AnswerOptionCode))));
+                var refusal = !vacancy.Open ? "This job is no longer open for applications."
+                    : vacancy.Text("HowToApplyCode") is not ("APTR" or "EMAI") ? "This job does not take applications through the app."
+                    : jobs.Applications.Any(a => a.User == user && a.JobID == vacancy.Id) ? "You have already applied for this job."
+                    : application.ResumeID == 0 && !application.IncludeCareerProfile ? "Please include a résumé or your career profile."
+                    : unanswered != null ? $"Please answer the employer's question: {unanswered["QuestionText"]}"
+                    : null;
+                return refusal != null ? Refused(refusal) : Results.Ok(jobs.Apply(user, vacancy, "Online", application.Answers));
+            });
+        });
+
+        // True when the vacancy is still open, false when it closed after the caller viewed it.
+        api.MapPost("/JobEmailContact", async (HttpRequest r, State s) =>
+        {
+            var email = await JsonSerializer.DeserializeAsync<JsonObject>(r.Body, Json);
+            return ForVacancy(r, s, jobs, $"{email?["JobID"]}", (user, vacancy) =>
+            {
+                if (new[] { "Email", "Name", "Phone", "AdditionalInfo" }.Any(f => string.IsNullOrWhiteSpace((string)email[f])) || (long?)email["ResumeID"] is null or 0)
+                    return Refused("Your email address, name, phone number, comments and a résumé are needed to email the employer.");
+                jobs.Apply(user, vacancy, "Email", null);
+                return Results.Ok(vacancy.Open);
+            });
+        });
+
+        api.MapGet("/JobAlerts", (HttpRequest r, State s) =>
+        {
+            var user = s.Caller(r);
+            if (user == null) return Results.Unauthorized();
+            lock (jobs)
+                return Results.Ok(jobs.AlertSettings.GetValueOrDefault(user.UniqueName) ?? new AlertSettings(false, false, "", ""));
+        });
+
+        // Alerts on need a method and frequency of the ADW tables JAM and JAF.
+        api.MapPost("/JobAlerts", async (HttpRequest r, State s) =>
+        {
+            var user = s.Caller(r);
+            if (user == null) return Results.Unauthorized();
+            var settings = await JsonSerializer.DeserializeAsync<AlertSettings>(r.Body, Json);
+            bool Known(string table, string code) => s.Seed.Adw.Codes.TryGetValue(table, out var rows) && rows.Any(c => c[0] == code);
+            if (settings == null || settings.JobAlertEnabled && !(Known("JAM", settings.JobAlertMethod) && Known("JAF", settings.JobAlertFrequency)))
+                return Refused("Please choose how and how often job alerts are sent.");
+            lock (jobs)
+                jobs.AlertSettings[user.UniqueName] = settings with { JobAlertExists = true };
+            return Results.Ok(true);
+        });
+
+        // The jobs of one of the caller's alerts.
+        api.MapGet("/JobAlerts/{id:long}", (long id, HttpRequest r, State s) =>
+        {
+            var user = s.Caller(r);
+            if (user == null) return Results.Unauthorized();
+            lock (jobs)
+            {
+                var alert = jobs.Alerts.FirstOrDefault(a => a.AlertId == id && a.User == user.UniqueName);
+                if (alert == null) return Results.NotFound();
+                var found = jobs.AlertJobs(alert).Select(v => jobs.Job(v, s.Seed.Adw)).ToList();
+                return Results.Ok(new { Jobs = found, found.Count, IsRadiusExtended = false });
+            }
+        });
+
+        // The caller's notifications: one for each of their alerts while job alerts are on.
+        api.MapGet("/Notification", (HttpRequest r, State s) =>
+        {
+            var user = s.Caller(r);
+            if (user == null) return Results.Unauthorized();
+            lock (jobs)
+                return Results.Ok(jobs.AlertSettings.GetValueOrDefault(user.UniqueName)?.JobAlertEnabled != true ? []
+                    : jobs.Alerts.Where(a => a.User == user.UniqueName).Select(a => new
+                    {
+                        MessageType = "JOAMSG", MessageDate = DateTime.Today, MIVELIA_ID = a.AlertId,
+                        Message = $"{jobs.AlertJobs(a).Count()} job(s) match your job alert \"{a.Title}\"",
+                    }).ToList());
+        });
     }
+
+    /// <summary>The signed-in caller and an existing vacancy, else 401 or 404.</summary>
+    static IResult ForVacancy(HttpRequest r, State s, JobsState jobs, string vacancyId, Func<string, Vacancy, IResult> answer)
+    {
+        var user = s.Caller(r);
+        if (user == null) return Results.Unauthorized();
+        lock (jobs)
+        {
+            var vacancy = jobs.Find(vacancyId);
+            return vacancy == null ? Results.NotFound() : answer(user.UniqueName, vacancy);
+        }
+    }
+
+    /// <summary>A refusal as the back end gives one: its message in a ValidationException, which the app shows.</summary>
+    static IResult Refused(string message) => Results.Json(new
+    {
+        Message = "An error has occurred.", ExceptionMessage = message,
+        ExceptionType = "Employment.Web.Hydra.Infrastructure.Exceptions.ValidationException",
+    }, statusCode: 500);
+
+    sealed record OnlineApplication(long JobID, long ResumeID, bool IncludeCareerProfile, List<Answer> Answers);
 
     static IResult SetFavourite(HttpRequest r, State s, JobsState jobs, bool favourite)
     {
@@ -118,7 +233,7 @@ public static class JobsApi
         public int Sort { get; set; }
     }
 
-    static bool Matches(Vacancy v, Criteria c)
+    public static bool Matches(Vacancy v, Criteria c)
     {
         if (c.JobId is long id) return v.Id == id;
         var text = $"{v.Text("VacancyTitle")} {v.Text("EmployerName")} {Regex.Replace(v.Text("VacancyDescription") ?? "", "<[^>]*>", " ")}";
@@ -167,6 +282,12 @@ public sealed class Vacancy(JsonObject fields)
     public bool Flag(string name) => (bool?)Fields[name] ?? false;
 }
 
+public sealed record Answer(long QuestionId, string AnswerText, string AnswerOptionCode);
+/// <summary>An application for a job, online (with answers to the employer's questions) or by email.</summary>
+public sealed record Application(int Id, string User, long JobID, string How, DateTime Date, List<Answer> Answers);
+public sealed record AlertSettings(bool JobAlertExists, bool JobAlertEnabled, string JobAlertMethod, string JobAlertFrequency);
+public sealed record Alert(long AlertId, string User, string Title, JobsApi.Criteria Criteria);
+
 /// <summary>A user's record of one job (the app's JobHistory).</summary>
 public sealed record JobHistory(int JobHistoryId, long JobID, bool? IsViewed, DateTime? ViewedOn, bool? IsFavourite, DateTime JobFavouriteDate, DateTime? ExpiryDate, string JobTitle);
 
@@ -174,6 +295,10 @@ public sealed class JobsState
 {
     public List<Vacancy> Vacancies { get; private init; }
     public Dictionary<string, StoredFile> Logos { get; private init; }
+    public Dictionary<long, JsonObject> Questionnaires { get; private init; }
+    public List<Alert> Alerts { get; private init; }
+    public Dictionary<string, AlertSettings> AlertSettings { get; private init; }
+    public readonly List<Application> Applications = new();
     readonly Dictionary<string, Dictionary<long, JobHistory>> _histories = new(StringComparer.OrdinalIgnoreCase);
     int _nextHistoryId = 1;
 
@@ -187,6 +312,9 @@ public sealed class JobsState
             Logos = Directory.Exists(logos)
                 ? Directory.GetFiles(logos).ToDictionary(Path.GetFileName, f => new StoredFile(Path.GetFileName(f), File.ReadAllBytes(f), File.GetLastWriteTime(f), $"\"{Path.GetFileNameWithoutExtension(f)}\""), StringComparer.OrdinalIgnoreCase)
                 : new(),
+            Questionnaires = seed["Questionnaires"].AsObject().ToDictionary(kv => long.Parse(kv.Key), kv => kv.Value.AsObject()),
+            Alerts = seed["Alerts"].Deserialize<List<Alert>>(Json),
+            AlertSettings = new(seed["AlertSettings"].Deserialize<Dictionary<string, AlertSettings>>(Json).Select(kv => KeyValuePair.Create(kv.Key, kv.Value with { JobAlertExists = true })), StringComparer.OrdinalIgnoreCase),
         };
         foreach (var (user, ids) in seed["Favourites"]?.AsObject() ?? new JsonObject())
             foreach (var id in ids.AsArray().Select(n => (long)n))
@@ -201,6 +329,29 @@ public sealed class JobsState
 
     public JobHistory Entry(string user, long id) =>
         History(user).TryGetValue(id, out var h) ? h : new JobHistory(_nextHistoryId++, id, false, null, false, default, null, null);
+
+    public int Apply(string user, Vacancy vacancy, string how, List<Answer> answers)
+    {
+        var application = new Application(Applications.Count + 1, user, vacancy.Id, how, DateTime.Now, answers ?? []);
+        Applications.Add(application);
+        return application.Id;
+    }
+
+    public IEnumerable<Vacancy> AlertJobs(Alert alert) =>
+        Vacancies.Where(v => v.Open && JobsApi.Matches(v, alert.Criteria)).OrderBy(v => v.DaysOld);
+
+    /// <summary>The vacancy as the app's Job (a job alert's list), work type and tenure by their ADW descriptions.</summary>
+    public object Job(Vacancy v, AdwSeed adw)
+    {
+        string Describe(string table, string code) => adw.Codes.TryGetValue(table, out var rows) ? rows.FirstOrDefault(c => c[0] == code)?[1] : null;
+        return new
+        {
+            Id = v.Id, Title = v.Text("VacancyTitle"), Description = (string)Model(v, null)["VacancyAnnotatedDescription"],
+            VacancyLocation = $"{v.Text("VacancySuburb")}, {v.Text("VacancyState")}", WorkType = Describe("TFP", v.Text("WorkType")), Tenure = Describe("TNU", v.Text("Tenure")),
+            DateAdded = v.Posted, EmployerID = v.Int("EmployerId"), EmployerLogo = $"empid={v.Int("EmployerId")}", StateCode = v.Text("VacancyState"),
+            ExpiredDate = v.Expiry, IsExternal = v.Flag("IsExternalJob"), AvailablePosition = v.Int("PositionsAvailable"), Hours = v.Text("JobHoursDescription"),
+        };
+    }
 
     /// <summary>The vacancy as the app's VacancySearchModel, with what the user has saved or viewed.</summary>
     public JsonObject Model(Vacancy v, string user)
