@@ -107,7 +107,44 @@ namespace Employment.Mobile.Tests.App
             ToLanding();
         }
 
+        [Fact]
+        public void AJobAlertNotificationListsTheAlertsJobsUntilSettingsTurnAlertsOff()
+        {
+            ToLanding();
+            SignIn();
+            OpenFromPush(typeof(NotificationListActivity));
+            Assert.Contains("4 job(s) match your job alert \"Jobs in Sydney - City and Inner South\"", Screen);
+            Tap("4 job(s) match your job alert");
+            Assert.True(AndroidHost.WaitFor(() => Screen.Contains("4 job(s) found"), Timeout), Screen);
+            Tap("Chef de Partie, SYDNEY, NSW");
+            Assert.Contains("Please select Apply Online", Run(() => DetailsVM().HtmlWebViewSource.Html));
+
+            ToLanding();
+            Tap("Settings");
+            Tap("Job alerts enabled");
+            ToLanding();
+            OpenFromPush(typeof(NotificationListActivity));
+            Assert.Contains("You do not have any notifications.", Screen);
+            ToLanding();
+            Tap("Settings");
+            Tap("Job alerts enabled");
+            ToLanding();
+        }
+
         static T Run<T>(System.Func<T> f) => AndroidHost.Run(f);
+
+        /// <summary>A push message to this device (its registered id) that opens a screen arrives, and the user taps its notification.</summary>
+        static void OpenFromPush(System.Type screen)
+        {
+            AndroidHost.DeliverPush(new Firebase.Messaging.RemoteMessage(new System.Collections.Generic.Dictionary<string, string>
+            {
+                ["deviceId"] = $"{Employment.Mobile.Base.Portable.Helpers.Settings.DeviceId}", ["adwDescription"] = "Job alerts", ["messageToDisplay"] = "New jobs match your job alert", ["screenToAction"] = screen.AssemblyQualifiedName,
+            }));
+            AndroidHost.Run(() => AndroidHost.Notifications.Last().Tap());
+            Assert.True(AndroidHost.WaitFor(() => AndroidHost.TopActivity?.GetType() == screen, Timeout), "not opened: " + screen.Name);
+            Settle(Timeout);
+            Loaded();
+        }
 
         static void SearchFromLanding(string keywords, string location = null)
         {
