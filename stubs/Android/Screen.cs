@@ -112,6 +112,7 @@ namespace Android.Host
             var text = v.DescribeText();
             if (!string.IsNullOrEmpty(text)) line += " \"" + text + "\"";
             if (!v.Enabled) line += " (disabled)";
+            if (!string.IsNullOrEmpty((v as Widget.TextView)?.Error)) line += " (error: " + ((Widget.TextView)v).Error + ")";
             var node = new ScreenNode(v, parent, depth, line, new[] { text, (v as Widget.TextView)?.Hint, v.ContentDescription, id });
             nodes.Add(node);
             if (v is Webkit.WebView web && web.Html != null) WalkPage(web, node, depth + 1, nodes);

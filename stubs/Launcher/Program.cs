@@ -6,7 +6,7 @@
 // Then, on standard input, one command a line, each read once the app has settled: "tap TEXT",
 // "type TEXT = VALUE", "pick TEXT = VALUE", "show", "back", "menu ID", "dialog N" (press a
 // dialog's button 1-3), "file PATH" (the open picker returns that file; "file" alone cancels it),
-// "quit". A screen is printed once it has settled on top.
+// "open LINK" (a deep link opened from elsewhere while the app runs), "quit". A screen is printed once it has settled on top.
 using System;
 using System.IO;
 using System.Linq;
@@ -42,6 +42,13 @@ namespace Employment.Mobile.Launcher
                     continue;
                 var rest = line.Trim().Substring(words[0].Length).Trim();
                 var (name, value) = rest.Contains('=') ? (rest.Substring(0, rest.IndexOf('=')).Trim(), rest.Substring(rest.IndexOf('=') + 1).Trim()) : (rest, null);
+                if (words[0] == "open")
+                {
+                    // A link opened elsewhere (a browser, a message) reaches the running app as the OS delivers it.
+                    AndroidHost.Launch(typeof(MIVELIA.AndroidUI.Main).Assembly, rest);
+                    Settle();
+                    continue;
+                }
                 try
                 {
                     AndroidHost.Run(() =>
@@ -56,7 +63,7 @@ namespace Employment.Mobile.Launcher
                             case "menu": AndroidHost.PressMenuItem(int.Parse(words[1])); break;
                             case "dialog": AndroidHost.TopDialog?.GetButton(-int.Parse(words[1])).PerformClick(); break;
                             case "file": AnswerPicker(rest); break;
-                            default: Console.WriteLine("? tap TEXT | type TEXT = VALUE | pick TEXT = VALUE | show | back | menu ID | dialog N | file [PATH] | quit"); break;
+                            default: Console.WriteLine("? tap TEXT | type TEXT = VALUE | pick TEXT = VALUE | show | back | menu ID | dialog N | file [PATH] | open LINK | quit"); break;
                         }
                     });
                 }
