@@ -60,7 +60,7 @@ namespace Employment.Mobile.Tests.App
         public void AFavouriteShowsAmongSavedJobsAndGoesWhenRemoved()
         {
             ToLanding();
-            SignIn();
+            SignedIn();
             Tap("Job Search");
             Loaded();
             Type("Enter job title or keyword", "child care");
@@ -84,7 +84,7 @@ namespace Employment.Mobile.Tests.App
             Assert.Contains("This job closed on", Screen);
             Tap("OK");
             Assert.IsType<FavouriteJobsActivity>(AndroidHost.TopActivity);
-            ToLanding();
+            SignOut();
         }
 
         [Fact]
@@ -108,10 +108,69 @@ namespace Employment.Mobile.Tests.App
         }
 
         [Fact]
+        public void AnOnlineApplicationAnswersTheEmployersQuestionsAndIsRecorded()
+        {
+            ToLanding();
+            SignedIn();
+            SearchFromLanding("chef");
+            Tap("Chef de Partie");
+            Tap("Apply Online");
+            Loaded();
+            Pick("Include a resume", "Alex Citizen cook");
+            Type("Please enter an answer", "Slow-cooked lamb shoulder");
+            Tap("Read and agree to the Conditions of Use");
+            Tap("Read and agree to the Privacy Notice");
+            Tap("Send application");
+            Assert.Contains("Please answer the employer's question: Can you work weekends?", Screen);
+            Tap("OK");
+
+            Tap("Yes");
+            Tap("Send application");
+            Assert.Contains("Your application has been successfully sent to the employer.", Screen);
+            Tap("OK");
+            Assert.IsType<JobDetailsActivity>(AndroidHost.TopActivity);
+
+            Tap("Apply Online");
+            Loaded();
+            Pick("Include a resume", "Alex Citizen cook");
+            Tap("Yes");
+            Tap("Read and agree to the Conditions of Use");
+            Tap("Read and agree to the Privacy Notice");
+            Tap("Send application");
+            Assert.Contains("You have already applied for this job.", Screen);
+            Tap("OK");
+            SignOut();
+        }
+
+        [Fact]
+        public void AnEmailToTheEmployerIsSentOnceItsFormIsRight()
+        {
+            ToLanding();
+            SignedIn();
+            AndroidHost.Launch(typeof(Main).Assembly, "miveliaLaunchScheme://au.gov.employment.mivelia/JobApplyEmail?" + System.Uri.EscapeDataString(
+                "{\"Id\":5001002,\"Title\":\"Cook - Aged Care Kitchen\",\"VacancyLocation\":\"PARRAMATTA, NSW\",\"AgentEmailAddr\":\"jobs@parramattacare.example\"}"));
+            Settle(Timeout);
+            Loaded();
+            Assert.Contains("Job title: Cook - Aged Care Kitchen", Screen);
+            Type("Email", "alex.citizen@example");
+            Tap("Send");
+            Assert.Contains("(error: Please enter a valid email address)", Screen);
+
+            Type("alex.citizen@example", "alex.citizen@example.com");
+            Type("Name", "Alex Citizen");
+            Type("Phone", "0400 123 456");
+            Type("Additional information", "I have cooked for aged care residents for three years.");
+            Tap("Send");
+            Assert.Contains("Email sent successfully.", Screen);
+            Tap("OK");
+            SignOut();
+        }
+
+        [Fact]
         public void AJobAlertNotificationListsTheAlertsJobsUntilSettingsTurnAlertsOff()
         {
             ToLanding();
-            SignIn();
+            SignedIn();
             OpenFromPush(typeof(NotificationListActivity));
             Assert.Contains("4 job(s) match your job alert \"Jobs in Sydney - City and Inner South\"", Screen);
             Tap("4 job(s) match your job alert");
@@ -128,7 +187,7 @@ namespace Employment.Mobile.Tests.App
             ToLanding();
             Tap("Settings");
             Tap("Job alerts enabled");
-            ToLanding();
+            SignOut();
         }
 
         static T Run<T>(System.Func<T> f) => AndroidHost.Run(f);
@@ -157,6 +216,21 @@ namespace Employment.Mobile.Tests.App
                 Tap(location);
             }
             Tap("SEARCH");
+        }
+
+        /// <summary>Signs out from the landing page's drawer, which leaves the app signed out on the landing page.</summary>
+        static void SignOut()
+        {
+            ToLanding();
+            Tap("Sign Out");
+            Assert.True(AndroidHost.WaitFor(() => AndroidHost.TopActivity is LandingActivity && !Employment.Mobile.Base.Portable.AuthenticationController.IsAuthenticated, Timeout), "not signed out");
+        }
+
+        /// <summary>Signs in from the landing page unless signed in already (then stays there).</summary>
+        static void SignedIn()
+        {
+            if (!Run(() => Employment.Mobile.Base.Portable.AuthenticationController.IsAuthenticated))
+                SignIn();
         }
 
         static void ToLanding()
