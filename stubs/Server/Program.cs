@@ -10,6 +10,7 @@ if (string.IsNullOrEmpty(builder.Configuration["urls"]) && string.IsNullOrEmpty(
     builder.WebHost.UseUrls("http://localhost:5080");
 builder.Services.ConfigureHttpJsonOptions(o => o.SerializerOptions.PropertyNamingPolicy = null);
 builder.Services.AddSingleton(State.Load(builder.Configuration["data"] ?? Path.Combine(AppContext.BaseDirectory, "Data")));
+builder.Services.AddSingleton(EffortState.Load(builder.Configuration["data"] ?? Path.Combine(AppContext.BaseDirectory, "Data")));
 
 var app = builder.Build();
 var api = app.MapGroup("/api");
@@ -19,5 +20,6 @@ AccountApi.Map(app, api);
 JobseekerApi.Map(app, api);
 CareerProfileApi.Map(api);
 ProvidersApi.Map(api);
+EffortApi.Map(api);
 JobsApi.Map(api);
 app.Run();
