@@ -90,7 +90,7 @@ public static class JobsApi
             });
         }));
 
-        api.MapPost("/JobApplyOnline", async (HttpRequest r, State s) =>
+        api.MapPost("/JobApplyOnline", async (HttpRequest r, State s, EffortState effort) =>
         {
             var application = await JsonSerializer.DeserializeAsync<OnlineApplication>(r.Body, Json);
             return ForVacancy(r, s, jobs, $"{application?.JobID}", (user, vacancy) =>
@@ -103,19 +103,19 @@ public static class JobsApi
                     : application.ResumeID == 0 && !application.IncludeCareerProfile ? "Please include a résumé or your career profile."
                     : unanswered != null ? $"Please answer the employer's question: {unanswered["QuestionText"]}"
                     : null;
-                return refusal != null ? Refused(refusal) : Results.Ok(jobs.Apply(user, vacancy, "Online", application.Answers));
+                return refusal != null ? Refused(refusal) : Results.Ok(jobs.Apply(user, vacancy, "ONL", application.Answers, effort));
             });
         });
 
         // True when the vacancy is still open, false when it closed after the caller viewed it.
-        api.MapPost("/JobEmailContact", async (HttpRequest r, State s) =>
+        api.MapPost("/JobEmailContact", async (HttpRequest r, State s, EffortState effort) =>
         {
             var email = await JsonSerializer.DeserializeAsync<JsonObject>(r.Body, Json);
             return ForVacancy(r, s, jobs, $"{email?["JobID"]}", (user, vacancy) =>
             {
                 if (new[] { "Email", "Name", "Phone", "AdditionalInfo" }.Any(f => string.IsNullOrWhiteSpace((string)email[f])) || (long?)email["ResumeID"] is null or 0)
                     return Refused("Your email address, name, phone number, comments and a résumé are needed to email the employer.");
-                jobs.Apply(user, vacancy, "Email", null);
+                jobs.Apply(user, vacancy, "EML", null, effort);
                 return Results.Ok(vacancy.Open);
             });
         });
@@ -330,10 +330,25 @@ public sealed class JobsState
     public JobHistory Entry(string user, long id) =>
         History(user).TryGetValue(id, out var h) ? h : new JobHistory(_nextHistoryId++, id, false, null, false, default, null, null);
 
-    public int Apply(string user, Vacancy vacancy, string how, List<Answer> answers)
+    /// <summary>Records an application; it also shows among the job applications the user reported (the effort stand-in's).</summary>
+    public int Apply(string user, Vacancy vacancy, string how, List<Answer> answers, EffortState effort)
     {
         var application = new Application(Applications.Count + 1, user, vacancy.Id, how, DateTime.Now, answers ?? []);
         Applications.Add(application);
+        effort.Gate.Wait();
+        try
+        {
+            effort.Reports.Add(new Report
+            {
+                Id = ++effort.NextId, User = user, TaskType = "JobApplicationManual", Date = DateTime.Today,
+                Body = new JsonObject
+                {
+                    ["JobTitle"] = vacancy.Text("VacancyTitle"), ["AgentName"] = vacancy.Text("EmployerName"), ["ApplicationMethod"] = how,
+                    ["JobLocation"] = $"{vacancy.Text("VacancySuburb")} {vacancy.Text("VacancyState")} {vacancy.Text("VacancyPostCode")}",
+                },
+            });
+        }
+        finally { effort.Gate.Release(); }
         return application.Id;
     }
 

@@ -139,6 +139,12 @@ namespace Employment.Mobile.Tests.App
             Tap("Send application");
             Assert.Contains("You have already applied for this job.", Screen);
             Tap("OK");
+
+            // Among the job applications of the effort page.
+            ToLanding();
+            Tap("My Job Search Effort");
+            Loaded();
+            Assert.Contains("Label Text=\"Chef de Partie\"", Screen);
             SignOut();
         }
 
@@ -181,6 +187,9 @@ namespace Employment.Mobile.Tests.App
             ToLanding();
             Tap("Settings");
             Tap("Job alerts enabled");
+            Tap("Push notifications enabled");
+            Assert.Contains("Please select at least one push notification category, or push notifications will be disabled.", Screen);
+            Tap("OK");
             ToLanding();
             OpenFromPush(typeof(NotificationListActivity));
             Assert.Contains("You do not have any notifications.", Screen);
