@@ -22,4 +22,5 @@ CareerProfileApi.Map(api);
 ProvidersApi.Map(api);
 EffortApi.Map(api);
 TasksApi.Map(api);
+JobsApi.Map(api);
 app.Run();
