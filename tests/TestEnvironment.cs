@@ -9,6 +9,7 @@ using Android.Host;
 using Employment.Mobile.MIVELIA.AndroidUI;
 using Employment.Mobile.Launcher;
 using Employment.Mobile.MIVELIA.XForms.VMs.Landing;
+using Rg.Plugins.Popup.Services;
 using Xunit;
 
 // The app is one process with shared state (container, databases, settings): tests run one at a time.
@@ -32,12 +33,16 @@ namespace Employment.Mobile.Tests
 
         public static readonly TimeSpan Timeout = TimeSpan.FromSeconds(60);
 
+        /// <summary>Starts the program once; later calls (each test's) bring it back to where a user starts.</summary>
         public static void Start()
         {
             lock (Gate)
             {
                 if (_started)
+                {
+                    Reset();
                     return;
+                }
                 Directory.CreateDirectory(DataFolder);
                 Environment.SetEnvironmentVariable("HOME", DataFolder);
                 Environment.SetEnvironmentVariable("MIVELIA_DATA_DIR", DataFolder);
@@ -52,6 +57,34 @@ namespace Employment.Mobile.Tests
                 AndroidHost.WaitForIdle(Timeout);
                 _started = true;
             }
+        }
+
+        /// <summary>
+        /// Brings the app back to where a new user starts, whatever an earlier test left open: no
+        /// dialog or popup, signed out through the app's own sign-out screen, a landing page alone.
+        /// </summary>
+        private static void Reset()
+        {
+            bool SignedIn() => Employment.Mobile.Base.Portable.AuthenticationController.IsAuthenticated;
+            if (AndroidHost.Run(() => !AndroidHost.Dialogs.Any() && !PopupNavigation.Instance.PopupStack.Any() && !SignedIn()
+                && AndroidHost.Activities.Count == 1 && AndroidHost.TopActivity is LandingActivity))
+                return;
+            if (AndroidHost.Run(SignedIn))
+                Open(typeof(LogoutActivity), 0);
+            AndroidHost.Run(() =>
+            {
+                foreach (var dialog in AndroidHost.Dialogs)
+                    dialog.Cancel();
+                PopupNavigation.Instance.PopAllAsync(false);
+            });
+            Open(typeof(LandingActivity), global::Android.Content.ActivityFlags.ClearTask);
+            Assert.True(AndroidHost.WaitFor(() => AndroidHost.Activities.Count == 1 && AndroidHost.TopActivity is LandingActivity, Timeout), "the app did not go back to its landing page");
+        }
+
+        private static void Open(Type screen, global::Android.Content.ActivityFlags flags)
+        {
+            AndroidHost.Run(() => Application.Context.StartActivity(new global::Android.Content.Intent(Application.Context, screen).AddFlags(global::Android.Content.ActivityFlags.NewTask | flags)));
+            AndroidHost.Settle(Timeout);
         }
 
         /// <summary>

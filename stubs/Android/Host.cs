@@ -188,8 +188,8 @@ namespace Android.Host
 
         /// <summary>
         /// Waits until the app has settled: nothing queued or run on the main thread and no HTTP
-        /// request of the process open, for a quiet second (a screen's start-up work, its HTTP calls
-        /// and what they start have ended). False when the time is up first.
+        /// request of the process open, for 0.6 s (a screen's start-up work, its HTTP calls, the
+        /// app's own short delays and what they start have ended). False when the time is up first.
         /// </summary>
         public static bool Settle(TimeSpan timeout)
         {
@@ -204,7 +204,7 @@ namespace Android.Host
                     quietSince = DateTime.UtcNow;
                     lastRan = now;
                 }
-                else if (DateTime.UtcNow - quietSince >= TimeSpan.FromMilliseconds(1100))
+                else if (DateTime.UtcNow - quietSince >= TimeSpan.FromMilliseconds(600))
                     return true;
                 Thread.Sleep(20);
             }
