@@ -27,7 +27,7 @@ namespace Employment.Mobile.MIVELIA.AndroidUI
         {
             if (!string.IsNullOrEmpty(data))
             {
-                var newsItem = _cacheProvider.Get<NewsItem>(data, CacheClassification.AfterHour);
+                var newsItem = _cacheProvider.Get<NewsItem>(data, CacheClassification.Generic);
                 if (newsItem != null)
                 {
                     var _this = (Page as NewsDetail).BindingContext as NewsDetailVM;

@@ -79,7 +79,7 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.Landing
                 // The detail screen reads the item by this cache key, so the key in Data must
                 // match. The entry lives for thirty seconds, so the detail screen has to load
                 // within that window.
-                _cacheProvider.Set("NewsArticle.Details", NewsItem, _cacheProvider.ThirtySeconds, CacheClassification.Dashboard);
+                _cacheProvider.Set("NewsArticle.Details", NewsItem, _cacheProvider.ThirtySeconds, CacheClassification.Generic);
                 _navigateToScreen.StartView(new LinkItem
                 {
                     Title = "News Details",
