@@ -2,12 +2,14 @@
 // options menu, its views, the Forms pages it hosts), a dialog, a view or a Forms element, and
 // gives each thing shown with the names a person would call it by: the rows of list and
 // collection views, toolbar items, entries with their placeholder and text, switches and check
-// boxes with their state. The launcher prints it and finds in it what a finger taps.
+// boxes with their state, the text and links of the page a web view shows. The launcher prints it
+// and finds in it what a finger taps.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
+using System.Text.RegularExpressions;
 using Android.App;
 using Android.Views;
 using Xamarin.Forms;
@@ -35,6 +37,14 @@ namespace Android.Host
         internal ScreenSpan(Label label, Span span) { Label = label; Span = span; }
         public Label Label { get; }
         public Span Span { get; }
+    }
+
+    /// <summary>A link of the page a WebView shows (a person taps it: the WebView navigates to its address).</summary>
+    public sealed class ScreenLink
+    {
+        internal ScreenLink(Webkit.WebView view, string href) { WebView = view; Href = href; }
+        public Webkit.WebView WebView { get; }
+        public string Href { get; }
     }
 
     /// <summary>One thing shown: a view, a Forms element, a row, a span, a menu or toolbar item.</summary>
@@ -103,6 +113,23 @@ namespace Android.Host
             nodes.Add(node);
             if (v is ViewGroup g)
                 for (int i = 0; i < g.ChildCount; i++) WalkView(g.GetChildAt(i), node, depth + 1, nodes);
+            if (v is Webkit.WebView web && !string.IsNullOrEmpty(web.Html))
+                WalkPage(web, node, depth + 1, nodes);
+        }
+
+        /// <summary>The text a WebView's page shows, then its links.</summary>
+        static void WalkPage(Webkit.WebView web, ScreenNode parent, int depth, List<ScreenNode> nodes)
+        {
+            string Plain(string html) => System.Net.WebUtility.HtmlDecode(Regex.Replace(Regex.Replace(html, "<[^>]*>", " "), @"\s+", " ")).Trim();
+            var body = Regex.Replace(web.Html, @"<(head|script|style)\b.*?</\1>", "", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+            var text = Plain(body);
+            if (text.Length > 0) nodes.Add(new ScreenNode(web, parent, depth, "Text \"" + text + "\"", new string[0]));
+            foreach (Match m in Regex.Matches(body, @"<a\b[^>]*\bhref\s*=\s*(?:""([^""]*)""|'([^']*)')[^>]*>(.*?)</a>", RegexOptions.IgnoreCase | RegexOptions.Singleline))
+            {
+                var href = System.Net.WebUtility.HtmlDecode(m.Groups[1].Success ? m.Groups[1].Value : m.Groups[2].Value);
+                var label = Plain(m.Groups[3].Value);
+                nodes.Add(new ScreenNode(new ScreenLink(web, href), parent, depth, "Link \"" + label + "\" -> " + href, new[] { label, href }));
+            }
         }
 
         static string Text(object o, string property) => o.GetType().GetProperty(property)?.GetValue(o) as string;

@@ -41,6 +41,9 @@ namespace Employment.Mobile.Launcher
                     // A suggestion of a suggest box.
                     row.List.GetType().GetMethod("SendSuggestionChosen").Invoke(row.List, new[] { row.Item });
                     break;
+                case ScreenLink link:
+                    link.WebView.Navigate(link.Href);
+                    break;
                 case ScreenSpan span:
                     foreach (var tap in span.Span.GestureRecognizers.OfType<TapGestureRecognizer>()) tap.SendTapped(span.Label);
                     break;
@@ -173,6 +176,7 @@ namespace Employment.Mobile.Launcher
                 {
                     case Android.Views.MenuItem _:
                     case ScreenSpan _:
+                    case ScreenLink _:
                     case Button _:
                     case ImageButton _:
                     case ToolbarItem _:

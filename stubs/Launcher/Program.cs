@@ -5,7 +5,9 @@
 // (--manifest: the installed build's AndroidManifest.xml, by default the one beside the launcher)
 // Then, on standard input, one command a line, each read once the app has settled: "tap TEXT",
 // "type TEXT = VALUE", "pick TEXT = VALUE", "show", "back", "menu ID", "dialog N" (press a
-// dialog's button 1-3), "quit". A screen is printed once it has settled on top.
+// dialog's button 1-3), "push KEY=VALUE ..." (a push message as Firebase delivers it, with these
+// data), "notification N" (tap the N-th notification shown), "quit". A screen is printed once it
+// has settled on top.
 using System;
 using System.IO;
 using Android.Host;
@@ -53,11 +55,13 @@ namespace Employment.Mobile.Launcher
                             case "back": AndroidHost.PressBack(); break;
                             case "menu": AndroidHost.PressMenuItem(int.Parse(words[1])); break;
                             case "dialog": AndroidHost.TopDialog?.GetButton(-int.Parse(words[1])).PerformClick(); break;
-                            default: Console.WriteLine("? tap TEXT | type TEXT = VALUE | pick TEXT = VALUE | show | back | menu ID | dialog N | quit"); break;
+                            case "push": AndroidHost.DeliverPush(new Firebase.Messaging.RemoteMessage(PushData(rest))); break;
+                            case "notification": AndroidHost.Notifications[int.Parse(words[1]) - 1].Tap(); break;
+                            default: Console.WriteLine("? tap TEXT | type TEXT = VALUE | pick TEXT = VALUE | show | back | menu ID | dialog N | push KEY=VALUE ... | notification N | quit"); break;
                         }
                     });
                 }
-                catch (Exception e) when (e is InvalidOperationException || e is FormatException)
+                catch (Exception e) when (e is InvalidOperationException || e is FormatException || e is ArgumentOutOfRangeException)
                 {
                     Console.WriteLine("? " + e.Message);
                 }
@@ -65,6 +69,18 @@ namespace Employment.Mobile.Launcher
             }
             AndroidHost.Shutdown();
             return 0;
+        }
+
+        /// <summary>
+        /// The data of a push message: KEY=VALUE pairs apart by spaces; a value in double quotes
+        /// may hold spaces.
+        /// </summary>
+        static System.Collections.Generic.Dictionary<string, string> PushData(string text)
+        {
+            var data = new System.Collections.Generic.Dictionary<string, string>();
+            foreach (System.Text.RegularExpressions.Match m in System.Text.RegularExpressions.Regex.Matches(text, @"(\w+)=(?:""([^""]*)""|(\S*))"))
+                data[m.Groups[1].Value] = m.Groups[2].Success ? m.Groups[2].Value : m.Groups[3].Value;
+            return data;
         }
 
         static object shown;
