@@ -421,9 +421,7 @@ namespace Employment.Mobile.Base.Portable
 			{
 				if (!ignoreNodeValue)
 				{
-					// Any "}" in the value becomes a space, which stops the value from forming a
-					// new "{...}" placeholder for later replacements.
-					nodeValue = nodeValue.Replace("}", " ");
+					// A value may hold placeholders of its own, filled by later replacements.
 					content = content.Replace(searchFor, nodeValue);
 				}
 				//Need to make it visible

@@ -126,9 +126,8 @@ namespace Employment.Mobile.MIVELIA.AndroidUI
 
         protected virtual void LinkView_ItemClick(object sender, AdapterView.ItemClickEventArgs e)
         {
-            // The position indexes Links directly, so the list must not change after the adapter
-            // is bound.
-            var clickedMenuItem = Links[e.Position];
+            // The position indexes the adapter's items (Links without its section headers).
+            var clickedMenuItem = ((LinkGridAdapter)LinkView.Adapter)[e.Position];
 
             Activity.StartView(clickedMenuItem);
         }
