@@ -9,10 +9,12 @@ if (string.IsNullOrEmpty(builder.Configuration["urls"]) && string.IsNullOrEmpty(
     builder.WebHost.UseUrls("http://localhost:5080");
 builder.Services.ConfigureHttpJsonOptions(o => o.SerializerOptions.PropertyNamingPolicy = null);
 builder.Services.AddSingleton(State.Load(builder.Configuration["data"] ?? Path.Combine(AppContext.BaseDirectory, "Data")));
+builder.Services.AddSingleton(MessagesState.Load(builder.Configuration["data"] ?? Path.Combine(AppContext.BaseDirectory, "Data")));
 
 var app = builder.Build();
 var api = app.MapGroup("/api");
 SystemApi.Map(app, api);
 ReferenceApi.Map(api);
 AccountApi.Map(app, api);
+MessagesApi.Map(api);
 app.Run();
