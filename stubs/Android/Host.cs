@@ -428,7 +428,7 @@ namespace Android.Host
             Run(() =>
             {
                 var type = AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic).SelectMany(SafeTypes)
-                    .FirstOrDefault(t => typeof(Firebase.Messaging.FirebaseMessagingService).IsAssignableFrom(t) && !t.IsAbstract);
+                    .FirstOrDefault(t => t.IsSubclassOf(typeof(Firebase.Messaging.FirebaseMessagingService)) && !t.IsAbstract);
                 if (type == null) return;
                 var service = (Firebase.Messaging.FirebaseMessagingService)Activator.CreateInstance(type);
                 service.OnCreate();

@@ -81,7 +81,12 @@ namespace Android.Host
                     var root = new ScreenNode(a, null, 0, a.GetType().Name + " \"" + a.Title + "\"", new[] { a.Title });
                     nodes.Add(root);
                     foreach (var item in a.OptionsMenu?.Items.Where(i => i.IsVisible) ?? Enumerable.Empty<Views.MenuItem>())
-                        nodes.Add(new ScreenNode(item, root, 1, "MenuItem \"" + item + "\"", new[] { item.ToString() }));
+                    {
+                        var menuItem = new ScreenNode(item, root, 1, "MenuItem \"" + item + "\"", new[] { item.ToString() });
+                        nodes.Add(menuItem);
+                        // An item shown as a view of its own (e.g. with a badge).
+                        if (item.ActionView != null) WalkView(item.ActionView, menuItem, 2, nodes);
+                    }
                     WalkView(a.Window.DecorView, root, 1, nodes);
                     foreach (var page in a.FormsPages()) WalkElement(page, root, 1, nodes);
                     break;

@@ -27,6 +27,11 @@ namespace Employment.Mobile.Launcher
             var target = Tappable(node);
             switch (target)
             {
+                case Android.Views.MenuItem item when item.ActionView != null:
+                    // An item shown as a view of its own takes the touch itself.
+                    foreach (var action in new[] { Android.Views.MotionEventActions.Down, Android.Views.MotionEventActions.Up })
+                        item.ActionView.DispatchTouchEvent(Android.Views.MotionEvent.Obtain(0, 0, action, 0, 0, 0));
+                    break;
                 case Android.Views.MenuItem item:
                     AndroidHost.PressMenuItem(item.ItemId);
                     break;

@@ -36,12 +36,12 @@ public static class JobseekerApi
     {
         var js = JobseekerState.Load(app.Configuration["data"] ?? Path.Combine(AppContext.BaseDirectory, "Data"));
 
-        api.MapGet("/Jobseeker/dashboard", (HttpRequest r, State s) =>
+        api.MapGet("/Jobseeker/dashboard", (HttpRequest r, State s, MessagesState m) =>
         {
             var user = s.Caller(r);
             if (user == null) return Results.Unauthorized();
             lock (js.Gate)
-                return js.JobSeekers.ContainsKey(user.UniqueName) ? Results.Ok(Dashboard(s, js, user, BearerToken(r), DateTime.Now)) : Results.NotFound();
+                return js.JobSeekers.ContainsKey(user.UniqueName) ? Results.Ok(Dashboard(s, js, m, user, BearerToken(r), DateTime.Now)) : Results.NotFound();
         });
 
         // A sign-in is counted once per API token, however often the app reports it.
@@ -117,9 +117,9 @@ public static class JobseekerApi
     /// <summary>
     /// The dashboard of the user's job seeker: the one place it is computed, from the job seeker's
     /// seed, the user's role, the CMS tips, the sign-ins (the last visit is the latest sign-in with
-    /// another token than this call's) and the user's dismissals.
+    /// another token than this call's), the user's dismissals and what the user has to read (MessagesState).
     /// </summary>
-    public static JsonObject Dashboard(State s, JobseekerState js, User user, string token, DateTime now)
+    public static JsonObject Dashboard(State s, JobseekerState js, MessagesState m, User user, string token, DateTime now)
     {
         var seed = js.JobSeekers[user.UniqueName];
         var name = user.UniqueName;
@@ -131,9 +131,9 @@ public static class JobseekerApi
         var banner = compliance?["Banner"]?.DeepClone() as JsonObject;
         if (banner != null)
             banner["IsDismissed"] = js.IsDismissed(name, "ComplianceStatusBanner_JobSeekerDashboard", (string)banner["ResourceId"], now);
-        var notice = (seed["Notices"] as JsonArray ?? [])
+        var notice = m.Notices(name)
             .FirstOrDefault(n => !js.IsDismissed(name, (string)n["DismissalType"], (string)n["ResourceId"], now));
-        var inbox = seed["Inbox"] as JsonArray ?? [];
+        var inbox = m.Inbox(name);
         var tips = s.Seed.Cms.Lists.TryGetValue("Hydra_Volunteer_TipsAndAdvice", out var t) ? t : [];
         var lastLogin = js.Logons.TryGetValue(name, out var logons) ? logons.Where(l => l.Token != token).Select(l => (DateTime?)l.At).LastOrDefault() : null;
         return new JsonObject
@@ -150,7 +150,7 @@ public static class JobseekerApi
             ["IsPBAS"] = (bool?)requirement?["Pbas"] ?? false,
             ["IsCompellable"] = requirement != null,
             ["InboxTotalMessages"] = inbox.Count,
-            ["InboxUnReadMessages"] = inbox.Count(m => !(bool)m["Read"]),
+            ["InboxUnReadMessages"] = inbox.Count(x => !x.ReadStatus),
             ["ComplianceStatus"] = new JsonObject
             {
                 ["JobSeekerComplianceZone"] = (string)compliance?["JobSeekerComplianceZone"] ?? "Compliant",
@@ -160,7 +160,7 @@ public static class JobseekerApi
                 ["ComplianceBanner"] = banner,
             },
             ["JobseekerMessage"] = notice?.DeepClone(),
-            ["Nudges"] = seed["Nudges"]?.DeepClone() ?? new JsonArray(),
+            ["Nudges"] = new JsonArray(m.Nudges(name).ToArray<JsonNode>()),
             ["ToDos"] = new JsonArray((seed["ToDos"] as JsonArray ?? []).Select(todo =>
             {
                 var copy = (JsonObject)todo.DeepClone();
