@@ -57,6 +57,7 @@ namespace Employment.Mobile.Tests.Android
         [Fact]
         public void AHostedPageGetsTheLinkDataOfItsScreen()
         {
+            var before = AndroidHost.TopActivity;
             var args = new WebsiteRedirectArgs("Manage your Profile", "View or update your Profile.", "Go to Profile", new LinkItem("Profile", "sso://jobseekers/careerprofile"));
             AndroidHost.Run(() => ServiceFactory.Resolve<INavigationService>().StartView(new LinkItem("Profile", "WebsiteRedirect") { Data = JsonConvert.SerializeObject(args) }));
 
@@ -66,7 +67,7 @@ namespace Employment.Mobile.Tests.Android
             Assert.Equal("sso://jobseekers/careerprofile", model.CTALink.Name);
 
             AndroidHost.Run(AndroidHost.PressBack);
-            Assert.True(AndroidHost.WaitFor(() => AndroidHost.TopActivity is LandingActivity, TestEnvironment.Timeout));
+            Assert.True(AndroidHost.WaitFor(() => AndroidHost.TopActivity == before, TestEnvironment.Timeout));
         }
     }
 }

@@ -22,7 +22,7 @@ namespace Employment.Mobile.Tests.App
         [Fact]
         public void StartReachesTheLandingPageWithTheServersNews()
         {
-            var landing = (LandingVM)AndroidHost.Run(() => AndroidHost.TopActivity.FormsPages().Single().BindingContext);
+            var landing = (LandingVM)AndroidHost.Run(() => AndroidHost.Activities.OfType<LandingActivity>().First().FormsPages().Single().BindingContext);
 
             Assert.True(AndroidHost.WaitFor(() => landing.NewsArticles?.Count > 0, TestEnvironment.Timeout), "no news on the landing page");
             var titles = AndroidHost.Run(() => landing.NewsArticles.Select(n => n.NewsItem.ClickThroughTitle).ToList());
