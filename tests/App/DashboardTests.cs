@@ -33,7 +33,9 @@ namespace Employment.Mobile.Tests.App
             Assert.Contains("\"You missed an appointment.", screen);       // the compliance banner
             Assert.Contains("\"Tasks To Do\"", screen);                    // the signed-in menu
             Assert.Contains("Name=\"Interview Practice\"", screen);        // a frequent button
-            Assert.Equal("2", AndroidHost.Run(() => ((TextView)AndroidHost.TopActivity.OptionsMenu
+            // The badge: the unread messages of the user's inbox (other tests may have read some).
+            var unread = AndroidHost.Run(() => Employment.Mobile.Base.Portable.IoC.ServiceFactory.Resolve<Employment.Mobile.MIVELIA.Portable.IInboxService>().GetJobSeekerInbox(clearCache: true)).Result.UnreadMessages;
+            Assert.Equal($"{unread}", AndroidHost.Run(() => ((TextView)AndroidHost.TopActivity.OptionsMenu
                 .FindItem(Resource.Id.action_inbox).ActionView.FindViewById(Resource.Id.counter_textview)).Text));
 
             TestEnvironment.Tap("Sign Out");
