@@ -394,16 +394,25 @@ namespace Xamarin.Forms.Platform.Android
             return root;
         }
 
+        bool shown;
+
+        /// <summary>
+        /// As Forms' page renderer does, the page appears when it is first shown (attached) and
+        /// disappears when it goes; the activities hosting it call its OnResume/OnPause on each
+        /// resume and pause themselves.
+        /// </summary>
         public override void OnResume()
         {
             base.OnResume();
+            if (shown) return;
+            shown = true;
             Page.SendAppearing();
         }
 
-        public override void OnPause()
+        public override void OnDestroy()
         {
-            Page.SendDisappearing();
-            base.OnPause();
+            if (shown) Page.SendDisappearing();
+            base.OnDestroy();
         }
     }
 

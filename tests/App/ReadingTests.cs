@@ -32,7 +32,7 @@ namespace Employment.Mobile.Tests.App
             TestEnvironment.Tap("Harvest work across Australia");
             Assert.Contains("National Harvest Information Service", TestEnvironment.Screen);
 
-            AndroidHost.PressBack();
+            Back();
             TestEnvironment.Tap("News");
             TestEnvironment.Tap("Five tips for a better resume");
             Assert.Contains("Keep it to two pages", TestEnvironment.Screen);
@@ -50,7 +50,7 @@ namespace Employment.Mobile.Tests.App
             Assert.IsType<XamarinWebPageActivity>(AndroidHost.TopActivity);
             Assert.Contains("WebView \"https://govolunteer.com.au/\"", TestEnvironment.Screen);
 
-            AndroidHost.PressBack();
+            Back();
             TestEnvironment.Tap("Update your career profile");
             Assert.Contains("Manage your Profile", TestEnvironment.Screen);
             BackToDashboard();
@@ -63,7 +63,7 @@ namespace Employment.Mobile.Tests.App
             TestEnvironment.Tap("Interview tips");
             Assert.IsType<InterviewPracticeActivity>(AndroidHost.TopActivity);
 
-            AndroidHost.PressBack();
+            Back();
             TestEnvironment.Tap("Harvest work");
             Assert.True(Opened("https://jobactive.gov.au/harvest"));
             BackToDashboard();
@@ -76,7 +76,7 @@ namespace Employment.Mobile.Tests.App
             TestEnvironment.Tap("Changes to mutual obligations");
             Assert.Contains("You report your job search in the app each month", TestEnvironment.Screen);
 
-            AndroidHost.PressBack();
+            Back();
             TestEnvironment.Tap("Office closure");
             Assert.True(Opened("https://jobactive.gov.au"));
             BackToDashboard();
@@ -106,7 +106,7 @@ namespace Employment.Mobile.Tests.App
             TestEnvironment.Tap("news");
             Assert.IsType<NewsListActivity>(AndroidHost.TopActivity);
 
-            AndroidHost.PressBack();
+            Back();
             TestEnvironment.Tap("jobactive.gov.au");
             Assert.True(Opened("https://jobactive.gov.au"));
             BackToDashboard();
@@ -147,11 +147,11 @@ namespace Employment.Mobile.Tests.App
             TestEnvironment.Tap("About jobactive Job Seeker");
             Assert.Contains("Search for jobs, manage your appointments", TestEnvironment.Screen);
 
-            AndroidHost.PressBack();
+            Back();
             TestEnvironment.Tap("Contact Us");
             Assert.Contains("Employment Services Information Line", TestEnvironment.Screen);
 
-            AndroidHost.PressBack();
+            Back();
             TestEnvironment.Tap("Privacy and conditions");
             TestEnvironment.Tap("Rate this App");
             Assert.True(Opened("https://jobactive.gov.au/privacy-and-conditions"));
@@ -165,7 +165,7 @@ namespace Employment.Mobile.Tests.App
             TestEnvironment.Tap("System Information");
             Assert.Contains("Device Type", TestEnvironment.Screen);
             Assert.DoesNotContain("Testing page", TestEnvironment.Screen);
-            AndroidHost.PressBack();
+            Back();
 
             var metaData = AppMetaData.Current;
             try
@@ -201,13 +201,17 @@ namespace Employment.Mobile.Tests.App
         private static RemoteMessage Push(params (string Key, string Value)[] data) =>
             new RemoteMessage(data.ToDictionary(d => d.Key, d => d.Value));
 
+        /// <summary>The Back key, then the app settles (as the launcher waits before the next command).</summary>
+        private static void Back()
+        {
+            AndroidHost.PressBack();
+            AndroidHost.Settle(TestEnvironment.Timeout);
+        }
+
         private static void BackTo<T>()
         {
             for (var i = 0; i < 10 && !(AndroidHost.TopActivity is T); i++)
-            {
-                AndroidHost.PressBack();
-                AndroidHost.Settle(TestEnvironment.Timeout);
-            }
+                Back();
             Assert.IsType<T>(AndroidHost.TopActivity);
         }
 
