@@ -39,10 +39,10 @@ namespace Android.Host
         public Span Span { get; }
     }
 
-    /// <summary>A link of the page a WebView shows (a person taps it: the WebView navigates to its address).</summary>
+    /// <summary>A link of the page a web view shows.</summary>
     public sealed class ScreenLink
     {
-        internal ScreenLink(Webkit.WebView view, string href) { WebView = view; Href = href; }
+        internal ScreenLink(Webkit.WebView web, string href) { WebView = web; Href = href; }
         public Webkit.WebView WebView { get; }
         public string Href { get; }
     }
@@ -86,6 +86,8 @@ namespace Android.Host
                         nodes.Add(menuItem);
                         // An item shown as a view of its own (e.g. with a badge).
                         if (item.ActionView != null) WalkView(item.ActionView, menuItem, 2, nodes);
+                        foreach (var sub in (item.SubMenu as Views.Menu)?.Items.Where(i => i.IsVisible) ?? Enumerable.Empty<Views.MenuItem>())
+                            nodes.Add(new ScreenNode(sub, menuItem, 2, "MenuItem \"" + sub + "\"" + (sub.IsChecked ? " [x]" : ""), new[] { sub.ToString() }));
                     }
                     WalkView(a.Window.DecorView, root, 1, nodes);
                     foreach (var page in a.FormsPages()) WalkElement(page, root, 1, nodes);
@@ -116,24 +118,27 @@ namespace Android.Host
             if (!v.Enabled) line += " (disabled)";
             var node = new ScreenNode(v, parent, depth, line, new[] { text, (v as Widget.TextView)?.Hint, v.ContentDescription, id });
             nodes.Add(node);
+            if (v is Webkit.WebView web && web.Html != null) WalkPage(web, node, depth + 1, nodes);
             if (v is ViewGroup g)
                 for (int i = 0; i < g.ChildCount; i++) WalkView(g.GetChildAt(i), node, depth + 1, nodes);
-            if (v is Webkit.WebView web && !string.IsNullOrEmpty(web.Html))
-                WalkPage(web, node, depth + 1, nodes);
         }
 
-        /// <summary>The text a WebView's page shows, then its links.</summary>
+        /// <summary>The text a web page shows, a block a line (an image by its alt text), and its links (hidden elements, head and scripts left out).</summary>
         static void WalkPage(Webkit.WebView web, ScreenNode parent, int depth, List<ScreenNode> nodes)
         {
-            string Plain(string html) => System.Net.WebUtility.HtmlDecode(Regex.Replace(Regex.Replace(html, "<[^>]*>", " "), @"\s+", " ")).Trim();
-            var body = Regex.Replace(web.Html, @"<(head|script|style)\b.*?</\1>", "", RegexOptions.IgnoreCase | RegexOptions.Singleline);
-            var text = Plain(body);
-            if (text.Length > 0) nodes.Add(new ScreenNode(web, parent, depth, "Text \"" + text + "\"", new string[0]));
-            foreach (Match m in Regex.Matches(body, @"<a\b[^>]*\bhref\s*=\s*(?:""([^""]*)""|'([^']*)')[^>]*>(.*?)</a>", RegexOptions.IgnoreCase | RegexOptions.Singleline))
+            var html = Regex.Replace(web.Html, @"<(head|script|style)\b.*?</\1>|<(\w+)[^>]*display:\s*none[^>]*>.*?</\2>", "", RegexOptions.Singleline | RegexOptions.IgnoreCase);
+            html = Regex.Replace(html, @"<img\b[^>]*alt=['""]([^'""]*)['""][^>]*>", "[$1]", RegexOptions.IgnoreCase);
+            foreach (var block in Regex.Split(html, @"<(?:br|/?(?:p|div|h\d|li|ul|ol|tr|table))\b[^>]*>", RegexOptions.IgnoreCase))
             {
-                var href = System.Net.WebUtility.HtmlDecode(m.Groups[1].Success ? m.Groups[1].Value : m.Groups[2].Value);
-                var label = Plain(m.Groups[3].Value);
-                nodes.Add(new ScreenNode(new ScreenLink(web, href), parent, depth, "Link \"" + label + "\" -> " + href, new[] { label, href }));
+                var text = System.Net.WebUtility.HtmlDecode(Regex.Replace(Regex.Replace(block, "<[^>]*>", ""), @"\s+", " ")).Trim();
+                if (text.Length == 0) continue;
+                var line = new ScreenNode(text, parent, depth, "Text \"" + text + "\"", new[] { text });
+                nodes.Add(line);
+                foreach (Match a in Regex.Matches(block, @"<a\b[^>]*href=['""]([^'""]*)['""][^>]*>(.*?)</a>", RegexOptions.Singleline | RegexOptions.IgnoreCase))
+                {
+                    var label = System.Net.WebUtility.HtmlDecode(Regex.Replace(a.Groups[2].Value, "<[^>]*>", "")).Trim();
+                    nodes.Add(new ScreenNode(new ScreenLink(web, System.Net.WebUtility.HtmlDecode(a.Groups[1].Value)), line, depth + 1, "Link \"" + label + "\"", new[] { label }));
+                }
             }
         }
 
@@ -162,7 +167,7 @@ namespace Android.Host
                 case CheckBox cb: shown.Add(cb.IsChecked ? "[x]" : "[ ]"); break;
                 case RadioButton rb: shown.Add((rb.IsChecked ? "(o) " : "( ) ") + rb.Content); names.Add(rb.Content?.ToString()); break;
                 case Picker p: shown.Add("Selected=\"" + (p.SelectedIndex >= 0 && p.SelectedIndex < p.Items.Count ? p.Items[p.SelectedIndex] : "") + "\""); break;
-                case DatePicker dp: shown.Add("Date=\"" + dp.Date.ToString(dp.Format) + "\""); break;
+                case DatePicker dp: shown.Add("Date=\"" + (string.IsNullOrWhiteSpace(dp.Format) ? "" : dp.Date.ToString(dp.Format)) + "\""); break;
                 case TimePicker tp: shown.Add("Time=\"" + tp.Time + "\""); break;
             }
             if (shown.Count == 0 && !string.IsNullOrEmpty(automationName)) shown.Add("Name=\"" + automationName + "\"");
@@ -221,7 +226,16 @@ namespace Android.Host
         /// <summary>The rows of a CollectionView or CarouselView: their item template's content, made once per item, as a renderer would.</summary>
         static void WalkRows(ItemsView items, ScreenNode parent, int depth, List<ScreenNode> nodes)
         {
-            if (items.ItemsSource == null) return;
+            if (items.ItemsSource == null || !items.ItemsSource.Cast<object>().Any())
+            {
+                // No rows: the empty view shows, in the list's binding context (the renderer adds it as a child).
+                if (items.EmptyView is FView empty)
+                {
+                    if (empty.Parent == null) empty.Parent = items;
+                    WalkElement(empty, parent, depth, nodes);
+                }
+                return;
+            }
             var made = rowViews.GetOrCreateValue(items);
             var flat = items is GroupableItemsView grouped && grouped.IsGrouped
                 ? items.ItemsSource.Cast<object>().SelectMany(g => ((IEnumerable)g).Cast<object>())

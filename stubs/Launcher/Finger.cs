@@ -20,7 +20,7 @@ namespace Employment.Mobile.Launcher
         public static object TopScreen =>
             (object)AndroidHost.Dialogs.LastOrDefault(d => d.IsShowing) ?? (object)PopupNavigation.Instance.PopupStack.LastOrDefault() ?? AndroidHost.TopActivity;
 
-        /// <summary>Taps what is called TEXT: a button, row, tab, toolbar or menu item, switch, check box, link, or a view with a tap handler.</summary>
+        /// <summary>Taps what is called TEXT: a button, row, tab, toolbar or menu item, switch, check box, link (of a label or a web page), or a view with a tap handler.</summary>
         public static string Tap(string text)
         {
             var node = Find(text, n => Tappable(n) != null);
@@ -38,6 +38,10 @@ namespace Employment.Mobile.Launcher
                 case ScreenRow row when row.List is ListView list:
                     if (row.Group >= 0) list.NotifyRowTapped(row.Group, row.Index, (Cell)row.Content);
                     else list.NotifyRowTapped(row.Index, (Cell)row.Content);
+                    break;
+                case ScreenRow row when row.List is SelectableItemsView items && items.SelectionMode == SelectionMode.Multiple:
+                    // A tap toggles the row in a multiple selection.
+                    if (!items.SelectedItems.Remove(row.Item)) items.SelectedItems.Add(row.Item);
                     break;
                 case ScreenRow row when row.List is SelectableItemsView items:
                     items.SelectedItem = row.Item;
@@ -129,7 +133,7 @@ namespace Employment.Mobile.Launcher
                     var items = picker.Items.ToList();
                     var index = items.IndexOf(value);
                     if (index < 0) index = items.FindIndex(i => string.Equals(i, value, StringComparison.CurrentCultureIgnoreCase));
-                    if (index < 0) index = items.FindIndex(i => i.IndexOf(value, StringComparison.CurrentCultureIgnoreCase) >= 0);
+                    if (index < 0) index = items.FindIndex(i => i?.IndexOf(value, StringComparison.CurrentCultureIgnoreCase) >= 0);
                     if (index < 0) throw new InvalidOperationException("no \"" + value + "\" among " + string.Join(", ", items));
                     picker.SelectedIndex = index;
                     break;
@@ -157,7 +161,7 @@ namespace Employment.Mobile.Launcher
             return found ?? throw new InvalidOperationException("nothing called \"" + text + "\" here");
         }
 
-        /// <summary>A form's label: the text of the Forms label or Android text view shown just before an input, a switch or a check box.</summary>
+        /// <summary>A form's label: the text of the Forms label or Android text view shown just before an input, a switch or a check box (a mark such as "*" or an icon is passed over).</summary>
         static string[] LabelBefore(System.Collections.Generic.List<ScreenNode> nodes, int index)
         {
             var target = nodes[index].Target;
@@ -165,7 +169,7 @@ namespace Employment.Mobile.Launcher
                 return new string[0];
             for (var i = index - 1; i >= 0; i--)
             {
-                if (nodes[i].Target is Label label) return new[] { label.Text ?? label.FormattedText?.ToString() };
+                if (nodes[i].Target is Label label && (label.Text ?? label.FormattedText?.ToString() ?? "").Any(char.IsLetterOrDigit)) return new[] { label.Text ?? label.FormattedText?.ToString() };
                 if (nodes[i].Target is Android.Widget.TextView view && !(view is Android.Widget.EditText)) return new[] { view.Text };
                 if (nodes[i].Target is InputView || nodes[i].Target is Android.Widget.EditText) break;
             }
@@ -207,8 +211,7 @@ namespace Employment.Mobile.Launcher
         /// <summary>Focuses or unfocuses an input as the keyboard does (Focused / Unfocused are raised).</summary>
         static void Focus(VisualElement element, bool focused)
         {
-            var key = (BindablePropertyKey)typeof(VisualElement).GetField("IsFocusedPropertyKey", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-            ((IVisualElementController)element).SetValueFromRenderer(key, focused);
+            ((IVisualElementController)element).SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, focused);
         }
     }
 }

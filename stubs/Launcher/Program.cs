@@ -5,11 +5,12 @@
 // (--manifest: the installed build's AndroidManifest.xml, by default the one beside the launcher)
 // Then, on standard input, one command a line, each read once the app has settled: "tap TEXT",
 // "type TEXT = VALUE", "pick TEXT = VALUE", "show", "back", "menu ID", "dialog N" (press a
-// dialog's button 1-3), "push KEY=VALUE ..." (a push message as Firebase delivers it, with these
-// data), "notification N" (tap the N-th notification shown), "quit". A screen is printed once it
-// has settled on top.
+// dialog's button 1-3), "file PATH" (the open picker returns that file; "file" alone cancels it),
+// "push KEY=VALUE ..." (a push message as Firebase delivers it, with these data), "notification N"
+// (tap the N-th notification shown), "quit". A screen is printed once it has settled on top.
 using System;
 using System.IO;
+using System.Linq;
 using Android.Host;
 
 namespace Employment.Mobile.Launcher
@@ -55,9 +56,10 @@ namespace Employment.Mobile.Launcher
                             case "back": AndroidHost.PressBack(); break;
                             case "menu": AndroidHost.PressMenuItem(int.Parse(words[1])); break;
                             case "dialog": AndroidHost.TopDialog?.GetButton(-int.Parse(words[1])).PerformClick(); break;
+                            case "file": AnswerPicker(rest); break;
                             case "push": AndroidHost.DeliverPush(new Firebase.Messaging.RemoteMessage(PushData(rest))); break;
                             case "notification": AndroidHost.Notifications[int.Parse(words[1]) - 1].Tap(); break;
-                            default: Console.WriteLine("? tap TEXT | type TEXT = VALUE | pick TEXT = VALUE | show | back | menu ID | dialog N | push KEY=VALUE ... | notification N | quit"); break;
+                            default: Console.WriteLine("? tap TEXT | type TEXT = VALUE | pick TEXT = VALUE | show | back | menu ID | dialog N | file [PATH] | push KEY=VALUE ... | notification N | quit"); break;
                         }
                     });
                 }
@@ -81,6 +83,15 @@ namespace Employment.Mobile.Launcher
             foreach (System.Text.RegularExpressions.Match m in System.Text.RegularExpressions.Regex.Matches(text, @"(\w+)=(?:""([^""]*)""|(\S*))"))
                 data[m.Groups[1].Value] = m.Groups[2].Success ? m.Groups[2].Value : m.Groups[3].Value;
             return data;
+        }
+
+        /// <summary>The device's open picker (a file or photo chooser) returns the file the user names, or is cancelled when none is named.</summary>
+        static void AnswerPicker(string path)
+        {
+            var picker = AndroidHost.AwaitingExternal.LastOrDefault() ?? throw new InvalidOperationException("no picker is open");
+            if (path.Length > 0 && !File.Exists(path)) throw new InvalidOperationException("no file " + path);
+            AndroidHost.FinishExternal(picker, path.Length > 0 ? Android.App.Result.Ok : Android.App.Result.Canceled,
+                path.Length > 0 ? new Android.Content.Intent().SetData(Android.Net.Uri.FromFile(new Java.IO.File(Path.GetFullPath(path)))) : null);
         }
 
         static object shown;

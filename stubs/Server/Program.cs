@@ -18,5 +18,7 @@ SystemApi.Map(app, api);
 ReferenceApi.Map(api);
 AccountApi.Map(app, api);
 JobseekerApi.Map(app, api);
+CareerProfileApi.Map(api);
+ProvidersApi.Map(api);
 MessagesApi.Map(api);
 app.Run();
