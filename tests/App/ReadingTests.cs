@@ -188,7 +188,8 @@ namespace Employment.Mobile.Tests.App
         {
             var output = RunLauncher("miveliaLaunchScheme://au.gov.employment.mivelia/Home", "tap Five tips", "back", "tap Contact Us");
 
-            Assert.Contains("Friday, March 01, 2024 Keep it to two pages.", output);
+            Assert.Contains("Text \"Friday, March 01, 2024\"", output);
+            Assert.Contains("Text \"Keep it to two pages.\"", output);
             Assert.Contains("WebViewActivity \"Contact Us\"", output);
         }
 
