@@ -385,7 +385,8 @@ namespace Android.Host
         {
             Run(() =>
             {
-                var dialog = Dialogs.LastOrDefault();
+                // A dialog of another activity is under the top one: Back goes to the top activity.
+                var dialog = Dialogs.LastOrDefault(d => d.OwnerActivity == null || d.OwnerActivity == TopActivity);
                 if (dialog != null)
                 {
                     if (dialog.Cancelable) dialog.Cancel();
@@ -442,7 +443,7 @@ namespace Android.Host
             Run(() =>
             {
                 var type = AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic).SelectMany(SafeTypes)
-                    .FirstOrDefault(t => t.IsSubclassOf(typeof(Firebase.Messaging.FirebaseMessagingService)) && !t.IsAbstract);
+                    .FirstOrDefault(t => typeof(Firebase.Messaging.FirebaseMessagingService).IsAssignableFrom(t) && !t.IsAbstract && t != typeof(Firebase.Messaging.FirebaseMessagingService));
                 if (type == null) return;
                 var service = (Firebase.Messaging.FirebaseMessagingService)Activator.CreateInstance(type);
                 service.OnCreate();

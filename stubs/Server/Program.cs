@@ -10,6 +10,7 @@ if (string.IsNullOrEmpty(builder.Configuration["urls"]) && string.IsNullOrEmpty(
     builder.WebHost.UseUrls("http://localhost:5080");
 builder.Services.ConfigureHttpJsonOptions(o => o.SerializerOptions.PropertyNamingPolicy = null);
 builder.Services.AddSingleton(State.Load(builder.Configuration["data"] ?? Path.Combine(AppContext.BaseDirectory, "Data")));
+builder.Services.AddSingleton(EffortState.Load(builder.Configuration["data"] ?? Path.Combine(AppContext.BaseDirectory, "Data")));
 builder.Services.AddSingleton(MessagesState.Load(builder.Configuration["data"] ?? Path.Combine(AppContext.BaseDirectory, "Data")));
 
 var app = builder.Build();
@@ -20,5 +21,8 @@ AccountApi.Map(app, api);
 JobseekerApi.Map(app, api);
 CareerProfileApi.Map(api);
 ProvidersApi.Map(api);
+EffortApi.Map(api);
+TasksApi.Map(api);
+JobsApi.Map(api);
 MessagesApi.Map(api);
 app.Run();
