@@ -2,7 +2,8 @@
 // options menu, its views, the Forms pages it hosts), a dialog, a view or a Forms element, and
 // gives each thing shown with the names a person would call it by: the rows of list and
 // collection views, toolbar items, entries with their placeholder and text, switches and check
-// boxes with their state. The launcher prints it and finds in it what a finger taps.
+// boxes with their state, the text and links of the page a web view shows. The launcher prints it
+// and finds in it what a finger taps.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -81,9 +82,12 @@ namespace Android.Host
                     nodes.Add(root);
                     foreach (var item in a.OptionsMenu?.Items.Where(i => i.IsVisible) ?? Enumerable.Empty<Views.MenuItem>())
                     {
-                        nodes.Add(new ScreenNode(item, root, 1, "MenuItem \"" + item + "\"", new[] { item.ToString() }));
+                        var menuItem = new ScreenNode(item, root, 1, "MenuItem \"" + item + "\"", new[] { item.ToString() });
+                        nodes.Add(menuItem);
+                        // An item shown as a view of its own (e.g. with a badge).
+                        if (item.ActionView != null) WalkView(item.ActionView, menuItem, 2, nodes);
                         foreach (var sub in (item.SubMenu as Views.Menu)?.Items.Where(i => i.IsVisible) ?? Enumerable.Empty<Views.MenuItem>())
-                            nodes.Add(new ScreenNode(sub, nodes.Last(), 2, "MenuItem \"" + sub + "\"" + (sub.IsChecked ? " [x]" : ""), new[] { sub.ToString() }));
+                            nodes.Add(new ScreenNode(sub, menuItem, 2, "MenuItem \"" + sub + "\"" + (sub.IsChecked ? " [x]" : ""), new[] { sub.ToString() }));
                     }
                     WalkView(a.Window.DecorView, root, 1, nodes);
                     foreach (var page in a.FormsPages()) WalkElement(page, root, 1, nodes);

@@ -7,7 +7,9 @@
 // "type TEXT = VALUE", "pick TEXT = VALUE", "show", "back", "menu ID", "dialog N" (press a
 // dialog's button 1-3), "camera FILE" (what the camera sees), "file PATH" (the open picker
 // returns that file; "file" alone cancels it), "open LINK" (a deep link opened from elsewhere
-// while the app runs), "quit". A screen is printed once it has settled on top.
+// while the app runs), "push KEY=VALUE ..." (a push message as Firebase delivers it, with these
+// data), "notification N" (tap the N-th notification shown), "quit". A screen is printed once it
+// has settled on top.
 using System;
 using System.IO;
 using System.Linq;
@@ -65,11 +67,13 @@ namespace Employment.Mobile.Launcher
                             case "menu": AndroidHost.PressMenuItem(int.Parse(words[1])); break;
                             case "dialog": AndroidHost.TopDialog?.GetButton(-int.Parse(words[1])).PerformClick(); break;
                             case "file": AnswerPicker(rest); break;
-                            default: Console.WriteLine("? tap TEXT | type TEXT = VALUE | pick TEXT = VALUE | show | back | menu ID | dialog N | camera FILE | file [PATH] | open LINK | quit"); break;
+                            case "push": AndroidHost.DeliverPush(new Firebase.Messaging.RemoteMessage(PushData(rest))); break;
+                            case "notification": AndroidHost.Notifications[int.Parse(words[1]) - 1].Tap(); break;
+                            default: Console.WriteLine("? tap TEXT | type TEXT = VALUE | pick TEXT = VALUE | show | back | menu ID | dialog N | camera FILE | file [PATH] | open LINK | push KEY=VALUE ... | notification N | quit"); break;
                         }
                     });
                 }
-                catch (Exception e) when (e is InvalidOperationException || e is FormatException)
+                catch (Exception e) when (e is InvalidOperationException || e is FormatException || e is ArgumentOutOfRangeException)
                 {
                     Console.WriteLine("? " + e.Message);
                 }
@@ -77,6 +81,18 @@ namespace Employment.Mobile.Launcher
             }
             AndroidHost.Shutdown();
             return 0;
+        }
+
+        /// <summary>
+        /// The data of a push message: KEY=VALUE pairs apart by spaces; a value in double quotes
+        /// may hold spaces.
+        /// </summary>
+        static System.Collections.Generic.Dictionary<string, string> PushData(string text)
+        {
+            var data = new System.Collections.Generic.Dictionary<string, string>();
+            foreach (System.Text.RegularExpressions.Match m in System.Text.RegularExpressions.Regex.Matches(text, @"(\w+)=(?:""([^""]*)""|(\S*))"))
+                data[m.Groups[1].Value] = m.Groups[2].Success ? m.Groups[2].Value : m.Groups[3].Value;
+            return data;
         }
 
         /// <summary>The device's open picker (a file or photo chooser) returns the file the user names, or is cancelled when none is named.</summary>

@@ -11,6 +11,7 @@ if (string.IsNullOrEmpty(builder.Configuration["urls"]) && string.IsNullOrEmpty(
 builder.Services.ConfigureHttpJsonOptions(o => o.SerializerOptions.PropertyNamingPolicy = null);
 builder.Services.AddSingleton(State.Load(builder.Configuration["data"] ?? Path.Combine(AppContext.BaseDirectory, "Data")));
 builder.Services.AddSingleton(EffortState.Load(builder.Configuration["data"] ?? Path.Combine(AppContext.BaseDirectory, "Data")));
+builder.Services.AddSingleton(MessagesState.Load(builder.Configuration["data"] ?? Path.Combine(AppContext.BaseDirectory, "Data")));
 
 var app = builder.Build();
 var api = app.MapGroup("/api");
@@ -23,4 +24,5 @@ ProvidersApi.Map(api);
 EffortApi.Map(api);
 TasksApi.Map(api);
 JobsApi.Map(api);
+MessagesApi.Map(api);
 app.Run();
