@@ -198,7 +198,7 @@ namespace Employment.Mobile.Launcher
         /// <summary>Focuses or unfocuses an input as the keyboard does (Focused / Unfocused are raised).</summary>
         static void Focus(VisualElement element, bool focused)
         {
-            var key = (BindablePropertyKey)typeof(VisualElement).GetField("IsFocusedPropertyKey", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            var key = (BindablePropertyKey)typeof(VisualElement).GetField("IsFocusedPropertyKey", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
             ((IVisualElementController)element).SetValueFromRenderer(key, focused);
         }
     }
