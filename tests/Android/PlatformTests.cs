@@ -51,6 +51,7 @@ namespace Employment.Mobile.Tests.Android
                 AndroidHost.Run(() => AndroidHost.SetNetwork(global::Android.Net.ConnectivityType.Wifi));
                 AndroidHost.Run(() => connectivity.ConnectionState.Reset());
             }
+            Assert.True(AndroidHost.Run(() => connectivity.IsDeviceOnline));
             Assert.False(AndroidHost.Run(() => connectivity.IsDeviceConnectedMobileNetwork));
         }
 
