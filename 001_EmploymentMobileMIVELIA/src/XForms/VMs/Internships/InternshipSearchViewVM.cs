@@ -245,9 +245,9 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.Internships
                             selectedLocation = recentLocations.FirstOrDefault(a => a.Description.Equals(location));
                             break;
                         }
-                    case LocationSearchFieldType.Region:
+                    case LocationSearchFieldType.State:
                     case LocationSearchFieldType.PostCode:
-                    case LocationSearchFieldType.LocationName:
+                    case LocationSearchFieldType.Both:
                         {
                             var searchMatchResults = await LocationHelper.GetMatchedLocations(location, false);
 
