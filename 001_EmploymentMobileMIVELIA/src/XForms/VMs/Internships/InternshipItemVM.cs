@@ -118,8 +118,8 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.Internships
 
         public override async Task OnAppearing()
         {
-            // The subscription lives only while the item is on screen. The PDF page's button opens
-            // the approval popup for this item's agreement.
+            // Called when this item's agreement opens with its Approve button: the PDF page's
+            // button opens the approval popup for this item's agreement.
             MessagingCenter.Subscribe<PdfVM>(this, "PdfPage.ButtonTapped", async (sender) =>
             {
                 var view = new InternshipApproval();
@@ -130,8 +130,8 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.Internships
 
         public override async Task OnDisappearing()
         {
-            // Unsubscribing keeps an item that is no longer shown from reacting to a later PDF
-            // button tap.
+            // Unsubscribing keeps an item whose agreement is no longer shown from reacting to a
+            // later PDF button tap.
             MessagingCenter.Unsubscribe<PdfVM>(this, "PdfPage.ButtonTapped");
         }
 
@@ -170,6 +170,9 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.Internships
                 // Unlike ModelUpdated, this check ignores case and treats null as not needing
                 // approval.
                 bool showApprove = Model.JskSignatoryStatusCode?.Equals("TOSIGN", StringComparison.InvariantCultureIgnoreCase) ?? false;
+                await OnDisappearing();
+                if (showApprove)
+                    await OnAppearing();
 
                 _navigateToScreen.StartView(new LinkItem("View Internship Agreement", "PdfPage")
                 {
