@@ -17,4 +17,5 @@ SystemApi.Map(app, api);
 ReferenceApi.Map(api);
 AccountApi.Map(app, api);
 JobseekerApi.Map(app, api);
+ProgramsApi.Map(api);
 app.Run();
