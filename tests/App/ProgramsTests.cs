@@ -1,0 +1,131 @@
+using System.Linq;
+using Android.Host;
+using Employment.Mobile.Base.Portable;
+using Employment.Mobile.Base.Portable.IoC;
+using Employment.Mobile.Base.Portable.Services.Interface;
+using Employment.Mobile.MIVELIA.AndroidUI;
+using Xunit;
+
+namespace Employment.Mobile.Tests.App
+{
+    /// <summary>Internships, local activities, interview practice, skills match and job outlook, as a signed-in user goes.</summary>
+    public class ProgramsTests : System.IDisposable
+    {
+        public ProgramsTests()
+        {
+            TestEnvironment.SignIn();
+        }
+
+        /// <summary>Signs out from the dashboard's drawer, which ends on the landing page.</summary>
+        public void Dispose()
+        {
+            TestEnvironment.SignIn();
+            TestEnvironment.Tap("Sign Out");
+            Assert.True(AndroidHost.WaitFor(() => AndroidHost.TopActivity is LandingActivity, TestEnvironment.Timeout));
+        }
+
+        [Fact]
+        public void InternshipsAreFoundNearTheChosenPlaceAndOpen()
+        {
+            TestEnvironment.Tap("Internships");
+            TestEnvironment.Tap("Search");
+            Assert.Equal("Please enter a location", AndroidHost.TopDialog.Message);
+            TestEnvironment.Tap("OK");
+
+            TestEnvironment.Type("Enter location", "sydney");
+            TestEnvironment.Tap("Sydney NSW 2000");
+            TestEnvironment.Tap("Search");
+            var list = TestEnvironment.Screen;
+            Assert.Contains("Found 3 internships", list);
+            Assert.True(list.IndexOf("Kitchen hand internship") < list.IndexOf("Office administration internship"), "nearest first");
+            Assert.DoesNotContain("Child care internship", list);
+
+            TestEnvironment.Tap("Office administration internship");
+            Assert.Contains("JobDetailsPage Title=\"Internship details\"", TestEnvironment.Screen);
+        }
+
+        [Fact]
+        public void ApprovingAnAgreementAndGivingFeedbackChangeMyInternships()
+        {
+            TestEnvironment.Tap("Internships");
+            TestEnvironment.Tap("MY INTERNSHIPS");
+            TestEnvironment.Tap("View and Approve");
+            Assert.IsType<PdfPageActivity>(AndroidHost.TopActivity);
+            TestEnvironment.Tap("Approve");
+            TestEnvironment.Tap("Approve");
+            Assert.DoesNotContain("Button Text=\"Approve\"", TestEnvironment.Screen);
+            AndroidHost.Run(AndroidHost.PressBack);
+
+            TestEnvironment.Tap("Evaluation");
+            TestEnvironment.Tap("N/A");
+            TestEnvironment.Tap("Submit");
+            Assert.Contains(AndroidHost.Toasts, t => t.Text == "Feedback Submitted");
+            TestEnvironment.SignIn();
+
+            TestEnvironment.Tap("Internships");
+            TestEnvironment.Tap("MY INTERNSHIPS");
+            var mine = TestEnvironment.Screen;
+            Assert.DoesNotContain("To Sign", mine);
+            Assert.Contains("Button Text=\"Evaluation\" (disabled)", mine);
+        }
+
+        [Fact]
+        public void ActivitiesAreFoundByPostcodeNearestFirstAndOpenWithTheirDetails()
+        {
+            TestEnvironment.Tap("Activities");
+            TestEnvironment.Tap("Enter postcode");
+            TestEnvironment.Tap("Search");
+            Assert.Equal("Please enter a postcode", AndroidHost.TopDialog.Message);
+            TestEnvironment.Tap("OK");
+
+            TestEnvironment.Type("Postcode", "2000");
+            TestEnvironment.Pick("Distance", "Within 5 km");
+            TestEnvironment.Tap("Search");
+            var list = TestEnvironment.Screen;
+            Assert.Contains("Found 3 activities", list);
+            Assert.True(list.IndexOf("Op shop retail skills") < list.IndexOf("Community garden maintenance"), "nearest first");
+            Assert.DoesNotContain("Digital skills at the library", list);
+
+            TestEnvironment.Tap("Community garden maintenance");
+            Assert.Contains("DetailsAndMapPage Title=\"Activity Details\"", TestEnvironment.Screen);
+        }
+
+        [Fact]
+        public void InterviewPracticeShowsTheIndustrysVideosAndOpensOne()
+        {
+            TestEnvironment.Tap("Interview Practice");
+            var all = TestEnvironment.Screen;
+            Assert.True(all.IndexOf("Interviewing for a retail job") < all.IndexOf("Interviewing for a kitchen job"), "recommended first");
+            Assert.Contains("Common interview questions", all);
+
+            TestEnvironment.Pick("Select an industry", "Managers");
+            Assert.Contains("We don't have any videos that match your industry", TestEnvironment.Screen);
+            TestEnvironment.Pick("Select an industry", "Labourers");
+            Assert.DoesNotContain("Interviewing for a retail job", TestEnvironment.Screen);
+            TestEnvironment.Tap("Interviewing for a labouring job");
+            Assert.Equal("https://jobactive.gov.au/jobseekers/interview-practice/labouring", AndroidHost.ExternalIntents.Last().Data.ToString());
+        }
+
+        [Fact]
+        public void ServerLinksOpenSkillsMatchAndTheJobOutlookOfAnOccupation()
+        {
+            Open(new LinkItem("Skills", "SkillsMatch"));
+            TestEnvironment.Tap("Skills Match");
+            Assert.Equal("https://joboutlook.gov.au/skills-match.aspx", AndroidHost.ExternalIntents.Last().Data.ToString());
+
+            Open(new LinkItem("Job Outlook", "OccupationIndicators") { Data = "anzsco_code=4211" });
+            var outlook = TestEnvironment.Screen;
+            Assert.Contains("TextView#lblTitle \"Child Carers\"", outlook);
+            Assert.Contains("\"Very strong future growth\"", outlook);
+            TestEnvironment.Tap("More information");
+            Assert.Equal("http://joboutlook.gov.au/occupation.aspx?code=4211", AndroidHost.ExternalIntents.Last().Data.ToString());
+        }
+
+        /// <summary>Opens a screen as a server-driven link (push, to-do, deep link) does.</summary>
+        private static void Open(LinkItem link)
+        {
+            AndroidHost.Run(() => ServiceFactory.Resolve<INavigationService>().StartView(link));
+            AndroidHost.Settle(TestEnvironment.Timeout);
+        }
+    }
+}
