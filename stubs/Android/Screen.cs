@@ -8,6 +8,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
+using System.Text.RegularExpressions;
 using Android.App;
 using Android.Views;
 using Xamarin.Forms;
@@ -35,6 +36,14 @@ namespace Android.Host
         internal ScreenSpan(Label label, Span span) { Label = label; Span = span; }
         public Label Label { get; }
         public Span Span { get; }
+    }
+
+    /// <summary>A link of the page a web view shows.</summary>
+    public sealed class ScreenLink
+    {
+        internal ScreenLink(Webkit.WebView web, string href) { WebView = web; Href = href; }
+        public Webkit.WebView WebView { get; }
+        public string Href { get; }
     }
 
     /// <summary>One thing shown: a view, a Forms element, a row, a span, a menu or toolbar item.</summary>
@@ -71,7 +80,11 @@ namespace Android.Host
                     var root = new ScreenNode(a, null, 0, a.GetType().Name + " \"" + a.Title + "\"", new[] { a.Title });
                     nodes.Add(root);
                     foreach (var item in a.OptionsMenu?.Items.Where(i => i.IsVisible) ?? Enumerable.Empty<Views.MenuItem>())
+                    {
                         nodes.Add(new ScreenNode(item, root, 1, "MenuItem \"" + item + "\"", new[] { item.ToString() }));
+                        foreach (var sub in (item.SubMenu as Views.Menu)?.Items.Where(i => i.IsVisible) ?? Enumerable.Empty<Views.MenuItem>())
+                            nodes.Add(new ScreenNode(sub, nodes.Last(), 2, "MenuItem \"" + sub + "\"" + (sub.IsChecked ? " [x]" : ""), new[] { sub.ToString() }));
+                    }
                     WalkView(a.Window.DecorView, root, 1, nodes);
                     foreach (var page in a.FormsPages()) WalkElement(page, root, 1, nodes);
                     break;
@@ -101,8 +114,28 @@ namespace Android.Host
             if (!v.Enabled) line += " (disabled)";
             var node = new ScreenNode(v, parent, depth, line, new[] { text, (v as Widget.TextView)?.Hint, v.ContentDescription, id });
             nodes.Add(node);
+            if (v is Webkit.WebView web && web.Html != null) WalkPage(web, node, depth + 1, nodes);
             if (v is ViewGroup g)
                 for (int i = 0; i < g.ChildCount; i++) WalkView(g.GetChildAt(i), node, depth + 1, nodes);
+        }
+
+        /// <summary>The text a web page shows, a block a line (an image by its alt text), and its links (hidden elements, head and scripts left out).</summary>
+        static void WalkPage(Webkit.WebView web, ScreenNode parent, int depth, List<ScreenNode> nodes)
+        {
+            var html = Regex.Replace(web.Html, @"<(head|script|style)\b.*?</\1>|<(\w+)[^>]*display:\s*none[^>]*>.*?</\2>", "", RegexOptions.Singleline | RegexOptions.IgnoreCase);
+            html = Regex.Replace(html, @"<img\b[^>]*alt=['""]([^'""]*)['""][^>]*>", "[$1]", RegexOptions.IgnoreCase);
+            foreach (var block in Regex.Split(html, @"<(?:br|/?(?:p|div|h\d|li|ul|ol|tr|table))\b[^>]*>", RegexOptions.IgnoreCase))
+            {
+                var text = System.Net.WebUtility.HtmlDecode(Regex.Replace(Regex.Replace(block, "<[^>]*>", ""), @"\s+", " ")).Trim();
+                if (text.Length == 0) continue;
+                var line = new ScreenNode(text, parent, depth, "Text \"" + text + "\"", new[] { text });
+                nodes.Add(line);
+                foreach (Match a in Regex.Matches(block, @"<a\b[^>]*href=['""]([^'""]*)['""][^>]*>(.*?)</a>", RegexOptions.Singleline | RegexOptions.IgnoreCase))
+                {
+                    var label = System.Net.WebUtility.HtmlDecode(Regex.Replace(a.Groups[2].Value, "<[^>]*>", "")).Trim();
+                    nodes.Add(new ScreenNode(new ScreenLink(web, System.Net.WebUtility.HtmlDecode(a.Groups[1].Value)), line, depth + 1, "Link \"" + label + "\"", new[] { label }));
+                }
+            }
         }
 
         static string Text(object o, string property) => o.GetType().GetProperty(property)?.GetValue(o) as string;
@@ -189,7 +222,16 @@ namespace Android.Host
         /// <summary>The rows of a CollectionView or CarouselView: their item template's content, made once per item, as a renderer would.</summary>
         static void WalkRows(ItemsView items, ScreenNode parent, int depth, List<ScreenNode> nodes)
         {
-            if (items.ItemsSource == null) return;
+            if (items.ItemsSource == null || !items.ItemsSource.Cast<object>().Any())
+            {
+                // No rows: the empty view shows, in the list's binding context (the renderer adds it as a child).
+                if (items.EmptyView is FView empty)
+                {
+                    if (empty.Parent == null) empty.Parent = items;
+                    WalkElement(empty, parent, depth, nodes);
+                }
+                return;
+            }
             var made = rowViews.GetOrCreateValue(items);
             var flat = items is GroupableItemsView grouped && grouped.IsGrouped
                 ? items.ItemsSource.Cast<object>().SelectMany(g => ((IEnumerable)g).Cast<object>())
