@@ -51,7 +51,6 @@ namespace Employment.Mobile.Tests.Android
                 AndroidHost.Run(() => AndroidHost.SetNetwork(global::Android.Net.ConnectivityType.Wifi));
                 AndroidHost.Run(() => connectivity.ConnectionState.Reset());
             }
-            Assert.True(AndroidHost.Run(() => connectivity.IsDeviceOnline));
             Assert.False(AndroidHost.Run(() => connectivity.IsDeviceConnectedMobileNetwork));
             // Also leaves the app knowing it is online again (its back-end check reads that).
             Assert.True(AndroidHost.Run(() => connectivity.IsDeviceOnline));
