@@ -368,7 +368,7 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.JobSeekerDashboard
                 if (IsBusyRefreshing || _cacheProvider.Get<bool>("Dashboard.OpeningNudge", CacheClassification.Process))
                     return;
                     
-                _cacheProvider.Set("Dashboard.OpeningNudge", true, _cacheProvider.OneSecond);
+                _cacheProvider.Set("Dashboard.OpeningNudge", true, _cacheProvider.OneSecond, CacheClassification.Process);
                 
                 // track event
                 _trackService.TrackEvent("Nudge_Tapped", new Dictionary<string, string>
