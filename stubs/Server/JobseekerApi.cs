@@ -32,9 +32,12 @@ public sealed class JobseekerState
 
 public static class JobseekerApi
 {
+    /// <summary>The job seekers, for the other areas' calls about the same job seeker.</summary>
+    public static JobseekerState Jobseekers { get; private set; }
+
     public static void Map(WebApplication app, RouteGroupBuilder api)
     {
-        var js = JobseekerState.Load(app.Configuration["data"] ?? Path.Combine(AppContext.BaseDirectory, "Data"));
+        var js = Jobseekers = JobseekerState.Load(app.Configuration["data"] ?? Path.Combine(AppContext.BaseDirectory, "Data"));
 
         api.MapGet("/Jobseeker/dashboard", (HttpRequest r, State s) =>
         {

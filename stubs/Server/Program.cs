@@ -19,4 +19,5 @@ AccountApi.Map(app, api);
 JobseekerApi.Map(app, api);
 ProvidersApi.Map(api);
 ProgramsApi.Map(api);
+MyDetailsApi.Map(api);
 app.Run();
