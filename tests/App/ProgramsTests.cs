@@ -73,7 +73,8 @@ namespace Employment.Mobile.Tests.App
         public void ActivitiesAreFoundByPostcodeNearestFirstAndOpenWithTheirDetails()
         {
             TestEnvironment.Tap("Activities");
-            TestEnvironment.Tap("Enter postcode");
+            Assert.Contains("Entry Text=\"2000\"", TestEnvironment.Screen);     // the postcode of my details
+            TestEnvironment.Type("Postcode", "");
             TestEnvironment.Tap("Search");
             Assert.Equal("Please enter a postcode", AndroidHost.TopDialog.Message);
             TestEnvironment.Tap("OK");
