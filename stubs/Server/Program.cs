@@ -17,6 +17,7 @@ SystemApi.Map(app, api);
 ReferenceApi.Map(api);
 AccountApi.Map(app, api);
 JobseekerApi.Map(app, api);
+CareerProfileApi.Map(api);
 ProvidersApi.Map(api);
 ProgramsApi.Map(api);
 MyDetailsApi.Map(api);
