@@ -104,7 +104,7 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.Internships
                 LabelColor = "#191919"
             };
 
-            await AddAndInitVMPage(OccupationSelector);
+            await AddAndInitVMPage(OccupationSelector, true);
 
             SearchRadius = 50;
             PageLoaded = true;
