@@ -11,7 +11,7 @@ using Xunit;
 
 namespace Employment.Mobile.Tests.App
 {
-    /// <summary>My details, a digital volunteer's exit, the re-engagement declaration and the website redirect.</summary>
+    /// <summary>My details, a digital volunteer's exit and the re-engagement declaration (the website redirect: CareerProfileTests).</summary>
     public class MyDetailsTests : IDisposable
     {
         public MyDetailsTests()
@@ -72,19 +72,6 @@ namespace Employment.Mobile.Tests.App
             TestEnvironment.Tap("Restore your payment");
             Assert.Equal("Something is not quite right. Please try again later or use mobile-friendly jobs-portal.example.", AndroidHost.TopDialog.Message);
             TestEnvironment.Tap("OK");
-        }
-
-        [Fact]
-        public void TheProfileOpensOnTheWebsiteSignedIn()
-        {
-            TestEnvironment.Tap("Profile");
-            Assert.Contains("Label Text=\"Manage your Profile\"", TestEnvironment.Screen);
-            TestEnvironment.Tap("Go to Profile");
-
-            var link = AndroidHost.ExternalIntents.Last().Data.ToString();
-            Assert.StartsWith(TestEnvironment.ServerUrl + "/sso?ticket=", link);
-            using (var client = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false }))
-                Assert.EndsWith("/jobseekers/careerprofile", client.GetAsync(link).Result.Headers.Location.ToString());
         }
 
         [Fact]

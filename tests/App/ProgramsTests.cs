@@ -42,6 +42,13 @@ namespace Employment.Mobile.Tests.App
 
             TestEnvironment.Tap("Office administration internship");
             Assert.Contains("JobDetailsPage Title=\"Internship details\"", TestEnvironment.Screen);
+
+            AndroidHost.Run(AndroidHost.PressBack);
+            AndroidHost.Run(AndroidHost.PressBack);
+            TestEnvironment.Pick("Industry", "Sales Workers");
+            TestEnvironment.Pick("Occupation", "Sales Assistants (General)");
+            TestEnvironment.Tap("Search");
+            Assert.Contains("Found 1 internship\"", TestEnvironment.Screen);
         }
 
         [Fact]
