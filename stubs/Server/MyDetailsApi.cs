@@ -1,8 +1,8 @@
 // Stand-in for the app's back end: the signed-in job seeker's registration details (contact details
-// they may update), their digital service type and the exit of a digital volunteer, and the
-// re-engagement declaration that restores a payment. Details and declarations are seeded from
-// Data/mydetails.json; the digital service type is the job seeker's of JobseekerApi, so an exit
-// changes what later dashboards and details return.
+// they may update), their digital service type and the exit of a digital volunteer. Details are
+// seeded from Data/mydetails.json; the digital service type is the job seeker's of JobseekerApi and
+// whether they report points their requirement's of EffortApi, so an exit changes what later
+// dashboards and details return.
 using System.Text.Json;
 using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
@@ -14,8 +14,6 @@ public sealed class MyDetailsSeed
 {
     /// <summary>Registration details by user (UniqueName), as the app reads them.</summary>
     public Dictionary<string, JsonObject> Details { get; set; } = new();
-    /// <summary>A re-engagement declaration each user still has to make, by user.</summary>
-    public Dictionary<string, JsonObject> Declarations { get; set; } = new();
 }
 
 public static class MyDetailsApi
@@ -25,9 +23,8 @@ public static class MyDetailsApi
         var dataDir = ((IEndpointRouteBuilder)api).ServiceProvider.GetRequiredService<IConfiguration>()["data"] ?? Path.Combine(AppContext.BaseDirectory, "Data");
         var d = JsonSerializer.Deserialize<MyDetailsSeed>(File.ReadAllText(Path.Combine(dataDir, "mydetails.json")), Json);
         var js = JobseekerApi.Jobseekers;
-        var nextDeclarationId = 9000L;
 
-        api.MapGet("/jobseeker/details", (HttpRequest r, State s) =>
+        api.MapGet("/jobseeker/details", (HttpRequest r, State s, EffortState e) =>
         {
             var user = s.Caller(r);
             if (user == null) return Results.Unauthorized();
@@ -36,6 +33,7 @@ public static class MyDetailsApi
                 if (!d.Details.TryGetValue(user.UniqueName, out var details)) return Results.NotFound();
                 var answer = (JsonObject)details.DeepClone();
                 answer["DigitalJobSeekerInfo"] = js.JobSeekers[user.UniqueName]["DigitalJobSeekerInfo"]?.DeepClone();
+                answer["IsPBAS"] = e.Seed.Requirements.GetValueOrDefault(user.UniqueName)?.Pbas ?? false;
                 return Results.Ok(answer);
             }
         });
@@ -90,31 +88,6 @@ public static class MyDetailsApi
                 if ((bool?)info["IsVolunteer"] != true || body?.HasDeclaredExitVolunteerServices != true || !reasons.Contains(body.ExitReason))
                     return Results.Ok(false);
                 seed["DigitalJobSeekerInfo"] = new JsonObject { ["IsVolunteer"] = false, ["DigitalVolunteerType"] = "None", ["DigitalType"] = "None", ["ExitReason"] = body.ExitReason };
-                return Results.Ok(true);
-            }
-        });
-
-        api.MapGet("/points/reengagementdeclaration", (HttpRequest r, State s) =>
-        {
-            var user = s.Caller(r);
-            if (user == null) return Results.Unauthorized();
-            lock (js.Gate)
-                return d.Declarations.TryGetValue(user.UniqueName, out var declaration) ? Results.Ok(declaration) : Results.NotFound();
-        });
-
-        // Makes the declaration the user was asked for; once made, none is asked for.
-        api.MapPost("/points/reengagementdeclaration", async (HttpRequest r, State s) =>
-        {
-            var user = s.Caller(r);
-            if (user == null) return Results.Unauthorized();
-            var body = await JsonSerializer.DeserializeAsync<JsonObject>(r.Body, Json);
-            lock (js.Gate)
-            {
-                if (!d.Declarations.TryGetValue(user.UniqueName, out var declaration)
-                    || (int?)body?["ReEngagementRequirementId"] != (int?)declaration["ReEngagementRequirementId"])
-                    return Results.Ok(false);
-                declaration["ReEngagementDeclarationId"] = ++nextDeclarationId;
-                d.Declarations.Remove(user.UniqueName);
                 return Results.Ok(true);
             }
         });

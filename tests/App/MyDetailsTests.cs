@@ -11,7 +11,7 @@ using Xunit;
 
 namespace Employment.Mobile.Tests.App
 {
-    /// <summary>My details, a digital volunteer's exit and the re-engagement declaration (the website redirect: CareerProfileTests).</summary>
+    /// <summary>My details and a digital volunteer's exit (the website redirect: CareerProfileTests; the declaration: EffortTests).</summary>
     public class MyDetailsTests : IDisposable
     {
         public MyDetailsTests()
@@ -53,25 +53,6 @@ namespace Employment.Mobile.Tests.App
             details = TestEnvironment.Screen;
             Assert.Contains("Entry Text=\"0400111222\" Placeholder=\"Mobile phone\"", details);
             Assert.Contains("Entry Text=\"alex@example.org\" Placeholder=\"Email\"", details);
-        }
-
-        [Fact]
-        public void TheDeclarationIsMadeOnceAgreedAndThenNoLongerAsked()
-        {
-            TestEnvironment.Tap("Restore your payment");
-            Assert.Contains("Label Text=\"I declare that I will attend my next appointment with my provider.\"", TestEnvironment.Screen);
-            TestEnvironment.Tap("Submit");
-            Assert.Equal("Please indicate that you accept the declaration", AndroidHost.TopDialog.Message);
-            TestEnvironment.Tap("OK");
-            TestEnvironment.Tap("I declare");
-            TestEnvironment.Tap("Submit");
-            Assert.Contains("Label Text=\"Success!\"", TestEnvironment.Screen);
-            TestEnvironment.Tap("Ok");
-            Assert.IsType<JobSeekerDashboardActivity>(AndroidHost.TopActivity);
-
-            TestEnvironment.Tap("Restore your payment");
-            Assert.Equal("Something is not quite right. Please try again later or use mobile-friendly jobs-portal.example.", AndroidHost.TopDialog.Message);
-            TestEnvironment.Tap("OK");
         }
 
         [Fact]
