@@ -16,9 +16,9 @@ namespace Employment.Mobile.Launcher
 {
     public static class Finger
     {
-        /// <summary>What the screen shows on top: the top dialog, else the top popup, else the top activity.</summary>
+        /// <summary>What the screen shows on top: the top dialog (of the top activity: another's is under it), else the top popup, else the top activity.</summary>
         public static object TopScreen =>
-            (object)AndroidHost.Dialogs.LastOrDefault(d => d.IsShowing) ?? (object)PopupNavigation.Instance.PopupStack.LastOrDefault() ?? AndroidHost.TopActivity;
+            (object)AndroidHost.Dialogs.LastOrDefault(d => d.IsShowing && (d.OwnerActivity == null || d.OwnerActivity == AndroidHost.TopActivity)) ?? (object)PopupNavigation.Instance.PopupStack.LastOrDefault() ?? AndroidHost.TopActivity;
 
         /// <summary>Taps what is called TEXT: a button, row, tab, toolbar or menu item, switch, check box, link (of a label or a web page), or a view with a tap handler.</summary>
         public static string Tap(string text)

@@ -21,6 +21,8 @@ JobseekerApi.Map(app, api);
 CareerProfileApi.Map(api);
 ProvidersApi.Map(api);
 EffortApi.Map(api);
+TasksApi.Map(api);
+JobsApi.Map(api);
 ProgramsApi.Map(api);
 MyDetailsApi.Map(api);
 app.Run();
