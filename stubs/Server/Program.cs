@@ -25,4 +25,6 @@ EffortApi.Map(api);
 TasksApi.Map(api);
 JobsApi.Map(api);
 MessagesApi.Map(api);
+ProgramsApi.Map(api);
+MyDetailsApi.Map(api);
 app.Run();
