@@ -88,14 +88,15 @@ namespace Employment.Mobile.Tests
         }
 
         /// <summary>
-        /// Signs in as a user does, from the drawer's "Sign In" (through the sign-in pages of the
-        /// server stand-in), unless signed in already; ends on the dashboard.
+        /// Signs in as a user does (through the sign-in pages of the server stand-in), unless
+        /// signed in already; ends on the dashboard.
         /// </summary>
         public static void SignIn()
         {
             Start();
+            // On the landing page its own button signs in before the dashboard opens; elsewhere the drawer's row.
             if (!AndroidHost.Run(() => Employment.Mobile.Base.Portable.AuthenticationController.IsAuthenticated))
-                Tap("Sign In");
+                Tap(AndroidHost.Run(() => AndroidHost.TopActivity is LandingActivity) ? "Sign in" : "Sign In");
             Assert.True(AndroidHost.WaitFor(() => Employment.Mobile.Base.Portable.AuthenticationController.IsAuthenticated
                 && !AndroidHost.Activities.Any(a => a is AuthWebPageActivity), Timeout), "not signed in");
             for (var i = 0; i < 10 && !AndroidHost.WaitFor(() => AndroidHost.TopActivity is JobSeekerDashboardActivity, TimeSpan.FromSeconds(1)); i++)
