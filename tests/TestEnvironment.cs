@@ -65,6 +65,10 @@ namespace Employment.Mobile.Tests
         /// </summary>
         private static void Reset()
         {
+            // The device looks at its connection and the back end afresh (as on a reconnection), whatever an earlier test did to its network.
+            var connectivity = Employment.Mobile.Base.Portable.IoC.ServiceFactory.Resolve<Employment.Mobile.Base.Portable.Services.Interface.IConnectivityService>();
+            AndroidHost.Run(() => { connectivity.ConnectionState.Reset(); return connectivity.IsDeviceOnline; });
+            AndroidHost.Run(() => connectivity.IsBackEndAvailable(true)).Wait(Timeout);
             bool SignedIn() => Employment.Mobile.Base.Portable.AuthenticationController.IsAuthenticated;
             if (AndroidHost.Run(() => !AndroidHost.Dialogs.Any() && !PopupNavigation.Instance.PopupStack.Any() && !SignedIn()
                 && AndroidHost.Activities.Count == 1 && AndroidHost.TopActivity is LandingActivity))

@@ -9,25 +9,11 @@ using Xunit;
 namespace Employment.Mobile.Tests.App
 {
     /// <summary>The career profile, resumes and cover letters, document upload (issue J5).</summary>
-    public class CareerProfileTests : IDisposable
+    public class CareerProfileTests
     {
         public CareerProfileTests()
         {
             TestEnvironment.SignIn();
-        }
-
-        /// <summary>Back to the dashboard (the drawer's "Dashboard"), whatever a test left open.</summary>
-        public void Dispose()
-        {
-            AndroidHost.Run(() => { foreach (var dialog in AndroidHost.Dialogs.Where(d => d.IsShowing)) dialog.Dismiss(); });
-            for (var i = 0; i < 5 && !AndroidHost.Run(() => AndroidHost.TopActivity is JobSeekerDashboardActivity); i++)
-            {
-                if (TestEnvironment.Screen.Contains("TextView#text1 \"Dashboard\""))
-                    TestEnvironment.Tap("Dashboard");
-                else
-                    AndroidHost.Run(AndroidHost.PressBack);
-                AndroidHost.Settle(TestEnvironment.Timeout);
-            }
         }
 
         [Fact]

@@ -33,7 +33,6 @@ namespace Employment.Mobile.Tests.App
 
             Assert.Equal(before + 10, ReportedPoints());
             Assert.Contains("Label Text=\"Attend a job fair\"", Screen);
-            SignOut();
         }
 
         [Fact]
@@ -53,7 +52,6 @@ namespace Employment.Mobile.Tests.App
             Tap("Save");
             Assert.Equal(before + 12, ReportedPoints());
             Assert.Contains("<li>Corner Cafe : 12", Screen);
-            SignOut();
         }
 
         [Fact]
@@ -74,7 +72,6 @@ namespace Employment.Mobile.Tests.App
             Tap("Save");
             Assert.Equal(before + 5, ReportedPoints());
             Assert.Contains("Label Text=\"Cleaner\"", Screen);
-            SignOut();
         }
 
         [Fact]
@@ -98,7 +95,6 @@ namespace Employment.Mobile.Tests.App
             var shown = Regex.Replace(Screen, "\\s+", " ");
             Assert.Contains("Label Text=\"Number of jobs:\" Label Text=\"3\" Image", shown);
             Assert.Contains("Label Text=\"" + document + "\"", shown);
-            SignOut();
         }
 
         [Fact]
@@ -116,7 +112,6 @@ namespace Employment.Mobile.Tests.App
             Assert.Equal(15, ReportedPoints());
             Assert.Contains("Label Text=\"Career Profile\"", shown);
             Assert.DoesNotContain("Select a points type to add", shown);
-            SignOut();
         }
 
         [Fact]
@@ -184,19 +179,6 @@ namespace Employment.Mobile.Tests.App
         {
             var picker = Directory.CreateDirectory(Path.Combine(dataFolder ?? DataFolder, "file-picker")).FullName;
             File.Copy(Path.Combine(ServerData, "Effort", "evidence.png"), Path.Combine(picker, name), true);
-        }
-
-        /// <summary>Back to the dashboard (OK on a message on the way) and Sign Out: the app ends on the landing page.</summary>
-        private static void SignOut()
-        {
-            for (var i = 0; i < 15 && !AndroidHost.Run(() => AndroidHost.TopActivity is JobSeekerDashboardActivity); i++)
-            {
-                if (AndroidHost.Run(() => AndroidHost.TopDialog?.IsShowing == true)) Tap("OK");
-                else AndroidHost.PressBack();
-                AndroidHost.Settle(Timeout);
-            }
-            Tap("Sign Out");
-            Assert.True(AndroidHost.WaitFor(() => AndroidHost.TopActivity is LandingActivity, Timeout), "not signed out");
         }
 
         private static string ServerData => Path.GetDirectoryName(ServerDll) + "/Data";

@@ -84,7 +84,6 @@ namespace Employment.Mobile.Tests.App
             Assert.Contains("This job closed on", Screen);
             Tap("OK");
             Assert.IsType<FavouriteJobsActivity>(AndroidHost.TopActivity);
-            SignOut();
         }
 
         [Fact]
@@ -145,7 +144,6 @@ namespace Employment.Mobile.Tests.App
             Tap("My Job Search Effort");
             Loaded();
             Assert.Contains("Label Text=\"Chef de Partie\"", Screen);
-            SignOut();
         }
 
         [Fact]
@@ -169,7 +167,6 @@ namespace Employment.Mobile.Tests.App
             Tap("Send");
             Assert.Contains("Email sent successfully.", Screen);
             Tap("OK");
-            SignOut();
         }
 
         [Fact]
@@ -196,7 +193,6 @@ namespace Employment.Mobile.Tests.App
             ToLanding();
             Tap("Settings");
             Tap("Job alerts enabled");
-            SignOut();
         }
 
         static T Run<T>(System.Func<T> f) => AndroidHost.Run(f);
@@ -225,14 +221,6 @@ namespace Employment.Mobile.Tests.App
                 Tap(location);
             }
             Tap("SEARCH");
-        }
-
-        /// <summary>Signs out from the landing page's drawer, which leaves the app signed out on the landing page.</summary>
-        static void SignOut()
-        {
-            ToLanding();
-            Tap("Sign Out");
-            Assert.True(AndroidHost.WaitFor(() => AndroidHost.TopActivity is LandingActivity && !Employment.Mobile.Base.Portable.AuthenticationController.IsAuthenticated, Timeout), "not signed out");
         }
 
         /// <summary>Signs in from the landing page unless signed in already (then stays there).</summary>

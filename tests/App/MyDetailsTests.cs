@@ -12,19 +12,11 @@ using Xunit;
 namespace Employment.Mobile.Tests.App
 {
     /// <summary>My details and a digital volunteer's exit (the website redirect: CareerProfileTests; the declaration: EffortTests).</summary>
-    public class MyDetailsTests : IDisposable
+    public class MyDetailsTests
     {
         public MyDetailsTests()
         {
             TestEnvironment.SignIn();
-        }
-
-        /// <summary>Signs out from the dashboard's drawer, which ends on the landing page.</summary>
-        public void Dispose()
-        {
-            TestEnvironment.SignIn();
-            TestEnvironment.Tap("Sign Out");
-            Assert.True(AndroidHost.WaitFor(() => AndroidHost.TopActivity is LandingActivity, TestEnvironment.Timeout));
         }
 
         [Fact]

@@ -9,19 +9,11 @@ using Xunit;
 namespace Employment.Mobile.Tests.App
 {
     /// <summary>Internships, local activities, interview practice, skills match and job outlook, as a signed-in user goes.</summary>
-    public class ProgramsTests : System.IDisposable
+    public class ProgramsTests
     {
         public ProgramsTests()
         {
             TestEnvironment.SignIn();
-        }
-
-        /// <summary>Signs out from the dashboard's drawer, which ends on the landing page.</summary>
-        public void Dispose()
-        {
-            TestEnvironment.SignIn();
-            TestEnvironment.Tap("Sign Out");
-            Assert.True(AndroidHost.WaitFor(() => AndroidHost.TopActivity is LandingActivity, TestEnvironment.Timeout));
         }
 
         [Fact]

@@ -83,7 +83,6 @@ namespace Employment.Mobile.Tests.App
             Tap("Send");
             Assert.Contains("You may only send one request per day to your provider.", Screen);
             Tap("OK");
-            SignOut();
         }
 
         [Fact]
@@ -107,7 +106,6 @@ namespace Employment.Mobile.Tests.App
             Assert.Contains($"Selected=\"{chosen} - ", Screen);
             BackTo<ProviderTransferSummaryActivity>();
             Assert.Equal(left - 1, TransfersLeft());
-            SignOut();
         }
 
         [Fact]
@@ -128,7 +126,6 @@ namespace Employment.Mobile.Tests.App
             Tap("Send");
             Assert.Contains("\"Please select at least one contact reason.\"", Screen);
             Tap("OK");
-            SignOut();
         }
 
         static int TransfersLeft() => int.Parse(Regex.Match(Screen, "\"You have (\\d+) transfers left.\"").Groups[1].Value);
@@ -139,14 +136,6 @@ namespace Employment.Mobile.Tests.App
             var start = screen.IndexOf(title, StringComparison.Ordinal);
             var end = screen.IndexOf("Row", start, StringComparison.Ordinal);
             return screen.Substring(start, (end < 0 ? screen.Length : end) - start);
-        }
-
-        /// <summary>Signs out from the dashboard, which ends on the landing page.</summary>
-        static void SignOut()
-        {
-            BackTo<JobSeekerDashboardActivity>();
-            Tap("Sign Out");
-            Assert.True(AndroidHost.WaitFor(() => AndroidHost.TopActivity is LandingActivity, Timeout), "not signed out");
         }
 
         /// <summary>Presses Back until the screen of type T is on top (OK on a message the screens show on the way).</summary>

@@ -18,23 +18,11 @@ namespace Employment.Mobile.Tests.App
     /// Tasks to do, attendance and appointments, as a signed-in user reaches them from the
     /// dashboard (the server stand-in holds Alex's tasks and appointments, Data/tasks.json).
     /// </summary>
-    public class TasksTests : IDisposable
+    public class TasksTests
     {
         public TasksTests()
         {
             Start();
-            // The device looks at its connection and the back end afresh (as on a reconnection), whatever an earlier test did to its network.
-            var connectivity = ServiceFactory.Resolve<Employment.Mobile.Base.Portable.Services.Interface.IConnectivityService>();
-            AndroidHost.Run(() => { connectivity.ConnectionState.Reset(); return connectivity.IsDeviceOnline; });
-            AndroidHost.Run(() => connectivity.IsBackEndAvailable(true)).Wait(Timeout);
-            Dispose();
-        }
-
-        /// <summary>Back to the landing page or the dashboard.</summary>
-        public void Dispose()
-        {
-            for (var i = 0; i < 10 && AndroidHost.Activities.Any(a => !(a is LandingActivity || a is JobSeekerDashboardActivity)); i++)
-                Back();
         }
 
         [Fact]
