@@ -39,12 +39,12 @@ public static class JobseekerApi
     {
         var js = Jobseekers = JobseekerState.Load(app.Configuration["data"] ?? Path.Combine(AppContext.BaseDirectory, "Data"));
 
-        api.MapGet("/Jobseeker/dashboard", (HttpRequest r, State s, MessagesState m) =>
+        api.MapGet("/Jobseeker/dashboard", (HttpRequest r, State s, MessagesState m, EffortState e) =>
         {
             var user = s.Caller(r);
             if (user == null) return Results.Unauthorized();
             lock (js.Gate)
-                return js.JobSeekers.ContainsKey(user.UniqueName) ? Results.Ok(Dashboard(s, js, m, user, BearerToken(r), DateTime.Now)) : Results.NotFound();
+                return js.JobSeekers.ContainsKey(user.UniqueName) ? Results.Ok(Dashboard(s, js, m, e, user, BearerToken(r), DateTime.Now)) : Results.NotFound();
         });
 
         // A sign-in is counted once per API token, however often the app reports it.
@@ -120,9 +120,10 @@ public static class JobseekerApi
     /// <summary>
     /// The dashboard of the user's job seeker: the one place it is computed, from the job seeker's
     /// seed, the user's role, the CMS tips, the sign-ins (the last visit is the latest sign-in with
-    /// another token than this call's), the user's dismissals and what the user has to read (MessagesState).
+    /// another token than this call's), the user's dismissals, what the user has to read (MessagesState)
+    /// and the effort reported this period (EffortState).
     /// </summary>
-    public static JsonObject Dashboard(State s, JobseekerState js, MessagesState m, User user, string token, DateTime now)
+    public static JsonObject Dashboard(State s, JobseekerState js, MessagesState m, EffortState e, User user, string token, DateTime now)
     {
         var seed = js.JobSeekers[user.UniqueName];
         var name = user.UniqueName;
@@ -149,7 +150,7 @@ public static class JobseekerApi
             ["CorrelationId"] = Guid.NewGuid().ToString(),
             ["LastLogin"] = lastLogin,
             ["DigitalJobSeekerInfo"] = seed["DigitalJobSeekerInfo"]?.DeepClone(),
-            ["JobseekerEffort"] = Effort(requirement, seed["AppliedJobs"] as JsonArray ?? [], now),
+            ["JobseekerEffort"] = Effort(requirement, seed["AppliedJobs"] as JsonArray ?? [], now, e, user),
             ["IsPBAS"] = (bool?)requirement?["Pbas"] ?? false,
             ["IsCompellable"] = requirement != null,
             ["InboxTotalMessages"] = inbox.Count,
@@ -197,9 +198,10 @@ public static class JobseekerApi
 
     /// <summary>
     /// The effort of the requirement's current period: jobs applied for in it (PBAS: their points)
-    /// against the target. With no requirement, the jobs applied for so far.
+    /// against the target, as reported to EffortState where it holds the user's requirement. With
+    /// no requirement, the jobs applied for so far.
     /// </summary>
-    static JsonObject Effort(JsonObject requirement, JsonArray applied, DateTime now)
+    static JsonObject Effort(JsonObject requirement, JsonArray applied, DateTime now, EffortState e, User user)
     {
         var today = now.Date;
         if (requirement == null)
@@ -210,6 +212,11 @@ public static class JobseekerApi
         var end = start.AddDays(length - 1);
         var inPeriod = applied.Where(a => today.AddDays(-(int)a["DaysAgo"]) >= start).ToList();
         var done = pbas ? inPeriod.Sum(a => (int?)a["Points"] ?? 0) : inPeriod.Count;
+        if (e.Seed.Requirements.GetValueOrDefault(user.UniqueName) is { } q)
+        {
+            var period = EffortState.PeriodOf(q, EffortState.Today);
+            done = pbas ? e.Of(user).Where(r => EffortState.In(r, period) && !r.ReEngagement).Sum(e.Points) : e.JobsFor(user, period, false);
+        }
         var target = (int)requirement["Target"];
         return new JsonObject
         {

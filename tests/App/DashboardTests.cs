@@ -28,7 +28,7 @@ namespace Employment.Mobile.Tests.App
 
             var screen = TestEnvironment.Screen;
             Assert.Contains(", Alex Citizen\"", screen);
-            Assert.Contains("\"10 of 100\"", screen);                       // PBAS points: two jobs of this period
+            Assert.Matches("\"\\d+ of 100\"", screen);                    // PBAS points reported this period
             Assert.Contains("Appointment with your provider", screen);     // a to-do
             Assert.Contains("\"You missed an appointment.", screen);       // the compliance banner
             Assert.Contains("\"Tasks To Do\"", screen);                    // the signed-in menu

@@ -33,6 +33,9 @@ namespace Employment.Mobile.Tests.App
 
             Assert.Equal(before + 10, ReportedPoints());
             Assert.Contains("Label Text=\"Attend a job fair\"", Screen);
+            AndroidHost.PressBack();
+            AndroidHost.Settle(Timeout);
+            Assert.Equal(before + 10, ReportedPoints());   // the dashboard's too
         }
 
         [Fact]
