@@ -1,7 +1,8 @@
 // Part of the Android host stand-in: Android.Webkit. The WebView loads pages over HTTP as a browser
 // would: it follows redirects itself, asking its WebViewClient (ShouldOverrideUrlLoading) about
 // each one, keeps cookies in CookieManager, and reports page start/finish, HTTP, SSL and network
-// errors to the client on the main thread.
+// errors to the client on the main thread. The app's pdf.js viewer (an asset the repo lacks) shows
+// the text of the PDF it is given.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -183,6 +184,17 @@ namespace Android.Webkit
             Title = Regex.Match(html ?? string.Empty, @"<title[^>]*>(.*?)</title>", RegexOptions.IgnoreCase | RegexOptions.Singleline).Groups[1].Value.Trim();
         }
 
+        /// <summary>pdf.js's viewer.html?file=PDF: the PDF's text, a paragraph a line of text (empty for another file).</summary>
+        static string PdfViewer(string url)
+        {
+            var file = Regex.Match(url, @"/pdfjs/web/viewer\.html\?file=(.+)$");
+            var path = Regex.Replace(WebUtility.UrlDecode(file.Groups[1].Value), "^file:/+", "/");
+            if (!file.Success || !File.Exists(path)) return string.Empty;
+            using (var pdf = UglyToad.PdfPig.PdfDocument.Open(path))
+                return string.Concat(pdf.GetPages().SelectMany(p => p.GetWords().GroupBy(w => Math.Round(w.BoundingBox.Bottom)).OrderByDescending(g => g.Key)
+                    .Select(g => "<p>" + WebUtility.HtmlEncode(string.Join(" ", g.OrderBy(w => w.BoundingBox.Left).Select(w => w.Text))) + "</p>")));
+        }
+
         async Task Load(int id, string url, IDictionary<string, string> headers)
         {
             var current = url;
@@ -195,7 +207,7 @@ namespace Android.Webkit
                     var scheme = request.Url.Scheme?.ToLowerInvariant();
                     if (scheme == "about" || scheme == "file" || scheme == "data")
                     {
-                        var body = scheme == "file" && File.Exists(request.Url.Path) ? File.ReadAllText(request.Url.Path) : string.Empty;
+                        var body = scheme == "file" && File.Exists(request.Url.Path) ? File.ReadAllText(request.Url.Path) : scheme == "file" ? PdfViewer(current) : string.Empty;
                         AndroidHost.Run(() => { if (Stale()) return; Show(current, body, 0); WebViewClient.OnPageFinished(this, current); });
                         return;
                     }

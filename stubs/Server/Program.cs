@@ -27,4 +27,5 @@ JobsApi.Map(api);
 MessagesApi.Map(api);
 ProgramsApi.Map(api);
 MyDetailsApi.Map(api);
+JobPlanApi.Map(api);
 app.Run();

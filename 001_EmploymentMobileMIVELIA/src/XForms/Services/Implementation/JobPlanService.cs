@@ -231,6 +231,8 @@ namespace Employment.Mobile.MIVELIA.XForms.Services.Implementation
                             refreshSender.IsBusyRefreshing = false;
                         });
                     });
+                // The touch handler that disappearing removed is registered again.
+                AssignListeners(pageTitle);
             });
             #endregion
 
