@@ -79,17 +79,12 @@ public static class JobPlanApi
             return Results.File(TasksApi.Pdf(type, lines), "application/pdf", $"JobPlan{plan.PlanSequenceNumber}.pdf");
         }));
 
-        api.MapPost("/Epp", async (HttpRequest r, State s) =>
-        {
-            var body = await JsonSerializer.DeserializeAsync<Approval>(r.Body, Json);
-            return For(r, s, (user, mine) => Results.Ok(Approve(mine, body)));
-        });
-
-        api.MapPost("/Epp/approvejobplan", async (HttpRequest r, State s) =>
-        {
-            var body = await JsonSerializer.DeserializeAsync<Approval>(r.Body, Json);
-            return For(r, s, (user, mine) => Results.Ok(Approve(mine, body)));
-        });
+        foreach (var route in new[] { "/Epp", "/Epp/approvejobplan" })
+            api.MapPost(route, async (HttpRequest r, State s) =>
+            {
+                var body = await JsonSerializer.DeserializeAsync<Approval>(r.Body, Json);
+                return For(r, s, (user, mine) => Results.Ok(Approve(mine, body)));
+            });
 
         api.MapGet("/Epp/jobplans", (HttpRequest r, State s) => For(r, s, (user, mine) => Results.Ok(mine.Plans.Select(p => new
         {
