@@ -142,8 +142,7 @@ namespace Employment.Mobile.Tests
         {
             if (ServerAnswers())
                 return;
-            var configuration = new DirectoryInfo(AppContext.BaseDirectory).Parent.Name;
-            var dll = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "..", "..", "..", "..", "stubs", "Server", "bin", configuration, "net10.0", "Employment.Mobile.Server.dll"));
+            var dll = ServerDll;
             _server = Process.Start(new ProcessStartInfo("dotnet", $"\"{dll}\" --urls {ServerUrl}")
             {
                 WorkingDirectory = Path.GetDirectoryName(dll),
@@ -159,6 +158,60 @@ namespace Employment.Mobile.Tests
             {
                 Assert.True(DateTime.Now < deadline && !_server.HasExited, "the server stand-in did not start");
                 Thread.Sleep(200);
+            }
+        }
+
+        /// <summary>The server stand-in built beside the tests.</summary>
+        public static string ServerDll => Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "..", "..", "..", "..", "stubs", "Server", "bin",
+            new DirectoryInfo(AppContext.BaseDirectory).Parent.Name, "net10.0", "Employment.Mobile.Server.dll"));
+
+        /// <summary>A new folder for another device's files.</summary>
+        public static string NewDeviceFolder() => Directory.CreateDirectory(Path.Combine(DataFolder, "device-" + Guid.NewGuid().ToString("N"))).FullName;
+
+        /// <summary>
+        /// The app on another device (its files in FOLDER), run by the launcher in a process of its
+        /// own against a server stand-in of its own on which USER signs in: gives the commands and
+        /// returns what the launcher printed.
+        /// </summary>
+        public static string OnAnotherDevice(string user, string folder, params string[] commands)
+        {
+            var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            listener.Start();
+            var url = "http://localhost:" + ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            var manifest = Path.Combine(folder, "AndroidManifest.xml");
+            File.WriteAllText(manifest, File.ReadAllText(AndroidHost.ManifestPath).Replace(ServerUrl + "/", url + "/"));
+            using var server = Process.Start(new ProcessStartInfo("dotnet", $"\"{ServerDll}\" --urls {url} --user {user}")
+            {
+                WorkingDirectory = Path.GetDirectoryName(ServerDll),
+                RedirectStandardOutput = true
+            });
+            try
+            {
+                using (var client = new HttpClient())
+                    while (!client.GetAsync(url + "/api/Address?regions=true").ContinueWith(t => t.IsCompletedSuccessfully).Result)
+                    {
+                        Assert.False(server.HasExited, "the server stand-in did not start");
+                        Thread.Sleep(200);
+                    }
+                var launcher = Path.Combine(AppContext.BaseDirectory, "Employment.Mobile.Launcher.dll");
+                using var device = Process.Start(new ProcessStartInfo("dotnet", $"\"{launcher}\" --data \"{folder}\" --manifest \"{manifest}\"")
+                {
+                    RedirectStandardInput = true,
+                    RedirectStandardOutput = true
+                });
+                var output = new System.Text.StringBuilder();
+                device.OutputDataReceived += (s, e) => { lock (output) output.AppendLine(e.Data); };
+                device.BeginOutputReadLine();
+                foreach (var command in commands.Append("quit"))
+                    device.StandardInput.WriteLine(command);
+                Assert.True(device.WaitForExit((int)Timeout.TotalMilliseconds * 4), "the launcher did not end");
+                device.WaitForExit();
+                return output.ToString();
+            }
+            finally
+            {
+                server.Kill();
             }
         }
 

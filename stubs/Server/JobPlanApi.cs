@@ -123,10 +123,10 @@ public static class JobPlanApi
             });
         }));
 
-        api.MapGet("/jobseeker/compliancestatus", (HttpRequest r, State s, MessagesState m) => For(r, s, (user, mine) =>
+        api.MapGet("/jobseeker/compliancestatus", (HttpRequest r, State s, MessagesState m, EffortState e) => For(r, s, (user, mine) =>
         {
             lock (JobseekerApi.Jobseekers.Gate)
-                return Results.Ok(JobseekerApi.Dashboard(s, JobseekerApi.Jobseekers, m, user, BearerToken(r), DateTime.Now)["ComplianceStatus"]);
+                return Results.Ok(JobseekerApi.Dashboard(s, JobseekerApi.Jobseekers, m, e, user, BearerToken(r), DateTime.Now)["ComplianceStatus"]);
         }));
 
         api.MapGet("/jobseeker/compliance/reasons", (HttpRequest r, State s) => For(r, s, (user, mine) =>

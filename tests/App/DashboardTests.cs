@@ -1,10 +1,6 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Http;
-using System.Net.Sockets;
 using Android.Host;
 using Android.Widget;
 using Employment.Mobile.Base.Portable;
@@ -76,46 +72,7 @@ namespace Employment.Mobile.Tests.App
         /// The app on another device, run by the launcher, against a server stand-in of its own on
         /// which USER signs in; taps the drawer's Sign In and returns what the launcher printed.
         /// </summary>
-        private static string SignInOnAnotherDevice(string user)
-        {
-            var folder = Path.Combine(TestEnvironment.DataFolder, "device-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(folder);
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var url = "http://localhost:" + ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            var manifest = Path.Combine(folder, "AndroidManifest.xml");
-            File.WriteAllText(manifest, File.ReadAllText(AndroidHost.ManifestPath).Replace(TestEnvironment.ServerUrl + "/", url + "/"));
-            var configuration = new DirectoryInfo(AppContext.BaseDirectory).Parent.Name;
-            var serverDll = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "..", "..", "..", "..", "stubs", "Server", "bin", configuration, "net10.0", "Employment.Mobile.Server.dll"));
-            using var server = Process.Start(new ProcessStartInfo("dotnet", $"\"{serverDll}\" --urls {url} --user {user}")
-            {
-                WorkingDirectory = Path.GetDirectoryName(serverDll),
-                RedirectStandardOutput = true
-            });
-            try
-            {
-                using (var client = new HttpClient())
-                    while (!client.GetAsync(url + "/api/Address?regions=true").ContinueWith(t => t.IsCompletedSuccessfully).Result)
-                    {
-                        Assert.False(server.HasExited, "the server stand-in did not start");
-                        System.Threading.Thread.Sleep(200);
-                    }
-                var launcher = Path.Combine(AppContext.BaseDirectory, "Employment.Mobile.Launcher.dll");
-                using var device = Process.Start(new ProcessStartInfo("dotnet", $"\"{launcher}\" --data \"{folder}\" --manifest \"{manifest}\"")
-                {
-                    RedirectStandardInput = true,
-                    RedirectStandardOutput = true
-                });
-                device.StandardInput.Write("tap Sign In\nquit\n");
-                var output = device.StandardOutput.ReadToEndAsync();
-                Assert.True(device.WaitForExit((int)TestEnvironment.Timeout.TotalMilliseconds * 2), "the launcher did not end");
-                return output.Result;
-            }
-            finally
-            {
-                server.Kill();
-            }
-        }
+        private static string SignInOnAnotherDevice(string user) =>
+            TestEnvironment.OnAnotherDevice(user, TestEnvironment.NewDeviceFolder(), "tap Sign In");
     }
 }

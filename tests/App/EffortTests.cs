@@ -1,10 +1,6 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Http;
-using System.Net.Sockets;
 using System.Text.RegularExpressions;
 using Android.Host;
 using Employment.Mobile.MIVELIA.AndroidUI;
@@ -186,15 +182,6 @@ namespace Employment.Mobile.Tests.App
 
         private static string ServerData => Path.GetDirectoryName(ServerDll) + "/Data";
 
-        private static string ServerDll
-        {
-            get
-            {
-                var configuration = new DirectoryInfo(AppContext.BaseDirectory).Parent.Name;
-                return Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "..", "..", "..", "..", "stubs", "Server", "bin", configuration, "net10.0", "Employment.Mobile.Server.dll"));
-            }
-        }
-
         /// <summary>
         /// What a launcher run printed, cut at the launcher's answer to each command ("tapped ...",
         /// "typed into ...", "picked ...", "? ..."): During(c) ends with what command c raised
@@ -221,52 +208,14 @@ namespace Employment.Mobile.Tests.App
         /// </summary>
         private static Run Jordan(params string[] commands)
         {
-            var folder = Path.Combine(DataFolder, "device-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(folder);
+            var folder = NewDeviceFolder();
             WaitingFile("1.png", folder);
             WaitingFile("2.png", folder);
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var url = "http://localhost:" + ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            var manifest = Path.Combine(folder, "AndroidManifest.xml");
-            File.WriteAllText(manifest, File.ReadAllText(AndroidHost.ManifestPath).Replace(ServerUrl + "/", url + "/"));
-            using var server = Process.Start(new ProcessStartInfo("dotnet", $"\"{ServerDll}\" --urls {url} --user Jordan")
-            {
-                WorkingDirectory = Path.GetDirectoryName(ServerDll),
-                RedirectStandardOutput = true
-            });
-            try
-            {
-                using (var client = new HttpClient())
-                    while (!client.GetAsync(url + "/api/Address?regions=true").ContinueWith(t => t.IsCompletedSuccessfully).Result)
-                    {
-                        Assert.False(server.HasExited, "the server stand-in did not start");
-                        System.Threading.Thread.Sleep(200);
-                    }
-                var launcher = Path.Combine(AppContext.BaseDirectory, "Employment.Mobile.Launcher.dll");
-                using var device = Process.Start(new ProcessStartInfo("dotnet", $"\"{launcher}\" --data \"{folder}\" --manifest \"{manifest}\"")
-                {
-                    RedirectStandardInput = true,
-                    RedirectStandardOutput = true
-                });
-                var output = new System.Text.StringBuilder();
-                device.OutputDataReceived += (s, e) => { lock (output) output.AppendLine(e.Data); };
-                device.BeginOutputReadLine();
-                var all = new[] { "tap Sign In" }.Concat(commands).ToArray();
-                foreach (var command in all.Append("quit"))
-                    device.StandardInput.WriteLine(command);
-                Assert.True(device.WaitForExit((int)Timeout.TotalMilliseconds * 4), "the launcher did not end");
-                device.WaitForExit();
-                var printed = output.ToString();
-                var parts = Regex.Split(printed, "(?m)^(?=tapped |typed into |picked |\\? )");
-                Assert.Equal(all.Length + 1, parts.Length);
-                return new Run { Output = printed, Commands = all, Parts = parts };
-            }
-            finally
-            {
-                server.Kill();
-            }
+            var all = new[] { "tap Sign In" }.Concat(commands).ToArray();
+            var printed = OnAnotherDevice("Jordan", folder, all);
+            var parts = Regex.Split(printed, "(?m)^(?=tapped |typed into |picked |\\? )");
+            Assert.Equal(all.Length + 1, parts.Length);
+            return new Run { Output = printed, Commands = all, Parts = parts };
         }
     }
 }
