@@ -119,9 +119,11 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.Internships
         public override async Task OnAppearing()
         {
             // Called when this item's agreement opens with its Approve button: the PDF page's
-            // button opens the approval popup for this item's agreement.
+            // Approve button (not another PDF's, such as a job plan's) opens the approval popup
+            // for this item's agreement.
             MessagingCenter.Subscribe<PdfVM>(this, "PdfPage.ButtonTapped", async (sender) =>
             {
+                if (sender.ButtonText != "Approve") return;
                 var view = new InternshipApproval();
                 view.VM.InternshipAgreementID = $"{Model.AgreementReferralId}";
                 await PopupNavigation.Instance.PushAsync(view, true);
