@@ -185,10 +185,6 @@ public static class EffortApi
 
     public static void Map(RouteGroupBuilder api)
     {
-        // Whether the job seeker reports points: answered here only while no other area serves the job seeker's details.
-        api.MapGet("/jobseeker/details", (HttpRequest r, State s, EffortState e) =>
-            Call(r, s, e, (u, q) => Results.Ok(new { IsPBAS = q?.Pbas ?? false, u.GivenName }))).WithOrder(1);
-
         api.MapGet("/Applications", (HttpRequest r, State s, EffortState e) => Call(r, s, e, (u, q) =>
         {
             var from = DateTime.TryParse(Query(r, "startDate"), out var f) ? f : DateTime.MinValue;

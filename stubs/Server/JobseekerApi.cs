@@ -44,7 +44,11 @@ public static class JobseekerApi
             var user = s.Caller(r);
             if (user == null) return Results.Unauthorized();
             lock (js.Gate)
-                return js.JobSeekers.ContainsKey(user.UniqueName) ? Results.Ok(Dashboard(s, js, m, e, user, BearerToken(r), DateTime.Now)) : Results.NotFound();
+            {
+                e.Gate.Wait();
+                try { return js.JobSeekers.ContainsKey(user.UniqueName) ? Results.Ok(Dashboard(s, js, m, e, user, BearerToken(r), DateTime.Now)) : Results.NotFound(); }
+                finally { e.Gate.Release(); }
+            }
         });
 
         // A sign-in is counted once per API token, however often the app reports it.
@@ -120,8 +124,8 @@ public static class JobseekerApi
     /// <summary>
     /// The dashboard of the user's job seeker: the one place it is computed, from the job seeker's
     /// seed, the user's role, the CMS tips, the sign-ins (the last visit is the latest sign-in with
-    /// another token than this call's), the user's dismissals, what the user has to read (MessagesState)
-    /// and the effort reported this period (EffortState).
+    /// another token than this call's), the user's dismissals, what the user has to read (MessagesState),
+    /// the effort reported this period (EffortState) and the to-dos still to do (TasksApi).
     /// </summary>
     public static JsonObject Dashboard(State s, JobseekerState js, MessagesState m, EffortState e, User user, string token, DateTime now)
     {
@@ -165,13 +169,7 @@ public static class JobseekerApi
             },
             ["JobseekerMessage"] = notice?.DeepClone(),
             ["Nudges"] = new JsonArray(m.Nudges(name).ToArray<JsonNode>()),
-            ["ToDos"] = new JsonArray((seed["ToDos"] as JsonArray ?? []).Select(todo =>
-            {
-                var copy = (JsonObject)todo.DeepClone();
-                copy["ToDoDate"] = now.Date.AddDays((int)copy["InDays"]).AddHours(10);
-                copy.Remove("InDays");
-                return (JsonNode)copy;
-            }).ToArray()),
+            ["ToDos"] = JsonSerializer.SerializeToNode(TasksApi.Pending(s, user)),
             ["IsToDoAvailable"] = true,
             ["TipsAndAdvice"] = new JsonArray(tips.Select(tip => (JsonNode)new JsonObject
             {

@@ -110,11 +110,7 @@ public static class TasksApi
 
         api.MapGet("/categorizedtodosv2", (HttpRequest r, State s) => For(r, s, (user, tasks) =>
         {
-            var today = DateTime.Today;
             var all = tasks.ToDos.Select(t => (ToDo: t, Date: At(t.Day, t.At))).ToList();
-            // Past tasks stay outstanding until done; past appointments (or tasks with a result) are history.
-            string When(ToDo t, DateTime d) => d.Date == today ? "Today" : d.Date > today ? "Upcoming"
-                : t.ToDoType.StartsWith("Appointments") || t.Details.ContainsKey("RESULTCODE") ? "Historical" : "Outstanding";
             object Group(string name) => all.Where(x => When(x.ToDo, x.Date) == name).OrderBy(x => x.Date).Select(x => ToJson(x.ToDo, x.Date, name)).ToList();
             return Results.Ok(new
             {
@@ -342,6 +338,18 @@ public static class TasksApi
         a.Location = plan.Location;
         a.Contact = plan.Contact;
         a.ContactPhone = plan.ContactPhone;
+    }
+
+    /// <summary>Past tasks stay outstanding until done; past appointments (or tasks with a result) are history.</summary>
+    static string When(ToDo t, DateTime d) => d.Date == DateTime.Today ? "Today" : d.Date > DateTime.Today ? "Upcoming"
+        : t.ToDoType.StartsWith("Appointments") || t.Details.ContainsKey("RESULTCODE") ? "Historical" : "Outstanding";
+
+    /// <summary>The user's to-dos still to do (outstanding, today's, upcoming), by date: the dashboard's.</summary>
+    public static List<object> Pending(State s, User user)
+    {
+        lock (s.Gate)
+            return Tasks(user).ToDos.Select(t => (ToDo: t, Date: At(t.Day, t.At))).Where(x => When(x.ToDo, x.Date) != "Historical")
+                .OrderBy(x => x.Date).Select(x => ToJson(x.ToDo, x.Date, When(x.ToDo, x.Date))).ToList();
     }
 
     static void Attended(ToDo todo)

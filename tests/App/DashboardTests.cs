@@ -25,7 +25,7 @@ namespace Employment.Mobile.Tests.App
             var screen = TestEnvironment.Screen;
             Assert.Contains(", Alex Citizen\"", screen);
             Assert.Matches("\"\\d+ of 100\"", screen);                    // PBAS points reported this period
-            Assert.Contains("Appointment with your provider", screen);     // a to-do
+            Assert.Contains("Attend your progress review", screen);        // a to-do (tasks.json)
             Assert.Contains("\"You missed an appointment.", screen);       // the compliance banner
             Assert.Contains("\"Tasks To Do\"", screen);                    // the signed-in menu
             Assert.Contains("Name=\"Interview Practice\"", screen);        // a frequent button
