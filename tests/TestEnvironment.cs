@@ -170,10 +170,10 @@ namespace Employment.Mobile.Tests
 
         /// <summary>
         /// The app on another device (its files in FOLDER), run by the launcher in a process of its
-        /// own against a server stand-in of its own on which USER signs in: gives the commands and
-        /// returns what the launcher printed.
+        /// own against a server stand-in of its own on which USER signs in: the launcher is started
+        /// once for each session (commands a line each); returns what it printed in each.
         /// </summary>
-        public static string OnAnotherDevice(string user, string folder, params string[] commands)
+        public static string[] OnAnotherDevice(string user, string folder, params string[] sessions)
         {
             var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
             listener.Start();
@@ -195,19 +195,21 @@ namespace Employment.Mobile.Tests
                         Thread.Sleep(200);
                     }
                 var launcher = Path.Combine(AppContext.BaseDirectory, "Employment.Mobile.Launcher.dll");
-                using var device = Process.Start(new ProcessStartInfo("dotnet", $"\"{launcher}\" --data \"{folder}\" --manifest \"{manifest}\"")
+                return sessions.Select(commands =>
                 {
-                    RedirectStandardInput = true,
-                    RedirectStandardOutput = true
-                });
-                var output = new System.Text.StringBuilder();
-                device.OutputDataReceived += (s, e) => { lock (output) output.AppendLine(e.Data); };
-                device.BeginOutputReadLine();
-                foreach (var command in commands.Append("quit"))
-                    device.StandardInput.WriteLine(command);
-                Assert.True(device.WaitForExit((int)Timeout.TotalMilliseconds * 4), "the launcher did not end");
-                device.WaitForExit();
-                return output.ToString();
+                    using var device = Process.Start(new ProcessStartInfo("dotnet", $"\"{launcher}\" --data \"{folder}\" --manifest \"{manifest}\"")
+                    {
+                        RedirectStandardInput = true,
+                        RedirectStandardOutput = true
+                    });
+                    var output = new System.Text.StringBuilder();
+                    device.OutputDataReceived += (s, e) => { lock (output) output.AppendLine(e.Data); };
+                    device.BeginOutputReadLine();
+                    device.StandardInput.Write(commands + "\nquit\n");
+                    Assert.True(device.WaitForExit((int)Timeout.TotalMilliseconds * 4), "the launcher did not end");
+                    device.WaitForExit();
+                    return output.ToString();
+                }).ToArray();
             }
             finally
             {

@@ -73,6 +73,6 @@ namespace Employment.Mobile.Tests.App
         /// which USER signs in; taps the drawer's Sign In and returns what the launcher printed.
         /// </summary>
         private static string SignInOnAnotherDevice(string user) =>
-            TestEnvironment.OnAnotherDevice(user, TestEnvironment.NewDeviceFolder(), "tap Sign In");
+            TestEnvironment.OnAnotherDevice(user, TestEnvironment.NewDeviceFolder(), "tap Sign In")[0];
     }
 }

@@ -211,8 +211,8 @@ namespace Employment.Mobile.Tests.App
             var folder = NewDeviceFolder();
             WaitingFile("1.png", folder);
             WaitingFile("2.png", folder);
-            var all = new[] { "tap Sign In" }.Concat(commands).ToArray();
-            var printed = OnAnotherDevice("Jordan", folder, all);
+            var all = new[] { "tap Sign in" }.Concat(commands).ToArray();
+            var printed = OnAnotherDevice("Jordan", folder, string.Join("\n", all))[0];
             var parts = Regex.Split(printed, "(?m)^(?=tapped |typed into |picked |\\? )");
             Assert.Equal(all.Length + 1, parts.Length);
             return new Run { Output = printed, Commands = all, Parts = parts };

@@ -1,10 +1,5 @@
 using System;
-using System.Diagnostics;
-using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Http;
-using System.Net.Sockets;
 using Android.Host;
 using Employment.Mobile.MIVELIA.AndroidUI;
 using Xunit;
@@ -50,56 +45,14 @@ namespace Employment.Mobile.Tests.App
         [Fact]
         public void ADigitalVolunteerExitsWithAReasonAndTheDeclaration()
         {
-            var output = RunAsUser("Sam",
-                "tap Sign In\ntap My Details\ntap Exit volunteer services\ntap Submit\ntap OK\ntap I found a job\ntap Declaration\ntap Submit",
-                "tap Sign In\ntap My Details");
+            var output = TestEnvironment.OnAnotherDevice("Sam", TestEnvironment.NewDeviceFolder(),
+                "tap Sign in\ntap My Details\ntap Exit volunteer services\ntap Submit\ntap OK\ntap I found a job\ntap Declaration\ntap Submit",
+                "tap Sign in\ntap My Details");
 
             Assert.Contains("\"Error\": Please select a reason", output[0]);
             Assert.Contains("toast: Success", output[0]);
             Assert.Contains("\"3101002\"", output[1]);
             Assert.DoesNotContain("Exit volunteer services", output[1]);
-        }
-
-        /// <summary>
-        /// The app on another device (the launcher), started once for each session of commands,
-        /// against a server stand-in of its own on which USER signs in; returns what it printed.
-        /// </summary>
-        private static string[] RunAsUser(string user, params string[] sessions)
-        {
-            var folder = Path.Combine(TestEnvironment.DataFolder, "device-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(folder);
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var url = "http://localhost:" + ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            var manifest = Path.Combine(folder, "AndroidManifest.xml");
-            File.WriteAllText(manifest, File.ReadAllText(AndroidHost.ManifestPath).Replace(TestEnvironment.ServerUrl + "/", url + "/"));
-            var configuration = new DirectoryInfo(AppContext.BaseDirectory).Parent.Name;
-            var serverDll = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "..", "..", "..", "..", "stubs", "Server", "bin", configuration, "net10.0", "Employment.Mobile.Server.dll"));
-            using var server = Process.Start(new ProcessStartInfo("dotnet", $"\"{serverDll}\" --urls {url} --user {user}") { RedirectStandardOutput = true });
-            try
-            {
-                using (var client = new HttpClient())
-                    while (!client.GetAsync(url + "/api/Address?regions=true").ContinueWith(t => t.IsCompletedSuccessfully).Result)
-                        Assert.False(server.HasExited, "the server stand-in did not start");
-                var launcher = Path.Combine(AppContext.BaseDirectory, "Employment.Mobile.Launcher.dll");
-                return sessions.Select(commands =>
-                {
-                    using var device = Process.Start(new ProcessStartInfo("dotnet", $"\"{launcher}\" --data \"{folder}\" --manifest \"{manifest}\"")
-                    {
-                        RedirectStandardInput = true,
-                        RedirectStandardOutput = true
-                    });
-                    device.StandardInput.Write(commands + "\nquit\n");
-                    var output = device.StandardOutput.ReadToEndAsync();
-                    Assert.True(device.WaitForExit((int)TestEnvironment.Timeout.TotalMilliseconds * 2), "the launcher did not end");
-                    return output.Result;
-                }).ToArray();
-            }
-            finally
-            {
-                server.Kill();
-            }
         }
     }
 }
