@@ -124,10 +124,7 @@ public static class JobPlanApi
         }));
 
         api.MapGet("/jobseeker/compliancestatus", (HttpRequest r, State s, MessagesState m, EffortState e) => For(r, s, (user, mine) =>
-        {
-            lock (JobseekerApi.Jobseekers.Gate)
-                return Results.Ok(JobseekerApi.Dashboard(s, JobseekerApi.Jobseekers, m, e, user, BearerToken(r), DateTime.Now)["ComplianceStatus"]);
-        }));
+            Results.Ok(JobseekerApi.Dashboard(s, m, e, user, BearerToken(r))["ComplianceStatus"])));
 
         api.MapGet("/jobseeker/compliance/reasons", (HttpRequest r, State s) => For(r, s, (user, mine) =>
             data.Reasons.TryGetValue(Query(r, "reasonCode"), out var reason) ? Results.Ok(reason) : Results.NotFound()));

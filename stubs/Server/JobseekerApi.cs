@@ -43,12 +43,7 @@ public static class JobseekerApi
         {
             var user = s.Caller(r);
             if (user == null) return Results.Unauthorized();
-            lock (js.Gate)
-            {
-                e.Gate.Wait();
-                try { return js.JobSeekers.ContainsKey(user.UniqueName) ? Results.Ok(Dashboard(s, js, m, e, user, BearerToken(r), DateTime.Now)) : Results.NotFound(); }
-                finally { e.Gate.Release(); }
-            }
+            return js.JobSeekers.ContainsKey(user.UniqueName) ? Results.Ok(Dashboard(s, m, e, user, BearerToken(r))) : Results.NotFound();
         });
 
         // A sign-in is counted once per API token, however often the app reports it.
@@ -127,12 +122,22 @@ public static class JobseekerApi
     /// another token than this call's), the user's dismissals, what the user has to read (MessagesState),
     /// the effort reported this period (EffortState) and the to-dos still to do (TasksApi).
     /// </summary>
-    public static JsonObject Dashboard(State s, JobseekerState js, MessagesState m, EffortState e, User user, string token, DateTime now)
+    public static JsonObject Dashboard(State s, MessagesState m, EffortState e, User user, string token)
+    {
+        lock (Jobseekers.Gate)
+        {
+            e.Gate.Wait();
+            try { return Dashboard(s, Jobseekers, m, e, user, token, DateTime.Now); }
+            finally { e.Gate.Release(); }
+        }
+    }
+
+    static JsonObject Dashboard(State s, JobseekerState js, MessagesState m, EffortState e, User user, string token, DateTime now)
     {
         var seed = js.JobSeekers[user.UniqueName];
         var name = user.UniqueName;
         var isPublic = user.Role == "JSP";
-        var requirement = seed["Requirement"] as JsonObject;
+        var requirement = e.Seed.Requirements.GetValueOrDefault(user.UniqueName);
         var access = seed["Access"] as JsonObject ?? new JsonObject();
         var profile = seed["Profile"] as JsonObject ?? new JsonObject();
         var compliance = seed["Compliance"] as JsonObject;
@@ -154,8 +159,8 @@ public static class JobseekerApi
             ["CorrelationId"] = Guid.NewGuid().ToString(),
             ["LastLogin"] = lastLogin,
             ["DigitalJobSeekerInfo"] = seed["DigitalJobSeekerInfo"]?.DeepClone(),
-            ["JobseekerEffort"] = Effort(requirement, seed["AppliedJobs"] as JsonArray ?? [], now, e, user),
-            ["IsPBAS"] = (bool?)requirement?["Pbas"] ?? false,
+            ["JobseekerEffort"] = Effort(requirement, seed, e, user),
+            ["IsPBAS"] = requirement?.Pbas ?? false,
             ["IsCompellable"] = requirement != null,
             ["InboxTotalMessages"] = inbox.Count,
             ["InboxUnReadMessages"] = inbox.Count(x => !x.ReadStatus),
@@ -195,43 +200,33 @@ public static class JobseekerApi
     }
 
     /// <summary>
-    /// The effort of the requirement's current period: jobs applied for in it (PBAS: their points)
-    /// against the target, as reported to EffortState where it holds the user's requirement. With
-    /// no requirement, the jobs applied for so far.
+    /// The effort of the requirement's current period (EffortState's): jobs applied for in it
+    /// (PBAS: their points) against the target, as reported to EffortState. With no requirement,
+    /// the jobs applied for so far (the seed's AppliedJobs).
     /// </summary>
-    static JsonObject Effort(JsonObject requirement, JsonArray applied, DateTime now, EffortState e, User user)
+    static JsonObject Effort(Requirement q, JsonObject seed, EffortState e, User user)
     {
-        var today = now.Date;
-        if (requirement == null)
-            return new JsonObject { ["EffortAppliedFor"] = applied.Count, ["EffortHistory"] = "NoHistory" };
-        var pbas = (bool?)requirement["Pbas"] ?? false;
-        var length = (int)requirement["PeriodLength"];
-        var start = today.AddDays(-(int)requirement["PeriodBeganDaysAgo"]);
-        var end = start.AddDays(length - 1);
-        var inPeriod = applied.Where(a => today.AddDays(-(int)a["DaysAgo"]) >= start).ToList();
-        var done = pbas ? inPeriod.Sum(a => (int?)a["Points"] ?? 0) : inPeriod.Count;
-        if (e.Seed.Requirements.GetValueOrDefault(user.UniqueName) is { } q)
-        {
-            var period = EffortState.PeriodOf(q, EffortState.Today);
-            done = pbas ? e.Of(user).Where(r => EffortState.In(r, period) && !r.ReEngagement).Sum(e.Points) : e.JobsFor(user, period, false);
-        }
-        var target = (int)requirement["Target"];
+        if (q == null)
+            return new JsonObject { ["EffortAppliedFor"] = (seed["AppliedJobs"] as JsonArray ?? []).Count, ["EffortHistory"] = "NoHistory" };
+        var today = EffortState.Today;
+        var (start, end) = EffortState.PeriodOf(q, today);
+        var done = q.Pbas ? e.Of(user).Where(r => EffortState.In(r, (start, end)) && !r.ReEngagement).Sum(e.Points) : e.JobsFor(user, (start, end), false);
         return new JsonObject
         {
             ["IsCurrentApplicationPeriod"] = true,
             ["StartDate"] = start,
             ["EndDate"] = end,
-            ["EffortTarget"] = target,
+            ["EffortTarget"] = q.Target,
             ["EffortAppliedFor"] = done,
-            ["EffortRemaining"] = Math.Max(0, target - done),
-            ["BankedPoints"] = (int?)requirement["BankedPoints"] ?? 0,
-            ["BankedPointsTotal"] = (int?)requirement["BankedPointsTotal"] ?? 0,
+            ["EffortRemaining"] = Math.Max(0, q.Target - done),
+            ["BankedPoints"] = (int?)seed["BankedPoints"] ?? 0,
+            ["BankedPointsTotal"] = q.BankedPointsTotal,
             ["DaysRemaining"] = (end - today).Days,
             ["DaysElapsed"] = (today - start).Days,
-            ["PeriodLength"] = length,
-            ["IsPbasPeriod"] = pbas,
-            ["EffortHistory"] = pbas ? "HasPbasHistory" : "HasJSEHistory",
-            ["PointsInformationBannerType"] = (string)requirement["PointsInformationBannerType"] ?? "none",
+            ["PeriodLength"] = q.PeriodLength,
+            ["IsPbasPeriod"] = q.Pbas,
+            ["EffortHistory"] = q.Pbas ? "HasPbasHistory" : "HasJSEHistory",
+            ["PointsInformationBannerType"] = "none",
         };
     }
 }
