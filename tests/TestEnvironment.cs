@@ -140,25 +140,31 @@ namespace Employment.Mobile.Tests
         /// </summary>
         private static void StartServer()
         {
-            if (ServerAnswers())
+            if (ServerAnswers(ServerUrl))
                 return;
-            var dll = ServerDll;
-            _server = Process.Start(new ProcessStartInfo("dotnet", $"\"{dll}\" --urls {ServerUrl}")
+            _server = RunServer(ServerUrl, "");
+            AppDomain.CurrentDomain.ProcessExit += (s, e) => { try { _server.Kill(); } catch (InvalidOperationException) { } };
+        }
+
+        /// <summary>Starts the server stand-in on URL (with OPTIONS) and waits until it answers.</summary>
+        private static Process RunServer(string url, string options)
+        {
+            var server = Process.Start(new ProcessStartInfo("dotnet", $"\"{ServerDll}\" --urls {url} {options}")
             {
-                WorkingDirectory = Path.GetDirectoryName(dll),
+                WorkingDirectory = Path.GetDirectoryName(ServerDll),
                 RedirectStandardOutput = true,
                 RedirectStandardError = true
             });
-            _server.OutputDataReceived += (s, e) => { };
-            _server.BeginOutputReadLine();
-            _server.BeginErrorReadLine();
-            AppDomain.CurrentDomain.ProcessExit += (s, e) => { try { _server.Kill(); } catch (InvalidOperationException) { } };
+            server.OutputDataReceived += (s, e) => { };
+            server.BeginOutputReadLine();
+            server.BeginErrorReadLine();
             var deadline = DateTime.Now + Timeout;
-            while (!ServerAnswers())
+            while (!ServerAnswers(url))
             {
-                Assert.True(DateTime.Now < deadline && !_server.HasExited, "the server stand-in did not start");
+                Assert.True(DateTime.Now < deadline && !server.HasExited, "the server stand-in did not start");
                 Thread.Sleep(200);
             }
+            return server;
         }
 
         /// <summary>The server stand-in built beside the tests.</summary>
@@ -181,19 +187,9 @@ namespace Employment.Mobile.Tests
             listener.Stop();
             var manifest = Path.Combine(folder, "AndroidManifest.xml");
             File.WriteAllText(manifest, File.ReadAllText(AndroidHost.ManifestPath).Replace(ServerUrl + "/", url + "/"));
-            using var server = Process.Start(new ProcessStartInfo("dotnet", $"\"{ServerDll}\" --urls {url} --user {user}")
-            {
-                WorkingDirectory = Path.GetDirectoryName(ServerDll),
-                RedirectStandardOutput = true
-            });
+            using var server = RunServer(url, "--user " + user);
             try
             {
-                using (var client = new HttpClient())
-                    while (!client.GetAsync(url + "/api/Address?regions=true").ContinueWith(t => t.IsCompletedSuccessfully).Result)
-                    {
-                        Assert.False(server.HasExited, "the server stand-in did not start");
-                        Thread.Sleep(200);
-                    }
                 var launcher = Path.Combine(AppContext.BaseDirectory, "Employment.Mobile.Launcher.dll");
                 return sessions.Select(commands =>
                 {
@@ -217,12 +213,12 @@ namespace Employment.Mobile.Tests
             }
         }
 
-        private static bool ServerAnswers()
+        private static bool ServerAnswers(string url)
         {
             try
             {
                 using (var client = new HttpClient { Timeout = TimeSpan.FromSeconds(2) })
-                    return client.GetAsync(ServerUrl + "/api/Address?regions=true").Result.IsSuccessStatusCode;
+                    return client.GetAsync(url + "/api/Address?regions=true").Result.IsSuccessStatusCode;
             }
             catch (AggregateException)
             {
