@@ -48,7 +48,7 @@ public static class CareerProfileApi
 
     public static void Map(RouteGroupBuilder api)
     {
-        var dataDir = ((IEndpointRouteBuilder)api).ServiceProvider.GetRequiredService<IConfiguration>()["data"] ?? Path.Combine(AppContext.BaseDirectory, "Data");
+        var dataDir = DataDir(api);
         var seed = JsonNode.Parse(File.ReadAllText(Path.Combine(dataDir, "careerprofile.json")), documentOptions: new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip }).AsObject();
         var rules = seed["Rules"].AsObject();
         var cp = new CareerProfileState

@@ -48,7 +48,7 @@ public static class JobPlanApi
 
     public static void Map(RouteGroupBuilder api)
     {
-        var dataDir = ((IEndpointRouteBuilder)api).ServiceProvider.GetRequiredService<IConfiguration>()["data"] ?? Path.Combine(AppContext.BaseDirectory, "Data");
+        var dataDir = DataDir(api);
         var data = JsonSerializer.Deserialize<Seed>(File.ReadAllText(Path.Combine(dataDir, "jobplans.json")), Json);
         foreach (var plan in data.Users.Values.SelectMany(u => u.Plans))
             plan.Updated = DateTime.Today.AddDays(-plan.DaysAgo).AddHours(10);

@@ -14,8 +14,7 @@ public static class JobsApi
 {
     public static void Map(RouteGroupBuilder api)
     {
-        var configuration = ((IEndpointRouteBuilder)api).ServiceProvider.GetRequiredService<IConfiguration>();
-        var jobs = JobsState.Load(configuration["data"] ?? Path.Combine(AppContext.BaseDirectory, "Data"));
+        var jobs = JobsState.Load(DataDir(api));
 
         // Open to everyone; a signed-in caller also sees which results are saved or viewed.
         api.MapPost("/jobs/vacancysearch", async (HttpRequest r, State s) =>

@@ -37,7 +37,7 @@ public static class JobseekerApi
 
     public static void Map(WebApplication app, RouteGroupBuilder api)
     {
-        var js = Jobseekers = JobseekerState.Load(app.Configuration["data"] ?? Path.Combine(AppContext.BaseDirectory, "Data"));
+        var js = Jobseekers = JobseekerState.Load(DataDir(app));
 
         api.MapGet("/Jobseeker/dashboard", (HttpRequest r, State s, MessagesState m, EffortState e) =>
         {

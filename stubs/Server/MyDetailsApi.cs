@@ -20,7 +20,7 @@ public static class MyDetailsApi
 {
     public static void Map(RouteGroupBuilder api)
     {
-        var dataDir = ((IEndpointRouteBuilder)api).ServiceProvider.GetRequiredService<IConfiguration>()["data"] ?? Path.Combine(AppContext.BaseDirectory, "Data");
+        var dataDir = DataDir(api);
         var d = JsonSerializer.Deserialize<MyDetailsSeed>(File.ReadAllText(Path.Combine(dataDir, "mydetails.json")), Json);
         var js = JobseekerApi.Jobseekers;
 

@@ -9,9 +9,9 @@ var builder = WebApplication.CreateBuilder(args);
 if (string.IsNullOrEmpty(builder.Configuration["urls"]) && string.IsNullOrEmpty(builder.Configuration["http_ports"]))
     builder.WebHost.UseUrls("http://localhost:5080");
 builder.Services.ConfigureHttpJsonOptions(o => o.SerializerOptions.PropertyNamingPolicy = null);
-builder.Services.AddSingleton(State.Load(builder.Configuration["data"] ?? Path.Combine(AppContext.BaseDirectory, "Data")));
-builder.Services.AddSingleton(EffortState.Load(builder.Configuration["data"] ?? Path.Combine(AppContext.BaseDirectory, "Data")));
-builder.Services.AddSingleton(MessagesState.Load(builder.Configuration["data"] ?? Path.Combine(AppContext.BaseDirectory, "Data")));
+builder.Services.AddSingleton(State.Load(State.DataDir(builder.Configuration)));
+builder.Services.AddSingleton(EffortState.Load(State.DataDir(builder.Configuration)));
+builder.Services.AddSingleton(MessagesState.Load(State.DataDir(builder.Configuration)));
 
 var app = builder.Build();
 var api = app.MapGroup("/api");

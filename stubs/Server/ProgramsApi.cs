@@ -56,7 +56,7 @@ public static class ProgramsApi
 {
     public static void Map(RouteGroupBuilder api)
     {
-        var dataDir = ((IEndpointRouteBuilder)api).ServiceProvider.GetRequiredService<IConfiguration>()["data"] ?? Path.Combine(AppContext.BaseDirectory, "Data");
+        var dataDir = DataDir(api);
         var p = JsonSerializer.Deserialize<ProgramsSeed>(File.ReadAllText(Path.Combine(dataDir, "programs.json")), Json);
         var gate = new object();
 

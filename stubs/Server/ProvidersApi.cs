@@ -80,7 +80,7 @@ public static class ProvidersApi
 
     public static void Map(RouteGroupBuilder api)
     {
-        var folder = ((IEndpointRouteBuilder)api).ServiceProvider.GetRequiredService<IConfiguration>()["data"] ?? Path.Combine(AppContext.BaseDirectory, "Data");
+        var folder = DataDir(api);
         var data = JsonSerializer.Deserialize<ProvidersData>(File.ReadAllText(Path.Combine(folder, "providers.json")), Json);
 
         // Sites of a type (none: all) within the radius of a postcode or a point (neither: anywhere).

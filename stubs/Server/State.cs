@@ -96,6 +96,11 @@ public sealed class State
 
     public static readonly JsonSerializerOptions Json = new(JsonSerializerDefaults.Web) { ReadCommentHandling = JsonCommentHandling.Skip };
 
+    /// <summary>The seed folder: the --data option, else Data beside the server.</summary>
+    public static string DataDir(IConfiguration configuration) => configuration["data"] ?? Path.Combine(AppContext.BaseDirectory, "Data");
+
+    public static string DataDir(IEndpointRouteBuilder routes) => DataDir(routes.ServiceProvider.GetRequiredService<IConfiguration>());
+
     public static State Load(string dataDir)
     {
         var seed = JsonSerializer.Deserialize<Seed>(File.ReadAllText(Path.Combine(dataDir, "seed.json")), Json);

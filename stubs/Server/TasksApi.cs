@@ -103,7 +103,7 @@ public static class TasksApi
 
     public static void Map(RouteGroupBuilder api)
     {
-        _data = JsonSerializer.Deserialize<Seed>(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Data", "tasks.json")), Json);
+        _data = JsonSerializer.Deserialize<Seed>(File.ReadAllText(Path.Combine(DataDir(api), "tasks.json")), Json);
         foreach (var user in _data.Users.Values)
             foreach (var a in user.Appointments)
                 a.Start = At(a.Day, a.At);
