@@ -148,8 +148,11 @@ namespace Android.Webkit
 
         public void LoadUrl(string url, IDictionary<string, string> additionalHttpHeaders)
         {
+            // A javascript: URL runs in the page shown, which stays (pages are not scripted).
+            if (url?.StartsWith("javascript:", StringComparison.OrdinalIgnoreCase) == true) return;
             var id = Interlocked.Increment(ref loadId);
-            Task.Run(() => Load(id, url, additionalHttpHeaders));
+            Interlocked.Increment(ref AndroidHost.PageLoads);
+            Task.Run(() => Load(id, url, additionalHttpHeaders)).ContinueWith(_ => Interlocked.Decrement(ref AndroidHost.PageLoads));
         }
 
         public void LoadDataWithBaseURL(string baseUrl, string data, string mimeType, string encoding, string historyUrl)

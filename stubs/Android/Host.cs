@@ -52,6 +52,8 @@ namespace Android.Host
         static int pending;
         static int ran;
         static int httpInFlight;
+        /// <summary>Web view page loads in progress (WebView.LoadUrl).</summary>
+        internal static int PageLoads;
         static string dataDir;
 
         internal static readonly List<Activity> Stack = new List<Activity>();
@@ -188,8 +190,9 @@ namespace Android.Host
 
         /// <summary>
         /// Waits until the app has settled: nothing queued or run on the main thread and no HTTP
-        /// request of the process open, for 0.6 s (a screen's start-up work, its HTTP calls, the
-        /// app's own short delays and what they start have ended). False when the time is up first.
+        /// request of the process or web view page load open, for 0.6 s (a screen's start-up work,
+        /// its HTTP calls, the app's own short delays and what they start have ended). False when
+        /// the time is up first.
         /// </summary>
         public static bool Settle(TimeSpan timeout)
         {
@@ -199,7 +202,7 @@ namespace Android.Host
             while (DateTime.UtcNow < end)
             {
                 var now = Volatile.Read(ref ran);
-                if (Volatile.Read(ref pending) > 0 || Volatile.Read(ref httpInFlight) > 0 || now != lastRan)
+                if (Volatile.Read(ref pending) > 0 || Volatile.Read(ref httpInFlight) > 0 || Volatile.Read(ref PageLoads) > 0 || now != lastRan)
                 {
                     quietSince = DateTime.UtcNow;
                     lastRan = now;

@@ -99,6 +99,7 @@ namespace Employment.Mobile.Tests.App
             Tap("Appointment letter");
             var letter = AndroidHost.TopActivity;
             Assert.Equal("Appointment letter", letter.Title);
+            Assert.Contains("Text \"Dear Alex,\"", Screen);
             var pdf = File.ReadAllBytes(AndroidHost.Run(() => letter.Intent.Data.Path));
             Assert.Equal("%PDF", System.Text.Encoding.ASCII.GetString(pdf, 0, 4));
 
