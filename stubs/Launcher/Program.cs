@@ -65,7 +65,7 @@ namespace Employment.Mobile.Launcher
                             case "camera": AndroidHost.CameraImage = rest; Console.WriteLine("the camera sees " + rest); break;
                             case "back": AndroidHost.PressBack(); break;
                             case "menu": AndroidHost.PressMenuItem(int.Parse(words[1])); break;
-                            case "dialog": AndroidHost.TopDialog?.GetButton(-int.Parse(words[1])).PerformClick(); break;
+                            case "dialog": (AndroidHost.TopDialog?.GetButton(-int.Parse(words[1])) ?? throw new InvalidOperationException("no button " + words[1] + " on a dialog here")).PerformClick(); break;
                             case "file": AnswerPicker(rest); break;
                             case "push": AndroidHost.DeliverPush(new Firebase.Messaging.RemoteMessage(PushData(rest))); break;
                             case "notification": AndroidHost.Notifications[int.Parse(words[1]) - 1].Tap(); break;
