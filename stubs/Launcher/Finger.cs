@@ -148,16 +148,17 @@ namespace Employment.Mobile.Launcher
         }
 
         /// <summary>
-        /// The first thing on the top screen that fits and whose name (or label: the text of the
-        /// label just before it) is TEXT; else whose name is TEXT in another case; else contains it.
+        /// The first thing on the top screen that fits and whose name (else label: the text of the
+        /// label just before it) is TEXT; else whose name (else label) is TEXT in another case;
+        /// else contains it. A thing's own name comes first, as a label may stand before another input.
         /// </summary>
         static ScreenNode Find(string text, Func<ScreenNode, bool> fits)
         {
             var nodes = ScreenNode.Walk(TopScreen).ToList();
-            var named = nodes.Select((n, i) => (node: n, names: n.Names.Concat(LabelBefore(nodes, i)).ToList())).Where(x => fits(x.node)).ToList();
-            var found = named.FirstOrDefault(x => x.names.Contains(text)).node
-                ?? named.FirstOrDefault(x => x.names.Any(n => string.Equals(n, text, StringComparison.CurrentCultureIgnoreCase))).node
-                ?? named.FirstOrDefault(x => x.names.Any(n => n.IndexOf(text, StringComparison.CurrentCultureIgnoreCase) >= 0)).node;
+            var named = nodes.Select((n, i) => (node: n, label: LabelBefore(nodes, i))).Where(x => fits(x.node)).ToList();
+            var found = new Func<string, bool>[] { n => n == text, n => string.Equals(n, text, StringComparison.CurrentCultureIgnoreCase), n => n.IndexOf(text, StringComparison.CurrentCultureIgnoreCase) >= 0 }
+                .SelectMany(matches => new[] { named.FirstOrDefault(x => x.node.Names.Any(matches)).node, named.FirstOrDefault(x => x.label.Any(matches)).node })
+                .FirstOrDefault(n => n != null);
             return found ?? throw new InvalidOperationException("nothing called \"" + text + "\" here");
         }
 

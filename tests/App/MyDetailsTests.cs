@@ -33,6 +33,7 @@ namespace Employment.Mobile.Tests.App
             Assert.Equal("You must provide a mobile number to receive notifications via SMS", AndroidHost.TopDialog.Message);
             TestEnvironment.Tap("OK");
             TestEnvironment.Type("Mobile phone", "0400111222");
+            TestEnvironment.Type("Home phone", "62819034");
             TestEnvironment.Tap("Save");
             TestEnvironment.SignIn();
 
@@ -40,6 +41,7 @@ namespace Employment.Mobile.Tests.App
             details = TestEnvironment.Screen;
             Assert.Contains("Entry Text=\"0400111222\" Placeholder=\"Mobile phone\"", details);
             Assert.Contains("Entry Text=\"alex@example.org\" Placeholder=\"Email\"", details);
+            Assert.Contains("Entry Text=\"62819034\" Placeholder=\"Home phone\"", details);
         }
 
         [Fact]
