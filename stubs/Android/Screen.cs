@@ -238,22 +238,26 @@ namespace Android.Host
                 return;
             }
             var made = rowViews.GetOrCreateValue(items);
+            // A grouped list shows each group's header (its GroupHeaderTemplate, bound to the group) before the group's rows.
             var flat = items is GroupableItemsView grouped && grouped.IsGrouped
-                ? items.ItemsSource.Cast<object>().SelectMany(g => ((IEnumerable)g).Cast<object>())
-                : items.ItemsSource.Cast<object>();
+                ? items.ItemsSource.Cast<object>().SelectMany(g => new[] { (item: g, header: grouped.GroupHeaderTemplate) }.Where(h => h.header != null)
+                    .Concat(((IEnumerable)g).Cast<object>().Select(i => (item: i, header: (DataTemplate)null))))
+                : items.ItemsSource.Cast<object>().Select(i => (item: i, header: (DataTemplate)null));
             var index = 0;
-            foreach (var item in flat.ToList())
+            foreach (var (item, header) in flat.ToList())
             {
                 if (item == null) continue;
                 if (!made.TryGetValue(item, out var content))
                 {
-                    var template = items.ItemTemplate is DataTemplateSelector selector ? selector.SelectTemplate(item, items) : items.ItemTemplate;
+                    var shown = header ?? items.ItemTemplate;
+                    var template = shown is DataTemplateSelector selector ? selector.SelectTemplate(item, items) : shown;
                     content = template?.CreateContent() is var c && c is FView view ? view : c is ViewCell cell ? cell.View : null;
                     if (content == null) { content = new Label { Text = item.ToString() }; }
                     content.BindingContext = item;
                     content.Parent = items;
                     made[item] = content;
                 }
+                if (header != null) { WalkElement(content, parent, depth, nodes); continue; }
                 var node = new ScreenNode(new ScreenRow(items, -1, index++, item, content), parent, depth, "Row", Enumerable.Empty<string>());
                 nodes.Add(node);
                 WalkElement(content, node, depth + 1, nodes);

@@ -92,6 +92,7 @@ namespace Employment.Mobile.Tests.App
         {
             Open("Appointments", "ListAppointment");
             Assert.Matches(new Regex("Progress review\".*\"10:00 AM\".*\"10:30 AM\".*Medical", RegexOptions.Singleline), Screen);
+            Assert.Matches("CollectionView\\s+Label Text=\"\\d\\d \\w+ \\d{4}\"\\s+Row", Screen);     // the first day's date heads its appointments
 
             Tap("Progress review");
             Assert.Matches("Format:\"\\s+Label Text=\"Face to face\"", Screen);
