@@ -145,7 +145,7 @@ namespace Employment.Mobile.MIVELIA.Portable
             {
                 return new VacancyResult()
                 {
-                    DaysOld = DateTimeHelper.GetDaysDifference(vacancy.DateAdded, DateTimeHelper.CurrentDate),
+                    DaysOld = DateTimeHelper.GetDaysDifference(DateTimeHelper.CurrentDate, vacancy.DateAdded),
                     VacancyModel = new VacancyModel
                     {
                         VacancyId = vacancy.JobID,

@@ -34,6 +34,7 @@ namespace Employment.Mobile.Tests.App
 
             TestEnvironment.Tap("Office administration internship");
             Assert.Contains("JobDetailsPage Title=\"Internship details\"", TestEnvironment.Screen);
+            Assert.Contains("Text \"Posted yesterday\"", TestEnvironment.Screen);   // the list's "1 d"
 
             AndroidHost.Run(AndroidHost.PressBack);
             AndroidHost.Run(AndroidHost.PressBack);
