@@ -71,6 +71,9 @@ namespace Employment.Mobile.Tests.App
             Tap("Save");
             Assert.Equal(before + 5, ReportedPoints());
             Assert.Contains("Label Text=\"Cleaner\"", Screen);
+
+            Pick("Select a points type to add", "Job application");
+            Assert.DoesNotContain("Entry Text=", Screen);   // the next job starts from an empty form
         }
 
         [Fact]

@@ -182,11 +182,11 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.JobSearchEffort
 
             set
             {
-                // Every field, the date window and the editable state are re-derived only when a
+                // Every field, the date window and the editable state are re-derived when a
                 // different ExternalApplication instance is assigned; setting the same instance
-                // again does nothing. A null value resets every field to empty defaults with
-                // today's date.
-                if (SetProperty(ref _externalApplication, value))
+                // again does nothing. A null value, even a second one, resets every field to empty
+                // defaults with today's date.
+                if (SetProperty(ref _externalApplication, value) || value == null)
                 {
                     DateTime appliedOnDate = _externalApplication?.ApplicationSentDate ?? DateTimeHelper.CurrentDate;
                     // The date picker's upper bound is today, unless the stored sent date is later
