@@ -589,6 +589,14 @@ namespace Employment.Mobile.MIVELIA.Portable
         {
             Serilog.Log.Verbose("JobSeekerService.VolunteerExit");
             var result = await _webServiceClient.PutAsync<VolunteerExit, bool>(_webServiceClient.BaseServiceUriString + "JobseekerDigital/ExitVolunteer", volunteerExit);
+
+            // As after a provider transfer, a successful exit clears what My Details reads.
+            if (result)
+            {
+                _cacheProvider.Remove("RegistrationDetails", CacheClassification.CacheThirtyDays, Employment.Mobile.Base.Portable.Models.Cache.CacheEvictionReason.PlatformClear);
+                _cacheProvider.Remove("JobSeeker", CacheClassification.CacheThirtyDays, Employment.Mobile.Base.Portable.Models.Cache.CacheEvictionReason.PlatformClear);
+            }
+
             return result;
         }
 

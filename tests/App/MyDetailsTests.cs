@@ -46,11 +46,12 @@ namespace Employment.Mobile.Tests.App
         public void ADigitalVolunteerExitsWithAReasonAndTheDeclaration()
         {
             var output = TestEnvironment.OnAnotherDevice("Sam", TestEnvironment.NewDeviceFolder(),
-                "tap Sign in\ntap My Details\ntap Exit volunteer services\ntap Submit\ntap OK\ntap I found a job\ntap Declaration\ntap Submit",
+                "tap Sign in\ntap My Details\ntap Exit volunteer services\ntap Submit\ntap OK\ntap I found a job\ntap Declaration\ntap Submit\ntap My Details",
                 "tap Sign in\ntap My Details");
 
             Assert.Contains("\"Error\": Please select a reason", output[0]);
             Assert.Contains("toast: Success", output[0]);
+            Assert.DoesNotContain("Exit volunteer services", output[0].Substring(output[0].IndexOf("toast: Success")));
             Assert.Contains("\"3101002\"", output[1]);
             Assert.DoesNotContain("Exit volunteer services", output[1]);
         }
