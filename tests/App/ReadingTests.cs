@@ -155,7 +155,7 @@ namespace Employment.Mobile.Tests.App
             TestEnvironment.Tap("Privacy and conditions");
             TestEnvironment.Tap("Rate this App");
             Assert.True(Opened("https://jobactive.gov.au/privacy-and-conditions"));
-            Assert.True(Opened("market://details"));
+            Assert.True(Opened("market://details/?id=au.gov.employment.mivelia"));
             BackToDashboard();
         }
 

@@ -48,7 +48,7 @@ namespace Employment.Mobile.MIVELIA.AndroidUI
 
             var storeReviewService = ServiceFactory.Resolve<Base.Portable.Services.IStoreReviewService>();
 
-            storeReviewService.StoreId = "com.example.app";
+            storeReviewService.StoreId = PackageName;
             // Kept last in the constructor so that a failure here is logged through the logger
             // configured above.
             AddLocalisations();
