@@ -132,8 +132,10 @@ namespace Employment.Mobile.Tests.App
 
             Assert.Contains("you have met 0 of 3 jobs", run.After("tap My Job Search Effort"));
             Assert.Contains("Label Text=\"Three jobs left\"", run.After("tap My Job Search Effort"));
+            Assert.Contains("Label Text=\"Upload evidence\"", run.After("tap Upload evidence"));
             Assert.Contains("Label Text=\"Doc Name: Cafe applications\"", run.After("tap Save"));
             Assert.Contains("Label Text=\"Number of jobs:\"", run.After("tap Cafe applications"));
+            Assert.Contains("Label Text=\"View uploaded evidence\"", run.After("tap Cafe applications"));
             Assert.DoesNotContain("Cafe applications", run.After("tap Delete job application button"));
             Assert.Contains("Label Text=\"Two jobs left\"", run.After("tap Save", 1));
             var met = run.After("tap Upload to Re-engagement Requirement");

@@ -66,11 +66,11 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.JobSearchEffort
             get => _isPBAS;
             set
             {
+                // The title follows the PBAS flag on every assignment, false included; the
+                // re-engagement option depends on it too and is refreshed when it changes.
+                Title = value ? "View job applications" : "View uploaded evidence";
                 if (SetProperty(ref _isPBAS, value))
                 {
-                    // The title follows the PBAS flag, and the re-engagement option depends on it
-                    // too, so both are refreshed together.
-                    Title = IsPBAS ? "View job applications" : "View uploaded evidence";
                     OnPropertyChanged(nameof(CanAssignToReEngagement));
                 }
             }

@@ -95,10 +95,10 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.JobSearchEffort
 
 
         /// <summary>
-        /// Switching the jobseeker type changes the title, the declaration text and the
-        /// re-engagement option together, so all of them are refreshed here.
+        /// The title is set on every assignment, false included; switching the jobseeker type
+        /// changes the declaration text and the re-engagement option too, so they are refreshed.
         /// </summary>
-        public bool IsPBAS { get => _isPBAS; set { if (SetProperty(ref _isPBAS, value)) { Title = IsPBAS ? "Multiple job applications" : "Upload evidence"; OnPropertyChanged(nameof(DisclaimerText)); OnPropertyChanged(nameof(CanAssignToReEngagement)); } } }
+        public bool IsPBAS { get => _isPBAS; set { Title = value ? "Multiple job applications" : "Upload evidence"; if (SetProperty(ref _isPBAS, value)) { OnPropertyChanged(nameof(DisclaimerText)); OnPropertyChanged(nameof(CanAssignToReEngagement)); } } }
         public List<int> PickList { get => _pickList; set => SetProperty(ref _pickList, value); }
         public string? FileName { get => _fileName; set => SetProperty(ref _fileName, value); }
         public string? DocumentName { get => _documentName; set { if (SetProperty(ref _documentName, value)) OnPropertyChanged(nameof(CanSubmit)); } }
