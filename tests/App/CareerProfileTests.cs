@@ -37,8 +37,10 @@ namespace Employment.Mobile.Tests.App
         public void WorkHistoryEndingBeforeItStartsIsRefusedWithTheCodesMessageThenSaved()
         {
             OpenProfileFromLink(null);
+            Assert.Contains("Label Text=\"https://www.linkedin.com/in/alex-citizen-cook\"", TestEnvironment.Screen);   // My Profile, read once signed in
             TestEnvironment.Tap("Work History");
-            TestEnvironment.Tap("Action");                          // a new entry (no provider history was read before sign-in)
+            TestEnvironment.Tap("Action");
+            TestEnvironment.Tap("Add New");                         // a new entry, not one of the provider's (read once signed in)
             TestEnvironment.Type("Enter Job Title", "Barista");
             TestEnvironment.Type("Enter Employer", "Cafe Sol");
             TestEnvironment.Pick("From Date", new DateTime(2022, 8, 1).ToString("d"));
@@ -131,7 +133,8 @@ namespace Employment.Mobile.Tests.App
             TestEnvironment.Tap("Sign Out");
             Assert.True(AndroidHost.WaitFor(() => !AuthenticationController.IsAuthenticated && AndroidHost.TopActivity is LandingActivity, TestEnvironment.Timeout));
             AndroidHost.Launch(typeof(Main).Assembly, "miveliaLaunchScheme://au.gov.employment.mivelia/CareerProfile" + (firstTab == null ? "" : "?firstTab=" + firstTab));
-            Assert.True(AndroidHost.WaitFor(() => AuthenticationController.IsAuthenticated && AndroidHost.TopActivity is CareerProfileActivity, TestEnvironment.Timeout), "no profile after sign-in");
+            Assert.True(AndroidHost.WaitFor(() => AuthenticationController.IsAuthenticated && AndroidHost.TopActivity is CareerProfileActivity profile
+                && ((Employment.Mobile.MIVELIA.XForms.VMs.CareerProfile.PageVM)profile.Page.BindingContext).Title != null, TestEnvironment.Timeout), "no profile tab after sign-in");
             AndroidHost.Settle(TestEnvironment.Timeout);
         }
 

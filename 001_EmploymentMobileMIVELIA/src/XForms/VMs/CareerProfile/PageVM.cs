@@ -365,6 +365,7 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.CareerProfile
         /// </summary>
         public override async Task Init()
         {
+            await AuthenticationController.EnsureUserIsAuthenticatedAsync(this);
             ActionIcon = "\uF040";
             IsPopupVisible = false;
 
