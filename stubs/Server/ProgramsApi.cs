@@ -252,7 +252,7 @@ public static class ProgramsApi
 
     static object Vacancy(Internship i, bool details) => new
     {
-        i.Id, i.Title, Description = details ? i.Description : null, VacancyLocation = $"{i.Suburb}, {i.State}", i.WorkType, Tenure = (string)null,
+        i.Id, i.Title, Description = details ? i.Description : null, VacancyLocation = i.Suburb, i.WorkType, Tenure = (string)null,
         DateAdded = Day(-i.AddedDaysAgo), ExpiredDate = Day(i.ClosesInDays), StateCode = i.State, IsExternal = false, AvailablePosition = i.Places,
         Hours = i.Hours, IsBrokeredVacancy = i.Broker != null, IsInternship = true, Salary = i.Incentive, HoursDesc = i.Hours, NumPos = i.Places,
         Source = "Internship", LastModified = Day(-i.AddedDaysAgo), Lat = i.Latitude, Long = i.Longitude, i.OccupationCode, PostCode = i.Postcode,

@@ -34,6 +34,7 @@ namespace Employment.Mobile.Tests.App
 
             TestEnvironment.Tap("Office administration internship");
             Assert.Contains("JobDetailsPage Title=\"Internship details\"", TestEnvironment.Screen);
+            Assert.Contains("Text \"PARRAMATTA, NSW\"", TestEnvironment.Screen);
 
             AndroidHost.Run(AndroidHost.PressBack);
             AndroidHost.Run(AndroidHost.PressBack);
