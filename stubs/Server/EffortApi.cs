@@ -172,6 +172,9 @@ public sealed class EffortState
     public ReEngagementRequirement OpenReEngagement(User user, Requirement q) =>
         q?.ReEngagement is { Declared: false } re && ReEngagementMet(user) < re.Jobs ? re : null;
 
+    /// <summary>Whether the user has a re-engagement declaration to make (points/reengagementdeclaration answers one).</summary>
+    public bool DeclarationOpen(User user) => OpenReEngagement(user, Seed.Requirements.GetValueOrDefault(user.UniqueName))?.DeclarationText != null;
+
     public static string Str(JsonObject o, string name) => o[name] is JsonValue v && v.TryGetValue<string>(out var s) ? s : null;
     public static bool Bool(JsonObject o, string name) => o[name] is JsonValue v && v.TryGetValue<bool>(out var b) && b;
     public static decimal Dec(JsonObject o, string name) => o[name] is JsonValue v && v.TryGetValue<decimal>(out var d) ? d : 0;

@@ -173,7 +173,7 @@ public static class JobseekerApi
                 ["ComplianceBanner"] = banner,
             },
             ["JobseekerMessage"] = notice?.DeepClone(),
-            ["Nudges"] = new JsonArray(m.Nudges(name).ToArray<JsonNode>()),
+            ["Nudges"] = new JsonArray(m.Nudges(name, e.DeclarationOpen(user)).ToArray<JsonNode>()),
             ["ToDos"] = JsonSerializer.SerializeToNode(TasksApi.Pending(s, user)),
             ["IsToDoAvailable"] = true,
             ["TipsAndAdvice"] = new JsonArray(tips.Select(tip => (JsonNode)new JsonObject

@@ -1,7 +1,8 @@
 // Stand-in for the app's back end: what the signed-in job seeker reads (inbox/messages and
 // inbox/readmessage, Nudge/nudges and Nudge/dismissnudge, Jobseeker/alljobseekermessages). Each
 // seed user's messages, nudges and notices come from Data/messages.json; reading a message and
-// dismissing a nudge are kept in memory and change what later reads (and the dashboard) return.
+// dismissing a nudge are kept in memory and change what later reads (and the dashboard) return; the
+// nudge to the re-engagement declaration is served only while EffortState has one to make.
 using System.Text.Json;
 using System.Text.Json.Nodes;
 using static Employment.Mobile.Server.State;
@@ -54,12 +55,13 @@ public sealed class MessagesState
         }
     }
 
-    /// <summary>The user's nudges not dismissed.</summary>
-    public List<JsonObject> Nudges(string user)
+    /// <summary>The user's nudges not dismissed; the one to the re-engagement declaration only while there is one to make.</summary>
+    public List<JsonObject> Nudges(string user, bool declarationOpen)
     {
         lock (gate)
             return (users.GetValueOrDefault(user)?.Nudges ?? [])
-                .Where(n => !dismissedNudges.Contains((user, (string)n["ResourceId"]))).Select(n => (JsonObject)n.DeepClone()).ToList();
+                .Where(n => !dismissedNudges.Contains((user, (string)n["ResourceId"])) && (declarationOpen || (string)n["LinkContent"] != "LightTouchDeclaration"))
+                .Select(n => (JsonObject)n.DeepClone()).ToList();
     }
 
     /// <summary>Dismisses the user's nudge of that resource id; false when the user has none.</summary>
@@ -105,12 +107,14 @@ public static class MessagesApi
             return message == null ? Results.BadRequest("the message read is required") : Results.Ok(m.MarkRead(user.UniqueName, message));
         });
 
-        api.MapGet("/Nudge/nudges", (HttpRequest r, State s, MessagesState m) =>
+        api.MapGet("/Nudge/nudges", async (HttpRequest r, State s, MessagesState m, EffortState e) =>
         {
             var user = s.Caller(r);
             if (user == null) return Results.Unauthorized();
             var limit = int.TryParse(Query(r, "nudgeLimit"), out var l) && l > 0 ? l : int.MaxValue;
-            return Results.Ok(m.Nudges(user.UniqueName).Take(limit));
+            await e.Gate.WaitAsync();
+            try { return Results.Ok(m.Nudges(user.UniqueName, e.DeclarationOpen(user)).Take(limit)); }
+            finally { e.Gate.Release(); }
         });
 
         api.MapPost("/Nudge/dismissnudge", async (HttpRequest r, State s, MessagesState m) =>

@@ -156,6 +156,7 @@ namespace Employment.Mobile.Tests.App
 
             Assert.Contains("\"Error\": Please indicate that you accept the declaration", run.During("tap Submit"));
             Assert.Contains("Label Text=\"Success!\"", run.After("tap Submit", 1));
+            Assert.DoesNotContain("Restore your payment", run.After("tap Ok"));     // the dashboard's nudge to it goes
             var effort = run.After("tap My Job Search Effort");
             Assert.DoesNotContain("Re-engagement", effort);
             Assert.Contains("you have applied for", effort);
