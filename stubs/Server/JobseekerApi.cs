@@ -161,7 +161,7 @@ public static class JobseekerApi
             ["DigitalJobSeekerInfo"] = seed["DigitalJobSeekerInfo"]?.DeepClone(),
             ["JobseekerEffort"] = Effort(requirement, seed, e, user),
             ["IsPBAS"] = requirement?.Pbas ?? false,
-            ["IsCompellable"] = requirement != null,
+            ["IsCompellable"] = requirement?.Target > 0,
             ["InboxTotalMessages"] = inbox.Count,
             ["InboxUnReadMessages"] = inbox.Count(x => !x.ReadStatus),
             ["ComplianceStatus"] = new JsonObject
@@ -201,13 +201,10 @@ public static class JobseekerApi
 
     /// <summary>
     /// The effort of the requirement's current period (EffortState's): jobs applied for in it
-    /// (PBAS: their points) against the target, as reported to EffortState. With no requirement,
-    /// the jobs applied for so far (the seed's AppliedJobs).
+    /// (PBAS: their points) against the target, as reported to EffortState.
     /// </summary>
     static JsonObject Effort(Requirement q, JsonObject seed, EffortState e, User user)
     {
-        if (q == null)
-            return new JsonObject { ["EffortAppliedFor"] = (seed["AppliedJobs"] as JsonArray ?? []).Count, ["EffortHistory"] = "NoHistory" };
         var today = EffortState.Today;
         var (start, end) = EffortState.PeriodOf(q, today);
         var done = q.Pbas ? e.Of(user).Where(r => EffortState.In(r, (start, end)) && !r.ReEngagement).Sum(e.Points) : e.JobsFor(user, (start, end), false);

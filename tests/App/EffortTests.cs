@@ -12,7 +12,7 @@ namespace Employment.Mobile.Tests.App
     /// <summary>
     /// Job search effort and points. Alex (the first seed user) reports points (PBAS) and is
     /// tested in the shared app; Jordan reports job search effort with a re-engagement
-    /// requirement and signs in on a device of his own.
+    /// requirement and signs in on a device of his own, as Sam, who has no requirement, does.
     /// </summary>
     public class EffortTests
     {
@@ -162,6 +162,20 @@ namespace Employment.Mobile.Tests.App
             Assert.Contains("you have applied for", effort);
         }
 
+        [Fact]
+        public void WithoutARequirementJobsAreReportedInTheCurrentPeriodAsTheDashboardCountsThem()
+        {
+            var run = On("Sam", "tap jobs applied for in the last month", "tap Add a job", "pick How did you apply = Phone",
+                "type Job title = Waiter", "type Employer name = Cafe Roma", "type Contact phone = 0295551234", "tap Save");
+
+            Assert.Matches("Label Text=\"2\"\\s+Label Text=\"jobs applied for in the last month\"", run.After("tap Sign in"));
+            var effort = run.After("tap jobs applied for in the last month");
+            Assert.Contains("you have applied for 2 jobs", effort);
+            Assert.Matches("Label Text=\"\\d\\d \\w+ \\d{4} - \\d\\d \\w+ \\d{4}\"", effort);
+            Assert.Contains("you have applied for 3 jobs", run.After("tap Save"));
+            Assert.Contains(", Waiter\"", run.After("tap Save"));
+        }
+
         /// <summary>Signs in (Alex) and opens the drawer's "My Job Search Effort", as a user does.</summary>
         private static void OpenMyPoints()
         {
@@ -202,18 +216,20 @@ namespace Employment.Mobile.Tests.App
                 Enumerable.Range(0, Commands.Length).Where(i => Commands[i] == command).ElementAt(occurrence);
         }
 
+        private static Run Jordan(params string[] commands) => On("Jordan", commands);
+
         /// <summary>
-        /// Jordan signs in on another device (the launcher in a process of its own, against a
+        /// The user signs in on another device (the launcher in a process of its own, against a
         /// server stand-in of its own) and gives the commands; returns what the launcher printed,
         /// cut at each command.
         /// </summary>
-        private static Run Jordan(params string[] commands)
+        private static Run On(string user, params string[] commands)
         {
             var folder = NewDeviceFolder();
             WaitingFile("1.png", folder);
             WaitingFile("2.png", folder);
             var all = new[] { "tap Sign in" }.Concat(commands).ToArray();
-            var printed = OnAnotherDevice("Jordan", folder, string.Join("\n", all))[0];
+            var printed = OnAnotherDevice(user, folder, string.Join("\n", all))[0];
             var parts = Regex.Split(printed, "(?m)^(?=tapped |typed into |picked |\\? )");
             Assert.Equal(all.Length + 1, parts.Length);
             return new Run { Output = printed, Commands = all, Parts = parts };
