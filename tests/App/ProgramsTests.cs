@@ -1,8 +1,5 @@
 using System.Linq;
 using Android.Host;
-using Employment.Mobile.Base.Portable;
-using Employment.Mobile.Base.Portable.IoC;
-using Employment.Mobile.Base.Portable.Services.Interface;
 using Employment.Mobile.MIVELIA.AndroidUI;
 using Xunit;
 
@@ -110,23 +107,18 @@ namespace Employment.Mobile.Tests.App
         [Fact]
         public void ServerLinksOpenSkillsMatchAndTheJobOutlookOfAnOccupation()
         {
-            Open(new LinkItem("Skills", "SkillsMatch"));
+            TestEnvironment.Tap("Match your skills to jobs");     // a tip of the dashboard
             TestEnvironment.Tap("Skills Match");
             Assert.Equal("https://joboutlook.gov.au/skills-match.aspx", AndroidHost.ExternalIntents.Last().Data.ToString());
 
-            Open(new LinkItem("Job Outlook", "OccupationIndicators") { Data = "anzsco_code=4211" });
+            TestEnvironment.SignIn();
+            TestEnvironment.Tap("Did You Know?");
+            TestEnvironment.Tap("job outlook for chefs");         // a link in a nudge
             var outlook = TestEnvironment.Screen;
-            Assert.Contains("TextView#lblTitle \"Child Carers\"", outlook);
-            Assert.Contains("\"Very strong future growth\"", outlook);
+            Assert.Contains("TextView#lblTitle \"Chefs\"", outlook);
+            Assert.Contains("\"Strong future growth\"", outlook);
             TestEnvironment.Tap("More information");
-            Assert.Equal("http://joboutlook.gov.au/occupation.aspx?code=4211", AndroidHost.ExternalIntents.Last().Data.ToString());
-        }
-
-        /// <summary>Opens a screen as a server-driven link (push, to-do, deep link) does.</summary>
-        private static void Open(LinkItem link)
-        {
-            AndroidHost.Run(() => ServiceFactory.Resolve<INavigationService>().StartView(link));
-            AndroidHost.Settle(TestEnvironment.Timeout);
+            Assert.Equal("http://joboutlook.gov.au/occupation.aspx?code=3513", AndroidHost.ExternalIntents.Last().Data.ToString());
         }
     }
 }
