@@ -48,7 +48,7 @@ namespace Employment.Mobile.Tests
                 Environment.SetEnvironmentVariable("MIVELIA_DATA_DIR", DataFolder);
                 AndroidHost.DataDir = DataFolder;
                 StartServer();
-                Launcher.Device.Prepare(Manifest());
+                Launcher.Device.Prepare(Manifest(DataFolder, ServerUrl));
                 AndroidHost.Launch(typeof(Main).Assembly);
                 Assert.True(AndroidHost.WaitFor(() => AndroidHost.TopActivity is LandingActivity, Timeout), "the app did not reach its landing page");
                 // Started: the landing page has loaded its news (the last of the start's downloads).
@@ -127,11 +127,11 @@ namespace Employment.Mobile.Tests
             AndroidHost.Settle(Timeout);
         }
 
-        /// <summary>The installed app's manifest, its BaseServiceUri pointed at ServerUrl.</summary>
-        private static string Manifest()
+        /// <summary>The installed app's manifest in FOLDER, its BaseServiceUri pointed at URL.</summary>
+        private static string Manifest(string folder, string url)
         {
-            var manifest = Path.Combine(DataFolder, "AndroidManifest.xml");
-            File.WriteAllText(manifest, File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "AndroidManifest.xml")).Replace("http://localhost:5080/", ServerUrl + "/"));
+            var manifest = Path.Combine(folder, "AndroidManifest.xml");
+            File.WriteAllText(manifest, File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "AndroidManifest.xml")).Replace("http://localhost:5080/", url + "/"));
             return manifest;
         }
 
@@ -185,8 +185,7 @@ namespace Employment.Mobile.Tests
             listener.Start();
             var url = "http://localhost:" + ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
-            var manifest = Path.Combine(folder, "AndroidManifest.xml");
-            File.WriteAllText(manifest, File.ReadAllText(AndroidHost.ManifestPath).Replace(ServerUrl + "/", url + "/"));
+            var manifest = Manifest(folder, url);
             using var server = RunServer(url, "--user " + user);
             try
             {
