@@ -33,12 +33,12 @@ namespace Employment.Mobile.MIVELIA.AndroidUI
         {
             set
             {
-                // Null or empty paths are ignored, so the previous thumbnail and the path opened
-                // full screen both stay in place.
+                // Null or empty paths clear the thumbnail and the path opened full screen.
+                this.filePath = value;
+                imagePhoto.SetImageBitmap(null);
+
                 if (!string.IsNullOrEmpty(value))
                 {
-                    this.filePath = value;
-
                     Android.Graphics.Bitmap thumbnail = imageService.GetThumbnail(value);
 
                     if (thumbnail != null)
@@ -127,8 +127,7 @@ namespace Employment.Mobile.MIVELIA.AndroidUI
             this.lblStatusMessage = view.FindViewById<Android.Widget.TextView>(Resource.Id.lblStatusMessage);
             this.btnTryAgain = view.FindViewById<Android.Widget.Button>(Resource.Id.btnTryAgain);
 
-            // Tapping the thumbnail opens whatever path was last set, which may belong to an
-            // earlier item if later paths were empty.
+            // Tapping the thumbnail opens the path last set for this row, if any.
             this.imagePhoto.Click += this.btnImage_Click;
             this.btnTryAgain.Click += this.btnTryAgain_Click;
 
@@ -138,7 +137,10 @@ namespace Employment.Mobile.MIVELIA.AndroidUI
 
         private void btnImage_Click(object sender, EventArgs e)
         {
-            this.imageService.ViewImageInFullScreen(this.filePath);
+            if (!string.IsNullOrEmpty(this.filePath))
+            {
+                this.imageService.ViewImageInFullScreen(this.filePath);
+            }
         }
 
         private void btnTryAgain_Click(object sender, EventArgs e)
