@@ -32,7 +32,8 @@ namespace Employment.Mobile.MIVELIA.AndroidUI.Effects
         {
             try
             {
-                Control.Background.SetColorFilter(oldBackgroundColor);
+                if (Control != null)
+                    Control.Background.SetColorFilter(oldBackgroundColor);
             }
             catch (System.Exception ex)
             {
