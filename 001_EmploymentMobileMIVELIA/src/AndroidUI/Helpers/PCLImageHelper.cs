@@ -68,8 +68,8 @@ namespace Employment.Mobile.MIVELIA.AndroidUI.Helpers
             int width = bitmap.Width;
             int height = bitmap.Height;
 
-            float widthScaleFactor = CalculateRatio(width, widthInDp);
-            float heightScaleFactor = CalculateRatio(height, heightInDp);
+            float widthScaleFactor = CalculateRatio(width, Math.Round(widthInDp).AlmostEquals(1) ? 1 : DpToPixels(widthInDp));
+            float heightScaleFactor = CalculateRatio(height, Math.Round(heightInDp).AlmostEquals(1) ? 1 : DpToPixels(heightInDp));
 
             // create a matrix for the manipulation
             Matrix matrix = new Matrix();
