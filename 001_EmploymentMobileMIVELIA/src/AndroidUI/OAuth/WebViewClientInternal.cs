@@ -130,6 +130,7 @@ namespace Employment.Mobile.MIVELIA.AndroidUI.OAuth
             }
 
             handlers.Clear();
+            _inProgress.Remove(certificate);
         }
 
         private class SslCertificateEqualityComparer : IEqualityComparer<SslCertificate>
