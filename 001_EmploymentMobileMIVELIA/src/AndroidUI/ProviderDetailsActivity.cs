@@ -57,6 +57,8 @@ namespace Employment.Mobile.MIVELIA.AndroidUI
             switch (item.ItemId)
             {
                 case Resource.Id.mi_favourite:
+                    if (_providerDetails == null)
+                        break;
                     // Blocks the UI thread until the toggle completes so the icon and cache below
                     // use the updated details.
                     AsyncHelpers.RunSync(async () =>
@@ -70,6 +72,8 @@ namespace Employment.Mobile.MIVELIA.AndroidUI
                     _cacheProvider.Set<ProviderDetails>("ProviderDetails_FavouriteStateChanged", _providerDetails, _cacheProvider.TenMinutes, CacheClassification.Model, 1, null, CacheItemPriority.Normal, true);
                     break;
                 case Resource.Id.mi_share:
+                    if (_providerDetails == null)
+                        break;
                     AsyncHelpers.RunSync(() =>
                     {
                         return _providerService.Share_Touch(_providerDetails);
