@@ -29,9 +29,9 @@ namespace Employment.Mobile.MIVELIA.AndroidUI.Renderers.OAuth
             {
                 Control.Settings.JavaScriptEnabled = true;
                 Control.Settings.DomStorageEnabled = true;
-                Control.Settings.AllowFileAccess = true;
-                Control.Settings.AllowFileAccessFromFileURLs = true;
-                Control.Settings.AllowUniversalAccessFromFileURLs = true;
+                Control.Settings.AllowFileAccess = false;
+                Control.Settings.AllowFileAccessFromFileURLs = false;
+                Control.Settings.AllowUniversalAccessFromFileURLs = false;
                 Control.SetWebViewClient(new WebViewClientInternal(this));
 
                 if (_oIDCService.ClearCookiesDuringLogin)
