@@ -122,7 +122,10 @@ namespace Employment.Mobile.MIVELIA.AndroidUI
 
         private void btnDone_Click(object sender, System.EventArgs e)
         {
-            listener.OnQueryTextSubmit(this.QueryBox.Text);
+            if (this.listener != null)
+            {
+                this.listener.OnQueryTextSubmit(this.QueryBox.Text);
+            }
         }
 
         private void btnDelete_Click(object sender, System.EventArgs e)
