@@ -19,7 +19,7 @@ namespace Employment.Mobile.MIVELIA.AndroidUI.Services.Implementation
         {
             if (await _permissionsRequester.CheckAndRequestPermission<Permissions.BasePermission>(_permissionsRequester.CameraPermission) == PermissionStatus.Granted)
             {
-                ZXing.Mobile.MobileBarcodeScanner.Initialize(new Application());
+                ZXing.Mobile.MobileBarcodeScanner.Initialize(Plugin.CurrentActivity.CrossCurrentActivity.Current.Activity.Application);
 
                 var scanner = new ZXing.Mobile.MobileBarcodeScanner();
 
