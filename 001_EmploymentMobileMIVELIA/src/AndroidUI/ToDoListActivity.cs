@@ -3,8 +3,6 @@
 using Android.App;
 using Android.Content.PM;
 using Android.OS;
-using Android.Views;
-using Employment.Mobile.MIVELIA.AndroidUI.Helpers;
 using Employment.Mobile.MIVELIA.XForms.Views.ToDo;
 
 #endregion
@@ -21,11 +19,6 @@ namespace Employment.Mobile.MIVELIA.AndroidUI
 		{
 			Page = new Page();
 			base.OnCreate(savedInstanceState);
-
-			// This runs after base.OnCreate, which is where the layout this lookup reads is set
-			// up.
-			var rootLayout = (ViewGroup)FindViewById(Resource.Id.base_main_layout);
-			ToolbarHelper.InitBottomToolbar(this, rootLayout);
 		}
 	}
 }

@@ -45,7 +45,7 @@ namespace Employment.Mobile.MIVELIA.AndroidUI.Views.Shared
             {
                 // Matching is by the runtime class name, so a renamed or subclassed screen must be
                 // added to the list by its exact name.
-                return ScreensWithToolBar.Contains(GetType().Name);
+                return ScreensWithToolBar.Contains(_topMostViewService.view?.GetType().Name);
             }
         }
 
