@@ -102,11 +102,13 @@ namespace Employment.Mobile.MIVELIA.AndroidUI
         public override bool OnOptionsItemSelected(IMenuItem item)
         {
             //Android does not automatically go back, manually need to call it
+            if (item.ItemId == Android.Resource.Id.Home)
+            {
+                OnBackPressed();
+                return true;
+            }
 
-            base.OnBackPressed();
-
-
-            // Back has already been handled, so any item, not just Home, navigates back.
+            // Items other than Home are handled by the base implementation.
             return base.OnOptionsItemSelected(item);
         }
 
