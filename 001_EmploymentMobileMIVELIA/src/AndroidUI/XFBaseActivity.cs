@@ -85,9 +85,13 @@ namespace Employment.Mobile.MIVELIA.AndroidUI
         public override bool OnOptionsItemSelected(IMenuItem item)
         {
             //Android does not automatically go back, manually need to call it
-            base.OnBackPressed();
+            if (item.ItemId == Android.Resource.Id.Home)
+            {
+                OnBackPressed();
+                return true;
+            }
 
-            // Every menu item navigates back before the base handler runs.
+            // Only the Home item navigates back; other items go to the base handler.
             return base.OnOptionsItemSelected(item);
         }
 
