@@ -25,9 +25,9 @@ namespace Employment.Mobile.MIVELIA.XForms.Converters
         /// Both opening and closing p tags are dropped entirely, adding no line break.
         /// </summary>
         private readonly Regex _paragraphHtmlMatchRegex = new Regex(@"(<\/{0,1}p>)", RegexOptions.IgnoreCase);
-        private readonly Regex _htmlListRegex = new Regex(@"<[uo]l.*?>(.*?)</[uo]l>");
-        private readonly Regex _listItemRegex = new Regex(@"<li.*?>(.*?)</li>");
-        private readonly Regex _brHtmlRegex = new Regex(@"<\/?br\/?>");
+        private readonly Regex _htmlListRegex = new Regex(@"<[uo]l.*?>(.*?)</[uo]l>", RegexOptions.Singleline | RegexOptions.IgnoreCase);
+        private readonly Regex _listItemRegex = new Regex(@"<li.*?>(.*?)</li>", RegexOptions.Singleline | RegexOptions.IgnoreCase);
+        private readonly Regex _brHtmlRegex = new Regex(@"<\/?br\s*\/?>");
         /// <summary>
         /// Instance state set on each Convert call, so one shared converter instance keeps the last
         /// font size it was given.
@@ -44,7 +44,7 @@ namespace Employment.Mobile.MIVELIA.XForms.Converters
 
         /// <summary>
         /// Links with the in-app prefix open an app screen; anything else is opened outside the
-        /// app, and a link that is not a valid absolute address makes the Uri constructor throw.
+        /// app, and a link that is not a valid absolute address is not opened.
         /// </summary>
         private ICommand _navigationCommand = new Command<string>((url) =>
         {
@@ -68,7 +68,10 @@ namespace Employment.Mobile.MIVELIA.XForms.Converters
             }
 
             // Not awaited, so a failure to open the link is never seen here.
-            Launcher.TryOpenAsync(new Uri(url));
+            if (Uri.TryCreate(url, UriKind.Absolute, out var uri))
+            {
+                Launcher.TryOpenAsync(uri);
+            }
         });
 
         private class TextSection
@@ -156,7 +159,7 @@ namespace Employment.Mobile.MIVELIA.XForms.Converters
                         if (match.Groups.Count >= 2)
                         {
                             //Uri parsing won't let us use the html on both sides (scheme not supported error), so we have to resort to minor text based parsing
-                            var ordered = match.Groups[0].Value.Trim().StartsWith("<ul");
+                            var ordered = match.Groups[0].Value.Trim().StartsWith("<ul", StringComparison.OrdinalIgnoreCase);
                             linecontents = _htmlNewLine + _htmlNewLine;
 
                             var list = match.Groups[1].Value;
