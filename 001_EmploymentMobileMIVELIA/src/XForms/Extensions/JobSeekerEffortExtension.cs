@@ -31,7 +31,7 @@ namespace Employment.Mobile.MIVELIA.XForms.Extensions
 				JobTitle = applicationHistory.JobTitle,
                 ApplicationMethod = applicationHistory.ApplicationMethod,
 				Notes = applicationHistory.Notes,
-                IsAdvertised = string.IsNullOrEmpty(applicationHistory.AdvertisedBy),
+                IsAdvertised = !string.IsNullOrEmpty(applicationHistory.AdvertisedBy),
                 AdvertisedByCode = applicationHistory.AdvertisedByCode,
 				WorkTypeCode = applicationHistory.WorkTypeCode,
                 ResumeId = applicationHistory.ResumeID,
