@@ -57,8 +57,9 @@ namespace Employment.Mobile.MIVELIA.XForms.Helpers
 			if (location.Length > 2)
 			{
 				var allLocations = await _addressService.GetLocations();
-				searchResults = allLocations?.Where(a => Utilities.RemoveNonAlphanumeric(a.DisplayLabel).ToLowerInvariant().Contains(enteredLocation)).ToList() ??
-								allLocations?.Where(a => Utilities.RemoveNonAlphanumeric(a.Area).ToLowerInvariant().Contains(enteredLocation)).ToList();
+				searchResults = allLocations?.Where(a => Utilities.RemoveNonAlphanumeric(a.DisplayLabel).ToLowerInvariant().Contains(enteredLocation)).ToList();
+				if (searchResults == null || !searchResults.Any())
+					searchResults = allLocations?.Where(a => Utilities.RemoveNonAlphanumeric(a.Area).ToLowerInvariant().Contains(enteredLocation)).ToList();
 
 				// With no live matches, results cached under the same key are offered instead.
 				if (searchResults == null || !searchResults.Any())
