@@ -127,14 +127,12 @@ namespace Employment.Mobile.MIVELIA.XForms.Helpers
             });
 
             MessagingCenter.Unsubscribe<GenericListVM>(this, $"GenericListVM.OnDisappearing.{genericList.Title}");
-            // Removes the inner handlers and itself. OnAppearing and OnModelUpdated stay until
+            // Removes the tap handler and itself. OnAppearing and OnModelUpdated stay until
             // UnSubscribeActivityList is called.
             MessagingCenter.Subscribe<GenericListVM>(this, $"GenericListVM.OnDisappearing.{genericList.Title}", (sender) =>
             {
                 Serilog.Log.Verbose($"ActivityListController.MessagingCenter: GenericListVM.OnDisappearing.{genericList.Title} event.");
 
-                MessagingCenter.Unsubscribe<GenericListVM>(this, $"GenericListVM.Refresh.{genericList.Title}");
-                MessagingCenter.Unsubscribe<GenericListVM, object>(this, $"GenericListVM.OnSort.{genericList.Title}");
                 MessagingCenter.Unsubscribe<GenericListVM, object>(this, $"GenericListVM.OnTouched.{genericList.Title}");
                 MessagingCenter.Unsubscribe<GenericListVM>(this, $"GenericListVM.OnDisappearing.{genericList.Title}");
             });

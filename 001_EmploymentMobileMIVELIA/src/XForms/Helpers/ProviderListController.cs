@@ -137,8 +137,8 @@ namespace Employment.Mobile.MIVELIA.XForms.Helpers
             #region - MessagingCenter events -
 
             // Records the route-scoped message names so UnSubscribeProviderList can remove them
-            // later; OnTouched, OnSort, Refresh and OnDisappearing are not in this list and rely
-            // on OnDisappearing instead.
+            // later; OnTouched and OnDisappearing rely on OnDisappearing instead, and OnSort and
+            // Refresh are replaced when the messaging is assigned again.
             _cacheProvider.Set(
                 "ProviderSearch_OnAppearing",
                 new List<string> {
@@ -260,8 +260,6 @@ namespace Employment.Mobile.MIVELIA.XForms.Helpers
             {
                 Log.Verbose($"ProviderListController.MessagingCenter: GenericListVM.OnDisappearing.{genericList.Title} event.");
 
-                MessagingCenter.Unsubscribe<GenericListVM>(this, $"GenericListVM.Refresh.{genericList.Title}");
-                MessagingCenter.Unsubscribe<GenericListVM, object>(this, $"GenericListVM.OnSort.{genericList.Title}");
                 MessagingCenter.Unsubscribe<GenericListVM, object>(this, $"GenericListVM.OnTouched.{genericList.Title}");
 
                 MessagingCenter.Unsubscribe<GenericListVM>(this, $"GenericListVM.OnDisappearing.{genericList.Title}");
