@@ -423,7 +423,7 @@ namespace Employment.Mobile.MIVELIA.XForms.Helpers
             WebServiceResult result = await _toDoListService.SaveJobReferrals(toDo);
 
             // Only success shows a message; other results are returned to the caller to handle.
-            if (result.Result == WebServiceResult.Operation.Success)
+            if (result?.Result == WebServiceResult.Operation.Success)
             {
                 await _messageService.DisplayAlertMessageDialogForResult("Success", "Your referral task status has been successfully updated.", string.Empty, "OK");
             }

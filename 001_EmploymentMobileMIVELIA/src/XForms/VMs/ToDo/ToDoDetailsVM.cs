@@ -281,14 +281,14 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.ToDo
             var result = await _toDoListController.SaveJobReferrals(Model, jobReferrals);
             // Success leaves the screen; any other result shows an alert and logs the service
             // message.
-            if (result.Result == Base.Portable.Models.WebServiceResult.Operation.Success)
+            if (result?.Result == Base.Portable.Models.WebServiceResult.Operation.Success)
             {
                 _navigateToScreen.GoBack();
             }
             else
             {
                 _messageService.DisplayAlertMessageDialog("Error", "Your input was not saved.", false);
-                Log.Error("ToDoDetailActivity.btnSaveJobReferral_Click: Saving JobReferral failed " + result.Message);
+                Log.Error("ToDoDetailActivity.btnSaveJobReferral_Click: Saving JobReferral failed " + result?.Message);
             }
         }
 
