@@ -250,35 +250,40 @@ namespace Employment.Mobile.MIVELIA.XForms.Services.Implementation
             if (!_mediaMethodActive)
             {
                 _mediaMethodActive = true;
-                // The guard is already set, so a repeated tap can't open a second permission
-                // prompt.
-                var storageStatus = await _permissionsRequester.CheckAndRequestPermissions(new List<Permissions.BasePermission>() { _permissionsRequester.StorageReadPermission, _permissionsRequester.StorageWritePermission });
-                var errorMessage = string.Empty;
-                if (storageStatus != PermissionStatus.Granted)
+                try
                 {
-                    errorMessage = "Permission not granted to your device's storage, we can't browse for photos on your device";
-                }
-                else if (!CrossMedia.Current.IsPickPhotoSupported)
-                {
-                    errorMessage = "We can't detect support for picking a photo on your device";
-                }
-
-                // Only the first failing check is reported, and permission is checked before
-                // device support.
-                if (!string.IsNullOrEmpty(errorMessage))
-                {
-                    _messageService.DisplayAlertMessageDialog("Error", errorMessage, false);
-                }
-                else
-                {
-                    imageFile = await CrossMedia.Current.PickPhotoAsync(new PickMediaOptions()
+                    // The guard is already set, so a repeated tap can't open a second permission
+                    // prompt.
+                    var storageStatus = await _permissionsRequester.CheckAndRequestPermissions(new List<Permissions.BasePermission>() { _permissionsRequester.StorageReadPermission, _permissionsRequester.StorageWritePermission });
+                    var errorMessage = string.Empty;
+                    if (storageStatus != PermissionStatus.Granted)
                     {
-                        PhotoSize = PhotoSize.Medium,
-                        CompressionQuality = initialCompressionQuality
-                    });
-                }
+                        errorMessage = "Permission not granted to your device's storage, we can't browse for photos on your device";
+                    }
+                    else if (!CrossMedia.Current.IsPickPhotoSupported)
+                    {
+                        errorMessage = "We can't detect support for picking a photo on your device";
+                    }
 
-                _mediaMethodActive = false;
+                    // Only the first failing check is reported, and permission is checked before
+                    // device support.
+                    if (!string.IsNullOrEmpty(errorMessage))
+                    {
+                        _messageService.DisplayAlertMessageDialog("Error", errorMessage, false);
+                    }
+                    else
+                    {
+                        imageFile = await CrossMedia.Current.PickPhotoAsync(new PickMediaOptions()
+                        {
+                            PhotoSize = PhotoSize.Medium,
+                            CompressionQuality = initialCompressionQuality
+                        });
+                    }
+                }
+                finally
+                {
+                    _mediaMethodActive = false;
+                }
             }
             return imageFile;
         }
@@ -294,46 +299,51 @@ namespace Employment.Mobile.MIVELIA.XForms.Services.Implementation
             if (!_mediaMethodActive)
             {
                 _mediaMethodActive = true;
-                // Both permissions are requested before either is checked, so the storage prompt
-                // can still appear after camera access was refused.
-                var cameraPermission = await _permissionsRequester.CheckAndRequestPermission(_permissionsRequester.CameraPermission);
-                var storageStatus = await _permissionsRequester.CheckAndRequestPermissions(new List<Permissions.BasePermission>() { _permissionsRequester.StorageReadPermission, _permissionsRequester.StorageWritePermission });
+                try
+                {
+                    // Both permissions are requested before either is checked, so the storage prompt
+                    // can still appear after camera access was refused.
+                    var cameraPermission = await _permissionsRequester.CheckAndRequestPermission(_permissionsRequester.CameraPermission);
+                    var storageStatus = await _permissionsRequester.CheckAndRequestPermissions(new List<Permissions.BasePermission>() { _permissionsRequester.StorageReadPermission, _permissionsRequester.StorageWritePermission });
                 
-                var errorMessage = string.Empty;
-                if (cameraPermission != PermissionStatus.Granted)
-                {
-                    errorMessage = "Permission not granted to access your camera, we can't take a photo";
-                }
-                else if (storageStatus != PermissionStatus.Granted)
-                {
-                    errorMessage = "Permission not granted to your device's storage, we can't take a photo and save it to your device";
-                }
-                else if (!CrossMedia.Current.IsCameraAvailable)
-                {
-                    errorMessage = "We can't detect the camera for your device";
-                }
-                else if (!CrossMedia.Current.IsTakePhotoSupported)
-                {
-                    errorMessage = "We can't detect support for taking photos on your device";
-                }
-
-                if (!string.IsNullOrEmpty(errorMessage))
-                {
-                    _messageService.DisplayAlertMessageDialog("Error", errorMessage, false);
-                }
-                else
-                {
-                    imageFile = await CrossMedia.Current.TakePhotoAsync(new StoreCameraMediaOptions
+                    var errorMessage = string.Empty;
+                    if (cameraPermission != PermissionStatus.Granted)
                     {
-                        Directory = directory,
-                        Name = fileName,
-                        AllowCropping = true,
-                        PhotoSize = PhotoSize.Medium,
-                        CompressionQuality = initialCompressionQuality
-                    });
-                }
+                        errorMessage = "Permission not granted to access your camera, we can't take a photo";
+                    }
+                    else if (storageStatus != PermissionStatus.Granted)
+                    {
+                        errorMessage = "Permission not granted to your device's storage, we can't take a photo and save it to your device";
+                    }
+                    else if (!CrossMedia.Current.IsCameraAvailable)
+                    {
+                        errorMessage = "We can't detect the camera for your device";
+                    }
+                    else if (!CrossMedia.Current.IsTakePhotoSupported)
+                    {
+                        errorMessage = "We can't detect support for taking photos on your device";
+                    }
 
-                _mediaMethodActive = false;
+                    if (!string.IsNullOrEmpty(errorMessage))
+                    {
+                        _messageService.DisplayAlertMessageDialog("Error", errorMessage, false);
+                    }
+                    else
+                    {
+                        imageFile = await CrossMedia.Current.TakePhotoAsync(new StoreCameraMediaOptions
+                        {
+                            Directory = directory,
+                            Name = fileName,
+                            AllowCropping = true,
+                            PhotoSize = PhotoSize.Medium,
+                            CompressionQuality = initialCompressionQuality
+                        });
+                    }
+                }
+                finally
+                {
+                    _mediaMethodActive = false;
+                }
             }
 
             return imageFile;
