@@ -460,8 +460,14 @@ namespace Employment.Mobile.MIVELIA.XForms.Services.Implementation
             var result = await authWebView.InvokeAsync(new BrowserOptions(state.StartUrl, state.RedirectUri));
             if (result.ResultType == BrowserResultType.Success)
             {
-                // The code is taken from the text after "code=" in the redirect response.
-                string token = result.Response.Substring(result.Response.IndexOf("code=") + "code=".Length);
+                // The code is taken from the code parameter in the query of the redirect response.
+                var query = HttpUtility.ParseQueryString(result.Response.Substring(result.Response.IndexOf("?") + 1));
+                string token = query["code"];
+                if (string.IsNullOrEmpty(token))
+                {
+                    OnAuthenticationFailed(query["error_description"] ?? string.Empty, null);
+                    return;
+                }
                 HttpClient httpClient = _oAuthRequest.HttpClient;
                 TokenResponse response = await httpClient.RequestAuthorizationCodeTokenAsync(
                     new AuthorizationCodeTokenRequest()
