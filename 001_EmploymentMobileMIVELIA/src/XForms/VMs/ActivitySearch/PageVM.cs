@@ -110,8 +110,13 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.ActivitySearch
 
         async Task Search()
         {
-            // SelectedRadius is dereferenced with no check, so Search needs Init to have loaded at
-            // least one radius code.
+            // Search needs Init to have loaded at least one radius code; without one it shows an
+            // error and stops.
+            if (SelectedRadius == null)
+            {
+                _messageService.DisplayAlertMessageDialog("Error", "Please select a search radius");
+                return;
+            }
             var criteria = new ActivitySearchCriteria { Radius = Convert.ToInt32(SelectedRadius.Code), SortBy = ActivitySearchOrder.Distance };
             if (UsePostcodeMethod)
             {
