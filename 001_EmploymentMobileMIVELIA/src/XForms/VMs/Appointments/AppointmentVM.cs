@@ -92,8 +92,8 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.Appointments
                         return CategoryDescription;
                 }
 
-                // When Model is null this line dereferences it and throws.
-                return Model.Title;
+                // When Model is null this returns null.
+                return Model?.Title;
             }
         }
 
