@@ -1,7 +1,9 @@
+using System;
 using System.Threading.Tasks;
 using Employment.Mobile.Base.Portable.Helpers;
 using Newtonsoft.Json;
 using Employment.Mobile.MIVELIA.XForms.Models;
+using Serilog;
 
 namespace Employment.Mobile.MIVELIA.XForms.VMs
 {
@@ -15,7 +17,19 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs
             set
             {
                 _model = value;
-                ModelUpdated();
+                RunModelUpdated();
+            }
+        }
+
+        private async void RunModelUpdated()
+        {
+            try
+            {
+                await ModelUpdated();
+            }
+            catch (Exception ex)
+            {
+                Log.Error(ex, $"BaseViewModel.RunModelUpdated: {GetType().Name}.ModelUpdated failed");
             }
         }
 
