@@ -236,6 +236,9 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.CareerProfile
                         MessagingCenter.Send(this, "CareerProfile.OnAdd." + nameof(EducationHistoryVM));
                 }
 
+                if (educationHistory == null)
+                    return false;
+
                 // The base save navigates back and clears _isAdding when adding, so the add
                 // notification above must be sent first.
                 return await base.SaveChanges();

@@ -169,8 +169,6 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.CareerProfile
             if (await _careerProfileController.ValidateWorkHistory(workHistoryCopy))
             {
                 WorkHistory workHistory = await _careerProfileController.UpdateWorkHistory(workHistoryCopy);
-                // A null result still falls through to base.SaveChanges, so the save is reported
-                // as successful.
                 if (workHistory != null)
                 {
                     WorkHistory = workHistory;
@@ -180,6 +178,10 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.CareerProfile
                     {
                         MessagingCenter.Send(this, "CareerProfile.OnAdd." + typeof(WorkHistoryVM).Name);
                     }
+                }
+                if (workHistory == null)
+                {
+                    return false;
                 }
                 return await base.SaveChanges();
             }
