@@ -244,8 +244,10 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.CareerProfile
 			{
 				return true;
 			}
-			// The model is changed before validation, so on a failed validation it keeps the new,
-			// unsaved values.
+			// The model is changed before validation, and on a failed validation it gets its
+			// previous values back.
+			string previousAboutMe = MyProfile.AboutMe;
+			string previousLinkedInProfileId = MyProfile.LinkedInPartialProfileUrl;
 			MyProfile.AboutMe = AboutMe?.Trim() ?? string.Empty;
 			MyProfile.LinkedInPartialProfileUrl = LinkedInProfileId?.Trim() ?? string.Empty;
 			if (await _careerProfileController.ValidateMyProfileInformation(MyProfile))
@@ -254,6 +256,8 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.CareerProfile
 				_messageService.DisplayPopupMessage("Saved");
 				return true;
 			}
+			MyProfile.AboutMe = previousAboutMe;
+			MyProfile.LinkedInPartialProfileUrl = previousLinkedInProfileId;
 			return false;
 		}
 
