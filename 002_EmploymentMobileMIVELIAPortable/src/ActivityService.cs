@@ -109,8 +109,8 @@ namespace Employment.Mobile.MIVELIA.Portable
         public async Task<ActivitySearchResult> Search(ActivitySearchCriteria searchCriteria)
         {
             //Performs a Get request
-            var path = $"Activity?postcode={searchCriteria.Postcode}&lat={searchCriteria.Latitude}" +
-                $"&lng={searchCriteria.Longitude}&radius={searchCriteria.Radius}&sortBy={searchCriteria.SortBy}";
+            var path = FormattableString.Invariant($"Activity?postcode={searchCriteria.Postcode}&lat={searchCriteria.Latitude}") +
+                FormattableString.Invariant($"&lng={searchCriteria.Longitude}&radius={searchCriteria.Radius}&sortBy={searchCriteria.SortBy}");
 
             // Values are interpolated without URL encoding. The doubles and float use the current
             // culture's decimal separator, and SortBy is sent as its enum name.

@@ -25,7 +25,7 @@ namespace Employment.Mobile.MIVELIA.Portable
         /// </summary>
         public async Task<JobList> SearchVacancies(float lat, float lon, int radius, string industryCode = "", string occupationCode = "", int pageNumber = 1, int pageSize = 200)
         {
-            var request = $"v1/internship/vacancies?lat={lat}&lon={lon}&radius={radius}&industryCode={industryCode}&occupationCode={occupationCode}&pageNumber={pageNumber}&pageSize={pageSize}";
+            var request = FormattableString.Invariant($"v1/internship/vacancies?lat={lat}&lon={lon}&radius={radius}&industryCode={industryCode}&occupationCode={occupationCode}&pageNumber={pageNumber}&pageSize={pageSize}");
             
             return await Get<JobList>(request);
         }

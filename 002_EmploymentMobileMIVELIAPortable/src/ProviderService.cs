@@ -82,8 +82,8 @@ namespace Employment.Mobile.MIVELIA.Portable
                 }
                 else if (!criteria.Longitude.AlmostEquals(0.0, 0.0000001) && !criteria.Latitude.AlmostEquals(0.0, 0.0000001))
                 {
-                    requestUri = requestUri.Replace("lat=", string.Format("lat={0}", criteria.Latitude));
-                    requestUri = requestUri.Replace("lng=", string.Format("lng={0}", criteria.Longitude));
+                    requestUri = requestUri.Replace("lat=", string.Format(System.Globalization.CultureInfo.InvariantCulture, "lat={0}", criteria.Latitude));
+                    requestUri = requestUri.Replace("lng=", string.Format(System.Globalization.CultureInfo.InvariantCulture, "lng={0}", criteria.Longitude));
                 }
                 if (criteria.SortBy != ProviderSearchOrder.None)
                     requestUri = requestUri.Replace("sortBy=1", $"sortBy={(int)criteria.SortBy}");

@@ -335,8 +335,8 @@ namespace Employment.Mobile.MIVELIA.Portable.Services.Implementation
             // than 1e-7. Radius goes with them, so a radius without coordinates is dropped.
             if (!jsc.Longitude.AlmostEquals(0, 0.0000001) && !jsc.Latitude.AlmostEquals(0, 0.0000001))
             {
-                url = url.Replace("Lng=", $"Lng={jsc.Longitude}");
-                url = url.Replace("Lat=", $"Lat={jsc.Latitude}");
+                url = url.Replace("Lng=", FormattableString.Invariant($"Lng={jsc.Longitude}"));
+                url = url.Replace("Lat=", FormattableString.Invariant($"Lat={jsc.Latitude}"));
                 url = url.Replace("Radius=", $"Radius={jsc.Radius}");
             }
             url = url.Replace("occupationCode=", "occupationCode=" + jsc.OccupationCode);
@@ -367,8 +367,8 @@ namespace Employment.Mobile.MIVELIA.Portable.Services.Implementation
             url = url.Replace("LocCode=", "LocCode=" + jsc.LocationCode);
             if (!jsc.Longitude.AlmostEquals(0, 0.0000001) && !jsc.Latitude.AlmostEquals(0, 0.0000001))
             {
-                url = url.Replace("Lng=", $"Lng={jsc.Longitude}");
-                url = url.Replace("Lat=", $"Lat={jsc.Latitude}");
+                url = url.Replace("Lng=", FormattableString.Invariant($"Lng={jsc.Longitude}"));
+                url = url.Replace("Lat=", FormattableString.Invariant($"Lat={jsc.Latitude}"));
                 url = url.Replace("Radius=", $"Radius={jsc.Radius}");
             }
             url = url.Replace("SortBy=", "SortBy=" + jsc.SortByCode);

@@ -101,7 +101,7 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.Common
             {
                 // Android gets a google.navigation URI, every other platform the Apple Maps URL.
                 // The launch is fire-and-forget, so a failure is not reported here.
-                _ = Launcher.TryOpenAsync(new Uri($"{(Device.RuntimePlatform == Device.Android ? "google.navigation:" : "http://maps.apple.com/?")}q={SelectedLocation.Latitude},{SelectedLocation.Longitude}"));
+                _ = Launcher.TryOpenAsync(new Uri(FormattableString.Invariant($"{(Device.RuntimePlatform == Device.Android ? "google.navigation:" : "http://maps.apple.com/?")}q={SelectedLocation.Latitude},{SelectedLocation.Longitude}")));
             }
         }
 
