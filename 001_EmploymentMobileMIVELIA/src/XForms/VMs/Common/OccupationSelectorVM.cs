@@ -221,7 +221,7 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.Common
                     // reads "Occupation ", with a trailing space.
                     OccupationLabelText = $"Occupation {(_occupationSelector.MarkOccupationFieldAsRequired ? " *" : string.Empty)}";
                     IndustryLabelText = $"Industry {(_occupationSelector.MarkIndustryFieldAsRequired ? " *" : string.Empty)}";
-                    // Depends on Industries already being loaded. See DefaultIndustryCode.
+                    // Applied again by Init once Industries is loaded. See DefaultIndustryCode.
                     DefaultIndustryCode = _occupationSelector.IndustryDefaultCode;
                     // This object is built from the settings, not taken from Occupations.
                     // PopulateOccupations clears it whenever it runs.
@@ -248,7 +248,11 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.Common
         {
             var industries = await _occupationService.GetIndustries();
             if (industries != null)
+            {
                 Industries = new ObservableCollection<OccupationSearchResult>(industries.Industries);
+                if (_defaultIndustryCode != null)
+                    SelectedIndustry = Industries.FirstOrDefault(i => i.Code == _defaultIndustryCode);
+            }
             // Auto-suggest is used only when the settings allow it and the service reports
             // support. A null response falls back to pickers. The OccupationSelector setter must
             // run before Init, or _disableAutoSuggest is still false here.
