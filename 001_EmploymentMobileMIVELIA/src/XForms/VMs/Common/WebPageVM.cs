@@ -119,7 +119,7 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.Common
                     var link = new LinkItem
                     {
                         Name = MenuService.GetLinkName(uri.AbsoluteUri),
-                        Data = uri.Query?.Substring(1)
+                        Data = string.IsNullOrEmpty(uri.Query) ? null : uri.Query.Substring(1)
                     };
                     _navigateToScreen.StartView(link);
                 }
