@@ -133,11 +133,13 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.Internships
             }
 
             var cachedResults = _cacheProvider.Get<List<CachedSearchResult>>("PreviousSearchResults_ExcludeRegions", CacheClassification.LocationSearch);
-            // Cache hits return the stored list without updating _lastSearchFieldType, so the type
-            // from the previous live search stays in effect.
+            // Cache hits return the stored list and restore _lastSearchFieldType from the type
+            // stored with it.
             if (cachedResults != null && cachedResults.Any(a => a.SearchKey.Equals(key)))
             {
-                return cachedResults.FirstOrDefault(a => a.SearchKey.Equals(key))?.Results;
+                var cachedResult = cachedResults.FirstOrDefault(a => a.SearchKey.Equals(key));
+                _lastSearchFieldType = cachedResult.LocationSearchFieldType;
+                return cachedResult.Results;
             }
 
             var searchMatchResults = await LocationHelper.GetMatchedLocations(key, true);
