@@ -204,9 +204,8 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.JobSearchEffort
             {
                 DisplayName = _applicationHistory.EvidenceDocumentTitle;
                 UploadDate = _applicationHistory.ApplicationSentDate.ToString("dd MMM yyyy");
-                // NumberOfJobs is read with Value, so a history item without a job count throws
-                // here.
-                NumberOfJobs = _applicationHistory.NumberOfJobs.Value;
+                // A history item without a job count is shown with 0 jobs.
+                NumberOfJobs = _applicationHistory.NumberOfJobs.GetValueOrDefault();
                 CreatedByUser = _applicationHistory.CreatedByUser;
                 NLRZeroPointExplanation = _applicationHistory.NLRExplanation ?? string.Empty;
                 if (_applicationHistory.UnsatisfactoryJobCount > 0)
@@ -216,6 +215,10 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.JobSearchEffort
                     // unsatisfactory"; the reason text is appended only when every job is
                     // unsatisfactory.
                     UnSatisfactoryReason = $"{unsatJobs} Job application{(unsatJobs > 1 ? "s" : string.Empty)} deemed unsatisfactory{(NumberOfJobs == unsatJobs ? ": " + _applicationHistory.UnSatisfactoryReason : string.Empty)}";
+                }
+                else
+                {
+                    UnSatisfactoryReason = null;
                 }
                 AssignedToReEngagement = _applicationHistory.IsSavedToReEngagement;
 
