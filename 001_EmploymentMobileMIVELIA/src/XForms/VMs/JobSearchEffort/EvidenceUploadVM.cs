@@ -269,7 +269,7 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.JobSearchEffort
                     NumberOfJobs = 1;
                     FileName = FilePath = string.Empty;
                     DocumentName = string.Empty;
-                    AgreedToConditions = HasReEngagement = false;
+                    AgreedToConditions = HasReEngagement = AssignedToReEngagement = false;
 
                     // Clearing the image last also recomputes dependent flags through the
                     // ImageSource setter.
@@ -336,6 +336,9 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.JobSearchEffort
                 errorMessage = @"The image size exceeds 3MB after compression.";
             else if (isDocument && !_fileService.CheckDocumentForSize(filePath, 3145728))
                 errorMessage = @"The document size exceeds 3MB.";
+
+            if (!string.IsNullOrEmpty(errorMessage))
+                EvidenceBytes = null;
 
             return errorMessage;
         }
