@@ -117,7 +117,7 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.JobSearchEffort
         /// <summary>
         /// Toggle Is advertised yes/no command.
         /// </summary>
-        public ICommand TouchIsAdvertisedLabelCommand => new Command(() => { IsAdvertised = IsAdvertised.HasValue ? !IsAdvertised : null; }, () => (IsEditable && IsPBAS));
+        public ICommand TouchIsAdvertisedLabelCommand => new Command(() => { IsAdvertised = !(IsAdvertised ?? false); }, () => (IsEditable && IsPBAS));
 
         /// <summary>
         /// Assign to re-engagement command.
