@@ -454,9 +454,14 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.JobSearchEffort
                 {
                     Log.Verbose($"{nameof(PBASCommencedJobVM)}.{nameof(SaveJob)}");
 
-                    // The parse result is ignored. Empty, non-numeric, negative or above-255 input
-                    // all save as 0 hours.
-                    byte.TryParse(HoursPerWeek, out var parsedHoursPerWeek);
+                    // Empty input saves as 0 hours. Non-numeric, fractional, negative or above-255
+                    // input is rejected with a message.
+                    byte parsedHoursPerWeek = 0;
+                    if (!string.IsNullOrWhiteSpace(HoursPerWeek) && !byte.TryParse(HoursPerWeek, out parsedHoursPerWeek))
+                    {
+                        _messageService.DisplayAlertMessageDialog("Error", "Please enter a valid whole number of hours per week", true);
+                        return;
+                    }
 
                     var commencedJob = new CommencedJob
                     {
