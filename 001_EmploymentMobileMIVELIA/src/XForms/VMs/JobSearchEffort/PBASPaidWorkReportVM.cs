@@ -24,7 +24,8 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.JobSearchEffort
         public bool SaveCommandEnabled;
         bool _hasChanged = false;
         public ICommand TouchAddPaidWorkRowCommand { get => new Command(AddPaidWorkRow); }
-        public ICommand TouchSavePaidWorkCommand { get => new Command(async () => await SavePaidWork(), () => SaveCommandEnabled); }
+        Command _touchSavePaidWorkCommand;
+        public ICommand TouchSavePaidWorkCommand { get => _touchSavePaidWorkCommand ?? (_touchSavePaidWorkCommand = new Command(async () => await SavePaidWork(), () => SaveCommandEnabled)); }
         public ICommand TouchCancelPaidWorkCommand { get => new Command(CloseView); }
         public ICommand AcceptedDeclarationDisclaimerLabelTouchCommand { get => new Command(() => { AcceptedDeclaration = !AcceptedDeclaration; }); }
         /// <summary>
@@ -239,6 +240,7 @@ I declare that:
 ");
             // Save is enabled only once the declaration text has loaded.
             SaveCommandEnabled = true;
+            _touchSavePaidWorkCommand?.ChangeCanExecute();
         }
         public override async Task OnAppearing()
         {
@@ -314,6 +316,7 @@ I declare that:
             if (AcceptedDeclaration)
             {
                 SaveCommandEnabled = false;
+                _touchSavePaidWorkCommand?.ChangeCanExecute();
                 Log.Verbose($"PBASPaidWorkReportVM.SavePaidWork");
                 // The confirmation is shown only when a re-engagement applies, because such a
                 // report cannot be changed or deleted later.
@@ -375,6 +378,7 @@ I declare that:
                 // Re-enabled whenever the declaration was accepted, whether the save succeeded,
                 // failed, or was declined.
                 SaveCommandEnabled = true;
+                _touchSavePaidWorkCommand?.ChangeCanExecute();
             }
             else
             {
