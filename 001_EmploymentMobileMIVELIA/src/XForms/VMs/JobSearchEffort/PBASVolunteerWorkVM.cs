@@ -379,7 +379,7 @@ You already added volunteering.
                     EvidenceBytes = Model.FileItem.Data;
                     // A random name with the stored file type lets OpenEvidence_Tapped write the
                     // bytes to a file whose extension matches the content.
-                    FilePath = _fileService.GetRandomFileName() + Model.FileItem.FileType;
+                    FilePath = _fileService.GetRandomFileName() + "." + Model.FileItem.FileType?.TrimStart('.');
 
                     // This will run an onPropertyChanged event to show the image at the moment.
                     if (MIVELIAConstants.AcceptableImageFormats.Any(a => a.Contains(Model.FileItem.FileType)))
@@ -701,11 +701,13 @@ You already added volunteering.
                             && !CompressAndAssignImage(filePath))
                         {
                             errorMessage = "The image size exceeds 3MB after compression.";
+                            EvidenceBytes = null;
                         }
                         else if (MIVELIAConstants.AcceptableDocumentFormats.Contains(fileExtension)
                             && !_fileService.CheckDocumentForSize(filePath, MaxEvidenceSizeBytes))
                         {
                             errorMessage = "The document size exceeds 3MB.";
+                            EvidenceBytes = null;
                         }
                     }
                 }
