@@ -896,7 +896,7 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.JobSearchEffort
                 }
                 else
                 {
-                    throw re;
+                    _messageService.HideProgress();
                 }
             }
         }
