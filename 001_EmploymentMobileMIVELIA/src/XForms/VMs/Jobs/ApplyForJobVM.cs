@@ -556,14 +556,15 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.Jobs
         {
             // The handler removes itself after the first authentication event. Sign-in completes
             // once per visit, then the screen shows the form and loads its data.
-            MessagingCenter.Subscribe<string>("GenericStringSource", "OAuth.AuthenticationComplete", async _ =>
+            MessagingCenter.Unsubscribe<string>(this, "OAuth.AuthenticationComplete");
+            MessagingCenter.Subscribe<string>(this, "OAuth.AuthenticationComplete", async _ =>
             {
+                MessagingCenter.Unsubscribe<string>(this, "OAuth.AuthenticationComplete");
                 Log.Verbose($"{nameof(ApplyForJobVM)}.{nameof(Init)}: OAuth.AuthenticationComplete event, IsAuthenticated:{AuthenticationController.IsAuthenticated}");
                 this.OnPropertyChanged(nameof(this.DisplayForm));
                 // ModelUpdated only loads once DisplayForm is true, so the form is announced
                 // before the load starts.
                 await ModelUpdated();
-                MessagingCenter.Unsubscribe<string>("GenericStringSource", "OAuth.AuthenticationComplete");
             });
         }
 
