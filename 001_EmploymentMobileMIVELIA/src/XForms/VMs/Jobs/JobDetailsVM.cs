@@ -11,6 +11,7 @@ using Employment.Mobile.SystemPortable.Helpers;
 using Serilog;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Net;
 using System.Text.RegularExpressions;
@@ -114,7 +115,7 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.Jobs
                     var linkItem = new LinkItem
                     {
                         Name = MenuService.GetLinkName(uri.AbsoluteUri),
-                        Data = uri.Query?.Substring(1)
+                        Data = string.IsNullOrEmpty(uri.Query) ? null : uri.Query.Substring(1)
                     };
                     _navigateToScreen.StartView(linkItem);
                 }
@@ -141,8 +142,8 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.Jobs
                 var selectedLocation = new Portable.Models.Forms.Location(
                     Model.VacancyModel.FullAddress,
                     Model.VacancyModel.EmployerName,
-                    Convert.ToDouble(Model.VacancyModel.VacancyLatitude),
-                    Convert.ToDouble(Model.VacancyModel.VacancyLongitude));
+                    Convert.ToDouble(Model.VacancyModel.VacancyLatitude, CultureInfo.InvariantCulture),
+                    Convert.ToDouble(Model.VacancyModel.VacancyLongitude, CultureInfo.InvariantCulture));
 
                 _navigateToScreen.StartView(new LinkItem("Job location", "XamarinMapPage")
                 {

@@ -10,6 +10,7 @@ using Serilog;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
@@ -149,8 +150,8 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.Landing
 
                         if (latLonSplit.Length == 2)
                         {
-                            searchCriteria.Latitude = Convert.ToDouble(latLonSplit[0].Trim());
-                            searchCriteria.Longitude = Convert.ToDouble(latLonSplit[1].Trim());
+                            searchCriteria.Latitude = Convert.ToDouble(latLonSplit[0].Trim(), CultureInfo.InvariantCulture);
+                            searchCriteria.Longitude = Convert.ToDouble(latLonSplit[1].Trim(), CultureInfo.InvariantCulture);
                         }
                     }
                 }

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
@@ -134,8 +135,8 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.MyProviderDetails
                 {
                     try
                     {
-                        var lat = double.Parse(Provider.GeoLat);
-                        var @long = double.Parse(Provider.GeoLong);
+                        var lat = double.Parse(Provider.GeoLat, CultureInfo.InvariantCulture);
+                        var @long = double.Parse(Provider.GeoLong, CultureInfo.InvariantCulture);
                         
                         _trackService.TrackEvent("view_on_map", new Dictionary<string, string> {
                             { "purpose", "my_provider_details" }
