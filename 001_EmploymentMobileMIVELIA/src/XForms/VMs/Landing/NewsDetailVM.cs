@@ -89,33 +89,39 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.Landing
             if (NewsItem != null)
             {
                 _messageService.ShowProgress("Loading");
-                Title = NewsItem.Blurb;
-                ImageSource = await _newsService.GetNewsImageObject(NewsItem);
-                // Content is downloaded only when it is missing and the item has a positive page
-                // id; otherwise Content stays unset.
-                if (string.IsNullOrEmpty(NewsItem.HtmlContent) && NewsItem.PageID > 0)
+                try
                 {
-                    await _newsService.DownloadNewsContent(NewsItem);
-                }
-                if (!string.IsNullOrEmpty(NewsItem.HtmlContent))
-                {
-                    Content = new HtmlWebViewSource
+                    Title = NewsItem.Blurb;
+                    ImageSource = await _newsService.GetNewsImageObject(NewsItem);
+                    // Content is downloaded only when it is missing and the item has a positive page
+                    // id; otherwise Content stays unset.
+                    if (string.IsNullOrEmpty(NewsItem.HtmlContent) && NewsItem.PageID > 0)
                     {
-                        Html = HtmlHelper.PerformKnownUrlReplacements(NewsItem.HtmlContent),
-                        BaseUrl = BaseUrl
-                    };
+                        await _newsService.DownloadNewsContent(NewsItem);
+                    }
+                    if (!string.IsNullOrEmpty(NewsItem.HtmlContent))
+                    {
+                        Content = new HtmlWebViewSource
+                        {
+                            Html = HtmlHelper.PerformKnownUrlReplacements(NewsItem.HtmlContent),
+                            BaseUrl = BaseUrl
+                        };
+                    }
+                    // Stored under "NV" keyed by page id, which records that the article has been
+                    // viewed.
+                    await _favouriteService.AddFavourite("NV", $"{NewsItem.PageID}", string.Empty, NewsItem);
+                    NewsItem.Viewed = true; // set the news item view flag to viewed 
+                    _trackService.TrackEvent("View_News_Detail", new System.Collections.Generic.Dictionary<string, string>
+                                     {
+                                         {"News_Title", Title?.Length > 40 ? Title?.Substring(0, 39): Title ?? string.Empty }
+                                     });
                 }
-                // Stored under "NV" keyed by page id, which records that the article has been
-                // viewed.
-                await _favouriteService.AddFavourite("NV", $"{NewsItem.PageID}", string.Empty, NewsItem);
-                NewsItem.Viewed = true; // set the news item view flag to viewed 
-                _trackService.TrackEvent("View_News_Detail", new System.Collections.Generic.Dictionary<string, string>
-                                 {
-                                     {"News_Title", Title?.Length > 40 ? Title?.Substring(0, 39): Title ?? string.Empty }
-                                 });
-                // HideProgress is skipped if any awaited call above throws, so the progress
-                // indicator stays on screen.
-                _messageService.HideProgress();
+                finally
+                {
+                    // HideProgress runs even if any awaited call above throws, so the progress
+                    // indicator is always removed.
+                    _messageService.HideProgress();
+                }
             }
         }
         #endregion
