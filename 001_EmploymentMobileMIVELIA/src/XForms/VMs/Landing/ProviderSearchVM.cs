@@ -220,9 +220,11 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.Landing
                 CacheClassification.Search);
             if (cachedResults != null && cachedResults.Any(a => a.SearchKey.Equals(locationEntered)))
             {
-                // A cache hit returns the stored list directly and leaves _lastSearchFieldType
-                // unchanged.
-                return cachedResults.FirstOrDefault(a => a.SearchKey.Equals(locationEntered))?.Results;
+                // A cache hit restores the stored match type into _lastSearchFieldType and returns
+                // the stored list directly.
+                var cachedResult = cachedResults.First(a => a.SearchKey.Equals(locationEntered));
+                _lastSearchFieldType = cachedResult.LocationSearchFieldType;
+                return cachedResult.Results;
             }
 
             var searchResults = await LocationHelper.GetMatchedLocations(locationEntered, excludeRegions: true);
