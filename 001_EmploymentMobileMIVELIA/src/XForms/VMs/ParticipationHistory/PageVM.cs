@@ -146,8 +146,8 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.ParticipationHistory
 				if (this.ShowParticipationHistoryHeader)
 				{
 					this.ComplianceDate = zoneViewModel.ComplianceDate ?? string.Empty;
-					// Bound directly to HideDate with no inversion.
-					this.ShowComplianceDate = zoneViewModel.HideDate;
+					// Bound to the inverse of HideDate.
+					this.ShowComplianceDate = !zoneViewModel.HideDate;
 					this.ComplianceImage = zoneViewModel.ImageEmbeddedResource;
 					this.ZoneTitle = zoneViewModel.ZoneTitle ?? string.Empty;
 					// A blank reminder leaves Addendum and its colour unchanged.
