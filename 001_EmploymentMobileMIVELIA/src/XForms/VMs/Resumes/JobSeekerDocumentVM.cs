@@ -291,7 +291,12 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.Resumes
 
             _trackService.TrackEvent($"submitted_jobseeker_document", new Dictionary<string, string> { { "upload", documentId > 0 ? "succeeded" : "failed" }, { "document_type", $"{DocumentType}" } });
 
-            // OnAdd is sent whatever the upload result. The list's one-shot handler reloads and
+            if (documentId <= 0)
+            {
+                return;
+            }
+
+            // OnAdd is sent once the upload succeeds. The list's one-shot handler reloads and
             // then unsubscribes, so the extra OnAdd from OnDisappearing finds no handler.
             MessagingCenter.Send("GenericStringSource", "JobseekerDocument.OnAdd");
 
