@@ -239,10 +239,10 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.Resumes
                     List<JobSeekerDocumentVM> tempResumeItems = new List<JobSeekerDocumentVM>();
                     List<JobSeekerDocumentVM> tempCoverLetterItems = new List<JobSeekerDocumentVM>();
 
-                    if (resumeAndCoverLetter.ResumeList != null)
+                    if (resumeAndCoverLetter.ResumeList != null || resumeAndCoverLetter.CoverLetterList != null)
                     {
-                        // Cover letters are read only inside this block, so a null ResumeList also
-                        // leaves CoverLetters empty.
+                        // Each list is read on its own, so a null ResumeList does not leave
+                        // CoverLetters empty.
                         if (resumeAndCoverLetter.ResumeList != null)
                         {
                             foreach (JobseekerDocumentModel resumeDataItem in resumeAndCoverLetter.ResumeList)
