@@ -346,9 +346,10 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.Settings
                 foreach (var category in categories)
                 {
                     // FirstOrDefault returns null when the server has no entry for a downloaded
-                    // category, and the next line then throws on
-                    // notificationCategory.CategoryCode.
+                    // category, and that category is then skipped.
                     var notificationCategory = NotificationSettings.NotificationCategories.FirstOrDefault(c => c.CategoryCode == category.Code);
+                    if (notificationCategory == null)
+                        continue;
                     NotificationOptions.Add(new NotificationOption { AdwCode = notificationCategory.CategoryCode, Title = category.Description, IsSelected = notificationCategory.CategoryRegistered });
                 }
             }
