@@ -41,9 +41,8 @@ namespace Employment.Mobile.MIVELIA.XForms.Validators.Implementations
 			if (!String.IsNullOrEmpty(message) && outerStackLayout != null && !outerStackLayout.Children.Any(a =>
 			{
 				Label label = a as Label;
-				// Assumes every Label in the layout has non-null Text, because Equals is called on
-				// it.
-				return label != null && label.Text.Equals(message);
+				// A Label whose Text is null never matches the message.
+				return label != null && String.Equals(label.Text, message);
 			}))
 			{
 				outerStackLayout.IsVisible = true;
