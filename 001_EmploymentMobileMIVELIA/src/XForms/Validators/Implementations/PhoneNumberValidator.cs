@@ -33,17 +33,17 @@ namespace Employment.Mobile.MIVELIA.XForms.Validators.Implementations
         {
             var good = false;
 
-            // An empty value is accepted only when not required. Execution still falls through to
-            // the regex checks, which can only set good to true.
+            // An empty value is accepted only when not required, and then returns before
+            // the regex checks.
             if (!IsRequired)
             {
-                if (String.IsNullOrEmpty(value)) good = true;
+                if (String.IsNullOrEmpty(value)) return true;
             }
 
             if (LandlineAllowed)
             {
-                // Regex.IsMatch throws on null, so a null value reaches this line whenever
-                // LandlineAllowed is true.
+                // Regex.IsMatch throws on null, so a null value reaches this line only when
+                // IsRequired and LandlineAllowed are both true.
                 if (_landLineRegex.IsMatch(value)) good = true;
             }
 
