@@ -280,7 +280,7 @@ namespace Employment.Mobile.MIVELIA.XForms.Views.Common
                     for (double i = 0; i < progress; i += increment)
                     {
                         totalIncremented += increment;
-                        progressMeterValue = (int) totalIncremented;
+                        progressMeterValue = Math.Max(1, (int) totalIncremented);
                         _canvasView.InvalidateSurface();
                         await Task.Delay((int) _animation.IncrementDurationInMilliseconds);
                     }
