@@ -33,9 +33,9 @@ namespace Employment.Mobile.MIVELIA.XForms.Views.JobSeekerDashboard
 
         void OnCanvasViewPaintSurface(object sender, SKPaintSurfaceEventArgs args)
         {
-            // Throws if the binding context is not a JobSearchEffortVM, because only
-            // SkiaProgressBar is null-checked.
-            VM.SkiaProgressBar?.OnCanvasViewPaintSurface(sender, args);
+            // Does nothing if the binding context is not a JobSearchEffortVM or it has
+            // no SkiaProgressBar.
+            VM?.SkiaProgressBar?.OnCanvasViewPaintSurface(sender, args);
         }
     }
 }
