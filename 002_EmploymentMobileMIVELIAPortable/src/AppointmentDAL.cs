@@ -11,11 +11,18 @@ namespace Employment.Mobile.MIVELIA.Portable
         /// </summary>
         static long primaryIdGenerator = 1;
 
+        static bool primaryIdGeneratorLoaded = false;
+
         public void GeneratePrimaryIdIfNecessary(Appointment a)
         {
             //if we haven't generated one, simply increment one
             if (a.PrimaryId == 0)
             {
+                if (!primaryIdGeneratorLoaded)
+                {
+                    AdjustPrimaryIdGenerator(GetAll<Appointment>());
+                    primaryIdGeneratorLoaded = true;
+                }
                 a.PrimaryId = ++primaryIdGenerator;
             }
         }
@@ -24,7 +31,7 @@ namespace Employment.Mobile.MIVELIA.Portable
         {
             var result = GetAll<Appointment>();
             // Raises the generator to the highest stored id so that new ids do not collide with
-            // loaded records. It only rises when a list is read.
+            // loaded records. It rises when a list is read and before the first new id is generated.
             AdjustPrimaryIdGenerator(result);
             return result;
         }
