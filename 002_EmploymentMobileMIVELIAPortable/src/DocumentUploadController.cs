@@ -175,7 +175,7 @@ namespace Employment.Mobile.MIVELIA.Portable
                     countFailed++;
 
                     //stop if it is connectfailure
-                    if (((WebServiceClient)jobSeekerWS).LastWebException != null && ((WebServiceClient)jobSeekerWS).LastWebException.Status == WebExceptionStatus.ConnectFailure)
+                    if ((ServiceFactory.Resolve<IWebServiceClient>() as WebServiceClient)?.LastWebException?.Status == WebExceptionStatus.ConnectFailure)
                     {
                         break;
                     }
