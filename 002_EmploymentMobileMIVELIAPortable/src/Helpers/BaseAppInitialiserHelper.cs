@@ -34,8 +34,8 @@ namespace Employment.Mobile.MIVELIA.Portable.Helpers
         /// </summary>
         private bool _addedConnectionStateListener;
         /// <summary>
-        /// Once set, nothing in this class clears it, so later downloads skip file and region
-        /// loading.
+        /// Set when the version check returns no response, so that download skips file and region
+        /// loading; cleared at the start of each version check.
         /// </summary>
         private bool _connectionError;
         /// <summary>
@@ -88,12 +88,19 @@ namespace Employment.Mobile.MIVELIA.Portable.Helpers
         }
 
         /// <summary>
-        /// async void because it is an event handler; exceptions thrown in it are not caught here.
+        /// async void because it is an event handler, so it logs the download's exceptions itself.
         /// </summary>
         private async void ConnectionState_ConnectionStateChange(object connectionState)
         {
             Log.Verbose("BaseAppInitialiserHelper.ConnectionState_ConnectionStateChange");
-            await DownloadStartupDataOnceIfOnline();
+            try
+            {
+                await DownloadStartupDataOnceIfOnline();
+            }
+            catch (Exception ex)
+            {
+                Log.Error(ex, "BaseAppInitialiserHelper.ConnectionState_ConnectionStateChange");
+            }
         }
 
         /// <summary>
@@ -117,6 +124,7 @@ namespace Employment.Mobile.MIVELIA.Portable.Helpers
             if (_addedConnectionStateListener)
             {
                 _connectivityService.ConnectionState.ConnectionStateChange -= ConnectionState_ConnectionStateChange;
+                _addedConnectionStateListener = false;
             }
             // Suppresses the connectivity error message during this retry; it is turned back on
             // afterwards only if the download does not throw.
@@ -248,6 +256,7 @@ namespace Employment.Mobile.MIVELIA.Portable.Helpers
 
             // Cleared first so a failed or rejected check never leaves settings marked as current.
             AppMetaData.Current.UpdatedSettings = false;
+            _connectionError = false;
             var clientVersion = await ServiceFactory.Resolve<ISystemService>().CheckClientVersion(AppMetaData.Current.AppName, AppMetaData.Current.OS, AppMetaData.Current.ApplicationVersionForHydra);
             if (clientVersion == null)
             {
