@@ -161,11 +161,10 @@ namespace Employment.Mobile.MIVELIA.Portable
 
             //Set search mode
             //Location based search mode is when search query parameter (Search Type/SearchType) is blank or value is not Occupation
-            if (!string.IsNullOrEmpty(jsc.SearchType) && jsc.SearchType != "Occupation")
+            if (jsc.SearchType != "Occupation")
             {
-                // Any non-empty SearchType other than "Occupation" counts as a location search. A
-                // blank SearchType counts as occupation mode, which differs from the comment
-                // above.
+                // Any SearchType other than "Occupation", including a blank one, counts as a
+                // location search.
                 view.IsLocationBasedSearchMode = true;
             }
             else
