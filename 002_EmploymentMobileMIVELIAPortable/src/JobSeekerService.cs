@@ -222,20 +222,28 @@ namespace Employment.Mobile.MIVELIA.Portable
         {
             var cts = new CancellationTokenSource();
 
+            var originalShowErrorMessage = _webServiceClient.ShowErrorMsg;
             _webServiceClient.ShowErrorMsg = false;
 
-            // The loop makes at most JobSeekerCacheAttemptLimit attempts and stops at the first
-            // one where all three items are cached. Because each attempt fetches only the items
-            // still missing, a retry does not re-download what already succeeded.
-            for (int cacheFetchAttemptCount = 0; cacheFetchAttemptCount < MIVELIAConstants.JobSeekerCacheAttemptLimit; cacheFetchAttemptCount++)
+            try
             {
-                Log.Verbose($"JobSeekerService.LoadJobSeekerData: Cache fetch attempt {cacheFetchAttemptCount + 1} of {MIVELIAConstants.JobSeekerCacheAttemptLimit}");
-
-                var success = await FetchJobSeekerModels(cts);
-                if (success)
+                // The loop makes at most JobSeekerCacheAttemptLimit attempts and stops at the first
+                // one where all three items are cached. Because each attempt fetches only the items
+                // still missing, a retry does not re-download what already succeeded.
+                for (int cacheFetchAttemptCount = 0; cacheFetchAttemptCount < MIVELIAConstants.JobSeekerCacheAttemptLimit; cacheFetchAttemptCount++)
                 {
-                    break;
+                    Log.Verbose($"JobSeekerService.LoadJobSeekerData: Cache fetch attempt {cacheFetchAttemptCount + 1} of {MIVELIAConstants.JobSeekerCacheAttemptLimit}");
+
+                    var success = await FetchJobSeekerModels(cts);
+                    if (success)
+                    {
+                        break;
+                    }
                 }
+            }
+            finally
+            {
+                _webServiceClient.ShowErrorMsg = originalShowErrorMessage;
             }
         }
 
