@@ -27,11 +27,11 @@ namespace Employment.Mobile.MIVELIA.Portable.Models.Providers
 		public string SiteRating { get; set; }
 
 		/// <summary>
-		/// This throws NullReferenceException when SiteRating is null. The comparison is ordinal
+		/// This returns false when SiteRating is null. The comparison is ordinal
 		/// and case-sensitive.
 		/// </summary>
 		[JsonIgnore()]
-		public bool IsNewSite { get { return this.SiteRating.Equals("N"); } }
+		public bool IsNewSite { get { return "N".Equals(this.SiteRating); } }
 
 		public double Longitude { get; set; }
 
