@@ -107,6 +107,8 @@ namespace Employment.Mobile.MIVELIA.Portable.OAuth
                 {
                     Log.Verbose(tce.InnerException, $"MessageHandler.SendAsync,  uri: {request.RequestUri},  Inner Exception");
                 }
+
+                throw;
             }
             catch (Exception ex)
             {
@@ -116,10 +118,9 @@ namespace Employment.Mobile.MIVELIA.Portable.OAuth
                 {
                     Log.Error(ex.InnerException, $"MessageHandler.SendAsync,  uri: {request.RequestUri},  Inner Exception");
                 }
-            }
 
-            // Reached only after an exception was caught. Callers have to handle a null response.
-            return null;
+                throw;
+            }
         }
 
 
