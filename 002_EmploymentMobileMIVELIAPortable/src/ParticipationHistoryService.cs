@@ -23,8 +23,7 @@ namespace Employment.Mobile.MIVELIA.Portable
     {
         /// <summary>
         /// Next page number to request from LoadMoreEvents. GetParticipationHistory always fetches
-        /// page 1 and then moves this on, but never resets it, so calling it a second time leaves
-        /// it one page further on (for example 3 instead of 2).
+        /// page 1 and then sets this to 2.
         /// </summary>
         int page = 1;
 
@@ -75,7 +74,7 @@ namespace Employment.Mobile.MIVELIA.Portable
                 // A NextPage of zero or less means the server has no further pages.
                 HasMore = participationHistory.NextPage > 0;
                 // Moves the cursor past page 1, so the first LoadMoreEvents call asks for page 2.
-                page++;
+                page = 2;
             }
 
             return participationHistory;
