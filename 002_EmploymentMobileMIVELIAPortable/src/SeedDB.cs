@@ -88,8 +88,8 @@ namespace Employment.Mobile.MIVELIA.Portable
         private void AddDefaultAppSettings()
         {
             Log.Verbose("SeedDB.AddDefaultAppSettings: Setting default KeyValue Db settings");
-            _appSettingsService.Set("ShareJobDetails", $"https://{AppMetaData.Current.JobActiveUrl}/Job/View/Details/{0}");
-            _appSettingsService.Set("ShareProviderDetails", $"https://{AppMetaData.Current.JobActiveUrl}/ServiceProviders/Provider?siteCode={0}&providerType={1}&specialtyType={2}");
+            _appSettingsService.Set("ShareJobDetails", $"https://{AppMetaData.Current.JobActiveUrl}/Job/View/Details/{{0}}");
+            _appSettingsService.Set("ShareProviderDetails", $"https://{AppMetaData.Current.JobActiveUrl}/ServiceProviders/Provider?siteCode={{0}}&providerType={{1}}&specialtyType={{2}}");
         }
 
         /// <summary>
