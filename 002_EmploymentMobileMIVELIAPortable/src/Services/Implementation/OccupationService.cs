@@ -14,8 +14,8 @@ namespace Employment.Mobile.MIVELIA.Portable.Services.Implementation
         /// </summary>
         public async Task<List<OccupationSearchResult>> GetOccupationSuggestions(string keyword)
         {
-            // The keyword goes into the URL as-is, without escaping.
-            return await Get<List<OccupationSearchResult>>($"occupations/occupations?keyWord={keyword}");
+            // The keyword is escaped before it goes into the URL.
+            return await Get<List<OccupationSearchResult>>($"occupations/occupations?keyWord={Uri.EscapeDataString(keyword ?? string.Empty)}");
         }
 
         /// <summary>
