@@ -178,7 +178,7 @@ namespace Employment.Mobile.Base.AndroidUI
                                 Java.IO.File file = new Java.IO.File(uri.Path);
                                 if (file != null)
                                 {
-                                    string mimeType = Android.Webkit.MimeTypeMap.Singleton.GetMimeTypeFromExtension(fileService.GetFileExtensionExplicit(filename));
+                                    string mimeType = Android.Webkit.MimeTypeMap.Singleton.GetMimeTypeFromExtension(fileService.GetFileExtensionExplicit(filename)?.TrimStart('.'));
                                     if (!string.IsNullOrEmpty(mimeType))
                                     {
                                         DownloadManager downloadManager = (DownloadManager)(Android.App.Application.Context.GetSystemService(Context.DownloadService));
