@@ -572,6 +572,7 @@ namespace Android.App
 
         public Activity Activity => Host;
         public Context Context => Host;
+        public Bundle Arguments { get; set; }
         internal string Tag;
         internal View View;
         internal bool IsDetached;

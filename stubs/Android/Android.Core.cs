@@ -84,6 +84,7 @@ namespace Android.OS
 
         public void PutString(string key, string value) => Values[key] = value;
         public void PutInt(string key, int value) => Values[key] = value;
+        public void PutLong(string key, long value) => Values[key] = value;
         public void PutBoolean(string key, bool value) => Values[key] = value;
 
         public string GetString(string key) => Values.TryGetValue(key, out var v) ? v?.ToString() : null;

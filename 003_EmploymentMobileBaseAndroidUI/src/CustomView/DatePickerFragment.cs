@@ -64,13 +64,38 @@ namespace Employment.Mobile.Base.AndroidUI.CustomView
                 _timeZoneOffset = timeZoneOffset
             };
 
+            var args = new Bundle();
+            args.PutLong(ArgDefaultDate, defaultDate.Value.ToBinary());
+            args.PutLong(ArgMinimumDate, minimumDate.Value.ToBinary());
+            args.PutLong(ArgMaximumDate, maximumDate.Value.ToBinary());
+            args.PutInt(ArgTimeZoneOffset, timeZoneOffset);
+            frag.Arguments = args;
+
             return frag;
+        }
+
+        private const string ArgDefaultDate = "defaultDate";
+        private const string ArgMinimumDate = "minimumDate";
+        private const string ArgMaximumDate = "maximumDate";
+        private const string ArgTimeZoneOffset = "timeZoneOffset";
+
+        public override void OnCreate(Bundle savedInstanceState)
+        {
+            base.OnCreate(savedInstanceState);
+
+            if (Arguments != null)
+            {
+                _defaultDate = DateTime.FromBinary(Arguments.GetLong(ArgDefaultDate));
+                _minimumDate = DateTime.FromBinary(Arguments.GetLong(ArgMinimumDate));
+                _maximumDate = DateTime.FromBinary(Arguments.GetLong(ArgMaximumDate));
+                _timeZoneOffset = Arguments.GetInt(ArgTimeZoneOffset);
+            }
         }
 
         public override Dialog OnCreateDialog(Bundle savedInstanceState)
         {
             var mCurrentDate = DateTimeHelper.CurrentDateTime;
-            var datePickerDialog = new DatePickerDialog(_activity, this, mCurrentDate.Year, mCurrentDate.Month - 1, mCurrentDate.Day)
+            var datePickerDialog = new DatePickerDialog(Activity, this, mCurrentDate.Year, mCurrentDate.Month - 1, mCurrentDate.Day)
             {
                 DatePicker =
                 {
