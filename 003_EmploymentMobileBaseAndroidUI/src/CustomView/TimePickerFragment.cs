@@ -60,7 +60,7 @@ namespace Employment.Mobile.Base.AndroidUI.CustomView
                 return DateTimeHelper.CurrentDateTime;
             }
 
-            return DateTimeHelper.CurrentDateTime.Add(InitialTime.Value);
+            return DateTimeHelper.CurrentDateTime.Date.Add(InitialTime.Value);
         }
     }
 
