@@ -118,7 +118,7 @@ namespace Employment.Mobile.Base.AndroidUI
         {
             // The adapter indexer returns null for an out-of-range position instead of throwing,
             // which is why the result is checked.
-            LinkItem item = _adapter[e.Position];
+            LinkItem item = ((DrawerMenuAdapter)_drawerList.Adapter)[e.Position];
             if (item != null)
             {
                 // Items without a name leave the drawer open, but they are still passed to the
@@ -132,7 +132,14 @@ namespace Employment.Mobile.Base.AndroidUI
                 // ending in .pdf.
                 if (!string.IsNullOrEmpty(item.Name) && item.Name.Equals("UIBasePdfDisplay", StringComparison.OrdinalIgnoreCase))
                 {
-                    await DownloadAndDisplayFile(item);
+                    try
+                    {
+                        await DownloadAndDisplayFile(item);
+                    }
+                    catch (Exception ex)
+                    {
+                        Toast.MakeText(this, ex.Message, ToastLength.Short).Show();
+                    }
                 }
                 else
                 {
