@@ -17,6 +17,7 @@ namespace Employment.Mobile.Base.AndroidUI
         bool isAnimationCompleted;
         bool isVisibleOnAnimationCompleted;
         int totalExpandCollapseHeight;
+        int startBottomMargin;
         #endregion
 
         #region Constructor
@@ -28,8 +29,9 @@ namespace Employment.Mobile.Base.AndroidUI
             // A view hidden at the start ends up shown, and a visible one ends up gone.
             this.isVisibleOnAnimationCompleted = !(ViewStates.Visible.Equals(this.animatedView.Visibility));
             // A zero bottom margin means the view is fully shown and will collapse by its height;
-            // any other margin gives a step of 0.
-            this.totalExpandCollapseHeight = this.animatedViewCurrentLayoutParams.BottomMargin.Equals(0) ? 0 - animatedView.Height : 0;
+            // any other margin is brought back to 0.
+            this.startBottomMargin = this.animatedViewCurrentLayoutParams.BottomMargin;
+            this.totalExpandCollapseHeight = this.animatedViewCurrentLayoutParams.BottomMargin.Equals(0) ? 0 - animatedView.Height : 0 - this.startBottomMargin;
             // Made visible right away so an expanding view can be measured and drawn while it
             // animates.
             this.animatedView.Visibility = ViewStates.Visible;
@@ -43,9 +45,9 @@ namespace Employment.Mobile.Base.AndroidUI
             //Animation is running.
             if (interpolatedTime < 1)
             {
-                // The step is added onto the margin already changed by earlier frames, so the
-                // total is not a straight line in time; the final frame sets the exact end value.
-                this.animatedViewCurrentLayoutParams.BottomMargin = this.animatedViewCurrentLayoutParams.BottomMargin + Convert.ToInt32(this.totalExpandCollapseHeight * interpolatedTime);
+                // The margin moves from its starting value in step with time; the final frame
+                // sets the exact end value.
+                this.animatedViewCurrentLayoutParams.BottomMargin = this.startBottomMargin + Convert.ToInt32(this.totalExpandCollapseHeight * interpolatedTime);
                 this.animatedView.RequestLayout();
             }
             else if (!this.isAnimationCompleted)
