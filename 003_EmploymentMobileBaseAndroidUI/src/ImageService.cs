@@ -100,7 +100,7 @@ namespace Employment.Mobile.Base.AndroidUI
                 }
                 else if (requestCode == TakePhotoRequestCode) //If new photo was taken
                 {
-                    uri = Android.Net.Uri.Parse(this.newPhotoFilePath);
+                    uri = Android.Net.Uri.FromFile(new Java.IO.File(this.newPhotoFilePath));
                 }
             }
             return uri;
