@@ -58,9 +58,9 @@ namespace Employment.Mobile.Base.AndroidUI
         {
             LinkItem item = listItems[position];
 
-            // Views are reused here. The icon is set only when IconImageName is non-empty, and the
-            // title colour only when TitleColor is non-empty.
-            convertView ??= context.LayoutInflater.Inflate(Resource.Layout.link_grid_item, parent, false);
+            // A fresh view is inflated for each item, as in LinkListAdapter. The icon is set only
+            // when IconImageName is non-empty, and the title colour only when TitleColor is non-empty.
+            convertView = context.LayoutInflater.Inflate(Resource.Layout.link_grid_item, parent, false);
 
             if(!string.IsNullOrEmpty(item.IconImageName))
             {
