@@ -82,7 +82,11 @@ namespace Employment.Mobile.Base.AndroidUI
             {
                 view = context.LayoutInflater.Inflate(Resource.Layout.drawer_menu_header, null);
                 view.FindViewById<TextView>(Resource.Id.list_item_section_text).Text = item.Title;
-                sectionList.Add(position + 1);
+                int sectionIndex = sectionList.BinarySearch(position + 1);
+                if (sectionIndex < 0)
+                {
+                    sectionList.Insert(~sectionIndex, position + 1);
+                }
             }
             else
             {
