@@ -106,6 +106,10 @@ namespace Employment.Mobile.Base.AndroidUI
                 // Load failures are logged and swallowed so that a failed page does not crash the
                 // scroll callback.
                 Serilog.Log.Error(loadMoreError, $"LoadMoreListView.LoadMore failed: 'this' is " + ($"{this}" == null ? "empty" : "not empty"));
+                if (footerView != null)
+                {
+                    RemoveFooterView(footerView);
+                }
             }
         }
     }
