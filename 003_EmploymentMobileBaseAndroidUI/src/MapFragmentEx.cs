@@ -105,7 +105,7 @@ namespace Employment.Mobile.Base.AndroidUI
                 // A google.navigation URI starts navigation in any app that handles it, for
                 // example "google.navigation:q=-33.86,151.2". The IsAdded check keeps Context
                 // non-null.
-                var geoUri = Android.Net.Uri.Parse($"google.navigation:q={Location.Latitude},{Location.Longitude}");
+                var geoUri = Android.Net.Uri.Parse(System.FormattableString.Invariant($"google.navigation:q={Location.Latitude},{Location.Longitude}"));
                 var mapIntent = new Intent(Intent.ActionView, geoUri);
                 Context.StartActivityWithChooser(mapIntent, "Open map using");
             }

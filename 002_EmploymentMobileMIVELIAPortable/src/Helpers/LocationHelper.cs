@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
 
@@ -321,7 +322,7 @@ namespace Employment.Mobile.MIVELIA.Portable.Helpers
         {
             // The code holds "lat,lon", which ProcessLocationCode later splits back into
             // coordinates.
-            string latLon = $"{address.Latitude},{address.Longitude}";
+            string latLon = FormattableString.Invariant($"{address.Latitude},{address.Longitude}");
             string title = $"{(ToTitleCase(address.Suburb))} {address.State} {address.Postcode}";
             return new AdwCode(latLon, title) { CodeType = "S" };
         }
@@ -406,12 +407,12 @@ namespace Employment.Mobile.MIVELIA.Portable.Helpers
                     jsc.LocationCode = string.Empty;
                     var codeParts = locationCode.Split(',');
                     // A part that fails to parse leaves the existing coordinate untouched.
-                    if (double.TryParse(codeParts[0], out var lat))
+                    if (double.TryParse(codeParts[0], NumberStyles.Float, CultureInfo.InvariantCulture, out var lat))
                     {
                         jsc.Latitude = lat;
                     }
 
-                    if (double.TryParse(codeParts[1], out var lon))
+                    if (double.TryParse(codeParts[1], NumberStyles.Float, CultureInfo.InvariantCulture, out var lon))
                     {
                         jsc.Longitude = lon;
                     }
