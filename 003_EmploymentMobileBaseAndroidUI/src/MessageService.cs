@@ -106,8 +106,8 @@ namespace Employment.Mobile.Base.AndroidUI
                 else
                     ExtensionDisplayActionSheet(title, options);
 
-                // If the sheet is dismissed without a choice, or no Activity is available, nothing
-                // raises the event and this await does not complete.
+                // Dismissing the sheet without a choice, or having no Activity to show it on,
+                // raises an empty selection.
                 return await tcs.Task;
 
             }
@@ -270,8 +270,8 @@ namespace Employment.Mobile.Base.AndroidUI
                 else
                     ExtensionDisplayAlertMessageDialog(true, alertTitle, alertMessage, positiveButtonText, negativeButtonText);
 
-                // If no dialog is shown (no Activity, or the Activity is finishing) the event
-                // never fires and this await does not complete.
+                // If no dialog is shown (no Activity, or the Activity is finishing) a negative
+                // result is raised so this await still completes.
                 return await tcs.Task;
 
             }
@@ -296,11 +296,14 @@ namespace Employment.Mobile.Base.AndroidUI
         void ExtensionDisplayAlertMessageDialog(bool centerDisplayText, string alertTitle, string alertMessage, string positiveButtonText, string negativeButtonText)
         {
             if (Activity == null)
+            {
+                OnAlertMessageDialogCompleted(this, false);
                 return;
+            }
 
             AlertDialog.Builder alertDialogBuilder = new AlertDialog.Builder(Activity);
-            // The dialog cannot be dismissed by back or an outside touch, so a ForResult caller
-            // only ever completes through a button.
+            // The dialog cannot be dismissed by back or an outside touch, so a shown dialog
+            // completes a ForResult caller only through a button.
             alertDialogBuilder.SetCancelable(false);
             alertDialogBuilder.SetPositiveButton(positiveButtonText, (sender, e) =>
             {
@@ -342,6 +345,8 @@ namespace Employment.Mobile.Base.AndroidUI
                             if (tvMessageText != null) tvMessageText.Gravity = GravityFlags.Center;
                         }
                     }
+                    else
+                        OnAlertMessageDialogCompleted(this, false);
                 }
                 catch (Exception e)
                 {
@@ -353,12 +358,15 @@ namespace Employment.Mobile.Base.AndroidUI
         void ExtensionDisplayActionSheet(string title, List<string> buttons)
         {
             if (Activity == null)
+            {
+                OnActionSheetDialogCompleted(this, string.Empty);
                 return;
+            }
 
             AlertDialog.Builder builder = new AlertDialog.Builder(Activity);
             builder.SetTitle(title ?? string.Empty);
-            // Cancelable, so a back press or outside touch closes the sheet without raising
-            // ActionSheetDialogCompleted.
+            // Cancelable, so a back press or outside touch closes the sheet and raises
+            // ActionSheetDialogCompleted with an empty selection.
             builder.SetCancelable(true);
             // e.Which is the index into the array built from the same list, so it maps straight
             // back to the chosen string.
@@ -367,12 +375,15 @@ namespace Employment.Mobile.Base.AndroidUI
             Activity.RunOnUiThread(() => {
 
                 AlertDialog alert = builder.Create();
+                alert.CancelEvent += (s, e) => OnActionSheetDialogCompleted(s, string.Empty);
                 try
                 {
                     if (!Activity.IsFinishing)
                     {
                         alert.Show();
                     }
+                    else
+                        OnActionSheetDialogCompleted(this, string.Empty);
                 }
                 catch (Exception e)
                 {
