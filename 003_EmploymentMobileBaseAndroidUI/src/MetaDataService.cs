@@ -39,7 +39,7 @@ namespace Employment.Mobile.Base.AndroidUI
             var md = appInfo.ApplicationInfo;
             // Authority of the support-library FileProvider declared in the manifest;
             // FileAuthority stays empty when no such provider is declared.
-            var provider = appInfo.Providers.FirstOrDefault(p => p.Name.Equals("android.support.v4.content.FileProvider"));
+            var provider = appInfo.Providers?.FirstOrDefault(p => p.Name.Equals("android.support.v4.content.FileProvider"));
 
             appMetaData = new AppMetaData
             {
