@@ -377,6 +377,7 @@ namespace Employment.Mobile.Base.AndroidUI.PushNotifications
             if (deviceId == 0 || currentDeviceId == 0 || deviceId != currentDeviceId)
             {
                 Log.Information($"{nameof(MyFirebaseMessagingService)}.{nameof(ExtractAndCheckDeviceId)}: Invalid notification parameters deviceId from notification:{deviceId}, from prefs:{currentDeviceId}");
+                return 0;
             }
 
             return deviceId;
