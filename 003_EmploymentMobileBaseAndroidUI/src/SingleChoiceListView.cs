@@ -31,6 +31,7 @@ namespace Employment.Mobile.Base.AndroidUI
         public void LoadList(string[] values)
         {
             this.RemoveAllViews();
+            this._SelectedIndex = -1;
             var li = this.Context.GetSystemService("layout_inflater") as LayoutInflater;
 
             for (int i = 0; i < values.Length; i++)
@@ -144,8 +145,8 @@ namespace Employment.Mobile.Base.AndroidUI
         #endregion
 
         /// <summary>
-        /// Indexes out of range, including -1, are ignored, so a selection can never be cleared
-        /// back to none.
+        /// Indexes out of range, including -1, are ignored, so this never clears a selection back
+        /// to none.
         /// </summary>
         void SetSelectedIndex(Int32 index)
         {
