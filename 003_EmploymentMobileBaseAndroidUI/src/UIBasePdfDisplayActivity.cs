@@ -241,7 +241,7 @@ namespace Employment.Mobile.Base.AndroidUI
             var printIntent = new Intent(this, typeof(CloudPrintActivity));
             printIntent.AddFlags(ActivityFlags.GrantReadUriPermission);
 
-            string extension = Path.GetExtension(FileName);
+            string extension = Path.GetExtension(FileName)?.TrimStart('.');
             string mime = MimeTypeMap.Singleton.GetMimeTypeFromExtension(extension);
 
             var file = new Java.IO.File(FilePath);
