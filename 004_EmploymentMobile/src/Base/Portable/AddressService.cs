@@ -11,17 +11,17 @@ namespace Employment.Mobile.Base.Portable
     public class AddressService : BaseService, IAddressService
     {
         /// <summary>
-        /// The filter is put in the query string without encoding, so characters such as &amp; or
+        /// The filter is escaped before it is put in the query string, so characters such as &amp; or
         /// spaces reach the server as they are.
         /// </summary>
         public async Task<List<Address>> GetAddresses(string filter, int maxResults = 20)
         {
-               return await Get<List<Address>>($"Address?filter={filter}&maxResults={maxResults}");
+               return await Get<List<Address>>($"Address?filter={Uri.EscapeDataString(filter ?? string.Empty)}&maxResults={maxResults}");
         }
 
         public async Task<List<Address>> GetSuburbs(string filter, int maxResults = 20)
         {
-               return await Get<List<Address>>($"Address?filter={filter}&maxResults={maxResults}&suburb=true");
+               return await Get<List<Address>>($"Address?filter={Uri.EscapeDataString(filter ?? string.Empty)}&maxResults={maxResults}&suburb=true");
         }
 
         public async Task<List<Models.Addresses.Location>> GetLocations()
