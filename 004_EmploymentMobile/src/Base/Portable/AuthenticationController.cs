@@ -186,7 +186,7 @@ namespace Employment.Mobile.Base.Portable
                 {
                     try
                     {
-                        AuthorizationClaimSetValidatingEventHandler(authenticatedView, token.ClaimSet);
+                        AuthorizationClaimSetValidatingEventHandler?.Invoke(authenticatedView, token.ClaimSet);
                         resultCode = AuthenticationResult.OK;
                         authenticationToken = token;
                     }
@@ -216,7 +216,7 @@ namespace Employment.Mobile.Base.Portable
             {
                 try
                 {
-                    AuthenticationCompletedEventHandler(null, authenticationTokenResult);
+                    AuthenticationCompletedEventHandler?.Invoke(null, authenticationTokenResult);
                 }
                 catch (AuthenticationException ex)
                 {
@@ -267,7 +267,7 @@ namespace Employment.Mobile.Base.Portable
                         break;
                     }
             }
-            AuthenticationCompletedEventHandler(authenticatedView, lastAuthenticationResult);
+            AuthenticationCompletedEventHandler?.Invoke(authenticatedView, lastAuthenticationResult);
             Log.Verbose($"AuthenticationController.UserAuthenticationCompleted: IsAuthenticated:{IsAuthenticated}");
 
             #endregion
