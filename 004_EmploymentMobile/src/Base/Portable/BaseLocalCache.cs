@@ -144,9 +144,11 @@ namespace Employment.Mobile.Base.Portable
                     // Reset the error state
                     result = false;
                 }
-                
-                // 3. Release the mutex
-                _mutex.ReleaseMutex();
+                finally
+                {
+                    // 3. Release the mutex
+                    _mutex.ReleaseMutex();
+                }
             }
 
             return result;
@@ -185,9 +187,11 @@ namespace Employment.Mobile.Base.Portable
                 {
                     Log.Verbose( "BaseLocalCache.GetAll error: " + ex.Message );
                 }
-                
-                // 3. Release the mutex
-                _mutex.ReleaseMutex();
+                finally
+                {
+                    // 3. Release the mutex
+                    _mutex.ReleaseMutex();
+                }
             }
 
             return result;
@@ -239,9 +243,11 @@ namespace Employment.Mobile.Base.Portable
 
                     Log.Verbose( "BaseLocalCache.GetAll error: " + ex.Message );
                 }
-                
-                // 3. Release the mutex
-                _mutex.ReleaseMutex();
+                finally
+                {
+                    // 3. Release the mutex
+                    _mutex.ReleaseMutex();
+                }
             }
             
             return result;
@@ -283,9 +289,11 @@ namespace Employment.Mobile.Base.Portable
                 {
                     Log.Verbose( "BaseLocalCache.Save error: " + ex.Message );
                 }
-                
-                // 3. Release the mutex
-                _mutex.ReleaseMutex();
+                finally
+                {
+                    // 3. Release the mutex
+                    _mutex.ReleaseMutex();
+                }
             }
 
             return result > 0;
@@ -324,9 +332,11 @@ namespace Employment.Mobile.Base.Portable
 
                     Log.Verbose( "BaseLocalCache.SaveAll error: " + ex.Message );
                 }
-                
-                // 3. Release the mutex
-                _mutex.ReleaseMutex();
+                finally
+                {
+                    // 3. Release the mutex
+                    _mutex.ReleaseMutex();
+                }
             }
 
             return rows;
@@ -354,9 +364,11 @@ namespace Employment.Mobile.Base.Portable
                 {
                     Log.Verbose( "BaseLocalCache.Delete error: " + ex.Message );
                 }
-                
-                // 3. Release the mutex
-                _mutex.ReleaseMutex();
+                finally
+                {
+                    // 3. Release the mutex
+                    _mutex.ReleaseMutex();
+                }
             }
 
             return result > 0;
@@ -389,9 +401,11 @@ namespace Employment.Mobile.Base.Portable
                 {
                     Log.Verbose( "BaseLocalCache.Delete error: " + ex.Message );
                 }
-
-                // 3. Release the mutex
-                _mutex.ReleaseMutex();
+                finally
+                {
+                    // 3. Release the mutex
+                    _mutex.ReleaseMutex();
+                }
             }
             return result;
         }
@@ -489,9 +503,11 @@ namespace Employment.Mobile.Base.Portable
                 {
                     Log.Verbose( $"BaseLocalCache.Get error: {ex.Message}" );
                 }
-                
-                // 3. Release the mutex
-                _mutex.ReleaseMutex();
+                finally
+                {
+                    // 3. Release the mutex
+                    _mutex.ReleaseMutex();
+                }
             }
 
             return result;
