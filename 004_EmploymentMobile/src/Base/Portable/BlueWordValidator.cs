@@ -33,17 +33,15 @@ namespace Employment.Mobile.Base.Portable
 				// \b(REGEX OF WORDS THAT ARE ACCEPTABLE...test|test)\b
 				var sb = new StringBuilder();
 				sb.Append("\\b(");
-				// A blank or null entry still adds its "|" separator, which leaves an empty
-				// alternative in the pattern.
 				for (var i = 0; i < identifiedWords.Count; i++)
 				{
-					if (i > 0)
-					{
-						sb.Append("|");
-					}
 					var str = identifiedWords[i]?.Trim();
 					if (!string.IsNullOrEmpty(str))
 					{
+						if (sb.Length > 3)
+						{
+							sb.Append("|");
+						}
 						sb.Append(Regex.Escape(str));
 					}
 				}
@@ -60,13 +58,13 @@ namespace Employment.Mobile.Base.Portable
 				sb.Append("(");
 				for (var i = 0; i < unacceptableWords.Count; i++)
 				{
-					if (i > 0)
-					{
-						sb.Append("|");
-					}
 					var str = unacceptableWords[i]?.Trim();
 					if (!string.IsNullOrEmpty(str))
 					{
+						if (sb.Length > 1)
+						{
+							sb.Append("|");
+						}
 						sb.Append(Regex.Escape(str));
 					}
 				}
