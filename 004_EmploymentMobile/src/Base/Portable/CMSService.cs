@@ -20,15 +20,15 @@ namespace Employment.Mobile.Base.Portable
 {
     /// <summary>
     /// Caches content-service lists, pages, feature switches and media metadata for twelve hours,
-    /// and media bytes as files on the device. One static mutex serialises every instance's cache
+    /// and media bytes as files on the device. One static lock serialises every instance's cache
     /// fill, so only one fetch runs at a time.
     /// </summary>
     public class CMSService : ICMSService, IClearable
     {
-        static readonly Mutex _mutex = new Mutex();
+        static readonly SemaphoreSlim _cacheLock = new SemaphoreSlim(1, 1);
         readonly string _mediaMetaDataCacheKey = "MediaItemsMetadata";
         /// <summary>
-        /// Milliseconds to wait for the mutex. When it runs out, the getters return null or false
+        /// Milliseconds to wait for the lock. When it runs out, the getters return null or false
         /// instead of throwing, so callers must handle a missing result.
         /// </summary>
         readonly int _timeout = 15000;
@@ -38,9 +38,9 @@ namespace Employment.Mobile.Base.Portable
 
         public void ClearCache()
         {
-            // If the mutex is not acquired within the timeout, nothing is cleared and the call
+            // If the lock is not acquired within the timeout, nothing is cleared and the call
             // returns silently.
-            if (_mutex.WaitOne(_timeout))
+            if (_cacheLock.Wait(_timeout))
             {
                 Log.Verbose($"FileController.ClearCache: Clearing the cache of {_cacheProvider.Count(CacheClassification.CMSLists)} list items, {_cacheProvider.Count(CacheClassification.CMSPages)} pages, {_cacheProvider.Count(CacheClassification.CMSMedia)} media, {_cacheProvider.Count(CacheClassification.CMSFeatures)} features CMS Items");
 
@@ -49,37 +49,42 @@ namespace Employment.Mobile.Base.Portable
                 _cacheProvider.ClearCache(CacheClassification.CMSMedia);
                 _cacheProvider.ClearCache(CacheClassification.CMSPages);
                 _cacheProvider.ClearCache(CacheClassification.CMSMediaMetadata);
-                _mutex.ReleaseMutex();
+                _cacheLock.Release();
             }
         }
 
         public async Task<List<PublishedListItem>> GetPublishedList(string uniqueKey)
         {
-            if (_mutex.WaitOne(_timeout))
+            if (await _cacheLock.WaitAsync(_timeout))
             {
-                // The key is checked once before the fetch and again after it. Set is only called
-                // when the key is still absent, and the second check logs rather than adding a
-                // duplicate key.
-                if (!_cacheProvider.IsCached(uniqueKey, CacheClassification.CMSLists))
+                try
                 {
-                    var uri = $"{_webServiceClient.BaseServiceUriString}cms/GetPublishedList/?uniqueKey={uniqueKey}";
-
-                    // This await runs while the mutex is held, so every other cache fill waits for
-                    // this request or gives up after the timeout.
-                    var publishedList = await _webServiceClient.GetAsync<List<PublishedListItem>>(uri);
-
+                    // The key is checked once before the fetch and again after it. Set is only called
+                    // when the key is still absent, and the second check logs rather than adding a
+                    // duplicate key.
                     if (!_cacheProvider.IsCached(uniqueKey, CacheClassification.CMSLists))
                     {
-                        _cacheProvider.Set(uniqueKey, publishedList, _cacheProvider.TwelveHours, CacheClassification.CMSLists);
-                    }
-                    else
-                    {
-                        Log.Error(new Exception($"Timeout duration {_timeout}ms exceeded while fetching {uri}, Duplicate Key exception averted, increase timeout duration."), $"{nameof(CMSService)}.{nameof(GetPublishedList)}: Timeout duration {_timeout}ms to low not enough when fetching {uri}");
+                        var uri = $"{_webServiceClient.BaseServiceUriString}cms/GetPublishedList/?uniqueKey={uniqueKey}";
+
+                        // This await runs while the lock is held, so every other cache fill waits for
+                        // this request or gives up after the timeout.
+                        var publishedList = await _webServiceClient.GetAsync<List<PublishedListItem>>(uri);
+
+                        if (!_cacheProvider.IsCached(uniqueKey, CacheClassification.CMSLists))
+                        {
+                            _cacheProvider.Set(uniqueKey, publishedList, _cacheProvider.TwelveHours, CacheClassification.CMSLists);
+                        }
+                        else
+                        {
+                            Log.Error(new Exception($"Timeout duration {_timeout}ms exceeded while fetching {uri}, Duplicate Key exception averted, increase timeout duration."), $"{nameof(CMSService)}.{nameof(GetPublishedList)}: Timeout duration {_timeout}ms to low not enough when fetching {uri}");
+                        }
                     }
                 }
-
-                _mutex.ReleaseMutex();
-                // The cached value is read after the mutex is released. If the fetch returned
+                finally
+                {
+                    _cacheLock.Release();
+                }
+                // The cached value is read after the lock is released. If the fetch returned
                 // null, null is what gets cached and returned.
                 return _cacheProvider.Get<List<PublishedListItem>>(uniqueKey, CacheClassification.CMSLists);
             }
@@ -100,25 +105,30 @@ namespace Employment.Mobile.Base.Portable
 
         public async Task<PublishedPage> GetPublishedPage(string uniqueKey)
         {
-            if (_mutex.WaitOne(_timeout))
+            if (await _cacheLock.WaitAsync(_timeout))
             {
-                if (!_cacheProvider.IsCached(uniqueKey, CacheClassification.CMSPages))
+                try
                 {
-                    var uri = $"{_webServiceClient.BaseServiceUriString}cms/GetPublishedPage/?uniqueKey={uniqueKey}";
-
-                    var publishedPage = await _webServiceClient.GetAsync<PublishedPage>(uri);
-
                     if (!_cacheProvider.IsCached(uniqueKey, CacheClassification.CMSPages))
                     {
-                        _cacheProvider.Set(uniqueKey, publishedPage, _cacheProvider.TwelveHours, CacheClassification.CMSPages);
-                    }
-                    else
-                    {
-                        Log.Error(new Exception($"Timeout duration {_timeout}ms exceeded while fetching {uri}, Duplicate Key exception averted, increase timeout duration."), $"{nameof(CMSService)}.{nameof(GetPublishedPage)}: Timeout duration {_timeout}ms to low not enough when fetching {uri}");
+                        var uri = $"{_webServiceClient.BaseServiceUriString}cms/GetPublishedPage/?uniqueKey={uniqueKey}";
+
+                        var publishedPage = await _webServiceClient.GetAsync<PublishedPage>(uri);
+
+                        if (!_cacheProvider.IsCached(uniqueKey, CacheClassification.CMSPages))
+                        {
+                            _cacheProvider.Set(uniqueKey, publishedPage, _cacheProvider.TwelveHours, CacheClassification.CMSPages);
+                        }
+                        else
+                        {
+                            Log.Error(new Exception($"Timeout duration {_timeout}ms exceeded while fetching {uri}, Duplicate Key exception averted, increase timeout duration."), $"{nameof(CMSService)}.{nameof(GetPublishedPage)}: Timeout duration {_timeout}ms to low not enough when fetching {uri}");
+                        }
                     }
                 }
-
-                _mutex.ReleaseMutex();
+                finally
+                {
+                    _cacheLock.Release();
+                }
 
                 return _cacheProvider.Get<PublishedPage>(uniqueKey, CacheClassification.CMSPages);
             }
@@ -138,7 +148,7 @@ namespace Employment.Mobile.Base.Portable
         /// <summary>
         /// The device file is served when the metadata has no UpdatedOn, or when the file's
         /// modified time is at least UpdatedOn. Otherwise the media is downloaded again under the
-        /// mutex.
+        /// lock.
         /// </summary>
         public async Task<PublishedMedia> GetPublishedMedia(string uniqueKey)
         {
@@ -180,31 +190,36 @@ namespace Employment.Mobile.Base.Portable
                 }                        
             }
 
-            // Only this fallback download takes the mutex. The cached-file path above runs without
+            // Only this fallback download takes the lock. The cached-file path above runs without
             // it.
-            if (_mutex.WaitOne(_timeout))
+            if (await _cacheLock.WaitAsync(_timeout))
             {
-                var responseUri = $"{_webServiceClient.BaseServiceUriString}cms/GetPublishedMedia/?uniqueKey={uniqueKey}";
-                var publishedMedia = await _webServiceClient.GetAsync<PublishedMedia>(responseUri);
-
-                if (publishedMedia?.Content != null)
+                try
                 {
-                    _fileService.SaveFileFromBytes(appFileName, publishedMedia.Content);
+                    var responseUri = $"{_webServiceClient.BaseServiceUriString}cms/GetPublishedMedia/?uniqueKey={uniqueKey}";
+                    var publishedMedia = await _webServiceClient.GetAsync<PublishedMedia>(responseUri);
 
-                    // The file's modified time is stamped with the server's UpdatedOn, so the next
-                    // call can compare the two directly. When metadata is missing, no stamp is
-                    // set, and the file stays stale until metadata exists.
-                    if (mediaMetaData?.UpdatedOn != null)
+                    if (publishedMedia?.Content != null)
                     {
-                        _fileService.SetModified(appFileName, (DateTime)publishedMedia.UpdatedOn);
-                    }
+                        _fileService.SaveFileFromBytes(appFileName, publishedMedia.Content);
+
+                        // The file's modified time is stamped with the server's UpdatedOn, so the next
+                        // call can compare the two directly. When metadata is missing, no stamp is
+                        // set, and the file stays stale until metadata exists.
+                        if (mediaMetaData?.UpdatedOn != null)
+                        {
+                            _fileService.SetModified(appFileName, (DateTime)publishedMedia.UpdatedOn);
+                        }
                         
-                    publishedMedia.UniqueFileNameOnDevice = _fileService.GetFullFilePath(appFileName);
+                        publishedMedia.UniqueFileNameOnDevice = _fileService.GetFullFilePath(appFileName);
+                    }
+
+                    return publishedMedia;
                 }
-
-                _mutex.ReleaseMutex();
-
-                return publishedMedia;
+                finally
+                {
+                    _cacheLock.Release();
+                }
             }
 
             return null;
@@ -212,13 +227,13 @@ namespace Employment.Mobile.Base.Portable
 
         public async Task<MediaItemMetadata> GetMediaItemMetadata(string uniqueKey)
         {
-            // An empty metadata cache triggers one bulk fetch and then a recursive call. If the
-            // fetch cannot populate the cache (mutex timeout, or a null result that leaves
-            // IsCached false), this keeps recursing.
+            // An empty metadata cache triggers one bulk fetch, and the item is taken from its
+            // result. If the fetch cannot populate the cache (lock timeout, or a null result
+            // that leaves IsCached false), null is returned.
             if (!_cacheProvider.IsCached(_mediaMetaDataCacheKey, CacheClassification.CMSMediaMetadata))
             {
-                await GetAllMediaItemsMetadataFromServer();
-                return await GetMediaItemMetadata(uniqueKey);
+                var allMetadata = await GetAllMediaItemsMetadataFromServer();
+                return allMetadata?.FirstOrDefault(a => a.Url.Equals(uniqueKey));
             }
 
             // Urls are compared with a case-sensitive Equals, so the key must match the server's
@@ -228,59 +243,70 @@ namespace Employment.Mobile.Base.Portable
 
         public async Task<bool> IsFeatureEnabled(string uniqueKey)
         {
-            if (_mutex.WaitOne(_timeout))
+            if (await _cacheLock.WaitAsync(_timeout))
             {
-                if (!_cacheProvider.IsCached(uniqueKey, CacheClassification.CMSFeatures))
+                try
                 {
-                    var uri = $"{_webServiceClient.BaseServiceUriString}cms/IsFeatureEnabled/?uniqueKey={uniqueKey}";
-
-                    var featureEnabled = await _webServiceClient.GetAsync<bool>(uri);
-
                     if (!_cacheProvider.IsCached(uniqueKey, CacheClassification.CMSFeatures))
                     {
-                        _cacheProvider.Set(uniqueKey, featureEnabled, _cacheProvider.TwelveHours, CacheClassification.CMSFeatures);
-                    }
-                    else
-                    {
-                        Log.Error(new Exception($"Timeout duration {_timeout}ms exceeded while fetching {uri}, Duplicate Key exception averted, increase timeout duration."), $"{nameof(CMSService)}.CachedFeatures: Timeout duration {_timeout}ms to low not enough when fetching {uri}");
-                    }                    
-                }
+                        var uri = $"{_webServiceClient.BaseServiceUriString}cms/IsFeatureEnabled/?uniqueKey={uniqueKey}";
 
-                _mutex.ReleaseMutex();
+                        var featureEnabled = await _webServiceClient.GetAsync<bool>(uri);
+
+                        if (!_cacheProvider.IsCached(uniqueKey, CacheClassification.CMSFeatures))
+                        {
+                            _cacheProvider.Set(uniqueKey, featureEnabled, _cacheProvider.TwelveHours, CacheClassification.CMSFeatures);
+                        }
+                        else
+                        {
+                            Log.Error(new Exception($"Timeout duration {_timeout}ms exceeded while fetching {uri}, Duplicate Key exception averted, increase timeout duration."), $"{nameof(CMSService)}.CachedFeatures: Timeout duration {_timeout}ms to low not enough when fetching {uri}");
+                        }                    
+                    }
+                }
+                finally
+                {
+                    _cacheLock.Release();
+                }
 
                 return _cacheProvider.Get<bool>(uniqueKey, CacheClassification.CMSFeatures);
             }
 
-            // A mutex timeout reads as "feature disabled".
+            // A lock timeout reads as "feature disabled".
             return false;
         }
 
         /// <summary>
         /// Fetches metadata for every media item in one request and caches the whole collection
-        /// under one key. It returns null if the mutex is not acquired.
+        /// under one key. It returns null if the lock is not acquired.
         /// </summary>
         async Task<IEnumerable<MediaItemMetadata>> GetAllMediaItemsMetadataFromServer()
         {
-            if (_mutex.WaitOne(_timeout))
+            if (await _cacheLock.WaitAsync(_timeout))
             {
-                if (!_cacheProvider.IsCached(_mediaMetaDataCacheKey, CacheClassification.CMSMediaMetadata))
+                try
                 {
-                    var uri = $"{_webServiceClient.BaseServiceUriString}cms/GetMediaItemsMetadata";
-
-                    var mediaMetaData =
-                        await _webServiceClient.GetAsync<IEnumerable<MediaItemMetadata>>(uri);
-
                     if (!_cacheProvider.IsCached(_mediaMetaDataCacheKey, CacheClassification.CMSMediaMetadata))
                     {
-                        _cacheProvider.Set(_mediaMetaDataCacheKey, mediaMetaData, _cacheProvider.TwelveHours, CacheClassification.CMSMediaMetadata);
-                    }
-                    else
-                    {
-                        Log.Error(new Exception($"Timeout duration {_timeout}ms exceeded while fetching {uri}, Duplicate Key exception averted, increase timeout duration."), $"{nameof(CMSService)}.GetMediaItemsMetadata: Timeout duration {_timeout}ms to low not enough when fetching {uri}");
+                        var uri = $"{_webServiceClient.BaseServiceUriString}cms/GetMediaItemsMetadata";
+
+                        var mediaMetaData =
+                            await _webServiceClient.GetAsync<IEnumerable<MediaItemMetadata>>(uri);
+
+                        if (!_cacheProvider.IsCached(_mediaMetaDataCacheKey, CacheClassification.CMSMediaMetadata))
+                        {
+                            _cacheProvider.Set(_mediaMetaDataCacheKey, mediaMetaData, _cacheProvider.TwelveHours, CacheClassification.CMSMediaMetadata);
+                        }
+                        else
+                        {
+                            Log.Error(new Exception($"Timeout duration {_timeout}ms exceeded while fetching {uri}, Duplicate Key exception averted, increase timeout duration."), $"{nameof(CMSService)}.GetMediaItemsMetadata: Timeout duration {_timeout}ms to low not enough when fetching {uri}");
+                        }
                     }
                 }
+                finally
+                {
+                    _cacheLock.Release();
+                }
 
-                _mutex.ReleaseMutex();
                 return _cacheProvider.Get<IEnumerable<MediaItemMetadata>>(_mediaMetaDataCacheKey, CacheClassification.CMSMediaMetadata);
             }
 
