@@ -214,9 +214,9 @@ namespace Employment.Mobile.Base.Portable.Helpers
 		{
 			int i = 0;
 			// Counts how many decimal places are needed to reproduce num. For example, 1.25 gives
-			// 2. A binary value that never rounds back to itself, such as NaN, keeps the loop
-			// going until Math.Round rejects digits above 15 with an exception.
-			while (System.Math.Round(num, i) != num)
+			// 2. A binary value that never rounds back to itself, such as NaN, stops the loop
+			// at 15, the most digits Math.Round accepts.
+			while (i < 15 && System.Math.Round(num, i) != num)
 			{
 				i++;
 			}
