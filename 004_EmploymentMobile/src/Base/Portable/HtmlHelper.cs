@@ -631,9 +631,9 @@ namespace Employment.Mobile.Base.Portable
 		/// </summary>
 		static bool containsHtmlTag(string text, string tag)
 		{
-			// Only bare tags with no attributes match. "<html>" and "<br/>" match, but "<html
-			// lang='en'>" does not.
-			var pattern = $@"<\s*{tag}\s*\/?>";
+			// Tags match with or without attributes. "<html>", "<br/>" and "<html lang='en'>"
+			// all match.
+			var pattern = $@"<\s*{tag}(\s[^>]*)?\/?>";
 			return Regex.IsMatch(text, pattern, RegexOptions.IgnoreCase);
 		}
 
