@@ -60,6 +60,8 @@ namespace Employment.Mobile.Base.Portable
                         taskCancelledException.InnerException,
                         $"LoggingHandler.SendAsync,  uri: {request.RequestUri},  Inner Exception" );
                 }
+
+                throw;
             }
             catch( Exception ex )
             {
@@ -71,11 +73,9 @@ namespace Employment.Mobile.Base.Portable
                         ex.InnerException,
                         $"LoggingHandler.SendAsync,  uri: {request.RequestUri},  Inner Exception" );
                 }
-            }
 
-            // On any exception, including a timeout or cancellation, the error is logged and null
-            // is returned instead of being thrown, so callers must handle a null response.
-            return null;
+                throw;
+            }
         }
 
         /// <summary>
