@@ -262,15 +262,25 @@ namespace Employment.Mobile.Base.Portable.Services
                 try
                 {
                     Log.Verbose("FileController.StartFileStream: beginning filestream for File " + fileName);
-                    fileStream = new FileStream(fullPath, FileMode.OpenOrCreate, FileAccess.Write);
+                    fileStream = new FileStream(fullPath, FileMode.Create, FileAccess.Write);
+                    if (_cacheProvider.IsCached(fullPath, CacheClassification.File))
+                    {
+                        _cacheProvider.Remove(fullPath, CacheClassification.File, CacheEvictionReason.Removed);
+                    }
                     return true;
                 }
                 catch (IOException ex)
                 {
                     Log.Error(ex, "FileController.StartFileStream: caught exception " + fileName + ", couldn't OpenOrCreate file");
+                    _mutex.ReleaseMutex();
+                }
+                catch (UnauthorizedAccessException)
+                {
+                    _mutex.ReleaseMutex();
+                    throw;
                 }
             }
-            // Also reached after an IOException, with the lock then still held and no stream open.
+            // Also reached after an IOException, with the lock then released and no stream open.
             Log.Verbose("FileController.StartFileStream: has timed out while requesting starting filestream File " + fileName);
             return false;
         }
@@ -322,6 +332,7 @@ namespace Employment.Mobile.Base.Portable.Services
         {
             //This method might add fairly substantial processing time as the wait is until the file is completely saved, 
             //or IO/Access is disucovered to be an issue
+            var started = false;
             try
             {
                 // A path with no directory part yields null here, and the DirectoryInfo
@@ -333,13 +344,13 @@ namespace Employment.Mobile.Base.Portable.Services
                 }
                 // The full path goes through the name-based StartFileStream, and Path.Combine
                 // keeps an already rooted second argument as it is.
-                if (StartFileStream(fullPath))
+                started = StartFileStream(fullPath);
+                if (started)
                 {
                     inputStream.CopyTo(fileStream);
+                    // Returns true only when the stream was started and the copy completed.
+                    return true;
                 }
-
-                // Returns true even when the stream could not be started and nothing was copied.
-                return true;
 
             }
             catch (FileNotFoundException fnfex)
@@ -356,8 +367,11 @@ namespace Employment.Mobile.Base.Portable.Services
             }
             finally
             {
-                // Runs on every path, including when the start failed and the lock is not held.
-                EndFileStream(fullPath);
+                // Runs only when the start succeeded and the lock is held.
+                if (started)
+                {
+                    EndFileStream(fullPath);
+                }
             }
             Log.Verbose("FileController.SaveStreamAsFile: has timed out while saving stream File " + fullPath);
             return false;
@@ -375,9 +389,9 @@ namespace Employment.Mobile.Base.Portable.Services
                     try
                     {
 
-                        // The directory comes from the name as given, while the file is written
-                        // under the documents folder, so the two match only for a rooted name.
-                        var directory = Path.GetDirectoryName(fileName);
+                        // The directory comes from the full path under the documents folder, where
+                        // the file is written.
+                        var directory = Path.GetDirectoryName(GetFullFilePath(fileName));
 
                         if(!string.IsNullOrEmpty(directory))
                         {
@@ -392,16 +406,21 @@ namespace Employment.Mobile.Base.Portable.Services
                         File.WriteAllBytes(
                             GetFullFilePath(fileName),
                             content);
+                        if (_cacheProvider.IsCached(GetFullFilePath(fileName), CacheClassification.File))
+                        {
+                            _cacheProvider.Remove(GetFullFilePath(fileName), CacheClassification.File, CacheEvictionReason.Removed);
+                        }
                     }
                     catch (IOException ex)
                     {
                         Log.Error(ex, $"FileController.SaveFileFromBytes: caught exception {fileName}, couldn't write {content.Length} bytes to file");
+                        return false;
                     }
                     finally
                     {
                         _mutex.ReleaseMutex();
                     }
-                    // True once the lock was taken, even if the write threw an IOException.
+                    // True once the write completed.
                     return true;
                 }
 
@@ -411,8 +430,8 @@ namespace Employment.Mobile.Base.Portable.Services
         }
 
         /// <summary>
-        /// Writes UTF-8 and overwrites any existing file; the cached copy of that path is left as
-        /// it is.
+        /// Writes UTF-8 and overwrites any existing file; the cached copy of that path is
+        /// removed.
         /// </summary>
         public bool SaveFileFromString(string fileName, string content)
         {
@@ -427,16 +446,21 @@ namespace Employment.Mobile.Base.Portable.Services
                             GetFullFilePath(fileName),
                             content,
                             Encoding.UTF8);
+                        if (_cacheProvider.IsCached(GetFullFilePath(fileName), CacheClassification.File))
+                        {
+                            _cacheProvider.Remove(GetFullFilePath(fileName), CacheClassification.File, CacheEvictionReason.Removed);
+                        }
                     }
                     catch (IOException ex)
                     {
                         Log.Error(ex, $"FileController.SaveFileFromString: caught exception {fileName}, couldn't write {content.Length} characters to file");
+                        return false;
                     }
                     finally
                     {
                         _mutex.ReleaseMutex();
                     }
-                    // True even when the write failed.
+                    // True once the write completed.
                     return true;
                 }
             }
@@ -457,21 +481,22 @@ namespace Employment.Mobile.Base.Portable.Services
 
                         File.Delete(filePath);
 
-                        // The cache is checked by file name only, while reads cache by full path.
-                        if (_cacheProvider.IsCached(fileName, CacheClassification.File))
+                        // The cache is checked by full path, matching how reads cache it.
+                        if (_cacheProvider.IsCached(filePath, CacheClassification.File))
                         {
-                            _cacheProvider.Remove(fileName, CacheClassification.File, CacheEvictionReason.Removed);
+                            _cacheProvider.Remove(filePath, CacheClassification.File, CacheEvictionReason.Removed);
                         }
                     }
                     catch (IOException ex)
                     {
                         Log.Error(ex, "FileController.DeleteExplicit: caught exception, couldn't delete " + filePath + " from fileSystem");
+                        return false;
                     }
                     finally
                     {
                         _mutex.ReleaseMutex();
                     }
-                    // True even when the delete failed with an IOException.
+                    // True once the delete completed.
                     return true;
                 }
             }
@@ -763,12 +788,11 @@ namespace Employment.Mobile.Base.Portable.Services
         }
 
         /// <summary>
-        /// The mutex is static, so disposing it here affects every other instance that still uses
-        /// it.
+        /// The mutex is static and shared with every other instance; only the file cache is
+        /// cleared here.
         /// </summary>
         ~FileService()
         {
-	        _mutex.Dispose();
 	        _cacheProvider.ClearCache(CacheClassification.File, CacheEvictionReason.Removed);
 	    }
     }
