@@ -139,11 +139,10 @@ namespace Employment.Mobile.Base.Portable.Services.Implementation {
 
 			ConcurrentDictionary<string, CacheObject> cache;
 
-			// Get looks up the dictionary of the classification it was given. A key stored under
-			// another classification is therefore found by IsCached when Generic is passed, yet it
-			// is not returned.
+			// Get looks up the dictionary of the classification it was given, or with Generic the
+			// first classification that holds the key, as IsCached does.
 			if (IsCached (key, cacheClassification) &&
-				_cache.TryGetValue (cacheClassification, out cache) && cache != null) {
+				(cache = FindPartialCache (key, cacheClassification)) != null) {
 
 				CacheObject cacheObject;
 				//Set LastAccessed
@@ -327,10 +326,10 @@ namespace Employment.Mobile.Base.Portable.Services.Implementation {
 
 			if (ValidateKey (keyOriginal) && ValidateKey (newKey) &&
 				IsCached (keyOriginal, cacheClassification)) {
-				// Indexes the given classification directly. With Generic, IsCached may find the
-				// key in another classification, so this lookup can throw KeyNotFoundException.
-				_cache [cacheClassification] [newKey] = _cache [cacheClassification] [keyOriginal];
-				_cache [cacheClassification].TryRemove (keyOriginal, out CacheObject removedCacheObject);
+				// With Generic, the first classification holding the key is used, as IsCached does.
+				var partialCache = FindPartialCache (keyOriginal, cacheClassification);
+				partialCache [newKey] = partialCache [keyOriginal];
+				partialCache.TryRemove (keyOriginal, out CacheObject removedCacheObject);
 				keyPresent = true;
 				Serilog.Log.Verbose (string.Format ("CacheProvider.SwapItems: Swapped {0} to {1} in classification {2}", keyOriginal, newKey, cacheClassification));
 			}
@@ -365,6 +364,19 @@ namespace Employment.Mobile.Base.Portable.Services.Implementation {
 				Serilog.Log.Verbose ("CacheProvider.ValidateKey: Key Validation Error, key is null or empty ************* ");
 
 			return result;
+		}
+
+		ConcurrentDictionary<string, CacheObject> FindPartialCache (string key, CacheClassification cacheClassification)
+		{
+			if (cacheClassification != CacheClassification.Generic) {
+				_cache.TryGetValue (cacheClassification, out ConcurrentDictionary<string, CacheObject> partial);
+				return partial;
+			}
+			foreach (var cc in _cache) {
+				if (cc.Value.ContainsKey (key))
+					return cc.Value;
+			}
+			return null;
 		}
 
 		/// <summary>
