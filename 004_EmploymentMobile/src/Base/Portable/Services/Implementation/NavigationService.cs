@@ -53,25 +53,33 @@ namespace Employment.Mobile.Base.Portable.Services.Implementation
 
                 var cmsService = ServiceFactory.Resolve<ICMSService>();
                 // Blocks the calling thread until the page loads. The progress indicator is hidden
-                // on both branches, but not if the call throws.
-                var publishedPage = AsyncHelpers.RunSync(() =>  cmsService.GetPublishedPage(uniqueKey));
+                // on both branches, and also if the call throws.
+                try
+                {
+                    var publishedPage = AsyncHelpers.RunSync(() =>  cmsService.GetPublishedPage(uniqueKey));
 
-                if (publishedPage != null)
-                {
-                    // The page's non-empty content blocks are concatenated as HTML and shown in
-                    // the built-in WebView screen.
-                    var lst = new LinkItem(publishedPage.Title, "WebView");
-                    foreach (var block in publishedPage.ContentBlocks)
+                    if (publishedPage != null)
                     {
-                        if (!string.IsNullOrEmpty(block.Content))
-                            lst.HtmlData += block.Content;
+                        // The page's non-empty content blocks are concatenated as HTML and shown in
+                        // the built-in WebView screen.
+                        var lst = new LinkItem(publishedPage.Title, "WebView");
+                        foreach (var block in publishedPage.ContentBlocks)
+                        {
+                            if (!string.IsNullOrEmpty(block.Content))
+                                lst.HtmlData += block.Content;
+                        }
+                        messageService.HideProgress();
+                        StartInternalView(lst);
                     }
-                    messageService.HideProgress();
-                    StartInternalView(lst);
+                    else
+                    {
+                        messageService.HideProgress();
+                    }
                 }
-                else
+                catch
                 {
                     messageService.HideProgress();
+                    throw;
                 }
             }
 
@@ -175,6 +183,7 @@ namespace Employment.Mobile.Base.Portable.Services.Implementation
             catch (Exception e)
             {
                 Log.Error(e, "Failed to complete SSO");
+                messageService.HideProgress();
 
                 _launcherService.DisplayToast("Unable sign in");
             }
