@@ -307,7 +307,7 @@ namespace Employment.Mobile.Base.Portable
         private static X509Certificate2 GenerateSelfSignedCertificate(string subjectName, string issuerName, int keyStrength)
         {
             // Generating Random Numbers
-            var random = new SecureRandom(new Org.BouncyCastle.Crypto.Prng.VmpcRandomGenerator());
+            var random = new SecureRandom();
 
             // The Certificate Generator
             var certificateGenerator = new X509V3CertificateGenerator();
