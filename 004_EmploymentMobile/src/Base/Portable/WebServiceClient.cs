@@ -582,12 +582,8 @@ namespace Employment.Mobile.Base.Portable
 
             TOut objResponse = default;
 
-            // The PATCH request is built once and reused across attempts.
+            // The PATCH method is shared, and a new request is built for each attempt.
             var method = new HttpMethod("PATCH");
-            var request = new HttpRequestMessage(method, requestUri)
-            {
-                Content = content
-            };
 
             var connectionError = false;
             var retryCounter = 0;
@@ -602,7 +598,11 @@ namespace Employment.Mobile.Base.Portable
                 PopulateClientHeaders();
                 try
                 {
-                    var httpResponse = await HttpClient.SendAsync(request);
+                    var request = new HttpRequestMessage(method, requestUri)
+                    {
+                        Content = content
+                    };
+                    var httpResponse = await HttpClient.SendAsync(request, cancellationToken);
                     objResponse = await ProcessResponseContent<TOut>(httpResponse);
                     break;
                 }
