@@ -909,7 +909,7 @@ namespace Employment.Mobile.SystemPortable
             /// The lookarounds keep the quote characters out of the match, so the match is just the
             /// text between them.
             /// </summary>
-            public const string HrefExtractUri = "(?<=href=\"|').*?(?=\"|')";
+            public const string HrefExtractUri = "(?<=href=(\"|')).*?(?=\"|')";
             /// <summary>
             /// Matches opening and closing anchor tags only; replacing matches with empty text
             /// leaves the link text.
@@ -924,7 +924,7 @@ namespace Employment.Mobile.SystemPortable
             /// <summary>
             /// The top-level domain must be two or three lowercase letters.
             /// </summary>
-            public const string EmailAddress = @"^\w+[\w-\.]*\@\w+((-\w+)|(\w*))\.[a-z]{2,3}$";
+            public const string EmailAddress = @"^\w+[\w-\.]*\@\w+((-\w+)|(\w*))(\.\w+)?\.[a-z]{2,3}$";
             /// <summary>
             /// The domain may be a bracketed numeric address instead of a host name; the top-level
             /// part is two to four letters or one to three digits.

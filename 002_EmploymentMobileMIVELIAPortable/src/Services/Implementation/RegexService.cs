@@ -87,9 +87,7 @@ namespace Employment.Mobile.MIVELIA.Portable.Services.Implementation
                         expression = "<li.*?>(.*?)</li>";
                         break;
                     case "HrefExtractUri":
-                        // The alternation binds as (?<=href="|') and (?="|'), so any single quote
-                        // also starts a match, not only href='.
-                        expression = @"(?<=href=""|').*?(?=""|')";
+                        expression = @"(?<=href=(""|')).*?(?=""|')";
                         break;
                     case "HrefExtractText":
                         expression = @"<(?:a|/a).*?>";
@@ -98,7 +96,7 @@ namespace Employment.Mobile.MIVELIA.Portable.Services.Implementation
                         expression = @"<(?:b|/b).*?>";
                         break;
                     case "EmailAddress":
-                        expression = @"^\w+[\w-\.]*\@\w+((-\w+)|(\w*))\.[a-z]{2,3}$";
+                        expression = @"^\w+[\w-\.]*\@\w+((-\w+)|(\w*))(\.\w+)?\.[a-z]{2,3}$";
                         break;
                     case "ExhaustiveEmailAddress":
                         expression = @"^([a-zA-Z0-9_\+\-\.\']+)@((\[[0-9]{1,3}\.[0-9]{1,3}\.[0-9]{1,3}\.)|(([a-zA-Z0-9\-]+\.)+))([a-zA-Z]{2,4}|[0-9]{1,3})(\]?)$";
