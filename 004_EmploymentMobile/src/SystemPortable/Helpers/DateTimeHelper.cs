@@ -43,7 +43,7 @@ namespace Employment.Mobile.SystemPortable.Helpers
 
         public static bool IsNullOrEmpty(DateTimeOffset? dateTimeOffset)
         {
-            return !dateTimeOffset.HasValue || TimeSpan.Zero.Equals(dateTimeOffset);
+            return !dateTimeOffset.HasValue || System.DateTimeOffset.MinValue.Equals(dateTimeOffset.Value);
         }
 
         public static bool IsNullOrEmpty(DateTime? dateTime)
@@ -93,7 +93,7 @@ namespace Employment.Mobile.SystemPortable.Helpers
         
         public static string FormatToLongDate(this DateTime date)
         {
-            return string.Format("{0}", date.Date);
+            return string.Format("{0:D}", date.Date);
         }
 
         public static DateTime SetTime(this DateTime date, int hour, int minute, int second)
