@@ -29,6 +29,13 @@ namespace Employment.Mobile.Tests.Android
 
             Assert.True(answer.Wait(TestEnvironment.Timeout));
             Assert.True(answer.Result);
+
+            // An action sheet closed with Back gives no choice.
+            var choice = AndroidHost.Run(() => ServiceFactory.Resolve<IMessageService>().DisplayActionSheetForResult("Add", new System.Collections.Generic.List<string> { "Add new", "Add from history" }));
+            Assert.True(AndroidHost.WaitFor(() => AndroidHost.TopDialog?.Title == "Add", TestEnvironment.Timeout));
+            AndroidHost.PressBack();
+            Assert.True(choice.Wait(TestEnvironment.Timeout));
+            Assert.Equal(string.Empty, choice.Result);
         }
 
         [Fact]

@@ -116,11 +116,14 @@ namespace Employment.Mobile.Tests.App
                 TestEnvironment.Tap("Choose photo");
                 AnswerPicker(name, File.ReadAllBytes(Path.Combine(AppContext.BaseDirectory, "..", "..", "..", "..", "stubs", "Server", "Data", "News", "resume.png")));
             }
-            Assert.Contains("\"2 Selected\"", TestEnvironment.Screen);
+            // An empty picture, which the server refuses, is counted as failed.
+            TestEnvironment.Tap("Choose photo");
+            AnswerPicker("blank.png", new byte[0]);
+            Assert.Contains("\"3 Selected\"", TestEnvironment.Screen);
 
             TestEnvironment.Tap("Send");
 
-            Assert.Contains("2 documents have been sent successfully.", TestEnvironment.Screen);
+            Assert.Contains("2 documents have been sent successfully.1 document failed.", TestEnvironment.Screen);
         }
 
         /// <summary>

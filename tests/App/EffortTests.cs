@@ -20,6 +20,7 @@ namespace Employment.Mobile.Tests.App
         public void PointsClaimedForAnActivityRaiseThePeriodsTotal()
         {
             OpenMyPoints();
+            Assert.Contains("RelativeLayout \"Tasks\"", Screen); // the effort screen has the bottom toolbar
             var before = ReportedPoints();
 
             Pick("Select a points type to add", "Attend a job fair");

@@ -57,6 +57,7 @@ namespace Employment.Mobile.Tests.App
             SignIn();
             Tap("Participation History");
             var page = Screen;
+            Assert.Contains("Label Text=\"Your compliance as of ", page);
             Assert.Contains("Label Text=\"1 Demerit\"", page);
             Assert.True(page.IndexOf("Expires:") < page.IndexOf("View details to see result") && page.IndexOf("View details to see result") < page.IndexOf("Expired:"), page);
 

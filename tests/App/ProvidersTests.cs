@@ -31,6 +31,9 @@ namespace Employment.Mobile.Tests.App
             Tap("FIND A PROVIDER");
             Pick("Select a provider type", "Disability Employment Services");
             Type("Enter location", "parra");
+            // Cleared and typed again, the suggestions come from the cache and still resolve.
+            Type("Enter location", "");
+            Type("Enter location", "parra");
             Tap("Parramatta NSW 2150");
             Tap("SEARCH");
 
@@ -57,6 +60,8 @@ namespace Employment.Mobile.Tests.App
             AndroidHost.Settle(Timeout);
             Assert.Contains(Favourited, Row(Screen, "Bridge Ability Sydney"));
             Assert.DoesNotContain(Favourited, Row(Screen, "Atlas Ability Parramatta"));
+            Tap("Name ascending");
+            Assert.True(Screen.IndexOf("Atlas Ability Parramatta") < Screen.IndexOf("Bridge Ability Sydney"), "not sorted after coming back");
             BackTo<LandingActivity>();
             if (signedIn)
                 BackTo<JobSeekerDashboardActivity>();

@@ -142,6 +142,20 @@ namespace Employment.Mobile.Tests.App
         }
 
         [Fact]
+        public void ContentFetchedOffTheMainThreadLeavesTheContentCacheFreeForTheApp()
+        {
+            // A content page link fetches on a pool thread, whose await may end on another thread.
+            var cms = ServiceFactory.Resolve<Employment.Mobile.Base.Portable.Services.Interface.ICMSService>();
+            ((Employment.Mobile.SystemPortable.Services.Interface.IClearable)cms).ClearCache();
+            var list = System.Threading.Tasks.Task.Run(() => cms.GetPublishedList("PbasTemplates").GetAwaiter().GetResult()).Result;
+            Assert.NotEmpty(list);
+
+            var feature = AndroidHost.Run(() => cms.IsFeatureEnabled("DigitalVolunteersExit"));
+            Assert.True(feature.Wait(TimeSpan.FromSeconds(5)));
+            Assert.True(feature.Result);
+        }
+
+        [Fact]
         public void AboutContactPrivacyAndRatingOpenTheirPagesOrTheBrowser()
         {
             TestEnvironment.Tap("About jobactive Job Seeker");

@@ -30,6 +30,7 @@ namespace Employment.Mobile.Tests.App
         {
             Open("Tasks To Do", "ToDoList");
             var list = Screen;
+            Assert.Single(Regex.Matches(list, "^\\s+Toolbar$", RegexOptions.Multiline));
             Assert.True(list.IndexOf("Apply for the jobs") < list.IndexOf("\"Today\"") && list.IndexOf("\"Today\"") < list.IndexOf("\"Upcoming\"")
                 && list.IndexOf("Update your résumé") < list.IndexOf("\"Historical\"") && list.IndexOf("\"Historical\"") < list.IndexOf("Did not attend"), list);
 

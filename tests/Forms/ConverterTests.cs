@@ -25,6 +25,8 @@ namespace Employment.Mobile.Tests.Forms
             Assert.Equal(new[] { "a\nb" }, Texts("<p>a<br/>b</p>"));
             Assert.Equal(new[] { "\n\n1.   one\n2.   two\n" }, Texts("<ol><li>one</li><li>two</li></ol>"));
             Assert.Equal(new[] { "\n\n ·   one\n" }, Texts("<ul><li>one</li></ul>"));
+            Assert.Equal(new[] { "\n\n ·   one\n" }, Texts("<UL>\n<LI>one</LI>\n</UL>"));
+            Assert.Equal(new[] { "a\nb" }, Texts("a<br />b"));
             Assert.Null(converter.Convert(null, null, "14", null));
         }
 

@@ -23,6 +23,8 @@ namespace Employment.Mobile.Tests.Forms
             Assert.True(money.Validate(1.25.ToString(CultureInfo.CurrentCulture)));
             Assert.False(money.Validate(1.255.ToString(CultureInfo.CurrentCulture)));
             Assert.Equal("Only allowed up to 2 decimal characters", money.Message);
+            Assert.False(money.Validate(0.0000000000000001m.ToString(CultureInfo.CurrentCulture)));
+            Assert.Equal("Only allowed up to 2 decimal characters", money.Message);
         }
 
         [Fact]
