@@ -10,6 +10,7 @@ using Serilog;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
@@ -149,8 +150,8 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.Landing
 
                         if (latLonSplit.Length == 2)
                         {
-                            searchCriteria.Latitude = Convert.ToDouble(latLonSplit[0].Trim());
-                            searchCriteria.Longitude = Convert.ToDouble(latLonSplit[1].Trim());
+                            searchCriteria.Latitude = Convert.ToDouble(latLonSplit[0].Trim(), CultureInfo.InvariantCulture);
+                            searchCriteria.Longitude = Convert.ToDouble(latLonSplit[1].Trim(), CultureInfo.InvariantCulture);
                         }
                     }
                 }
@@ -219,9 +220,11 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.Landing
                 CacheClassification.Search);
             if (cachedResults != null && cachedResults.Any(a => a.SearchKey.Equals(locationEntered)))
             {
-                // A cache hit returns the stored list directly and leaves _lastSearchFieldType
-                // unchanged.
-                return cachedResults.FirstOrDefault(a => a.SearchKey.Equals(locationEntered))?.Results;
+                // A cache hit restores the stored match type into _lastSearchFieldType and returns
+                // the stored list directly.
+                var cachedResult = cachedResults.First(a => a.SearchKey.Equals(locationEntered));
+                _lastSearchFieldType = cachedResult.LocationSearchFieldType;
+                return cachedResult.Results;
             }
 
             var searchResults = await LocationHelper.GetMatchedLocations(locationEntered, excludeRegions: true);
