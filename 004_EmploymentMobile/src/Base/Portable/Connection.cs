@@ -1,35 +1,32 @@
-using Employment.Mobile.SystemPortable.Models;
+using Employment.Mobile.Base.Portable.IoC;
+using Employment.Mobile.Base.Portable.Services;
+
+using Serilog;
+
 using SQLite;
 
 namespace Employment.Mobile.Base.Portable
 {
-	/// <summary>
-	/// Connection specific to Standard Career Portal app
-	/// </summary>
-	public class AppDatabaseConnection : Connection
-	{
-		#region Construction
+    public class Connection : SQLiteConnection
+    {
+        /// <summary>
+        /// FullMutex makes SQLite serialise access on this connection as well. Dates are stored as
+        /// ticks by default.
+        /// </summary>
+        public Connection(string dbName, bool storeDateTimeAsTicks = true)
+            : base(FetchPlatformDBPath(dbName), SQLiteOpenFlags.ReadWrite | SQLiteOpenFlags.Create | SQLiteOpenFlags.FullMutex, storeDateTimeAsTicks)
+        {
+        }
 
-		/// <summary>
-		/// Default constructor
-		/// </summary>
-		public AppDatabaseConnection() : base($"{AppMetaData.Current.AppDatabaseName}.db3", !AppMetaData.Current.UseLegacyDateTimeFormat) { }
-
-		#endregion
-	}
-
-	/// <summary>
-	/// Connection specific to ADW only
-	/// </summary>
-	public class AdwConnection : Connection
-	{
-		#region Construction
-
-		/// <summary>
-		/// Default constructor
-		/// </summary>
-		public AdwConnection() : base("adw.db", true) { }
-
-		#endregion
-	}
+        /// <summary>
+        /// Resolves the on-device file path for the database name through the platform file
+        /// service.
+        /// </summary>
+        private static string FetchPlatformDBPath(string dbName)
+        {
+            var path = ServiceFactory.Resolve<FileService>().GetFullFilePath(dbName);
+            Log.Verbose($"BaseLocalCache.FetchPlatformDBPath: dbName:{dbName}, initilised with path:{path}");
+            return path;
+        }
+    }
 }
