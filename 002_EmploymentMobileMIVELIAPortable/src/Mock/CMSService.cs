@@ -30,9 +30,9 @@ namespace Employment.Mobile.MIVELIA.Portable.Mock
         {
             // Seeds the list under key "IFQJ" so the internship feedback questions render without
             // a network call.
-            List<PublishedListItem> list3056 = JsonConvert.DeserializeObject<List<PublishedListItem>>(
+            List<PublishedListItem> internshipFeedbackQuestions = JsonConvert.DeserializeObject<List<PublishedListItem>>(
                 @"[{""ListItemId"":3291,""ListId"":3056,""ParentListItemId"":null,""DisplayOrder"":1,""Title"":""Internship jobseeker question 6"",""Code"":""JQ6"",""Value"":""Overall, I enjoyed the internship"",""Description"":null},{""ListItemId"":3292,""ListId"":3056,""ParentListItemId"":null,""DisplayOrder"":2,""Title"":""Internship jobseeker question 5"",""Code"":""JQ5"",""Value"":""The internship has prepared me for future employment"",""Description"":null},{""ListItemId"":3293,""ListId"":3056,""ParentListItemId"":null,""DisplayOrder"":3,""Title"":""Internship jobseeker question 4"",""Code"":""JQ4"",""Value"":""I was able to perform my work in a safe environment"",""Description"":null},{""ListItemId"":3294,""ListId"":3056,""ParentListItemId"":null,""DisplayOrder"":4,""Title"":""Internship jobseeker question 3"",""Code"":""JQ3"",""Value"":""I got helpful feedback on my work"",""Description"":null},{""ListItemId"":3295,""ListId"":3056,""ParentListItemId"":null,""DisplayOrder"":5,""Title"":""Internship jobseeker question 2"",""Code"":""JQ2"",""Value"":""My supervisor helped me develop my work skills"",""Description"":null},{""ListItemId"":3296,""ListId"":3056,""ParentListItemId"":null,""DisplayOrder"":6,""Title"":""Internship jobseeker question 1"",""Code"":""JQ1"",""Value"":""The tasks were appropriate for my skills"",""Description"":null}]");
-            CachedListItems.Add("IFQJ", list3056);
+            CachedListItems.Add("IFQJ", internshipFeedbackQuestions);
         }
 
 

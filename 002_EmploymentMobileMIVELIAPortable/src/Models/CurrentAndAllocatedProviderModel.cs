@@ -63,16 +63,16 @@ namespace Employment.Mobile.MIVELIA.Portable.Models
         /// </summary>
         public string RemainingDays()
         {
-            string rd = string.Empty;
+            string remainingDays = string.Empty;
             if (!DateTimeHelper.IsNullOrEmpty(EndDate))
             {
-                rd = (EndDate - DateTimeHelper.CurrentDate).Days.ToString();
+                remainingDays = (EndDate - DateTimeHelper.CurrentDate).Days.ToString();
                 // A negative count is detected by the minus sign in its text form.
-                if (rd.Contains("-"))
-                    rd = string.Empty;
+                if (remainingDays.Contains("-"))
+                    remainingDays = string.Empty;
             }
 
-            return rd;
+            return remainingDays;
         }
 
 
@@ -81,9 +81,9 @@ namespace Employment.Mobile.MIVELIA.Portable.Models
         /// </summary>
         public bool CheckReadDates()
         {
-            bool df = (DateTime.Compare(DateTimeHelper.CurrentDate, StartDate) >= 0) && (DateTime.Compare(GetEndReadDate(), DateTimeHelper.CurrentDate) >= 0);
+            bool inReadWindow = (DateTime.Compare(DateTimeHelper.CurrentDate, StartDate) >= 0) && (DateTime.Compare(GetEndReadDate(), DateTimeHelper.CurrentDate) >= 0);
 
-            return df || _TEST_;
+            return inReadWindow || _TEST_;
         }
         /// <summary>
         /// The change window runs from StartDate to EndDate, both inclusive, so it can end earlier
@@ -91,9 +91,9 @@ namespace Employment.Mobile.MIVELIA.Portable.Models
         /// </summary>
         public bool CheckChangeDates()
         {
-            bool df = (DateTime.Compare(DateTimeHelper.CurrentDate, StartDate) >= 0) && (DateTime.Compare(EndDate, DateTimeHelper.CurrentDate) >= 0);
+            bool inChangeWindow = (DateTime.Compare(DateTimeHelper.CurrentDate, StartDate) >= 0) && (DateTime.Compare(EndDate, DateTimeHelper.CurrentDate) >= 0);
 
-            return df || _TEST_;
+            return inChangeWindow || _TEST_;
         }
   
         /// <summary>
@@ -109,8 +109,8 @@ namespace Employment.Mobile.MIVELIA.Portable.Models
                 // upper-case "Y".
                 if (TransitionChoiceCode.ToUpperInvariant().Equals("Y") || TransitionChoiceCode.ToUpperInvariant().Equals("N"))
                 {
-                    bool rdf = CheckReadDates();
-                    ret = _TEST_ || rdf;
+                    bool readWindowOpen = CheckReadDates();
+                    ret = _TEST_ || readWindowOpen;
                 }
                 else
                     ret = false;

@@ -65,7 +65,7 @@ namespace Employment.Mobile.Base.AndroidUI.NotificationDetails
                 return dictionary;
             // The url is not define using query string so there's nothing to do
 
-            if (!UrlContainsQueryParameters(dictionary))
+            if (!ShouldConvertUrlFromJson(dictionary))
                 return dictionary;
 
             // This url contains query string so we need to add more info, if
@@ -86,12 +86,12 @@ namespace Employment.Mobile.Base.AndroidUI.NotificationDetails
             return dictionary;
         }
 
-        bool UrlContainsQueryParameters(Dictionary<string, string> dictionary)
+        bool ShouldConvertUrlFromJson(Dictionary<string, string> dictionary)
         {
-            // A missing or unparsable flag leaves j false, so the URL is used as it is.
-            dictionary.TryGetValue("ConvertUrlValuesFromJson", out string u);
-            bool.TryParse(u, out bool j);
-            return j;
+            // A missing or unparsable flag leaves convertFromJson false, so the URL is used as it is.
+            dictionary.TryGetValue("ConvertUrlValuesFromJson", out string flagText);
+            bool.TryParse(flagText, out bool convertFromJson);
+            return convertFromJson;
         }
 
         public override void OnCreateOptionsMenu(IMenu menu, MenuInflater inflater)

@@ -40,9 +40,9 @@ namespace Employment.Mobile.MIVELIA.XForms.Helpers
 
             if (lastSubscribed != null && lastSubscribed.Any())
             {
-                foreach (var event1 in lastSubscribed)
+                foreach (var messageName in lastSubscribed)
                 {
-                    MessagingCenter.Unsubscribe<GenericListVM>(this, event1);
+                    MessagingCenter.Unsubscribe<GenericListVM>(this, messageName);
                 }
             }
         }
@@ -90,16 +90,16 @@ namespace Employment.Mobile.MIVELIA.XForms.Helpers
                 // handler per list title.
                 MessagingCenter.Subscribe<GenericListVM, object>(this, $"GenericListVM.OnTouched.{genericList.Title}", async (a, providerObj) =>
                 {
-                    var provider1 = providerObj as Provider;
-                    if (provider1 != null)
+                    var tappedProvider = providerObj as Provider;
+                    if (tappedProvider != null)
                     {
                         // 01/12/2018: Needs full Provider details
-                        var item = await _providerService.GetProvider(provider1.SiteCode, provider1.ContractType, provider1.SpecialtyType);
+                        var item = await _providerService.GetProvider(tappedProvider.SiteCode, tappedProvider.ContractType, tappedProvider.SpecialtyType);
                         if (item != null)
                         {
                             // This list tracks "View Provider Detail" while the search list tracks
                             // "view_provider_detail", so the two are reported as separate events.
-                            _trackService.TrackEvent("View Provider Detail", new Dictionary<string, string> { { "key", provider1.Key ?? "" } });
+                            _trackService.TrackEvent("View Provider Detail", new Dictionary<string, string> { { "key", tappedProvider.Key ?? "" } });
 
                             // The details screen gets the provider as a JSON string in Data, so it
                             // must deserialize the same type.
@@ -183,14 +183,14 @@ namespace Employment.Mobile.MIVELIA.XForms.Helpers
                 MessagingCenter.Subscribe<GenericListVM, object>(this, $"GenericListVM.OnTouched.{genericList.Title}", async (a, providerObj) =>
                 {
 
-                    var provider1 = providerObj as Provider;
-                    if (provider1 != null)
+                    var tappedProvider = providerObj as Provider;
+                    if (tappedProvider != null)
                     {
                         // 01/12/2018: Needs full Provider details
-                        var item = await _providerService.GetProvider(provider1.SiteCode, provider1.ContractType, provider1.SpecialtyType);
+                        var item = await _providerService.GetProvider(tappedProvider.SiteCode, tappedProvider.ContractType, tappedProvider.SpecialtyType);
                         if (item != null)
                         {
-                            _trackService.TrackEvent("view_provider_detail", new Dictionary<string, string> { { "key", provider1.Key ?? "" } });
+                            _trackService.TrackEvent("view_provider_detail", new Dictionary<string, string> { { "key", tappedProvider.Key ?? "" } });
 
                             var navigationLink = new LinkItem("Provider details", "ProviderDetails") { Data = JsonConvert.SerializeObject(item) };
                             _navigateToScreen.StartView(navigationLink);

@@ -64,14 +64,14 @@ namespace Employment.Mobile.MIVELIA.Portable.Models.Job
         }
 
         /// <summary>
-        /// t1 is now and t2 is when the listing was added. A future t2 gives a negative day count,
+        /// dateAdded is when the listing was added. A future dateAdded gives a negative day count,
         /// which counts as new.
         /// </summary>
-        public JobAge(DateTime t1, DateTime t2)
+        public JobAge(DateTime now, DateTime dateAdded)
         {
-            var interval = t1 - t2;
+            var interval = now - dateAdded;
             // Counts calendar months only. Jan 31 to Feb 1 counts as 1 month.
-            var months = (t1.Year - t2.Year) * 12 + t1.Month - t2.Month;
+            var months = (now.Year - dateAdded.Year) * 12 + now.Month - dateAdded.Month;
             var days = (int)Math.Round(interval.TotalDays);
 
             // Rounded days of 1 or less are new, so about 36 hours or less.

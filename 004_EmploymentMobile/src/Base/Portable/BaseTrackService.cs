@@ -62,14 +62,14 @@ namespace Employment.Mobile.Base.Portable
 
             // Parameter keys go through the same cleaning as event ids, so they are also
             // lowercased and cut to 40 characters.
-            var iosEventId = FixEventId(eventId);
-            var iosEventParams = FixEventParams(parameters);
+            var cleanedEventId = FixEventId(eventId);
+            var cleanedEventParams = FixEventParams(parameters);
 
-            SendEvent(iosEventId, iosEventParams);
+            SendEvent(cleanedEventId, cleanedEventParams);
         }
 
         /// <summary>
-        /// Follow OnlineAnalytics standards.
+        /// Follow Firebase Analytics standards.
         /// Event name must be between 1 & 40 characters long. Can only use A-Z, a-z, 0-9 and _
         /// </summary>
         /// <param name="eventId">Event id to be cleaned</param>
@@ -88,7 +88,7 @@ namespace Employment.Mobile.Base.Portable
             // Over-long names are logged but still sent, truncated to their first 40 characters.
             if (eventId.Length > 40)
             {
-                //OA doesn't support events that long.
+                //Firebase Analytics doesn't support events that long.
                 Log.Error(new Exception($"Event name is too long, eventId: {eventId}"), "BaseTrackService.FixEventId");
             }
 
@@ -96,7 +96,7 @@ namespace Employment.Mobile.Base.Portable
             return result;
         }
         /// <summary>
-        /// Follow OnlineAnalytics standards.
+        /// Follow Firebase Analytics standards.
         /// Each event has two variables, both are strings with max length of 60 characters, only AZaz09 and _ are allowed
         /// </summary>
         /// <param name="parameters">Event parameters</param>

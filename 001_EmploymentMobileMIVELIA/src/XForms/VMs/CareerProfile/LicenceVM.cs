@@ -146,13 +146,13 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.CareerProfile
 		{
 			if (_states == null)
 			{
-				List<AdwCode> obj = new[] { new AdwCode() }.Concat((await _adwService.GetAdwCodes("STT")).OrderBy(a => a.Description)).ToList();
-				States = new List<AdwCode>(obj);
+				List<AdwCode> stateCodes = new[] { new AdwCode() }.Concat((await _adwService.GetAdwCodes("STT")).OrderBy(a => a.Description)).ToList();
+				States = new List<AdwCode>(stateCodes);
 			}
 			if (_licenceTypes == null)
 			{
-				List<AdwCode> obj2 = new[] { new AdwCode() }.Concat((await _adwService.GetAdwCodes("LIT")).OrderBy(a => a.Description)).ToList();
-				LicenceTypes = new List<AdwCode>(obj2);
+				List<AdwCode> licenceTypeCodes = new[] { new AdwCode() }.Concat((await _adwService.GetAdwCodes("LIT")).OrderBy(a => a.Description)).ToList();
+				LicenceTypes = new List<AdwCode>(licenceTypeCodes);
 			}
 			// A licence with no state code is treated as new and opens in edit mode.
 			IsEditing = _isAdding = string.IsNullOrEmpty(Licence?.StateCode);

@@ -111,10 +111,10 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.CareerProfile
 			Skill skillBackup = _careerProfileController.CopySkill(Skill);
 			if (await _careerProfileController.ValidateSkills(skillCopy))
 			{
-				Skill obj = await _careerProfileController.UpdateSkills(skillCopy);
-				if (obj != null)
+				Skill savedSkill = await _careerProfileController.UpdateSkills(skillCopy);
+				if (savedSkill != null)
 				{
-					Skill = obj;
+					Skill = savedSkill;
 					_messageService.DisplayPopupMessage("Saved");
 					await LoadChanges();
 					if (_isAdding)

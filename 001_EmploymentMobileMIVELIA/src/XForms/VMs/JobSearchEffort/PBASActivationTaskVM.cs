@@ -320,13 +320,13 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.JobSearchEffort
                 case "JobApplicationManual":
                 case "JobApplicationEmailBatch":
 
-                    if (!(ActivationModel is JobApplication jobApplication1))
+                    if (!(ActivationModel is JobApplication singleApplication))
                         break;
 
-                    Name = jobApplication1.JobTitle;
-                    EventDate = DateTimeHelper.IsNullOrEmpty(jobApplication1.ApplicationSentDate) ? string.Empty : jobApplication1.ApplicationSentDate.ToString("dd MMM yyyy");
-                    IsDuplicateApplication = jobApplication1.IsDuplicateApplication;
-                    EmployerContacted = jobApplication1.EmployerContacted;
+                    Name = singleApplication.JobTitle;
+                    EventDate = DateTimeHelper.IsNullOrEmpty(singleApplication.ApplicationSentDate) ? string.Empty : singleApplication.ApplicationSentDate.ToString("dd MMM yyyy");
+                    IsDuplicateApplication = singleApplication.IsDuplicateApplication;
+                    EmployerContacted = singleApplication.EmployerContacted;
                     CreatedByUser = string.IsNullOrEmpty(ActivationTask.CreatedByUser) ? string.Empty : $"Added by {ActivationTask.CreatedByUser}";
                     // The singular or plural wording follows UnSatisfactoryCount: a count of 1
                     // gives "Job application", and 2 gives "Job applications".
@@ -335,7 +335,7 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.JobSearchEffort
                     // the period is current, points are required, it is not a re-engagement task,
                     // and the method is neither "APTR" nor "EMAI". ApplicationMethod must be
                     // non-null or Equals throws.
-                    CanDelete = string.IsNullOrEmpty(CreatedByUser) && !IsPastPeriod && HasPointRequirement && !(ActivationTask.ReEngagementRequirementId > 0) && !jobApplication1.ApplicationMethod.Equals("APTR") && !jobApplication1.ApplicationMethod.Equals("EMAI");
+                    CanDelete = string.IsNullOrEmpty(CreatedByUser) && !IsPastPeriod && HasPointRequirement && !(ActivationTask.ReEngagementRequirementId > 0) && !singleApplication.ApplicationMethod.Equals("APTR") && !singleApplication.ApplicationMethod.Equals("EMAI");
 
                     break;
 
@@ -352,19 +352,19 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.JobSearchEffort
 
                 case "JobApplicationBulkUpload":
 
-                    if (!(ActivationModel is JobApplication jobApplication2))
+                    if (!(ActivationModel is JobApplication bulkUploadApplication))
                         break;
 
                     // For example, a document "cv.pdf" covering 3 jobs shows "cv.pdf, 3 jobs",
                     // while 1 job shows "job". Evidence must be non-null.
-                    Name = $"{jobApplication2.Evidence.DocumentName}, {jobApplication2.Evidence.NumberOfJobs} job{(jobApplication2.Evidence.NumberOfJobs > 1 ? "s" : string.Empty)}";
-                    EventDate = DateTimeHelper.IsNullOrEmpty(jobApplication2.ApplicationSentDate) ? string.Empty : jobApplication2.ApplicationSentDate.ToString("dd MMM yyyy");
+                    Name = $"{bulkUploadApplication.Evidence.DocumentName}, {bulkUploadApplication.Evidence.NumberOfJobs} job{(bulkUploadApplication.Evidence.NumberOfJobs > 1 ? "s" : string.Empty)}";
+                    EventDate = DateTimeHelper.IsNullOrEmpty(bulkUploadApplication.ApplicationSentDate) ? string.Empty : bulkUploadApplication.ApplicationSentDate.ToString("dd MMM yyyy");
                     CreatedByUser = string.IsNullOrEmpty(ActivationTask.CreatedByUser) ? string.Empty : $"Added by {ActivationTask.CreatedByUser}";
                     var unSatisfactoryCount = ActivationTask.UnSatisfactoryCount;
                     Addendum = ActivationTask.IsUnSatisfactory ? $"{unSatisfactoryCount} Job application{(unSatisfactoryCount > 1 ? "s" : string.Empty)} deemed unsatisfactory": string.Empty;
                     // Unlike single applications, a bulk upload ignores CreatedByUser and only
                     // blocks "APTR".
-                    CanDelete = !IsPastPeriod && HasPointRequirement && !(ActivationTask.ReEngagementRequirementId > 0) && !jobApplication2.ApplicationMethod.Equals("APTR");
+                    CanDelete = !IsPastPeriod && HasPointRequirement && !(ActivationTask.ReEngagementRequirementId > 0) && !bulkUploadApplication.ApplicationMethod.Equals("APTR");
 
                     break;
 

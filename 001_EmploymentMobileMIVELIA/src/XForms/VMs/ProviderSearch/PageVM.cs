@@ -144,10 +144,10 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.ProviderSearch
 
             SelectedProviderType = ProviderTypes.FirstOrDefault();
             
-            var codes2 = await _adwService.GetAdwCodes("PDK");
+            var radiusCodes = await _adwService.GetAdwCodes("PDK");
             // Radius codes are sorted numerically, as in activity search. A non-numeric code
             // throws.
-            var myCodes = codes2?.OrderBy(r => Convert.ToInt32(r.Code)).ToList() ?? new System.Collections.Generic.List<AdwCode>();
+            var myCodes = radiusCodes?.OrderBy(r => Convert.ToInt32(r.Code)).ToList() ?? new System.Collections.Generic.List<AdwCode>();
             Radii = new ObservableCollection<AdwCode>(myCodes);
             SelectedRadius = Radii.FirstOrDefault();
 

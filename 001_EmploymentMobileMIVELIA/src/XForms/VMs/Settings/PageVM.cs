@@ -270,8 +270,8 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.Settings
             var jafs = await _adwService.GetAdwCodes("JAF", true, true);
             if (jafs != null && jafs.Any())
             {
-                foreach (var jam in jafs)
-                    JobAlertFrequencies.Add(jam);
+                foreach (var frequency in jafs)
+                    JobAlertFrequencies.Add(frequency);
             }
 
             var jobAlertSettings = await _jobSeekerService.GetJobAlertSettingsAsync(cancellationToken);

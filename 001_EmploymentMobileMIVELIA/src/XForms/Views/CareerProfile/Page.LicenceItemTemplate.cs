@@ -5,7 +5,7 @@ namespace Employment.Mobile.MIVELIA.XForms.Views.CareerProfile
 {
 	public partial class Page : Employment.Mobile.MIVELIA.XForms.Views.Common.BaseContentPage
 	{
-		private sealed partial class acf {
+		private sealed partial class LicenceItemTemplate {
 			internal object[] parentValues;
 			internal object LoadDataTemplate ()
 			{

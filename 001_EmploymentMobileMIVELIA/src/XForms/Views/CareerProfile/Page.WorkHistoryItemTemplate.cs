@@ -6,7 +6,7 @@ namespace Employment.Mobile.MIVELIA.XForms.Views.CareerProfile
 {
     public partial class Page : Common.BaseContentPage
     {
-        private sealed partial class ace
+        private sealed partial class WorkHistoryItemTemplate
         {
             internal object[] parentValues;
 

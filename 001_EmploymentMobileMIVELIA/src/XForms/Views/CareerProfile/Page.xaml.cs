@@ -378,9 +378,9 @@ namespace Employment.Mobile.MIVELIA.XForms.Views.CareerProfile
 
         private object LoadEducationHistoryTemplate() => new EducationHistoryItemTemplate().LoadDataTemplate();
 
-        private object LoadWorkHistoryTemplate() => new ace { parentValues = new object[] { this } }.LoadDataTemplate();
+        private object LoadWorkHistoryTemplate() => new WorkHistoryItemTemplate { parentValues = new object[] { this } }.LoadDataTemplate();
 
-        private object LoadLicenceTemplate() => new acf { parentValues = new object[] { this } }.LoadDataTemplate();
+        private object LoadLicenceTemplate() => new LicenceItemTemplate { parentValues = new object[] { this } }.LoadDataTemplate();
 
         private object LoadSkillTemplate() => new SkillItemTemplate { parentValues = new object[] { this } }.LoadDataTemplate();
 

@@ -104,7 +104,7 @@ namespace Employment.Mobile.MIVELIA.XForms.Views.Common
             var ttlContentRefFont = 260;
             var subheadingContentRefFont = 100;
             var bottomContentRefFont = 100;
-            var ttlContentRefMargin1 = 100;
+            var messageContentRefFont = 100;
             var ttlContentRefMargin2 = 60;
             var ttlContentRefMargin3 = 180;
 
@@ -219,9 +219,9 @@ namespace Employment.Mobile.MIVELIA.XForms.Views.Common
                     paintMessage.IsAntialias = true;
                     paintMessage.Color = SKColor.Parse(_progressModel.BottomContentColor);
                     paintMessage.TextAlign = SKTextAlign.Center;
-                    // The size of this text is taken from ttlContentRefMargin1 (100), which has
-                    // the same value as bottomContentRefFont.
-                    paintMessage.TextSize = _progressUtils.GetFactoredHeight(ttlContentRefMargin1);
+                    // The size of this text, messageContentRefFont (100), has the same value as
+                    // bottomContentRefFont.
+                    paintMessage.TextSize = _progressUtils.GetFactoredHeight(messageContentRefFont);
 
                     canvas.DrawText(_progressModel.BottomContent, arcPosCoordX,
                         arcCenterCircleSize + _progressUtils.GetFactoredHeight(ttlContentRefMargin5), paintMessage);
