@@ -308,7 +308,7 @@ namespace Employment.Mobile.MIVELIA.Portable
             htmlContent = HtmlHelper.ReplaceTemplateWithValue(htmlContent, "ContractDesc", (isNest == true) ? providerDetails.ContractDesc + ": New Employment Services Trial Provider" : providerDetails.ContractDesc);
             htmlContent = HtmlHelper.ReplaceTemplateWithValue(htmlContent, "SpecialtyDesc", providerDetails.SpecialtyDesc);
 
-            #region Defect #1064 Site ratings issue
+            #region Site ratings
 
             htmlContent = ReplaceSiteRatingWithValue(htmlContent, "SiteRating", providerDetails.SiteRating);
 

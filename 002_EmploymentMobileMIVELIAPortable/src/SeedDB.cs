@@ -333,7 +333,7 @@ namespace Employment.Mobile.MIVELIA.Portable
                 }
             };
 
-            //DEFECT 0000-11-0087: Backed-up clicks and current clicks taken into account
+            //Backed-up clicks and current clicks taken into account
             var existingButtons = _frequentButtonsDAL.GetAll<FrequentButton>();
             // Click counts are carried over only when buttons already exist. On a first install
             // the defaults are saved as written.

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Employment.Mobile.Tests.App
 {
-    /// <summary>The career profile, resumes and cover letters, document upload (issue J5).</summary>
+    /// <summary>The career profile, resumes and cover letters, document upload.</summary>
     public class CareerProfileTests
     {
         public CareerProfileTests()

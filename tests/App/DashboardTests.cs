@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Employment.Mobile.Tests.App
 {
-    /// <summary>Sign in, the dashboard after it, sign out (issue J1).</summary>
+    /// <summary>Sign in, the dashboard after it, sign out.</summary>
     public class DashboardTests
     {
         public DashboardTests()

@@ -11,7 +11,7 @@ using static Employment.Mobile.Tests.TestEnvironment;
 
 namespace Employment.Mobile.Tests.App
 {
-    /// <summary>Find a provider, my provider and asking them to contact me, transferring to another provider (issue J9).</summary>
+    /// <summary>Find a provider, my provider and asking them to contact me, transferring to another provider.</summary>
     public class ProvidersTests
     {
         const string Favourited = "\uF005";
