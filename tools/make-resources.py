@@ -10,8 +10,8 @@ Run from anywhere: python3 tools/make-resources.py
 import os, re, shutil, subprocess, tempfile
 
 ROOT = os.path.dirname(os.path.dirname(os.path.abspath(__file__)))
-BASE = os.path.join(ROOT, "003_EmploymentMobileBaseAndroidUI")
-APP = os.path.join(ROOT, "001_EmploymentMobileMIVELIA", "src", "AndroidUI")
+BASE = os.path.join(ROOT, "EmploymentMobileBaseAndroidUI")
+APP = os.path.join(ROOT, "EmploymentMobileMIVELIA", "src", "AndroidUI")
 TARGETS = [(BASE, "Employment.Mobile.Base.AndroidUI"), (APP, "Employment.Mobile.MIVELIA.AndroidUI")]
 FRAMEWORK = "/usr/share/android-framework-res/framework-res.apk"
 KINDS = {"attr": "Attribute"}
