@@ -263,10 +263,7 @@ namespace Employment.Mobile.Base.Portable.Services
                 {
                     Log.Verbose("FileController.StartFileStream: beginning filestream for File " + fileName);
                     fileStream = new FileStream(fullPath, FileMode.Create, FileAccess.Write);
-                    if (_cacheProvider.IsCached(fullPath, CacheClassification.File))
-                    {
-                        _cacheProvider.Remove(fullPath, CacheClassification.File, CacheEvictionReason.Removed);
-                    }
+                    RemoveCachedFile(fullPath);
                     return true;
                 }
                 catch (IOException ex)
@@ -406,10 +403,7 @@ namespace Employment.Mobile.Base.Portable.Services
                         File.WriteAllBytes(
                             GetFullFilePath(fileName),
                             content);
-                        if (_cacheProvider.IsCached(GetFullFilePath(fileName), CacheClassification.File))
-                        {
-                            _cacheProvider.Remove(GetFullFilePath(fileName), CacheClassification.File, CacheEvictionReason.Removed);
-                        }
+                        RemoveCachedFile(GetFullFilePath(fileName));
                     }
                     catch (IOException ex)
                     {
@@ -446,10 +440,7 @@ namespace Employment.Mobile.Base.Portable.Services
                             GetFullFilePath(fileName),
                             content,
                             Encoding.UTF8);
-                        if (_cacheProvider.IsCached(GetFullFilePath(fileName), CacheClassification.File))
-                        {
-                            _cacheProvider.Remove(GetFullFilePath(fileName), CacheClassification.File, CacheEvictionReason.Removed);
-                        }
+                        RemoveCachedFile(GetFullFilePath(fileName));
                     }
                     catch (IOException ex)
                     {
@@ -482,10 +473,7 @@ namespace Employment.Mobile.Base.Portable.Services
                         File.Delete(filePath);
 
                         // The cache is checked by full path, matching how reads cache it.
-                        if (_cacheProvider.IsCached(filePath, CacheClassification.File))
-                        {
-                            _cacheProvider.Remove(filePath, CacheClassification.File, CacheEvictionReason.Removed);
-                        }
+                        RemoveCachedFile(filePath);
                     }
                     catch (IOException ex)
                     {
@@ -785,6 +773,18 @@ namespace Employment.Mobile.Base.Portable.Services
         public string GetDocumentsPath()
         {
             return Environment.GetFolderPath(Environment.SpecialFolder.CommonDocuments);
+        }
+
+        /// <summary>
+        /// Drops the cached copy of a file, keyed by its full path as reads cache it, so the next
+        /// read comes from the file system.
+        /// </summary>
+        void RemoveCachedFile(string fullPath)
+        {
+            if (_cacheProvider.IsCached(fullPath, CacheClassification.File))
+            {
+                _cacheProvider.Remove(fullPath, CacheClassification.File, CacheEvictionReason.Removed);
+            }
         }
 
         /// <summary>

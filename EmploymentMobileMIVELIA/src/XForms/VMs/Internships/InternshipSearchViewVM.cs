@@ -137,7 +137,7 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.Internships
             // stored with it.
             if (cachedResults != null && cachedResults.Any(a => a.SearchKey.Equals(key)))
             {
-                var cachedResult = cachedResults.FirstOrDefault(a => a.SearchKey.Equals(key));
+                var cachedResult = cachedResults.First(a => a.SearchKey.Equals(key));
                 _lastSearchFieldType = cachedResult.LocationSearchFieldType;
                 return cachedResult.Results;
             }
