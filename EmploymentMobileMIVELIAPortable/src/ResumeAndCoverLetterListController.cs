@@ -92,7 +92,8 @@ namespace Employment.Mobile.MIVELIA.Portable
                             displayDataGroupItemList[ResumesKey].Clear();
                             if (userData.ResumeList != null)
                             {
-                                displayDataGroupItemList[ResumesKey].AddRange(userData.ResumeList);
+                                // The service gives document models; this controller reads Resume items.
+                                displayDataGroupItemList[ResumesKey].AddRange(userData.ResumeList.Select(document => new Resume { Id = document.Id, Title = document.Title, IsDefault = document.IsDefault }));
                             }
 
                             //Clean up all resume file
@@ -118,7 +119,7 @@ namespace Employment.Mobile.MIVELIA.Portable
                             displayDataGroupItemList[CoverLettersKey].Clear();
                             if (userData.CoverLetterList != null)
                             {
-                                displayDataGroupItemList[CoverLettersKey].AddRange(userData.CoverLetterList);
+                                displayDataGroupItemList[CoverLettersKey].AddRange(userData.CoverLetterList.Select(document => new CoverLetter { Id = document.Id, Title = document.Title, IsDefault = document.IsDefault }));
                             }
 
                             //Clean up all cover letter file

@@ -28,5 +28,18 @@ namespace Employment.Mobile.Tests.Forms
 
             Assert.Equal(1, deepest); // a repaint during the animation does not start it again
         }
+
+        [Fact]
+        public void MoreProgressWithTheSameDaysLeftIsNeverMoreUrgent()
+        {
+            var bar = new SkiaProgressBar(new SKCanvasView { WidthRequest = 320, HeightRequest = 200 });
+            var none = new ProgressModel { CurrentValue = 0, MaxValue = 100 };
+            var half = new ProgressModel { CurrentValue = 50, MaxValue = 100 };
+
+            bar.SetProgressModel(none, 12);
+            bar.SetProgressModel(half, 12);
+
+            Assert.True(half.Urgency < none.Urgency, $"half way: {half.Urgency}, nothing done: {none.Urgency}");
+        }
     }
 }

@@ -37,7 +37,7 @@ namespace Employment.Mobile.Base.AndroidUI.CustomView
 
             var is24HourFormat = DateFormat.Is24HourFormat(Activity);
 
-            var timeDialog = new TimePickerDialog(Activity, this, currentTime.Hour, currentTime.Minute, is24HourFormat);
+            var timeDialog = new TimePickerDialogIntervals(Activity, this, currentTime.Hour, currentTime.Minute, is24HourFormat, MinuteInterval);
 
             return timeDialog;
         }

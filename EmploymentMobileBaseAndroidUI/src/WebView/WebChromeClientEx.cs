@@ -6,7 +6,7 @@ namespace Employment.Mobile.Base.AndroidUI.WebView
     {
         public override void OnGeolocationPermissionsShowPrompt(string origin, GeolocationPermissions.ICallback callback)
         {
-            callback.Invoke(origin, true, false);
+            callback.Invoke(origin, false, false);
         }
     }
 }

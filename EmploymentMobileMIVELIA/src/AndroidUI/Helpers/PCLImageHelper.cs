@@ -85,10 +85,9 @@ namespace Employment.Mobile.MIVELIA.AndroidUI.Helpers
         /// Calculates the ratio for scaling an Image view to a specified width or height.
         /// </summary>
         /// <remarks>
-        /// If the size passed in 'a' should be left in its current size, then 'b' should either be 1, or the same size as 'a'. 
-        /// If the size in 'a' should be 25% of its original size, set 'b' to 4. 
-        /// If the size in 'a' should be 300% of its original size, set 'b' to 0.33 (or 1/ 0.33)
-        /// You can also reverse the variables to get the same effect if the original size of the image is known and the new width is not.
+        /// 'a' is the current size and 'b' the wanted size: the ratio is b / a, so a 'b' larger than 'a'
+        /// enlarges and a smaller one shrinks. If the size passed in 'a' should be left in its current
+        /// size, then 'b' should either be 1, or the same size as 'a'.
         /// </remarks>
         /// <returns>Ratio</returns>
         /// <param name="a">A.</param>
@@ -97,7 +96,7 @@ namespace Employment.Mobile.MIVELIA.AndroidUI.Helpers
         {
             if (Math.Round(a).AlmostEquals(Math.Round(b))) { return 1; }
             if (Math.Round(b).AlmostEquals(1)) { return 1; }
-            return a > b ? b / a : a / b;
+            return b / a;
         }
 
         // converts dp to pixels

@@ -101,12 +101,6 @@ namespace Employment.Mobile.MIVELIA.AndroidUI.OAuth
                 UpdateInProgressHandlers(error.Certificate, h => h.Cancel());
                 handler.Cancel();
             });
-            dlg.SetPositiveButton("Continue", (sender, args) =>
-            {
-                _sslContinue.Add(error.Certificate);
-                UpdateInProgressHandlers(error.Certificate, h => h.Proceed());
-                handler.Proceed();
-            });
             dlg.Create().Show();
         }
 

@@ -43,17 +43,17 @@ namespace Employment.Mobile.MIVELIA.XForms.Models
             // Integer percentage. For example, CurrentValue 3 of MaxValue 10 gives 30.
             int progressPercentage = (CurrentValue * 100) / MaxValue;
 
-            // Checks run from most days left to fewest. For example, 8 days left at 50% gives
-            // Concerning, and 3 days left gives Panic.
-            if (daysLeft >= 10 && progressPercentage < 40)
+            // Checks run from most days left to fewest, and fewer days need more progress. For
+            // example, 8 days left at 60% gives Concerning, and 3 days left gives Panic.
+            if (daysLeft >= 10 && progressPercentage >= 40)
             {
                 Urgency = ProgressUrgency.Calm;
             }
-            else if (daysLeft >= 7 && progressPercentage < 60)
+            else if (daysLeft >= 7 && progressPercentage >= 60)
             {
                 Urgency = ProgressUrgency.Concerning;
             }
-            else if (daysLeft >= 4 && progressPercentage < 80)
+            else if (daysLeft >= 4 && progressPercentage >= 80)
             {
                 Urgency = ProgressUrgency.StressInducing;
             }

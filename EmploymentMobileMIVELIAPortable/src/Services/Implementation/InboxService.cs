@@ -36,9 +36,7 @@ namespace Employment.Mobile.MIVELIA.Portable.Services.Implementation
         public async Task<List<EssMessage>> GetEssMessagesByDateRange(string messageType, DateTime from, DateTime to)
         {
             Log.Verbose($"InboxService.GetEssMessagesByDateRange: messageType:{messageType}, from:{from}, to:{to}");
-            // Only the message type reaches the server. The from and to arguments are written to
-            // the log but are not part of the request.
-            return await _webServiceClient.GetAsync<List<EssMessage>>(_webServiceClient.BaseServiceUriString + "inbox/messagesbydaterange?messageType=" + messageType);
+            return await _webServiceClient.GetAsync<List<EssMessage>>(_webServiceClient.BaseServiceUriString + "inbox/messagesbydaterange?messageType=" + messageType + $"&from={from.ToString("yyyy-MM-dd")}&to={to.ToString("yyyy-MM-dd")}");
         }       
 
         public async Task MarkMessageRead(InboxMessage message)

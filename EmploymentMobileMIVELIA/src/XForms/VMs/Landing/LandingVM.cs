@@ -231,16 +231,21 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.Landing
 		#region News Scrolling
 		private void _newsScrollTimer_Elapsed(object sender, ElapsedEventArgs e)
 		{
-			// Skips the tick while the user is dragging the carousel so the automatic move does
-			// not fight the gesture; an empty or null list leaves the position alone.
-			if (NewsArticles?.Any() == true && !CarouselViewNewsArticles.IsDragging)
+			// The timer ticks on a pool thread, so the bound carousel is read and moved on the
+			// main thread.
+			Device.BeginInvokeOnMainThread(() =>
 			{
-				int oldPosition = CurrentCarouselPosition;
-				// Wraps to the first article after the last, e.g. with 4 articles positions run
-				// 0,1,2,3,0.
-				CurrentCarouselPosition = (CurrentCarouselPosition + 1) >= NewsArticles.Count ? 0 : CurrentCarouselPosition + 1;
-				Log.Verbose($"{nameof(LandingVM)}.{nameof(_newsScrollTimer_Elapsed)}: Scrolling was at news index {oldPosition} scrolling to {CurrentCarouselPosition} we have {NewsArticles.Count} items");
-			}
+				// Skips the tick while the user is dragging the carousel so the automatic move does
+				// not fight the gesture; an empty or null list leaves the position alone.
+				if (NewsArticles?.Any() == true && !CarouselViewNewsArticles.IsDragging)
+				{
+					int oldPosition = CurrentCarouselPosition;
+					// Wraps to the first article after the last, e.g. with 4 articles positions run
+					// 0,1,2,3,0.
+					CurrentCarouselPosition = (CurrentCarouselPosition + 1) >= NewsArticles.Count ? 0 : CurrentCarouselPosition + 1;
+					Log.Verbose($"{nameof(LandingVM)}.{nameof(_newsScrollTimer_Elapsed)}: Scrolling was at news index {oldPosition} scrolling to {CurrentCarouselPosition} we have {NewsArticles.Count} items");
+				}
+			});
 		}
 		async Task PopulateNewsItems()
 		{
@@ -337,8 +342,10 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.Landing
 				{
 					Log.Verbose($"{nameof(LandingVM)}.BtnOAuthLogin_Click: Completed Login with result {result}");
 					ReEvaluateTokenButtons();
-					// Reset first so only a Suceeded result lets ShowDashboard proceed.
+					// Reset first so only a Suceeded result lets ShowDashboard proceed. Any other
+					// result ends the sign-in, so later appearances take the normal path.
 					_isLoginSuccessful = false;
+					_isLoggingIn = result == OperationResult.Suceeded;
 					_messageService.HideProgress();
 					if (result == OperationResult.Suceeded)
 					{
@@ -374,6 +381,10 @@ namespace Employment.Mobile.MIVELIA.XForms.VMs.Landing
 					}
 				});
 
+				if (!loginCompleted)
+				{
+					_isLoggingIn = false;
+				}
 				// Shows LastErrorMessage only when Login returned false and the callback showed
 				// nothing, so each failure gets at most one dialog.
 				if (!loginCompleted && !string.IsNullOrEmpty(_iOIDCService.LastErrorMessage) && !messageDisplayed)
