@@ -15,7 +15,6 @@ namespace Employment.Mobile.MIVELIA.AndroidUI.OAuth
 {
     public class WebViewClientInternal : FormsWebViewClient
     {
-        private HashSet<SslCertificate> _sslContinue;
         private Dictionary<SslCertificate, List<SslErrorHandler>> _inProgress;
         private OIDCConfig _oIDCConfig;
 
@@ -71,22 +70,14 @@ namespace Employment.Mobile.MIVELIA.AndroidUI.OAuth
 
         public override void OnReceivedSslError(Android.Webkit.WebView view, SslErrorHandler handler, SslError error)
         {
-            if (_sslContinue == null)
+            if (_inProgress == null)
             {
-                var comparer = new SslCertificateEqualityComparer();
-                _sslContinue = new HashSet<SslCertificate>(comparer);
-                _inProgress = new Dictionary<SslCertificate, List<SslErrorHandler>>(comparer);
+                _inProgress = new Dictionary<SslCertificate, List<SslErrorHandler>>(new SslCertificateEqualityComparer());
             }
 
             if (_inProgress.TryGetValue(error.Certificate, out var knownHandlers))
             {
                 knownHandlers.Add(handler);
-                return;
-            }
-
-            if (_sslContinue.Contains(error.Certificate))
-            {
-                handler.Proceed();
                 return;
             }
 
